@@ -1,0 +1,66 @@
+using System;
+using Newtonsoft.Json;
+using UnityEngine;
+
+namespace Common.Obsolete
+{
+    [Obsolete ("Use Common.Utils.FileManager")]
+	public sealed class FileManager
+	{	
+		public static string CacheFolderPath 
+		{ 
+		    get { return Utils.FileManager.CacheFolderPath; }
+		}
+
+        public static JsonSerializerSettings DefaultSerializerSettings 
+        { 
+            get { return Utils.FileManager.DefaultSerializerSettings; }
+        }
+
+
+	    public static bool IsFileExists (string filePath)
+	    {
+	        return Utils.FileManager.IsFileExists (string.Format ("{0}.dat", filePath));
+	    }
+
+	    public static void DeleteFile (string filePath)
+	    {
+	        Utils.FileManager.DeleteFile (filePath);
+	    }
+
+	    public static string LoadJson (string filePath)
+	    {
+	        return Utils.FileManager.Load (string.Format ("{0}.dat", filePath));
+	    }
+
+	    public static void SaveJson (string filePath, string text)
+		{
+	       Utils.FileManager.Save (string.Format ("{0}.dat", filePath), text);
+	    }
+
+		public static T LoadData<T> (string filePath, JsonSerializerSettings serializerSettings = null)
+		{
+		    return Utils.FileManager.Load<T> (string.Format ("{0}.dat", filePath), serializerSettings);
+		}
+
+	    public static void SaveData<T> (string filePath, T data, JsonSerializerSettings serializerSettings = null)
+		{
+		    Utils.FileManager.Save (string.Format ("{0}.dat", filePath), data, serializerSettings);
+		}
+
+        public static T LoadConfigFromResources<T>(string fileName, bool isConfig = true, JsonSerializerSettings serializerSettings = null)
+        {
+            return Utils.FileManager.LoadFromResources<T>(string.Format("{0}{1}", isConfig ? "Configs/" : string.Empty, fileName), serializerSettings);
+        }
+
+        public static T LoadFromResources<T>(string filePath, JsonSerializerSettings serializerSettings = null)
+	    {
+	            return Utils.FileManager.LoadFromResources<T>(filePath, serializerSettings);
+	    }
+
+	    public static void DeleteCache ()
+	    {
+	        Utils.FileManager.DeleteCache ();
+	    }
+    }
+}

@@ -1,0 +1,84 @@
+using System.Collections;
+using Localization;
+using Zenject;
+using UnityEngine;
+using System;
+
+namespace Common.TextFormating
+{
+    /// <summary>
+    ///     Класс, выравнивающий тексты.
+    /// </summary>
+    public abstract class AbstractTextFormater : MonoBehaviour
+    {
+        public event Action OnRebuild = () => { };
+
+
+
+
+        [Inject]
+        readonly ILocalizationController _localizationController;
+
+        bool _bool;
+
+
+
+        protected abstract void Rebuild();
+
+
+        /// <summary>
+        /// Only enabled objects follow language changes. Start runs once, so enabling the object
+        /// again does not rebuild it.
+        /// </summary>
+        protected virtual void OnEnable()
+        {
+            _localizationController.OnLocalizationChange += LocalizationChangeHandler;
+        }
+
+        protected virtual void OnDisable()
+        {
+            _localizationController.OnLocalizationChange -= LocalizationChangeHandler;
+        }
+
+        protected virtual void Start()
+        {
+            StartRebuild();
+        }
+
+
+        protected void StartRebuild()
+        {
+            StartCoroutine(RebuildCoroutine());
+        }
+
+        /// <summary>
+        /// Waits to the end of the frame so the text meshes report their rendered sizes for the
+        /// current text. OnRebuild fires after the new layout is applied.
+        /// </summary>
+        IEnumerator RebuildCoroutine()
+        {
+            yield return new WaitForEndOfFrame();
+            Rebuild();
+            OnRebuild();
+        }
+
+
+        void LocalizationChangeHandler(string languageCode)
+        {
+            StartRebuild();
+        }
+
+
+        /// <summary>
+        /// Pressing Space switches the language between "ru" and "en".
+        /// </summary>
+        void Update()
+        {
+            if (Input.GetKeyDown(KeyCode.Space))
+            {
+                _bool = !_bool;
+                _localizationController.LocalizationChange(_bool ? "ru" : "en");
+            }
+        }
+    }
+}

@@ -1,0 +1,52 @@
+using System.Collections.Generic;
+using DG.Tweening;
+using UnityEngine;
+using Zenject;
+
+/// <summary>
+/// Ends once every crow has raised OnTap.
+/// </summary>
+public class CrowActionObstacle : ActionObstacle
+{
+    [Header("Crows parameters")]
+    [SerializeField] 
+    private List<Crow> _crows;
+
+    private int _crowCount;
+    private bool _isToolSelected;
+    
+    private void Start()
+    {
+        _crowCount = _crows.Count;
+        _crows.ForEach(r => r.OnTap += OnTapCrowHandler);
+        // Crows cannot be hit until Execute enables them.
+        _crows.ForEach(r => r.SetColliderState(false));
+    }
+    
+    private void OnTapCrowHandler(Crow obj)
+    {
+        _crowCount--;
+        if (_crowCount <= 0)
+        {
+            _crows.ForEach(r => r.OnTap -= OnTapCrowHandler);
+            // Colliders are turned back on here, yet Kill has already disabled each crow's own
+            // collider.
+            _crows.ForEach(r => r.SetColliderState(true));
+            
+            // Crows are hidden after 3 s so their fly-off animation can play out.
+            Invoke("DeleteCrowsYield",3);
+            End();
+        }
+    }
+    
+    private void DeleteCrowsYield()
+    {
+        _crows.ForEach(r => r.gameObject.SetActive(false));
+    }
+    
+    public override void Execute()
+    {
+        base.Execute();
+        _crows.ForEach(r => r.SetColliderState(true));
+    }
+}

@@ -1,0 +1,40 @@
+using System;
+using UnityEngine;
+
+public class FlyInputController : AbstractButton
+{
+    public event Action OnClick;
+    [SerializeField] private HeliFlying _playerHeli;
+    private bool IsBlock;
+    public event Action OnReleased;
+
+    protected override void Presed()
+    {
+        OnClick?.Invoke();
+        
+        // OnClick still fires while blocked; only the helicopter press is suppressed.
+        if(!IsBlock)
+            _playerHeli.Presed();
+    }
+
+    protected override void Released()
+    {
+        _playerHeli.Released(); 
+        OnReleased?.Invoke();
+    }
+
+    public void SetBlockState(bool state)
+    {
+        IsBlock = state;
+        
+        // When unblocked with a finger still down, the press is replayed after 0.1 s so a held
+        // touch resumes flight.
+        if(!state && Input.touchCount > 0)
+            Invoke(nameof(HeliPressedYield), .1f);
+    }
+    
+    private void HeliPressedYield()
+    {
+        _playerHeli.Presed();
+    }
+}

@@ -1,0 +1,33 @@
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Zenject;
+
+namespace InAppPurchasing
+{
+    public class DisabledOnSubscription : MonoBehaviour
+    {
+        [Inject]
+        private readonly InAppController _inAppController;
+        [Inject]
+        private readonly InAppDictionary _inAppDictionary;
+        
+        private void OnEnable()
+        {
+            _inAppController.OnPurchaseSuccesses += PurchaseSuccessesHandler;
+            gameObject.SetActive(!_inAppDictionary.IsAnySubscriptionActive());
+        }
+
+        private void OnDisable()
+        {
+            _inAppController.OnPurchaseSuccesses -= PurchaseSuccessesHandler;
+        }
+
+        private void PurchaseSuccessesHandler(InAppProduct inAppProduct)
+        {
+            if (_inAppDictionary.GetObject(inAppProduct).ProductType == ProductType.Subscription)
+            {
+                gameObject.SetActive(false);
+            }
+        }
+    }
+}

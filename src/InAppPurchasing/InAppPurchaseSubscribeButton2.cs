@@ -1,0 +1,35 @@
+using Localization;
+using SmartLocalization;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Zenject;
+
+namespace InAppPurchasing
+{
+    public class InAppPurchaseSubscribeButton2 : InAppPurchaseProductButton
+    {
+        [SerializeField] private string _localizedPriceFormatKey;
+
+        protected override void SetPriceText(string formattedPrice)
+        {
+            var priceFormat = LocalizationManager.instance.GetText(_localizedPriceFormatKey);
+            if (string.IsNullOrEmpty(priceFormat))
+                return;
+
+            if (LocalizationManager.instance.IsArabic)
+                priceFormat = priceFormat.FixArabicString();
+            var price = string.Format(
+                priceFormat,
+                LocalizationManager.instance.IsArabic
+                    ? _productData.PricesData.LocalizedPriceString.ArabicReverseText()
+                    : _productData.PricesData.LocalizedPriceString);
+
+            _priceTextMeshes.ForEach(obj =>
+            {
+                obj.isRightToLeftText = LocalizationManager.instance.IsArabic;
+                obj.text = price;
+            });
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+using Zenject;
+
+public class LevelChangerReloadSceneButton : AbstractButton
+{
+	[Inject] private readonly LevelChanger _levelCanger;
+
+	[SerializeField] private bool _withLoadScreen = true;
+
+	protected override void ButtonAction()
+	{
+		// Reloads the active scene, so PreviousScene ends up equal to the reloaded one.
+		_levelCanger.StartLoadLevel(_levelCanger.CurrentLevel, _withLoadScreen);
+	}
+}

@@ -1,0 +1,8 @@
+using System;
+
+public class PopupScreenWindowWithCloseConfirmation : PopupScreenWindow
+{
+    public virtual void AskToClosePopup(Action OnSuccess, Action OnFailed)
+    {
+    }
+}

@@ -1,0 +1,30 @@
+using Common.ContentService;
+using UnityEngine;
+using Zenject;
+
+public class RateController : IInitializable
+{
+    public SerializedPrefsBool IsVotingAvailibale;
+    [Inject] private readonly IContentService _contentService;
+    [Inject] private readonly IParentalControl _parentalControl;
+    [Inject] private readonly IOSNativeReview _iosNativeReview;
+    
+    public void Initialize()
+    {
+        // The prefs key is encoded, and voting defaults to available until the first rating.
+        IsVotingAvailibale = 
+            new SerializedPrefsBool("RateController.IsVotingAvailibale_01".EncryptToBase64(), true);
+    }
+
+    public void RateNow()
+    {
+        Transition();
+    }
+
+    private void Transition()
+    {
+        // Clears the flag before leaving the app, so it is stored even if the app is suspended.
+        IsVotingAvailibale.Value = false;
+        Application.OpenURL(ServicesIds.VotingURL);
+    }
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public sealed class SerializedPrefsBool : SerializedPrefsValue<bool>
+{
+    public SerializedPrefsBool(string prefsName, bool defaultValue) : base(prefsName, defaultValue)
+    {
+    }
+
+    protected override bool GetValue()
+    {
+        // Stored as an int, so any nonzero value reads as true. A missing key yields the default
+        // as 1 or 0.
+        return PlayerPrefs.GetInt(_prefsName, _defaultValue == true ? 1 : 0) != 0 ? true : false;
+    }
+
+    protected override void SetValue(bool value)
+    {
+        PlayerPrefs.SetInt(_prefsName, value == true ? 1 : 0);
+    }
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+[ExecuteInEditMode]
+[RequireComponent (typeof (SpriteCycle))]
+public class SpriteCycleParallax : MonoBehaviour {
+	public Transform target;
+	public Vector2 factor;
+	
+	private SpriteCycle spriteCicle;
+		
+	void Awake () {
+		spriteCicle = GetComponent<SpriteCycle>();
+	}
+	void Start () {
+		if (!target && Camera.main) {
+			target = Camera.main.transform;
+		}
+	}
+	
+	void Update () {
+		if( target && spriteCicle ) {
+			// Horizontal motion goes through SpriteCycle's wrapping, while vertical motion moves
+			// this whole object.
+			spriteCicle.position = target.position.x * factor.x;
+			var p = transform.localPosition;
+			p.y = target.position.y * factor.y;
+			transform.localPosition = p;
+		}		
+	}
+}

@@ -1,0 +1,100 @@
+using System.Collections;
+using System.Collections.Generic;
+using DG.Tweening;
+using UnityEngine;
+using Zenject;
+
+public class TennisGun : BaseObstacleWeapon
+{
+	[Inject] private readonly SoundManager _soundManager;
+	[SerializeField] private WpnBullet _rigidBullet;
+	[SerializeField] private ForceMode _forceMode;
+	[SerializeField] private Vector2 _powerDiapasone;
+	[SerializeField] private float _rate;
+	[SerializeField] private List<SpriteRenderer> _ammoBalls;
+	[SerializeField] private List<Color> _ammoPallete;
+
+	private int MaxShells = 4;
+
+	private float _collectorTime;
+
+	private void Start()
+	{
+		// The last ball is left out; it is the one loaded next and is recolored in Reload.
+		for (int i = 0; i < _ammoBalls.Count - 1; i++)
+		{
+			_ammoBalls[i].SetColor(_ammoPallete.GetRandomItem());
+		}
+
+		_rigidBullet.gameObject.SetActive(false);
+	}
+
+	public override void Shoot(Vector2 targetPosition)
+	{
+		// Also refuses once more than 10 balls are alive.
+		if (_collectorTime > 0 || _gm.Count > 10)
+			return;
+		_soundManager.PlaySfx("s_actionObstacle_tool_tennisgun", "", null, false, false);
+		StartCoroutine(SpawnBullet());
+	}
+
+	private IEnumerator SpawnBullet()
+	{
+		yield return new WaitForEndOfFrame();
+		yield return new WaitForEndOfFrame();
+		yield return new WaitForEndOfFrame();
+
+		var temp = Instantiate(_rigidBullet, BarrelPosition);
+		// The bullet takes the color of the last ball in the ammo row.
+		temp.SetColor(_ammoBalls[_ammoBalls.Count - 1].color);
+		Reload();
+		_rigidBullet.transform.position = BarrelPosition.position;
+		temp.gameObject.SetActive(true);
+		temp.Rigidbody.AddForce((BarrelPosition.position - transform.position) * Random.RandomRange(_powerDiapasone.x, _powerDiapasone.y), _forceMode);
+
+		_collectorTime = _rate;
+
+		_gm.Add(temp.gameObject);
+		yield return new WaitForEndOfFrame();
+		temp.transform.SetParent(null);
+	}
+
+	[SerializeField] private List<GameObject> _gm;
+
+	private void Update()
+	{
+		// Walks backwards so removing destroyed balls does not skip entries.
+		for (int i = _gm.Count - 1; i >= 0; i--)
+		{
+			if (_gm[i] == null)
+			{
+				_gm.RemoveAt(i);
+			}
+		}
+
+		if (_collectorTime > 0)
+		{
+			_collectorTime -= Time.deltaTime;
+		}
+	}
+
+	/// <summary>
+	/// Shifts the visible balls up 0.35 and recycles the last one to the front with a new color,
+	/// growing from zero scale.
+	/// </summary>
+	private void Reload()
+	{
+		for (int i = 0; i < _ammoBalls.Count - 1; i++)
+		{
+			_ammoBalls[i].transform.DOLocalMoveY(_ammoBalls[i].transform.localPosition.y + 0.35f, 0.1f);
+		}
+
+		var spriteTemp = _ammoBalls[_ammoBalls.Count - 1];
+		spriteTemp.transform.SetLocalY(0);
+		spriteTemp.SetColor(_ammoPallete.GetRandomItem());
+		spriteTemp.transform.localScale = Vector3.zero;
+		spriteTemp.transform.DOScale(Vector3.one, 0.5f);
+		_ammoBalls.RemoveAt(_ammoBalls.Count - 1);
+		_ammoBalls.Insert(0, spriteTemp);
+	}
+}

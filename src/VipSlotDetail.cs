@@ -1,0 +1,107 @@
+using System;
+using System.Linq;
+using DG.Tweening;
+using zalledex;
+using UnityEngine;
+
+/// <summary>
+/// VIP slot: always offers a VIP heli part, with the VIP badge shown until everything is unlocked.
+/// </summary>
+public class VipSlotDetail : BaseSlotDetail
+{
+    [SerializeField] private GameObject _vipIcon;
+    
+    protected override void Awake()
+    {
+        base.Awake();
+        
+        UnLockAllHandler();
+    }
+
+    private void OnEnable()
+    {
+        ContentService.OnUnlockAll += UnLockAllHandler;
+    }
+
+    private void UnLockAllHandler()
+    {
+        _vipIcon.SetActive(!ContentService.IsUnlockAll);
+    }
+
+    private void OnDisable()
+    {
+        ContentService.OnUnlockAll -= UnLockAllHandler;
+    }
+
+    protected override RewardHeliJson GetNeedNameOfCustomHeli()
+    {
+        // This pick is always replaced by temp below; only its fallback to index 0 can throw on
+        // empty data.
+        var lastCountNotVip = GameData.HeliPartsData.Where(h => !h.IsVipHelicopter && h.Parts[HeliPartId] > 0).ToList().GetRandomItem();
+
+        if (lastCountNotVip == null)
+        {
+            lastCountNotVip = GameData.HeliPartsData[0];
+        }
+        
+        // Prefers a VIP heli not yet given out in this phase; once all are used, any VIP heli may
+        // repeat.
+        var temp =
+            GameData.HeliPartsData.Where(p =>
+                    !PhaseController.VipDetails.Where(details => p == details).ToList().Any() &&
+                    p.IsVipHelicopter)
+                .ToList()
+                .GetRandomItem();
+
+        if (temp == null)
+        {
+            temp = GameData.HeliPartsData.Where(p => p.IsVipHelicopter).ToList().GetRandomItem();
+        }
+
+        lastCountNotVip = temp;
+
+        PhaseController.VipDetails.Add(temp);
+
+        if (!PhaseController.VipDetailPalletes.ContainsKey(lastCountNotVip))
+        {
+            // -1 means no palette used yet, so the first pick accepts any index.
+            PhaseController.VipDetailPalletes.Add(temp, -1);
+        }
+
+        return lastCountNotVip;
+    }
+
+    protected override void SpawnYield(RewardHeliJson newHeliJson, string path)
+    {
+        var counter = -1;
+        var attempts = 200;
+
+        // Up to 200 tries for a palette other than the one last used for this heli; a
+        // single-palette heli always falls through.
+        while (counter == -1 && attempts > 0)
+        {
+            var next = UnityEngine.Random.Range(0, newHeliJson.PalletesCount);
+
+            if (PhaseController.VipDetailPalletes[newHeliJson] == next)
+            {
+                attempts--;
+            }
+            else
+            {
+                counter = next;
+            }
+        }
+
+        if (counter == -1)
+        {
+            counter = UnityEngine.Random.RandomRange(0, newHeliJson.PalletesCount);
+        }
+
+        CurrentHeliPart.Custom.SetPallete(counter);
+
+        PhaseController.VipDetailPalletes[newHeliJson] = counter;
+
+        // The palette must be set before SpawnComplete finishes setup.
+        SpawnComplete(newHeliJson, path);
+    }
+}
