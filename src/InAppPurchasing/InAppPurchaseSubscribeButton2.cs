@@ -13,21 +13,21 @@ namespace InAppPurchasing
 
         protected override void SetPriceText(string formattedPrice)
         {
-            var priceFormat = LocalizationManager.instance.GetText(_localizedPriceFormatKey);
+            var priceFormat = _localizationController.GetText(_localizedPriceFormatKey);
             if (string.IsNullOrEmpty(priceFormat))
                 return;
 
-            if (LocalizationManager.instance.IsArabic)
+            if (_localizationController.IsArabic)
                 priceFormat = priceFormat.FixArabicString();
             var price = string.Format(
                 priceFormat,
-                LocalizationManager.instance.IsArabic
+                _localizationController.IsArabic
                     ? _productData.PricesData.LocalizedPriceString.ArabicReverseText()
                     : _productData.PricesData.LocalizedPriceString);
 
             _priceTextMeshes.ForEach(obj =>
             {
-                obj.isRightToLeftText = LocalizationManager.instance.IsArabic;
+                obj.isRightToLeftText = _localizationController.IsArabic;
                 obj.text = price;
             });
         }

@@ -3,7 +3,7 @@ using Zenject;
 
 namespace Common.ContentService
 {
-	public abstract class AbstractPremiumContentService : IContentService
+	public abstract partial class AbstractPremiumContentService : IContentService
 	{
 		[Inject] protected readonly ContentServiceData contentServiceData;
 
@@ -25,11 +25,13 @@ namespace Common.ContentService
 		protected void UnlockAll()
 		{
 			OnUnlockAll.Invoke();
+			OnUnlockVersion();
 		}
 		
 		protected void AdsDisabled()
 		{
 			OnAdsDisabled.Invoke();
+			OnUnlockVersion();
 		}
 	}
 }

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using UnityEngine;
-using Common.UniversalSprites.Utils;
 
 namespace Common.UniversalSprites
 {

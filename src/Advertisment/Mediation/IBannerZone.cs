@@ -1,0 +1,9 @@
+namespace Advertisment.Mediation
+{
+    public interface IBannerZone : IAdsZone
+    {
+        void Show();
+
+        void Hide();
+    }
+}

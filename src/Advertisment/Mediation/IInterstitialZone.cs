@@ -1,0 +1,7 @@
+namespace Advertisment.Mediation
+{
+    public interface IInterstitialZone : IAdsZone
+    {
+        void Show(string tag);
+    }
+}

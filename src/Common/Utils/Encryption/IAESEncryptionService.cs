@@ -1,0 +1,7 @@
+namespace Common.Utils.Encryption
+{
+    public interface IAESEncryptionService : IEncryptionService
+    {
+        byte[] GetPublicKey();
+    }
+}

@@ -1,0 +1,97 @@
+// Stand-in for UnityEngine.Application (Unity cannot run here): the app as a phone would report it (Android,
+// not the editor), paths under the system temp folder, and OpenURL/Quit recorded in EngineHost.OpenedUrls and
+// EngineHost.QuitCalled for the host to read. The host may set platform, version, identifier and reachability.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0,
+        OSXPlayer = 1,
+        WindowsPlayer = 2,
+        WindowsEditor = 7,
+        IPhonePlayer = 8,
+        Android = 11,
+        LinuxPlayer = 13,
+        LinuxEditor = 16,
+        WebGLPlayer = 17,
+    }
+
+    public enum NetworkReachability
+    {
+        NotReachable = 0,
+        ReachableViaCarrierDataNetwork = 1,
+        ReachableViaLocalAreaNetwork = 2,
+    }
+
+    public static class Application
+    {
+        private static string _persistentDataPath;
+        private static string _temporaryCachePath;
+
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
+
+        public static bool isEditor => false;
+
+        public static bool isPlaying => true;
+
+        public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
+
+        public static string version { get; set; } = "1.0";
+
+        public static string identifier { get; set; } = "com.example.game";
+
+        public static string productName { get; set; } = "Game";
+
+        public static string companyName { get; set; } = "Company";
+
+        public static int targetFrameRate { get; set; } = -1;
+
+        public static bool runInBackground { get; set; }
+
+        /// <summary>ReachableViaLocalAreaNetwork unless the host sets it.</summary>
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+
+        /// <summary>A per-process folder under the system temp folder; it exists.</summary>
+        public static string persistentDataPath => _persistentDataPath ??= MakeFolder("persistent");
+
+        public static string temporaryCachePath => _temporaryCachePath ??= MakeFolder("cache");
+
+        public static string dataPath => AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+
+        public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
+
+        private static string MakeFolder(string kind)
+        {
+            string path = Path.Combine(Path.GetTempPath(), "unity-standin-" + Environment.ProcessId, kind);
+            Directory.CreateDirectory(path);
+            return path;
+        }
+
+        /// <summary>Recorded in EngineHost.OpenedUrls; nothing is opened.</summary>
+        public static void OpenURL(string url)
+        {
+            EngineHost.OpenedUrls.Add(url);
+        }
+
+        /// <summary>Recorded in EngineHost.QuitCalled; the process keeps running.</summary>
+        public static void Quit()
+        {
+            EngineHost.QuitCalled = true;
+        }
+
+        internal static void ResetSettings()
+        {
+            platform = RuntimePlatform.Android;
+            version = "1.0";
+            identifier = "com.example.game";
+            productName = "Game";
+            companyName = "Company";
+            targetFrameRate = -1;
+            runInBackground = false;
+            internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        }
+    }
+}

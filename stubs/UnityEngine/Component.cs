@@ -1,0 +1,75 @@
+// Stand-in for UnityEngine.Component (Unity cannot run here): a part attached to a GameObject; name, tag and
+// the GetComponent* lookups forward to that GameObject.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        private GameObject _gameObject;
+
+        internal void Attach(GameObject owner) { _gameObject = owner; }
+
+        public GameObject gameObject => _gameObject;
+
+        public Transform transform => _gameObject?.transform;
+
+        internal override string GetNameCore() => _gameObject != null ? _gameObject.name : base.GetNameCore();
+
+        internal override void SetNameCore(string value)
+        {
+            if (_gameObject != null) _gameObject.name = value;
+            else base.SetNameCore(value);
+        }
+
+        public string tag
+        {
+            get => _gameObject.tag;
+            set => _gameObject.tag = value;
+        }
+
+        public bool CompareTag(string tag) => _gameObject.CompareTag(tag);
+
+        public T GetComponent<T>() => _gameObject.GetComponent<T>();
+
+        public Component GetComponent(Type type) => _gameObject.GetComponent(type);
+
+        public bool TryGetComponent<T>(out T component) => _gameObject.TryGetComponent(out component);
+
+        public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
+
+        public Component[] GetComponents(Type type) => _gameObject.GetComponents(type);
+
+        public void GetComponents<T>(List<T> results) => _gameObject.GetComponents(results);
+
+        public T GetComponentInChildren<T>() => _gameObject.GetComponentInChildren<T>();
+
+        public T GetComponentInChildren<T>(bool includeInactive) => _gameObject.GetComponentInChildren<T>(includeInactive);
+
+        public Component GetComponentInChildren(Type type, bool includeInactive = false) => _gameObject.GetComponentInChildren(type, includeInactive);
+
+        public T[] GetComponentsInChildren<T>() => _gameObject.GetComponentsInChildren<T>();
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => _gameObject.GetComponentsInChildren<T>(includeInactive);
+
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => _gameObject.GetComponentsInChildren(type, includeInactive);
+
+        public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>();
+
+        public T GetComponentInParent<T>(bool includeInactive) => _gameObject.GetComponentInParent<T>(includeInactive);
+
+        public Component GetComponentInParent(Type type, bool includeInactive = false) => _gameObject.GetComponentInParent(type, includeInactive);
+
+        public T[] GetComponentsInParent<T>(bool includeInactive = false) => _gameObject.GetComponentsInParent<T>(includeInactive);
+
+        public void SendMessage(string methodName) => _gameObject.SendMessage(methodName);
+
+        public void SendMessage(string methodName, object value) => _gameObject.SendMessage(methodName, value);
+
+        public void SendMessage(string methodName, object value, SendMessageOptions options) => _gameObject.SendMessage(methodName, value, options);
+
+        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
+            _gameObject.BroadcastMessage(methodName, parameter, options);
+    }
+}
