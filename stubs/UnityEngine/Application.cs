@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Application (Unity cannot run here): the app as a phone would report it (Android,
 // not the editor), paths under the system temp folder, and OpenURL/Quit recorded in EngineHost.OpenedUrls and
-// EngineHost.QuitCalled for the host to read. The host may set platform, version, identifier and reachability.
+// EngineHost.QuitCalled for the host to read. The host may set platform, version, identifier and reachability;
+// EngineHost.Reset restores them and empties the data folders.
 using System;
 using System.IO;
 
@@ -92,6 +93,16 @@ namespace UnityEngine
             targetFrameRate = -1;
             runInBackground = false;
             internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            ClearFolder(_persistentDataPath);
+            ClearFolder(_temporaryCachePath);
+        }
+
+        /// <summary>Like a fresh install: the files a previous run saved are gone.</summary>
+        private static void ClearFolder(string path)
+        {
+            if (path == null || !Directory.Exists(path)) return;
+            foreach (string file in Directory.GetFiles(path)) File.Delete(file);
+            foreach (string dir in Directory.GetDirectories(path)) Directory.Delete(dir, true);
         }
     }
 }

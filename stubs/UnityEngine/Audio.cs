@@ -4,7 +4,6 @@
 // a mixer keeps its float parameters and makes a group for any name it is asked for.
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using UnityEngine.Audio;
 
 namespace UnityEngine
@@ -42,7 +41,6 @@ namespace UnityEngine
         public static float volume { get; set; } = 1f;
         public static bool pause { get; set; }
 
-        [ModuleInitializer]
         internal static void Hook()
         {
             EngineHost.Resetting += () =>

@@ -2,7 +2,6 @@
 // the world with a plain fixed orthographic mapping (rotation ignored), and the screen size, dpi and
 // orientation are values the host may set (default 1920x1080 landscape, 400 dpi).
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -62,7 +61,6 @@ namespace UnityEngine
 
         public static Rect safeArea { get { return new Rect(0f, 0f, width, height); } }
 
-        [ModuleInitializer]
         internal static void Hook()
         {
             EngineHost.Resetting += ResetState;

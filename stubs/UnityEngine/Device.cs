@@ -2,7 +2,6 @@
 // (TouchScreenKeyboard) and the UnityEngine.SocialPlatforms namespace. It is a stand-in: a movie is only
 // recorded; the keyboard opens as an object the host types into and closes (TouchScreenKeyboard.Current).
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -67,7 +66,6 @@ namespace UnityEngine
             VibrationCount++;
         }
 
-        [ModuleInitializer]
         internal static void Hook()
         {
             EngineHost.Resetting += ResetState;
@@ -183,7 +181,6 @@ namespace UnityEngine
             }
         }
 
-        [ModuleInitializer]
         internal static void Hook()
         {
             EngineHost.Resetting += ResetState;

@@ -324,8 +324,8 @@ namespace UnityEngine
                     CoroutineScheduler.CancelInvoke(mb, null);
                 }
             }
+            c.gameObject?.Components.RemoveAll(x => ReferenceEquals(x, c));
             c.IsDestroyed = true;
-            c.gameObject?.Components.Remove(c);
         }
 
         private static void DestroyGameObject(GameObject go)
@@ -358,7 +358,8 @@ namespace UnityEngine
             {
                 foreach (Component c in t.gameObject.Components) c.IsDestroyed = true;
                 t.gameObject.IsDestroyed = true;
-                GameObjects.Remove(t.gameObject);
+                GameObject removed = t.gameObject;
+                GameObjects.RemoveAll(x => ReferenceEquals(x, removed));
             }
         }
 
@@ -366,7 +367,7 @@ namespace UnityEngine
         {
             if (PendingDestroys.Count == 0) return;
             var due = PendingDestroys.Where(p => all || ScaledTime >= p.Due - 1e-6).ToList();
-            PendingDestroys.RemoveAll(p => due.Contains(p));
+            PendingDestroys.RemoveAll(p => all || ScaledTime >= p.Due - 1e-6);
             foreach ((Object target, double _) in due)
             {
                 if (target) DestroyNow(target);

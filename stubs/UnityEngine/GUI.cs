@@ -5,7 +5,6 @@
 // MonoBehaviour that declares it.
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -154,7 +153,6 @@ namespace UnityEngine
         /// <summary>Presses queued and not yet taken by a button.</summary>
         public static int PendingPresses { get { return Presses.Count; } }
 
-        [ModuleInitializer]
         internal static void Hook()
         {
             EngineHost.LateTick += RunOnGui;

@@ -138,7 +138,7 @@ namespace UnityEngine
         {
             Transform old = _transform;
             replacement.CopyHierarchyFrom(old);
-            int index = Components.IndexOf(old);
+            int index = Components.FindIndex(c => ReferenceEquals(c, old));
             Components[index] = replacement;
             _transform = replacement;
             old.IsDestroyed = true;

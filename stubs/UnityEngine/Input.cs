@@ -4,7 +4,6 @@
 // EngineHost.LateTick. EngineHost.Reset clears all input.
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -197,7 +196,6 @@ namespace UnityEngine
             return button >= 0 && button < 3;
         }
 
-        [ModuleInitializer]
         internal static void Hook()
         {
             EngineHost.LateTick += EndOfFrame;

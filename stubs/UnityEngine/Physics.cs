@@ -4,7 +4,6 @@
 // messages are sent by name when two boxes start or stop overlapping.
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -370,7 +369,6 @@ namespace UnityEngine
 
         private static long _nextId;
 
-        [ModuleInitializer]
         internal static void Hook()
         {
             EngineHost.FixedTick += Step;

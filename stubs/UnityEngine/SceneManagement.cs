@@ -115,7 +115,22 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) =>
             EngineRuntime.RequestSceneLoad(EngineRuntime.SceneNameByIndex(sceneBuildIndex), mode);
 
-        internal static void RaiseSceneLoaded(Scene scene, LoadSceneMode mode) => sceneLoaded?.Invoke(scene, mode);
+        /// <summary>Each handler runs even if another throws; exceptions are logged as the engine does.</summary>
+        internal static void RaiseSceneLoaded(Scene scene, LoadSceneMode mode)
+        {
+            if (sceneLoaded == null) return;
+            foreach (Delegate handler in sceneLoaded.GetInvocationList())
+            {
+                try
+                {
+                    ((UnityAction<Scene, LoadSceneMode>)handler)(scene, mode);
+                }
+                catch (Exception e)
+                {
+                    EngineRuntime.ReportException(e);
+                }
+            }
+        }
 
         internal static void ClearHandlers() { sceneLoaded = null; }
     }

@@ -63,7 +63,7 @@ namespace UnityEngine
             Vector3 worldScale = lossyScale;
             SceneData oldScene = gameObject.SceneData;
 
-            _parent?._children.Remove(this);
+            _parent?._children.RemoveAll(c => ReferenceEquals(c, this));
             _parent = p;
             p?._children.Add(this);
 
@@ -110,12 +110,12 @@ namespace UnityEngine
             return current;
         }
 
-        public int GetSiblingIndex() => _parent != null ? _parent._children.IndexOf(this) : EngineRuntime.RootSiblingIndex(this);
+        public int GetSiblingIndex() => _parent != null ? _parent._children.FindIndex(c => ReferenceEquals(c, this)) : EngineRuntime.RootSiblingIndex(this);
 
         public void SetSiblingIndex(int index)
         {
             if (_parent == null) return;
-            _parent._children.Remove(this);
+            _parent._children.RemoveAll(c => ReferenceEquals(c, this));
             _parent._children.Insert(Math.Max(0, Math.Min(index, _parent._children.Count)), this);
         }
 
@@ -139,7 +139,7 @@ namespace UnityEngine
             _parent = old._parent;
             if (_parent != null)
             {
-                int i = _parent._children.IndexOf(old);
+                int i = _parent._children.FindIndex(c => ReferenceEquals(c, old));
                 if (i >= 0) _parent._children[i] = this;
             }
             foreach (Transform child in old._children)
@@ -160,7 +160,7 @@ namespace UnityEngine
 
         internal void DetachSilently()
         {
-            _parent?._children.Remove(this);
+            _parent?._children.RemoveAll(c => ReferenceEquals(c, this));
             _parent = null;
         }
 
