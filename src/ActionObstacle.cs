@@ -135,7 +135,7 @@ public class ActionObstacle : IObstacle
         else
             HeliFlying.CurrentFlyFriend.Animator.SetTrigger("ImpulseShoot");
         
-        _selectedTool.Shoot();
+        _selectedTool.Shoot(_selectedTool.Target);
     }
 
     private void OnReleased()

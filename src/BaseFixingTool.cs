@@ -122,7 +122,7 @@ public class BaseFixingTool : DragItem
     protected virtual IEnumerator Work()
     {
         yield return new WaitForEndOfFrame();
-        StaticData.PlayVoice(_voiceover.GetRandomItem(), "", null);
+        xm.PlayVoice(_voiceover.GetRandomItem(), "", null);
     }
 
     protected virtual IEnumerator Cleaning()

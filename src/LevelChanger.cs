@@ -42,7 +42,7 @@ public class LevelChanger
 		OnEndLoad(CurrentLevel);
 	}
 
-	public virtual void StartLoadLevel(LevelId level, bool withLoadScreen)
+	public virtual void StartLoadLevel(LevelId level, bool withLoadScreen = true)
 	{
 		// Ignores requests while a load is in flight, so a double tap loads only once.
 		if (IsLoadingStarted)

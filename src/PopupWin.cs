@@ -11,9 +11,9 @@ public class PopupWin : PopupScreenWindow
     /// </summary>
     protected override void OnHide(Action callback)
     {
-        if (_isHideSound && xh != null)
+        if (_isHideSound && _soundManager != null)
         {
-            xh.PlaySfx("ui_popupHide");
+            _soundManager.PlaySfx("ui_popupHide");
         }
 
         callback?.Invoke();
@@ -23,7 +23,7 @@ public class PopupWin : PopupScreenWindow
     {
         // Music ducks to zero for the congratulation sound and returns when it finishes.
         ChangeSoundVolume(0);
-        xh.PlaySfx("s_popupGrats", "", () =>
+        _soundManager.PlaySfx("s_popupGrats", "", () =>
         {
             ChangeSoundVolume(1);
         }, false);
@@ -32,6 +32,6 @@ public class PopupWin : PopupScreenWindow
     
     private void ChangeSoundVolume(float volume)
     {
-        xh.ChangeSoundVolume(SoundKeyType.tag, "music", volume, 0.2f);
+        _soundManager.ChangeSoundVolume(SoundKeyType.tag, "music", volume, 0.2f);
     }
 }

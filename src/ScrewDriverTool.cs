@@ -17,7 +17,7 @@ public class ScrewDriverTool : BaseFixingTool
         else
             component.ShowScrews();
         
-        StaticData.PlaySfx("s_boardRepair_tool_screwdriver", "", null, true, false);
+        xm.PlaySfx("s_boardRepair_tool_screwdriver", "", null, true, false);
         // Eleven toggles at 0.15 s give about 1.65 s of animation.
         for (int i = 0; i <= 10; i++)
         {
@@ -25,7 +25,7 @@ public class ScrewDriverTool : BaseFixingTool
             yield return new WaitForSeconds(0.15f);
         }
 
-        StaticData.StopSound(SoundKeyType.key, "s_boardRepair_tool_screwdriver", 0.2f);
+        xm.StopSound(SoundKeyType.key, "s_boardRepair_tool_screwdriver", 0.2f);
         _rotObj.SetActive(false);
 
         IsFreeze = false;

@@ -73,14 +73,23 @@ namespace DG.Tweening
 namespace DG.Tweening.Core.Easing
 {
     // Imported by the game's files; nothing in it is used.
+    internal static class EasingNamespace
+    {
+    }
 }
 
 namespace DG.Tweening.Plugins
 {
     // Imported by the game's files; nothing in it is used.
+    internal static class PluginsNamespace
+    {
+    }
 }
 
 namespace DG.Tweening.Plugins.Options
 {
     // Imported by the game's files; nothing in it is used.
+    internal static class PluginsOptionsNamespace
+    {
+    }
 }
