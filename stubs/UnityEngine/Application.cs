@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Application (Unity cannot run here): the app as a phone would report it (Android,
-// not the editor), paths under the system temp folder, and OpenURL/Quit recorded in EngineHost.OpenedUrls and
+// not the editor), persistentDataPath under the system temp folder, and OpenURL/Quit recorded in EngineHost.OpenedUrls and
 // EngineHost.QuitCalled for the host to read. The host may set platform, version, identifier and reachability;
-// EngineHost.Reset restores them and empties the data folders.
+// EngineHost.Reset restores them and empties the data folder.
 using System;
 using System.IO;
 
@@ -10,27 +10,20 @@ namespace UnityEngine
     public enum RuntimePlatform
     {
         OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
         WindowsEditor = 7,
         IPhonePlayer = 8,
         Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16,
-        WebGLPlayer = 17,
     }
 
     public enum NetworkReachability
     {
         NotReachable = 0,
-        ReachableViaCarrierDataNetwork = 1,
         ReachableViaLocalAreaNetwork = 2,
     }
 
     public static class Application
     {
         private static string _persistentDataPath;
-        private static string _temporaryCachePath;
 
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
 
@@ -38,31 +31,17 @@ namespace UnityEngine
 
         public static bool isPlaying => true;
 
-        public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
-
         public static string version { get; set; } = "1.0";
 
         public static string identifier { get; set; } = "com.example.game";
 
-        public static string productName { get; set; } = "Game";
-
-        public static string companyName { get; set; } = "Company";
-
         public static int targetFrameRate { get; set; } = -1;
-
-        public static bool runInBackground { get; set; }
 
         /// <summary>ReachableViaLocalAreaNetwork unless the host sets it.</summary>
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
         /// <summary>A per-process folder under the system temp folder; it exists.</summary>
         public static string persistentDataPath => _persistentDataPath ??= MakeFolder("persistent");
-
-        public static string temporaryCachePath => _temporaryCachePath ??= MakeFolder("cache");
-
-        public static string dataPath => AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
-
-        public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
 
         private static string MakeFolder(string kind)
         {
@@ -88,13 +67,9 @@ namespace UnityEngine
             platform = RuntimePlatform.Android;
             version = "1.0";
             identifier = "com.example.game";
-            productName = "Game";
-            companyName = "Company";
             targetFrameRate = -1;
-            runInBackground = false;
             internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             ClearFolder(_persistentDataPath);
-            ClearFolder(_temporaryCachePath);
         }
 
         /// <summary>Like a fresh install: the files a previous run saved are gone.</summary>

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Component (Unity cannot run here): a part attached to a GameObject; name, tag and
 // the GetComponent* lookups forward to that GameObject.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -35,13 +34,9 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) => _gameObject.GetComponent(type);
 
-        public bool TryGetComponent<T>(out T component) => _gameObject.TryGetComponent(out component);
-
         public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
 
         public Component[] GetComponents(Type type) => _gameObject.GetComponents(type);
-
-        public void GetComponents<T>(List<T> results) => _gameObject.GetComponents(results);
 
         public T GetComponentInChildren<T>() => _gameObject.GetComponentInChildren<T>();
 
@@ -61,15 +56,6 @@ namespace UnityEngine
 
         public Component GetComponentInParent(Type type, bool includeInactive = false) => _gameObject.GetComponentInParent(type, includeInactive);
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => _gameObject.GetComponentsInParent<T>(includeInactive);
-
-        public void SendMessage(string methodName) => _gameObject.SendMessage(methodName);
-
         public void SendMessage(string methodName, object value) => _gameObject.SendMessage(methodName, value);
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => _gameObject.SendMessage(methodName, value, options);
-
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-            _gameObject.BroadcastMessage(methodName, parameter, options);
     }
 }

@@ -23,10 +23,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     /// <summary>Yielding one suspends the coroutine while <see cref="keepWaiting"/> is true.</summary>
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -45,35 +41,15 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         private bool _isDone;
-        private Action<AsyncOperation> _completed;
 
         public virtual bool isDone => _isDone;
 
         public virtual float progress => _isDone ? 1f : 0f;
 
-        public bool allowSceneActivation { get; set; } = true;
-
-        public int priority { get; set; }
-
-        /// <summary>Raised when the operation completes (at once if it already has).</summary>
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (_isDone) value?.Invoke(this);
-                else _completed += value;
-            }
-            remove { _completed -= value; }
-        }
-
         /// <summary>Stand-ins finish the operation with this.</summary>
         protected internal void SetDone()
         {
-            if (_isDone) return;
             _isDone = true;
-            Action<AsyncOperation> handlers = _completed;
-            _completed = null;
-            handlers?.Invoke(this);
         }
     }
 

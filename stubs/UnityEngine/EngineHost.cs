@@ -34,7 +34,11 @@ namespace UnityEngine
         /// <summary>Exceptions thrown by messages, coroutines and Invoke calls (logged, as the engine does).</summary>
         public static List<Exception> Exceptions { get; } = new List<Exception>();
 
-        /// <summary>Runs one frame: see EngineRuntime.RunFrame for the order.</summary>
+        /// <summary>
+        /// Runs one frame: advance time; Start for new behaviours; FixedUpdate, FixedTick; Update; coroutine
+        /// and Invoke steps; Tick; LateUpdate; LateTick (the GUI stand-in sends OnGUI there); WaitForEndOfFrame
+        /// coroutines; a pending scene load; pending destroys.
+        /// </summary>
         public static void RunFrame() => EngineRuntime.RunFrame(FixedTick, Tick, LateTick);
 
         public static void RunFrames(int count)
@@ -119,9 +123,6 @@ namespace UnityEngine
             GameObject root = go.transform.root.gameObject;
             root.SceneData = SceneData.Assets;
         }
-
-        /// <summary>True while a frame runs.</summary>
-        public static bool InFrame => EngineRuntime.InFrame;
     }
 
     /// <summary>The engine's object registry, frame loop and lifecycle rules.</summary>
@@ -130,12 +131,10 @@ namespace UnityEngine
         private static readonly List<GameObject> GameObjects = new List<GameObject>();
         private static readonly List<(Object Target, double Due)> PendingDestroys = new List<(Object, double)>();
         private static readonly Dictionary<string, Action> SceneBuilders = new Dictionary<string, Action>(StringComparer.Ordinal);
-        private static readonly List<string> SceneOrder = new List<string>();
         private static (string Name, LoadSceneMode Mode)? _pendingScene;
 
         public static double ScaledTime;
         public static double UnscaledTime;
-        public static double LevelLoadTime;
         public static float DeltaTime;
         public static float UnscaledDeltaTime;
         public static int FrameCount;
@@ -147,17 +146,6 @@ namespace UnityEngine
         public static void Register(GameObject go) => GameObjects.Add(go);
 
         public static IEnumerable<GameObject> LiveGameObjects() => GameObjects.Where(go => go.IsLive).ToArray();
-
-        public static int RootSiblingIndex(Transform t)
-        {
-            int i = 0;
-            foreach (GameObject go in GameObjects)
-            {
-                if (go.transform == t) return i;
-                if (go.IsLive && go.transform.parent == null && go.SceneData == t.gameObject.SceneData) i++;
-            }
-            return i;
-        }
 
         public static Component CreateComponentInstance(Type type) => (Component)Activator.CreateInstance(type, true);
 
@@ -379,11 +367,7 @@ namespace UnityEngine
         public static void RegisterScene(string name, Action build)
         {
             SceneBuilders[name] = build;
-            if (!SceneOrder.Contains(name)) SceneOrder.Add(name);
         }
-
-        public static string SceneNameByIndex(int index) =>
-            index >= 0 && index < SceneOrder.Count ? SceneOrder[index] : throw new ArgumentException("Scene with build index " + index + " is not registered.");
 
         public static void RequestSceneLoad(string name, LoadSceneMode mode)
         {
@@ -394,7 +378,7 @@ namespace UnityEngine
         private static void LoadSceneNow(string name, LoadSceneMode mode)
         {
             SceneBuilders.TryGetValue(name, out Action build);
-            var data = new SceneData(name, SceneOrder.IndexOf(name));
+            var data = new SceneData(name);
             if (mode == LoadSceneMode.Single)
             {
                 SceneData old = SceneData.Active;
@@ -404,7 +388,6 @@ namespace UnityEngine
                 }
                 old.IsLoaded = false;
                 SceneData.Active = data;
-                LevelLoadTime = ScaledTime;
                 build?.Invoke();
             }
             else
@@ -497,12 +480,10 @@ namespace UnityEngine
             PendingDestroys.Clear();
             CoroutineScheduler.Clear();
             SceneBuilders.Clear();
-            SceneOrder.Clear();
             _pendingScene = null;
-            SceneData.Active = new SceneData(string.Empty, -1);
+            SceneData.Active = new SceneData(string.Empty);
             ScaledTime = 0;
             UnscaledTime = 0;
-            LevelLoadTime = 0;
             DeltaTime = 0f;
             UnscaledDeltaTime = 0f;
             FrameCount = 0;

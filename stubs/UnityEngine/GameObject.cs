@@ -8,12 +8,6 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions
-    {
-        RequireReceiver = 0,
-        DontRequireReceiver = 1,
-    }
-
     public sealed class GameObject : Object
     {
         internal readonly List<Component> Components = new List<Component>();
@@ -195,30 +189,9 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in Components)
-            {
-                if (!c.IsDestroyed && (c.GetType().Name == type || c.GetType().FullName == type)) return c;
-            }
-            return null;
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>() => GetComponents(typeof(T)).Cast<T>().ToArray();
 
         public Component[] GetComponents(Type type) => Components.Where(c => !c.IsDestroyed && type.IsInstanceOfType(c)).ToArray();
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponents<T>());
-        }
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 
@@ -242,19 +215,10 @@ namespace UnityEngine
         public Component GetComponentInParent(Type type, bool includeInactive = false) =>
             EngineRuntime.ComponentsInParent(this, type, includeInactive).FirstOrDefault();
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) =>
-            EngineRuntime.ComponentsInParent(this, typeof(T), includeInactive).Cast<T>().ToArray();
-
         // ---------------------------------------------------------------- messages
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-
         /// <summary>Calls the named method on every MonoBehaviour of this object (reflection, any access).</summary>
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        public void SendMessage(string methodName, object value)
         {
             bool received = false;
             foreach (Component c in Components.ToArray())
@@ -264,17 +228,9 @@ namespace UnityEngine
                     received |= MessageDispatcher.SendWithValue(mb, methodName, value);
                 }
             }
-            if (!received && options == SendMessageOptions.RequireReceiver)
+            if (!received)
             {
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-            }
-        }
-
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (Transform t in EngineRuntime.Subtree(_transform).ToArray())
-            {
-                t.gameObject.SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
             }
         }
 
@@ -300,13 +256,5 @@ namespace UnityEngine
             }
             return EngineRuntime.LiveGameObjects().FirstOrDefault(go => go.name == name && go.activeInHierarchy);
         }
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-
-        public static GameObject FindGameObjectWithTag(string tag) =>
-            EngineRuntime.LiveGameObjects().FirstOrDefault(go => go.tag == tag && go.activeInHierarchy);
-
-        public static GameObject[] FindGameObjectsWithTag(string tag) =>
-            EngineRuntime.LiveGameObjects().Where(go => go.tag == tag && go.activeInHierarchy).ToArray();
     }
 }

@@ -40,10 +40,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
-
-        public static void print(object message) => Debug.Log(message);
-
         // ---------------------------------------------------------------- coroutines
 
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -73,8 +69,6 @@ namespace UnityEngine
         public void CancelInvoke() => CoroutineScheduler.CancelInvoke(this, null);
 
         public void CancelInvoke(string methodName) => CoroutineScheduler.CancelInvoke(this, methodName);
-
-        public bool IsInvoking() => CoroutineScheduler.IsInvoking(this, null);
 
         public bool IsInvoking(string methodName) => CoroutineScheduler.IsInvoking(this, methodName);
     }

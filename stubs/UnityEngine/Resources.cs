@@ -35,8 +35,6 @@ namespace UnityEngine
 
         public byte[] bytes => _bytes;
 
-        public long dataSize => _bytes.Length;
-
         private static string DecodeText(byte[] data)
         {
             // Strip a UTF-8 byte order mark as the engine does.
@@ -100,39 +98,6 @@ namespace UnityEngine
                 return placeholder;
             }
             return null;
-        }
-
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            string key = Normalize(path);
-            string prefix = key.Length == 0 ? string.Empty : key + "/";
-            var result = new List<T>();
-            foreach (KeyValuePair<string, Object> pair in Registered)
-            {
-                if (!pair.Key.StartsWith(prefix, StringComparison.Ordinal) && pair.Key != key) continue;
-                if (Load(pair.Key, typeof(T)) is T item) result.Add(item);
-            }
-            if (typeof(T).IsAssignableFrom(typeof(TextAsset)))
-            {
-                string folder = Path.Combine(ResourcesFolder, key);
-                if (Directory.Exists(folder))
-                {
-                    foreach (string file in Directory.GetFiles(folder).OrderBy(f => f, StringComparer.Ordinal))
-                    {
-                        string name = Path.GetFileNameWithoutExtension(file);
-                        if (result.Any(r => r.name == name)) continue;
-                        result.Add((T)(Object)new TextAsset(File.ReadAllBytes(file)) { name = name });
-                    }
-                }
-            }
-            return result.ToArray();
-        }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            var op = new AsyncOperation();
-            op.SetDone();
-            return op;
         }
 
         private static bool IsPlaceholderType(Type type) =>

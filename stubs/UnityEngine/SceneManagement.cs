@@ -27,26 +27,24 @@ namespace UnityEngine
     {
         private static int _nextHandle;
 
-        public SceneData(string name, int buildIndex, bool isAsset = false)
+        public SceneData(string name, bool isAsset = false)
         {
             Name = name;
-            BuildIndex = buildIndex;
             IsAsset = isAsset;
             Handle = ++_nextHandle;
         }
 
         public readonly string Name;
-        public readonly int BuildIndex;
         public readonly bool IsAsset;
         public readonly int Handle;
         public bool IsLoaded = true;
 
-        public static SceneData Active = new SceneData(string.Empty, -1);
+        public static SceneData Active = new SceneData(string.Empty);
 
-        public static readonly SceneData DontDestroyOnLoad = new SceneData("DontDestroyOnLoad", -1);
+        public static readonly SceneData DontDestroyOnLoad = new SceneData("DontDestroyOnLoad");
 
         /// <summary>Registered prefabs and other assets: no messages, not found, not destroyed by scene loads.</summary>
-        public static readonly SceneData Assets = new SceneData("Assets", -1, true);
+        public static readonly SceneData Assets = new SceneData("Assets", true);
     }
 }
 
@@ -66,15 +64,7 @@ namespace UnityEngine.SceneManagement
 
         public string name => _data?.Name;
 
-        public int buildIndex => _data?.BuildIndex ?? -1;
-
         public bool isLoaded => _data != null && _data.IsLoaded;
-
-        public int handle => _data?.Handle ?? 0;
-
-        public bool IsValid() => _data != null;
-
-        public int rootCount => GetRootGameObjects().Length;
 
         public GameObject[] GetRootGameObjects()
         {
@@ -101,19 +91,12 @@ namespace UnityEngine.SceneManagement
     {
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
-        public static int sceneCount => 1;
-
         public static Scene GetActiveScene() => new Scene(SceneData.Active);
 
         /// <summary>Loads the scene at the end of the current frame (at once outside a frame).</summary>
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
 
         public static void LoadScene(string sceneName, LoadSceneMode mode) => EngineRuntime.RequestSceneLoad(sceneName, mode);
-
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
-
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) =>
-            EngineRuntime.RequestSceneLoad(EngineRuntime.SceneNameByIndex(sceneBuildIndex), mode);
 
         /// <summary>Each handler runs even if another throws; exceptions are logged as the engine does.</summary>
         internal static void RaiseSceneLoaded(Scene scene, LoadSceneMode mode)

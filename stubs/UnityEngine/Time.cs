@@ -14,8 +14,6 @@ namespace UnityEngine
         /// <summary>Simulated too: the sum of the unscaled frame steps.</summary>
         public static float realtimeSinceStartup => (float)EngineRuntime.UnscaledTime;
 
-        public static float timeSinceLevelLoad => (float)(EngineRuntime.ScaledTime - EngineRuntime.LevelLoadTime);
-
         public static float deltaTime => EngineRuntime.DeltaTime;
 
         public static float unscaledDeltaTime => EngineRuntime.UnscaledDeltaTime;
@@ -26,8 +24,6 @@ namespace UnityEngine
             get => EngineHost.FrameStep;
             set { }
         }
-
-        public static float fixedTime => time;
 
         public static float timeScale
         {

@@ -110,24 +110,6 @@ namespace UnityEngine
             return current;
         }
 
-        public int GetSiblingIndex() => _parent != null ? _parent._children.FindIndex(c => ReferenceEquals(c, this)) : EngineRuntime.RootSiblingIndex(this);
-
-        public void SetSiblingIndex(int index)
-        {
-            if (_parent == null) return;
-            _parent._children.RemoveAll(c => ReferenceEquals(c, this));
-            _parent._children.Insert(Math.Max(0, Math.Min(index, _parent._children.Count)), this);
-        }
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in _children.ToArray()) child.SetParent(null);
-        }
-
         public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
 
         /// <summary>Takes over the place of another transform (AddComponent of a Transform subclass).</summary>
@@ -212,38 +194,11 @@ namespace UnityEngine
 
         public Vector3 lossyScale => _parent != null ? Vector3.Scale(_parent.lossyScale, _localScale) : _localScale;
 
-        public Vector3 up
-        {
-            get => rotation * Vector3.up;
-            set => rotation = FromToRotation(Vector3.up, value);
-        }
+        public Vector3 up => rotation * Vector3.up;
 
-        public Vector3 right
-        {
-            get => rotation * Vector3.right;
-            set => rotation = FromToRotation(Vector3.right, value);
-        }
+        public Vector3 right => rotation * Vector3.right;
 
-        public Vector3 forward
-        {
-            get => rotation * Vector3.forward;
-            set => rotation = Quaternion.LookRotation(value);
-        }
-
-        private static Quaternion FromToRotation(Vector3 from, Vector3 to)
-        {
-            from = from.normalized;
-            to = to.normalized;
-            Vector3 axis = Vector3.Cross(from, to);
-            float angle = Vector3.Angle(from, to);
-            if (axis.sqrMagnitude < 1e-12f)
-            {
-                if (Vector3.Dot(from, to) > 0f) return Quaternion.identity;
-                axis = Math.Abs(from.x) < 0.9f ? Vector3.Cross(from, Vector3.right) : Vector3.Cross(from, Vector3.up);
-                angle = 180f;
-            }
-            return Quaternion.AngleAxis(angle, axis);
-        }
+        public Vector3 forward => rotation * Vector3.forward;
 
         /// <summary>Local point of this transform -> world point.</summary>
         public Vector3 TransformPoint(Vector3 point)
@@ -251,8 +206,6 @@ namespace UnityEngine
             Vector3 p = _localPosition + _localRotation * Vector3.Scale(_localScale, point);
             return _parent != null ? _parent.TransformPoint(p) : p;
         }
-
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
 
         /// <summary>World point -> local point of this transform.</summary>
         public Vector3 InverseTransformPoint(Vector3 point)
@@ -262,16 +215,6 @@ namespace UnityEngine
             return new Vector3(Div(v.x, _localScale.x), Div(v.y, _localScale.y), Div(v.z, _localScale.z));
         }
 
-        public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
-
-        public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-
-        public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
-
-        public Vector3 TransformVector(Vector3 vector) => TransformPoint(vector) - TransformPoint(Vector3.zero);
-
-        public Vector3 InverseTransformVector(Vector3 vector) => InverseTransformPoint(vector) - InverseTransformPoint(Vector3.zero);
-
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
 
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
@@ -279,14 +222,6 @@ namespace UnityEngine
             Vector3 direction = worldPosition - position;
             if (direction.sqrMagnitude < 1e-12f) return;
             rotation = Quaternion.LookRotation(direction, worldUp);
-        }
-
-        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-        {
-            this.position = position;
-            this.rotation = rotation;
         }
     }
 }
