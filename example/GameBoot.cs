@@ -33,7 +33,9 @@ public static class GameBoot
         EngineHost.Reset();
         afterReset?.Invoke();
         RegisterAssets();
+        SceneBuilders.Clear();
         SceneBuilders[LevelId.Logo.ToString()] = root => Logo = new LogoScene(root);
+        GameScenes.RegisterAll();
         foreach (var level in Enum.GetNames(typeof(LevelId)))
         {
             EngineHost.RegisterScene(level, () => BuildScene(level));
