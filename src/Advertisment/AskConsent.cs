@@ -31,7 +31,7 @@ namespace Advertisment
 		/// <summary>
 		/// Read from prefs on each access. It is 0 when no age was ever stored.
 		/// </summary>
-		public int UserAge => new SerializedPrefsInt("VERIFYAGE_VALUE", 0).Value;
+		public int UserAge => new SerializedPrefsInt("USER_AGE", 0).Value;
 
 		public void Ask()
         {
@@ -62,7 +62,7 @@ namespace Advertisment
 
 		public bool ConsentResult => false;
 
-		public int UserAge => new SerializedPrefsInt("VERIFYAGE_VALUE", 0).Value;
+		public int UserAge => new SerializedPrefsInt("USER_AGE", 0).Value;
 
 		public event Action<bool> OnConsentAnswer = result => { };
 

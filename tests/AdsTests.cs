@@ -1,0 +1,300 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Advertisment;
+using Advertisment.Additional;
+using Advertisment.Mediation;
+using Advertisment.Mediation.Adapters;
+using Advertisment.Mediation.Adapters.Crosspromo;
+using Advertisment.Mediation.Adapters.FacebookAudience;
+using Advertisment.Mediation.Crosspromo;
+using Advertisment.Mediation.TestSuite;
+using Common.ContentService;
+using Common.Utils;
+using InAppPurchasing;
+using Localization;
+using SoundsFramework;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Zenject;
+
+public class AdsTests
+{
+    [Fact]
+    public void InterstitialMutesSoundWhileShowingRewardedEndsWithItsTagAndNoneShowWithAdsDisabled()
+    {
+        EngineHost.Reset();
+        var container = BootAds();
+        var ads = container.Resolve<AdvertismentController>();
+        Assert.True(EngineHost.RunUntil(() => ads.IsAvailable(AdType.Interstitial) && ads.IsAvailable(AdType.Rewarded)));
+        var shown = new List<AdType>();
+        var rewards = new List<string>();
+        ads.OnShowed += (id, type) => shown.Add(type);
+        ads.OnRewardRecieved += (id, tag) => rewards.Add(tag);
+
+        ads.Show(AdType.Interstitial);
+        Assert.True(EngineHost.RunUntil(() => shown.Contains(AdType.Interstitial), 10));
+        Assert.Equal(0f, AudioListener.volume);
+        EngineHost.RunFrames(3);
+        Assert.Equal(1f, AudioListener.volume);
+        ads.Show(AdType.Rewarded, "coins");
+        EngineHost.RunFrames(5);
+        Assert.Equal(new[] { "coins" }, rewards);
+
+        Purchase(container, InAppProduct.FullVersion);
+        Assert.False(container.Resolve<IContentService>().AdsEnabled);
+        Assert.True(ads.IsAvailable(AdType.Interstitial));
+        ads.Show(AdType.Interstitial);
+        ads.Show(AdType.Rewarded, "coins");
+        EngineHost.RunFrames(5);
+        Assert.Equal(new[] { AdType.Interstitial, AdType.Rewarded }, shown);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void BannerShowsRotatesAmongLoadedZonesHidesAndStaysHiddenOnceAdsAreDisabled()
+    {
+        EngineHost.Reset();
+        FileManager.Save("MediationData.json", "{\"AdTypesData\":[{\"AdType\":\"Banner\",\"ZonesData\":[" +
+            "{\"Network\":\"AdMob\",\"ZoneId\":\"admob-banner\"},{\"Network\":\"Yandex\",\"ZoneId\":\"yandex-banner\"}]}]}");
+        var container = BootAds();
+        var behavior = container.Resolve<MediationAdBehavior>();
+        var banners = container.Resolve<AdvertismentBannerController>();
+        Assert.True(EngineHost.RunUntil(() => behavior.IsAvailable(AdType.Banner)));
+        EngineHost.RunFrames(2);
+
+        banners.Show();
+        Assert.Equal("admob-banner", behavior.CurrentBanner.ZoneData.ZoneId);
+        Assert.True(IsOnScreen(behavior.CurrentBanner));
+        var first = behavior.CurrentBanner;
+        EngineHost.RunSeconds(AdvertismentBannerController.BannerRotationTime);
+        Assert.Equal("yandex-banner", behavior.CurrentBanner.ZoneData.ZoneId);
+        Assert.True(IsOnScreen(behavior.CurrentBanner));
+        Assert.False(IsOnScreen(first));
+        EngineHost.RunSeconds(AdvertismentBannerController.BannerRotationTime);
+        Assert.Same(first, behavior.CurrentBanner);
+
+        var shownZone = behavior.CurrentBanner;
+        behavior.Hide(AdType.Banner);
+        Assert.Null(behavior.CurrentBanner);
+        Assert.False(IsOnScreen(shownZone));
+        EngineHost.RunSeconds(AdvertismentBannerController.BannerRotationTime);
+        Assert.NotNull(behavior.CurrentBanner);
+
+        Purchase(container, InAppProduct.DisableAds);
+        Assert.Null(behavior.CurrentBanner);
+        Assert.False(banners.RotationEnabled);
+        banners.Show();
+        EngineHost.RunSeconds(AdvertismentBannerController.BannerRotationTime * 2);
+        Assert.Null(behavior.CurrentBanner);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void CrosspromoZonesShowThePromotedAppOpenItsUrlAndRunTheCloseAction()
+    {
+        EngineHost.Reset();
+        FileManager.Save("MediationData.json", "{\"AdTypesData\":[" +
+            "{\"AdType\":\"Banner\",\"ZonesData\":[{\"Network\":\"Crosspromo\",\"ZoneId\":\"promo-banner\"}]}," +
+            "{\"AdType\":\"Interstitial\",\"ZonesData\":[{\"Network\":\"Crosspromo\",\"ZoneId\":\"promo-interstitial\"}]}]}");
+        FileManager.Save("CrosspromoData.json", "{\"AdTypes\":[" + PromoAdType("Banner") + "," + PromoAdType("Interstitial") + "]}");
+        var bannerImage = new byte[] { 1, 2, 3 };
+        var interstitialImage = new byte[] { 4, 5, 6 };
+        FileManager.SaveBytes("Banner_app.png", bannerImage);
+        FileManager.SaveBytes("Interstitial_app.png", interstitialImage);
+        var container = BootAds();
+        var ads = container.Resolve<AdvertismentController>();
+        Assert.True(EngineHost.RunUntil(() => ads.IsAvailable(AdType.Banner) && ads.IsAvailable(AdType.Interstitial)));
+
+        container.Resolve<AdvertismentBannerController>().Show();
+        var nativeAds = container.Resolve<MediationNativeAdsView>();
+        var banner = nativeAds.GetComponentInChildren<CrosspromoNativeBannerView>();
+        Assert.True(banner.gameObject.activeInHierarchy);
+        Assert.Equal(bannerImage, TestSupport.GetField<Image>(banner, "_image").sprite.texture.EncodeToPNG());
+        banner.Click();
+        banner.CloseBannerClick();
+        banner.CloseBannerClick();
+        Assert.Equal(new[] { "https://store.example/app", "https://store.example/app", "https://example.com/close" }, EngineHost.OpenedUrls);
+
+        ads.Show(AdType.Interstitial);
+        var interstitial = nativeAds.GetComponentInChildren<CrosspromoNativeInterstitialView>();
+        Assert.True(interstitial.gameObject.activeInHierarchy);
+        Assert.Equal(interstitialImage, TestSupport.GetField<Image>(interstitial, "_image").sprite.texture.EncodeToPNG());
+        interstitial.Click();
+        Assert.Equal("https://store.example/app", EngineHost.OpenedUrls[3]);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void ConsentIsAskedByRegionStoresTheAnswerAndReportsTheCoppaAge()
+    {
+        EngineHost.Reset();
+        var culture = CultureInfo.CurrentCulture;
+        try
+        {
+            var container = BootAds();
+            var consent = (AskForConsent)container.Resolve<IAskForConsent>();
+            CultureInfo.CurrentCulture = new CultureInfo("ja-JP");
+            Assert.False(consent.IsAskingNeeded());
+            Assert.True(consent.ConsentExists && consent.ConsentResult);
+
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            Assert.True(consent.IsAskingNeeded());
+            Assert.False(consent.ConsentExists);
+            var answers = new List<bool>();
+            consent.OnConsentAnswer += answers.Add;
+            consent.SetConsentResult(false);
+            Assert.Equal(new[] { false }, answers);
+            Assert.True(consent.ConsentExists);
+            Assert.False(consent.ConsentResult);
+            Assert.True(container.Resolve<IAskForConsent>().ConsentExists);
+
+            container.Resolve<COPPA>().SetAge(7);
+            Assert.Equal(7, consent.UserAge);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
+    public void TestSuiteButtonOpensTheSuiteListingZonesByTypeAndShowsThePressedZoneWithTheAdsLog()
+    {
+        EngineHost.Reset();
+        Debug.isDebugBuild = true;
+        var container = BootAds();
+        var ads = container.Resolve<AdvertismentController>();
+        Assert.True(EngineHost.RunUntil(() => ads.IsAvailable(AdType.Interstitial)));
+        var shown = new List<AdType>();
+        ads.OnShowed += (id, type) => shown.Add(type);
+        var buttonPrefab = EngineHost.CreatePrefab("TestSuiteButton");
+        buttonPrefab.AddComponent<MediationTestSuiteShowButton>();
+        var showButton = container.InstantiatePrefab(buttonPrefab);
+        EngineHost.RunFrame();
+
+        showButton.GetComponent<tk2dUIItem>().SimulateClick();
+        var suite = container.Resolve<MediationTestSuiteController>();
+        Assert.True(suite.IsShowed);
+        Assert.Equal("AdMob<admob-banner-placeholder>", ZoneButtonNames(suite, "_bannerParent").Single());
+        Assert.Equal("AdMob<admob-interstitial-placeholder>", ZoneButtonNames(suite, "_interstitialParent").Single());
+        Assert.Equal("AdMob<admob-rewarded-placeholder>", ZoneButtonNames(suite, "_rewardParent").Single());
+
+        TestSupport.GetField<Transform>(suite, "_interstitialParent").GetComponentInChildren<MediationTestSuiteAdsZoneButton>(true).Click();
+        EngineHost.RunFrames(3);
+        Assert.Equal(new[] { AdType.Interstitial }, shown);
+        var log = suite.GetComponentInChildren<MediationTestSuiteLogPanel>(true);
+        Assert.Contains("[DEBUG_ADS] AdMob<admob-interstitial-placeholder> on showed: Interstitial", TestSupport.GetField<TextMeshProUGUI>(log, "_logLabel").text);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    private static string PromoAdType(string adType)
+    {
+        return "{\"AdType\":\"" + adType + "\",\"CustomZones\":[],\"DefaultZone\":{\"ZoneId\":\"app\"," +
+            "\"ImageUrl\":\"https://promo.example/app.png\",\"Url\":\"https://store.example/app\"," +
+            "\"CloseAction\":{\"ActionType\":\"Url\",\"Url\":\"https://example.com/close\"}}}";
+    }
+
+    private static IEnumerable<string> ZoneButtonNames(MediationTestSuiteController suite, string parent)
+    {
+        return TestSupport.GetField<Transform>(suite, parent).GetComponentsInChildren<MediationTestSuiteAdsZoneButton>(true).Select(b => b.name);
+    }
+
+    /// <summary>Whether the SDK's banner behind the zone is on screen.</summary>
+    private static bool IsOnScreen(IBannerZone zone)
+    {
+        var sdkBanner = TestSupport.GetField<object>(zone, "_banner");
+        return (bool)sdkBanner.GetType().GetProperty("IsVisible").GetValue(sdkBanner);
+    }
+
+    /// <summary>Buys a product through the debug build's emulation store, as the cheat panel's store would.</summary>
+    private static void Purchase(DiContainer container, InAppProduct product)
+    {
+        Debug.isDebugBuild = true;
+        var inApp = container.Resolve<InAppController>();
+        inApp.IsEmulationActive = true;
+        inApp.PurchaseProduct(product);
+        EngineHost.RunSeconds(1.2f);
+    }
+
+    private static DiContainer BootAds()
+    {
+        SoundItemPrefab();
+        TestSuitePrefab();
+        var nativeAds = NativeAdsPrefab();
+        var inAppScreen = TestSupport.CreatePrefab<InAppController>("InAppScreen");
+        TestSupport.SetField(inAppScreen, "_connectionToStoreScreen", TestSupport.AddChild(inAppScreen.gameObject, "Screen"));
+        var popupCamera = TestSupport.CreatePrefab<PopupManager>("PopupCamera");
+        TestSupport.SetField(popupCamera, "_popupCamera", popupCamera.gameObject.AddComponent<PopupCamera>());
+        return DelegateInstaller.CreateProjectContext(c =>
+        {
+            c.Install<CommonSubmoduleInstaller>();
+            c.Install<LocalizationInstaller<GoogleSheetsLocalizationController>>();
+            c.Install<InternetConnectionInstaller<InternetConnection>>();
+            SoundInstaller.Install(c, false);
+            AdvertismentInstaller<AdvertismentController>.Install(c, null);
+            MediationInstaller<CrosspromoBaseActions>.Install(c, nativeAds);
+            c.Bind<IAskForConsent>().To<AskForConsent>().AsSingle();
+            c.Bind<LevelChanger>().AsSingle().NonLazy();
+            c.Bind<PopupManager>().FromComponentInNewPrefab(popupCamera.gameObject).AsSingle();
+            c.Install<ContentServiceInstaller>();
+            InAppPurchasingInstaller.Install(c, inAppScreen.gameObject);
+        });
+    }
+
+    private static void SoundItemPrefab()
+    {
+        var item = TestSupport.CreatePrefab<SoundItemPoolObject>("SoundItemPoolObject");
+        TestSupport.SetField(item, "_audioSource", item.gameObject.AddComponent<AudioSource>());
+        EngineHost.RegisterResource("Sounds/SoundItemPoolObject", item.gameObject);
+    }
+
+    private static GameObject NativeAdsPrefab()
+    {
+        var view = TestSupport.CreatePrefab<MediationNativeAdsView>("NativeAds");
+        var go = view.gameObject;
+        TestSupport.SetField(view, "_canvas", go.AddComponent<Canvas>());
+        TestSupport.SetField(view, "_canvasScaler", go.AddComponent<CanvasScaler>());
+        var banners = TestSupport.AddChild(go, "Banners");
+        var interstitials = TestSupport.AddChild(go, "Interstitials");
+        TestSupport.SetField(view, "_bannersRoot", banners.transform);
+        TestSupport.SetField(view, "_interstitialsRoot", interstitials.transform);
+        var facebook = TestSupport.AddChild(banners, "Facebook").AddComponent<FacebookAudienceNativeBannerView>();
+        var banner = TestSupport.AddChild(banners, "Crosspromo").AddComponent<CrosspromoNativeBannerView>();
+        TestSupport.SetField(banner, "_image", banner.gameObject.AddComponent<Image>());
+        var interstitial = TestSupport.AddChild(interstitials, "Crosspromo").AddComponent<CrosspromoNativeInterstitialView>();
+        TestSupport.SetField(interstitial, "_image", interstitial.gameObject.AddComponent<Image>());
+        TestSupport.SetField(interstitial, "_closeButton", TestSupport.AddChild(interstitial.gameObject, "Close").transform);
+        TestSupport.SetField(view, "_facebookAudienceBannerView", facebook);
+        TestSupport.SetField(view, "_crosspromoBannerView", banner);
+        TestSupport.SetField(view, "_crosspromoInterstitialView", interstitial);
+        facebook.gameObject.SetActive(false);
+        banner.gameObject.SetActive(false);
+        interstitial.gameObject.SetActive(false);
+        return go;
+    }
+
+    private static void TestSuitePrefab()
+    {
+        var suite = TestSupport.CreatePrefab<MediationTestSuiteController>("MediationTestSuiteController");
+        var go = suite.gameObject;
+        var button = TestSupport.CreatePrefab<MediationTestSuiteAdsZoneButton>("ZoneButton");
+        TestSupport.SetField(button, "_label", button.gameObject.AddComponent<TextMeshProUGUI>());
+        TestSupport.SetField(button, "_image", button.gameObject.AddComponent<Image>());
+        TestSupport.SetField(suite, "_buttonPrefab", button.gameObject);
+        TestSupport.SetField(suite, "_adTypePicker", TestSupport.AddChild(go, "Picker").AddComponent<Dropdown>());
+        TestSupport.SetField(suite, "_bannerParent", TestSupport.AddChild(go, "Banners").transform);
+        TestSupport.SetField(suite, "_interstitialParent", TestSupport.AddChild(go, "Interstitials").transform);
+        TestSupport.SetField(suite, "_rewardParent", TestSupport.AddChild(go, "Rewards").transform);
+        TestSupport.SetField(suite, "_cacheTimeLabel", TestSupport.AddChild(go, "CacheTime").AddComponent<TextMeshProUGUI>());
+        var log = TestSupport.AddChild(go, "Log").AddComponent<MediationTestSuiteLogPanel>();
+        var logLabel = TestSupport.AddChild(log.gameObject, "Label").AddComponent<TextMeshProUGUI>();
+        TestSupport.SetField(log, "_logLabel", logLabel);
+        TestSupport.SetField(log, "_logLabelRectTransform", logLabel.rectTransform);
+        TestSupport.SetField(suite, "_logPanel", log);
+        go.SetActive(false);
+        EngineHost.RegisterResource("MediationTestSuiteController", go);
+    }
+}
