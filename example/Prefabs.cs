@@ -21,7 +21,7 @@ public static class Prefabs
     public static Component Create(Type type, string name)
     {
         var prefab = EngineHost.CreatePrefab(name);
-        return Fill(prefab.AddComponent(ConcreteType(type)), 2);
+        return Fill(prefab.AddComponent(ConcreteType(type)), 3);
     }
 
     /// <summary>A scene object with component T, its serialized references filled.</summary>
@@ -33,7 +33,7 @@ public static class Prefabs
             gameObject.transform.SetParent(parent, false);
         }
 
-        return (T)Fill(gameObject.AddComponent(ConcreteType(typeof(T))), 2);
+        return (T)Fill(gameObject.AddComponent(ConcreteType(typeof(T))), 3);
     }
 
     /// <summary>Fills the component's empty serialized references to GameObjects and components with blank children.</summary>

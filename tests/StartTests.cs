@@ -60,4 +60,66 @@ public class StartTests
             CultureInfo.CurrentCulture = culture;
         }
     }
+
+    [Fact]
+    public void LoadScreenDoorsCloseOverALevelChangeAndBackButtonWaitsMeanwhile()
+    {
+        var container = GameBoot.Boot();
+        GameBoot.PlayLogo(30);
+        var backPresses = 0;
+        GameBoot.SceneBuilders[LevelId.Level1.ToString()] = root =>
+        {
+            var back = Prefabs.CreateObject<tk2dUIItem>("BackButton", root);
+            back.OnClick += () => backPresses++;
+            var installer = GameBoot.Add<BackButtonInstaller>("BackButtonInstaller", root);
+            GameBoot.SetField(installer, "_backButton", back);
+        };
+        var levelChanger = container.Resolve<LevelChanger>();
+        var loadscreen = container.Resolve<LoadscreenManager>();
+        var door = TestSupport.GetField<Transform>(loadscreen, "_upLeftDoor");
+        levelChanger.StartLoadLevel(LevelId.Level1, false);
+        EngineHost.RunFrames(2);
+        Input.PressKey(KeyCode.Escape);
+        EngineHost.RunFrames(3);
+        Assert.Equal(1, backPresses);
+
+        levelChanger.StartLoadLevel(LevelId.MainMenu, true);
+        Input.PressKey(KeyCode.Escape);
+        EngineHost.RunSeconds(0.8f);
+        Assert.Equal(1, backPresses);
+        Assert.True(loadscreen.IsLoadScreenShowed);
+        Assert.Equal(Vector3.zero, door.localPosition);
+        Assert.True(container.Resolve<SoundManager>().IsPlayed("s_loading"));
+
+        EngineHost.RunUntil(() => !loadscreen.IsLoadScreenShowed, 300);
+        Assert.Equal(LevelId.MainMenu.ToString(), SceneManager.GetActiveScene().name);
+        EngineHost.RunSeconds(1f);
+        Assert.Equal(new Vector3(-15, 15, 0), door.localPosition);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void CheatPanelChangesLevelOpensPopupAndKillsPrefsInDebugBuildsOnly()
+    {
+        var container = GameBoot.Boot(() => Debug.isDebugBuild = true);
+        GameBoot.PlayLogo(30);
+        GUI.QueuePress("Change\nlevel");
+        EngineHost.RunSeconds(1f);
+        GUI.QueuePress(LevelId.Garage.ToString());
+        EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == LevelId.Garage.ToString(), 300);
+        Assert.Equal(LevelId.Garage.ToString(), SceneManager.GetActiveScene().name);
+
+        PlayerPrefs.SetInt("SomeProgress", 3);
+        GUI.QueuePress("Settings");
+        EngineHost.RunSeconds(1f);
+        var killButton = Assert.Single(GUI.DrawnButtons, label => label.Contains("PlayerPrefs"));
+        GUI.QueuePress(killButton);
+        EngineHost.RunSeconds(0.5f);
+        Assert.False(PlayerPrefs.HasKey("SomeProgress"));
+
+        GameBoot.Boot();
+        GameBoot.PlayLogo(30);
+        EngineHost.RunFrames(3);
+        Assert.Empty(GUI.DrawnButtons);
+    }
 }
