@@ -30,7 +30,7 @@ namespace Common.ContentService
         /// </summary>
         public bool IsInAppDisableAds(InAppProduct inAppProduct)
         {
-            return (inAppProduct == InAppProduct.DisableAds) || IsInAppFullVersion(inAppProduct);
+            return (inAppProduct == InAppProduct.FullVersion) || IsInAppFullVersion(inAppProduct);
         }
     }
 }
