@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Common.ContentService;
+using Common.UniversalSprites;
 using InAppPurchasing;
 using Localization;
 using TMPro;
@@ -20,8 +21,6 @@ public class InAppPurchasingTests
         var root = NewRoot("Shop");
         var fullVersion = AddBuyButton<InAppPurchaseProductButton>(root, InAppProduct.FullVersion);
         var month = AddBuyButton<InAppPurchaseSubscribeButton>(root, InAppProduct.FullVersionSubscription_month);
-        var perDay = TestSupport.AddChild(month.gameObject, "PerDay").AddComponent<TextMeshPro>();
-        TestSupport.SetField(month, "_pricePerDayLabel", perDay);
         Show(container, root);
         Assert.False(PriceObject(fullVersion).activeSelf);
 
@@ -31,7 +30,7 @@ public class InAppPurchasingTests
         Assert.Equal("$1.99", PriceLabel(fullVersion).text);
         Assert.True(PriceObject(fullVersion).activeSelf);
         Assert.Equal("$3", PriceLabel(month).text);
-        Assert.Contains("0.10", perDay.text);
+        Assert.Contains("0.10", TestSupport.GetField<TextMeshPro>(month, "_pricePerDayLabel").text);
         Assert.Contains("$1.99", PlayerPrefs.GetString("full_version_PRICES_DATA"));
 
         container = Restart();
@@ -46,17 +45,10 @@ public class InAppPurchasingTests
     public void BuyingUnpaidIsRefusedAndNothingIsOwned()
     {
         EngineHost.Reset();
-        var container = Boot();
+        var events = new List<string>();
+        var container = BootConnectedShop(events, out var fullVersion);
         var inApp = container.Resolve<InAppController>();
         var content = container.Resolve<IContentService>();
-        var events = new List<string>();
-        inApp.OnPurchaseCancel += () => events.Add("cancel");
-        inApp.OnPurchaseSuccesses += product => events.Add("bought " + product);
-        var root = NewRoot("Shop");
-        var fullVersion = AddBuyButton<InAppPurchaseProductButton>(root, InAppProduct.FullVersion);
-        Show(container, root);
-        inApp.Store.Connection();
-        EngineHost.RunFrames(3);
 
         fullVersion.GetComponent<tk2dUIItem>().SimulateClick();
         Assert.True(StoreScreen(inApp).activeSelf);
@@ -69,6 +61,53 @@ public class InAppPurchasingTests
         Assert.True(content.AdsEnabled);
         Assert.False(content.IsUnlockAll);
         Assert.Equal("$1.99", PriceLabel(fullVersion).text);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void PurchaseIsNotGrantedOfflineOrOnAReceiptThatCannotBeVerified()
+    {
+        EngineHost.Reset();
+        var events = new List<string>();
+        var container = BootConnectedShop(events, out var fullVersion);
+        var inApp = container.Resolve<InAppController>();
+
+        Application.internetReachability = NetworkReachability.NotReachable;
+        fullVersion.GetComponent<tk2dUIItem>().SimulateClick();
+        EngineHost.RunFrames(3);
+        Assert.True(MNPopup.Current.IsOpen);
+        Assert.Empty(UnityPurchasing.PurchaseRequests);
+        Assert.False(StoreScreen(inApp).activeSelf);
+
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        UnityPurchasing.TestApproveNextPurchase();
+        fullVersion.GetComponent<tk2dUIItem>().SimulateClick();
+        EngineHost.RunFrames(3);
+        Assert.Equal(new[] { "full_version" }, UnityPurchasing.PurchaseRequests);
+        Assert.True(UnityPurchasing.Controller.products.WithID("full_version").hasReceipt);
+        Assert.Equal(new[] { "cancel" }, events);
+        Assert.True(container.Resolve<IContentService>().AdsEnabled);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void EmulationStoreIsNotUsedInAReleaseBuild()
+    {
+        EngineHost.Reset();
+        var container = Boot();
+        var inApp = container.Resolve<InAppController>();
+        inApp.IsEmulationActive = true;
+        var cancels = 0;
+        inApp.OnPurchaseCancel += () => cancels++;
+        inApp.Store.Connection();
+        EngineHost.RunFrames(3);
+
+        inApp.PurchaseProduct(InAppProduct.FullVersionSubscription_year);
+        EngineHost.RunSeconds(1.5f);
+
+        Assert.Equal(new[] { "full_version_subscription_year" }, UnityPurchasing.PurchaseRequests);
+        Assert.Equal(1, cancels);
+        Assert.False(container.Resolve<IContentService>().IsUnlockAll);
         Assert.Empty(EngineHost.Exceptions);
     }
 
@@ -112,7 +151,79 @@ public class InAppPurchasingTests
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    private static DiContainer Boot()
+    [Fact]
+    public void EmulatedSubscriptionUnlocksAllClosesThePopupAndEndsWithItsPeriod()
+    {
+        EngineHost.Reset();
+        var container = Boot(true);
+        Debug.isDebugBuild = true;
+        container.Resolve<InAppController>().IsEmulationActive = true;
+        var content = container.Resolve<IContentService>();
+        var events = new List<string>();
+        content.OnUnlockAll += () => events.Add("unlock all");
+        content.OnAdsDisabled += () => events.Add("ads off");
+        var root = NewRoot("MainMenu");
+        var freeOnly = TestSupport.AddChild(root, "FreeOnly").AddComponent<FreeVersionElement>();
+        var hiddenOnSubscription = TestSupport.AddChild(root, "Offer").AddComponent<DisabledOnSubscription>();
+        var subscribe = AddSubscribeButton(root);
+        var popupManager = ShowScene(container, root);
+
+        subscribe.GetComponent<tk2dUIItem>().SimulateClick();
+        EngineHost.RunSeconds(0.5f);
+        var popup = popupManager.GetComponentInChildren<PopupFullVersion>();
+        var month = popup.GetComponentsInChildren<InAppPurchaseSubscribeButton>(true)[1];
+        month.GetComponent<tk2dUIItem>().SimulateClick();
+        EngineHost.RunSeconds(1.5f);
+
+        Assert.Equal(new[] { "unlock all", "ads off" }, events);
+        Assert.True(content.IsUnlockAll);
+        Assert.False(content.AdsEnabled);
+        Assert.False(popupManager.IsAnyPopupsOpened);
+        Assert.True(popup == null);
+        Assert.False(freeOnly.gameObject.activeSelf);
+        Assert.False(hiddenOnSubscription.gameObject.activeSelf);
+        Assert.False(subscribe.gameObject.activeSelf);
+
+        Assert.True(Restart().Resolve<IContentService>().IsUnlockAll);
+        container = Restart();
+        TimeServerAnswers(container, System.DateTime.UtcNow.AddMinutes(6));
+        Assert.False(container.Resolve<IContentService>().IsUnlockAll);
+        Assert.True(container.Resolve<IContentService>().AdsEnabled);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void ButtonSubscribeOpensTheFullVersionPopupWithItsSubscribeButtons()
+    {
+        EngineHost.Reset();
+        var container = Boot(true);
+        var root = NewRoot("MainMenu");
+        var subscribe = AddSubscribeButton(root);
+        var popupManager = ShowScene(container, root);
+        container.Resolve<InAppController>().Store.Connection();
+        EngineHost.RunFrames(3);
+
+        subscribe.GetComponent<tk2dUIItem>().SimulateClick();
+        EngineHost.RunSeconds(0.5f);
+        var popup = popupManager.GetComponentInChildren<PopupFullVersion>();
+        Assert.Equal(PopupId.FullVersion, popupManager.LastPopupId);
+        Assert.True(TestSupport.GetField<GameObject>(popup, "_paidSubscribeButtons").activeInHierarchy);
+        Assert.All(popup.GetComponentsInChildren<InAppPurchaseSubscribeButton>(), b => Assert.Equal("$1.99", PriceLabel(b).text));
+
+        popupManager.ClosePopup();
+        EngineHost.RunSeconds(0.5f);
+        PlayerPrefs.SetInt("Popup.FullVersion.NeedToHidePaidSubscribeButtons", 1);
+        subscribe.GetComponent<tk2dUIItem>().SimulateClick();
+        EngineHost.RunSeconds(0.5f);
+        popup = popupManager.GetComponentInChildren<PopupFullVersion>();
+        Assert.False(TestSupport.GetField<GameObject>(popup, "_paidSubscribeButtons").activeSelf);
+        Assert.Equal(0f, TestSupport.GetField<Transform>(popup, "_trialSubscribeButton").localPosition.x);
+        Assert.Equal(0, PlayerPrefs.GetInt("Popup.FullVersion.NeedToHidePaidSubscribeButtons"));
+        Assert.Single(popup.GetComponentsInChildren<InAppPurchaseSubscribeButton>());
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    private static DiContainer Boot(bool popups = false)
     {
         SceneManager.LoadScene(LevelId.Logo.ToString());
         var storeScreen = TestSupport.CreatePrefab<InAppController>("ConnectionToStoreScreen");
@@ -126,7 +237,28 @@ public class InAppPurchasingTests
             c.Install<InternetConnectionInstaller<InternetConnection>>();
             c.Install<ContentServiceInstaller>();
             InAppPurchasingInstaller.Install(c, storeScreen.gameObject);
+            if (popups)
+            {
+                c.Bind<LevelChanger>().AsSingle().NonLazy();
+                c.Bind<PopupManager>().FromComponentInNewPrefab(PopupCameraPrefab()).AsSingle();
+                EngineHost.RegisterResource("Popups/FullVersion", FullVersionPopupPrefab());
+            }
         });
+    }
+
+    /// <summary>A shop with the FullVersion button, connected to the store; the purchase events go to the list.</summary>
+    private static DiContainer BootConnectedShop(List<string> events, out InAppPurchaseProductButton fullVersion)
+    {
+        var container = Boot();
+        var inApp = container.Resolve<InAppController>();
+        inApp.OnPurchaseCancel += () => events.Add("cancel");
+        inApp.OnPurchaseSuccesses += product => events.Add("bought " + product);
+        var root = NewRoot("Shop");
+        fullVersion = AddBuyButton<InAppPurchaseProductButton>(root, InAppProduct.FullVersion);
+        Show(container, root);
+        inApp.Store.Connection();
+        EngineHost.RunFrames(3);
+        return container;
     }
 
     /// <summary>The app closes and starts again: objects and services go, the prefs stay.</summary>
@@ -137,6 +269,66 @@ public class InAppPurchasingTests
         return Boot();
     }
 
+    private static GameObject PopupCameraPrefab()
+    {
+        var manager = TestSupport.CreatePrefab<PopupManager>("PopupCamera");
+        var camera = TestSupport.AddChild(manager.gameObject, "Camera").AddComponent<PopupCamera>();
+        TestSupport.SetField(camera, "camera", camera.gameObject.AddComponent<Camera>());
+        TestSupport.SetField(camera, "tk2dCamera", camera.gameObject.AddComponent<tk2dCamera>());
+        var dummy = TestSupport.AddChild(camera.gameObject, "Dummy").AddComponent<SpriteRendererUniversalSprite>();
+        TestSupport.SetField(dummy, "_spriteRenderer", dummy.gameObject.AddComponent<SpriteRenderer>());
+        TestSupport.SetField(camera, "dummySprite", dummy);
+        TestSupport.SetField(camera, "dummyCollider", camera.gameObject.AddComponent<BoxCollider>());
+        TestSupport.SetField(manager, "_popupCamera", camera);
+        return manager.gameObject;
+    }
+
+    /// <summary>The offer: a centred trial (week) subscription and the paid month and year ones beside it.</summary>
+    private static GameObject FullVersionPopupPrefab()
+    {
+        var popup = TestSupport.CreatePrefab<PopupFullVersion>("FullVersion");
+        TestSupport.SetField(popup, "_settings", new PopupScreenSettings());
+        TestSupport.SetField(popup, "_bgPattern", TestSupport.AddChild(popup.gameObject, "Pattern").AddComponent<SpriteRenderer>());
+        foreach (var icon in new[] { "_iconRays", "_iconShine", "_iconRibbons" })
+            TestSupport.SetField(popup, icon, TestSupport.AddChild(popup.gameObject, icon).transform);
+        var trial = AddBuyButton<InAppPurchaseSubscribeButton>(popup.gameObject, InAppProduct.FullVersionSubscription_week);
+        trial.transform.localPosition = new Vector3(-2, 0, 0);
+        TestSupport.SetField(popup, "_trialSubscribeButton", trial.transform);
+        var paid = TestSupport.AddChild(popup.gameObject, "Paid");
+        AddBuyButton<InAppPurchaseSubscribeButton>(paid, InAppProduct.FullVersionSubscription_month);
+        AddBuyButton<InAppPurchaseSubscribeButton>(paid, InAppProduct.FullVersionSubscription_year);
+        TestSupport.SetField(popup, "_paidSubscribeButtons", paid);
+        return popup.gameObject;
+    }
+
+    private static ButtonSubscribe AddSubscribeButton(GameObject parent)
+    {
+        var button = TestSupport.AddChild(parent, "Subscribe").AddComponent<ButtonSubscribe>();
+        TestSupport.SetField(button, "_popupId", PopupId.FullVersion);
+        foreach (var icon in new[] { "_iconRays", "_iconShine", "_iconScrew" })
+            TestSupport.SetField(button, icon, TestSupport.AddChild(button.gameObject, icon).transform);
+        return button;
+    }
+
+    /// <summary>A scene whose context runs the popup installer and injects the scene's root.</summary>
+    private static PopupManager ShowScene(DiContainer container, GameObject root)
+    {
+        var context = new GameObject("SceneContext").AddComponent<SceneContext>();
+        context.Installers.Add(context.gameObject.AddComponent<CommonPopupInstaller>());
+        context.Run();
+        EngineHost.RunFrame();
+        return container.Resolve<PopupManager>();
+    }
+
+    /// <summary>The time server's answer as TimeService keeps it (there is no network here to ask it).</summary>
+    private static void TimeServerAnswers(DiContainer container, System.DateTime utcNow)
+    {
+        var timeService = container.Resolve<TimeService>();
+        TestSupport.SetField(timeService, "cachedRequestTime", utcNow);
+        TestSupport.SetField(timeService, "cachedTimeSinceStartup", Time.realtimeSinceStartup);
+        TestSupport.SetField(timeService, "timeRequestCompleted", true);
+    }
+
     private static T AddBuyButton<T>(GameObject parent, InAppProduct product) where T : InAppPurchaseProductButton
     {
         var button = TestSupport.AddChild(parent, product.ToString()).AddComponent<T>();
@@ -145,6 +337,8 @@ public class InAppPurchasingTests
         TestSupport.SetField(button, "_priceObj", priceObject);
         TestSupport.SetField(button, "_priceLoadingIndicator", TestSupport.AddChild(button.gameObject, "Loading"));
         TestSupport.SetField(button, "_priceTextMeshes", new List<TextMeshPro> { priceObject.AddComponent<TextMeshPro>() });
+        if (button is InAppPurchaseSubscribeButton)
+            TestSupport.SetField(button, "_pricePerDayLabel", TestSupport.AddChild(button.gameObject, "PerDay").AddComponent<TextMeshPro>());
         return button;
     }
 
