@@ -83,7 +83,7 @@ public class AdsTests
         EngineHost.RunSeconds(AdvertismentBannerController.BannerRotationTime);
         Assert.NotNull(behavior.CurrentBanner);
 
-        Purchase(container, InAppProduct.DisableAds);
+        Purchase(container, InAppProduct.FullVersion);
         Assert.Null(behavior.CurrentBanner);
         Assert.False(banners.RotationEnabled);
         banners.Show();
