@@ -1,0 +1,253 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Analytics;
+using Assets.SimpleAndroidNotifications;
+using Common.ContentService;
+using Common.UniversalSprites;
+using InAppPurchasing;
+using Localization;
+using PushNotifications;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Zenject;
+
+public class AnalyticsPushRateFeedbackTests
+{
+    [Fact]
+    public void PausingTheAppSchedulesTheRemindersAtTheirDaysAndResumingCancelsThem()
+    {
+        EngineHost.Reset();
+        var container = DelegateInstaller.CreateProjectContext(c =>
+        {
+            c.Install<LocalizationInstaller<GoogleSheetsLocalizationController>>();
+            c.Install<LocalPushNotificationInstaller<PushController, PushRequestChecker>>();
+        });
+        var localization = container.Resolve<ILocalizationController>();
+        EngineHost.RunFrames(2);
+
+        var pausedAt = DateTime.Now;
+        EngineHost.SetApplicationPause(true);
+
+        var scheduled = NotificationManager.Scheduled;
+        var days = new[] { 1, 3, 7, 14, 21 };
+        Assert.Equal(days, scheduled.Select(n => (int)Math.Round((n.FireTime - pausedAt).TotalDays)));
+        for (int i = 0; i < days.Length; i++)
+        {
+            Assert.Equal(localization.GetText("Common.AppName"), scheduled[i].Title);
+            var key = $"Service.Push.Day{days[i]:00}_var";
+            Assert.Contains(scheduled[i].Message, new[] { localization.GetText(key + 1), localization.GetText(key + 2) });
+            Assert.False(string.IsNullOrEmpty(scheduled[i].Message));
+        }
+
+        EngineHost.SetApplicationPause(false);
+        Assert.Empty(NotificationManager.Scheduled);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void RateButtonAndPopupRateSendGoodRatingsToTheStoreAndLowOnesToTheFeedbackPage()
+    {
+        EngineHost.Reset();
+        var container = CreateServices();
+        var rateController = container.Resolve<RateController>();
+        var popupManager = container.Resolve<PopupManager>();
+        RegisterRatePopup();
+        var rateButton = StartScene(typeof(RateButton)).GetComponentInChildren<RateButton>();
+        var storePage = "https://play.google.com/store/apps/details?id=" + Application.identifier;
+
+        Assert.True(rateController.IsVotingAvailibale.Value);
+        Click(rateButton);
+        Assert.Equal(new[] { storePage }, EngineHost.OpenedUrls);
+        Assert.False(rateController.IsVotingAvailibale.Value);
+
+        var popup = ShowPopup<PopupRate>(popupManager, PopupId.Rate);
+        Click(Smile(popup, 4));
+        EngineHost.RunSeconds(0.5f);
+        Assert.False(popupManager.IsAnyPopupsOpened);
+        Assert.True(popup == null);
+        Assert.Equal(new[] { storePage, storePage }, EngineHost.OpenedUrls);
+
+        popup = ShowPopup<PopupRate>(popupManager, PopupId.Rate);
+        Click(Smile(popup, 3));
+        EngineHost.RunSeconds(0.5f);
+        Assert.False(TestSupport.GetField<GameObject>(popup, "_pageRate").activeSelf);
+        Assert.True(TestSupport.GetField<GameObject>(popup, "_pageFeedBack").activeSelf);
+        Assert.True(popupManager.IsAnyPopupsOpened);
+        Assert.Equal(2, EngineHost.OpenedUrls.Count);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void PopupRateCloseButtonAsksThroughTheSystemDialogAndYesCloses()
+    {
+        EngineHost.Reset();
+        var container = CreateServices();
+        var popupManager = container.Resolve<PopupManager>();
+        RegisterRatePopup();
+        StartScene(typeof(RateButton));
+        var popup = ShowPopup<PopupRate>(popupManager, PopupId.Rate);
+
+        // The close button calls CloseButtonClick through its inspector-set message.
+        popup.CloseButtonClick();
+        Assert.Equal("Close without rating the game?", MNPopup.Current.Message);
+        MNPopup.Current.Pick("No");
+        EngineHost.RunSeconds(0.5f);
+        Assert.True(popupManager.IsAnyPopupsOpened);
+
+        popup.CloseButtonClick();
+        MNPopup.Current.Pick("Yes");
+        EngineHost.RunSeconds(0.5f);
+        Assert.False(popupManager.IsAnyPopupsOpened);
+        Assert.Empty(EngineHost.OpenedUrls);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void FeedbackButtonsOnlineOpenASupportMailFromFeedbackController()
+    {
+        EngineHost.Reset();
+        var container = CreateServices();
+        var feedback = container.Resolve<FeedbackController>();
+        var popupManager = container.Resolve<PopupManager>();
+        RegisterRatePopup();
+        var button = StartScene(typeof(BaseFeedbackButon)).GetComponentInChildren<BaseFeedbackButon>();
+
+        Click(button);
+        var subject = feedback.GetFeedbackSubject();
+        Assert.Equal("Helicopter Workshop feedback, v1.0 (" + BuildVersionHolder.GetVersion() + ")", subject);
+        Assert.Contains("Platform: Android", feedback.GetFeedbackBody());
+        Assert.Equal(new[] { Mail(subject, feedback.GetFeedbackBody()) }, EngineHost.OpenedUrls);
+
+        var popup = ShowPopup<PopupRate>(popupManager, PopupId.Rate);
+        Click(Smile(popup, 2));
+        popup.GetComponentInChildren<TextMeshPro>().text = "The rotor & tail\nfall off";
+        Click(popup.GetComponentInChildren<FeedBackButton>());
+        EngineHost.RunSeconds(0.5f);
+        Assert.Equal(Mail(subject, "The rotor & tail\nfall off"), EngineHost.OpenedUrls.Last());
+        Assert.False(popupManager.IsAnyPopupsOpened);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void FeedbackButtonsOfflineShowTheLostInternetMessageOrTheCustomPopup()
+    {
+        EngineHost.Reset();
+        var container = CreateServices();
+        var popupManager = container.Resolve<PopupManager>();
+        RegisterRatePopup();
+        var scene = StartScene(typeof(BaseFeedbackButon), typeof(CustomPopupFeedbackButton));
+        var customButton = scene.GetComponentInChildren<CustomPopupFeedbackButton>();
+        TestSupport.SetField(customButton, "_customLostInternetPopupId", PopupId.Rate);
+        Application.internetReachability = NetworkReachability.NotReachable;
+
+        Click(scene.transform.Find("BaseFeedbackButon"));
+        Assert.Equal("The page needs an internet connection. Connect and try again.", MNPopup.Current.Message);
+        MNPopup.Current.Pick("OK");
+
+        Click(customButton);
+        EngineHost.RunSeconds(0.5f);
+        Assert.Null(MNPopup.Current);
+        Assert.Equal(PopupId.Rate, popupManager.LastPopupId);
+        Assert.True(popupManager.IsAnyPopupsOpened);
+        Assert.Empty(EngineHost.OpenedUrls);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // ------------------------------------------------------------ helpers
+
+    private static string Mail(string subject, string body) =>
+        $"mailto:support@studio.example?subject={Uri.EscapeDataString(subject)}&body={Uri.EscapeDataString(body)}";
+
+    /// <summary>The project context with the bindings GlobalInstaller makes for rating and feedback.</summary>
+    private static DiContainer CreateServices(Action<DiContainer> more = null)
+    {
+        var popupCamera = CreatePopupCameraPrefab();
+        var storeScreen = TestSupport.CreatePrefab<InAppController>("ConnectionToStoreScreen");
+        TestSupport.SetField(storeScreen, "_connectionToStoreScreen", TestSupport.AddChild(storeScreen.gameObject, "Screen"));
+        SceneManager.LoadScene(LevelId.MainMenu.ToString());
+        return DelegateInstaller.CreateProjectContext(c =>
+        {
+            c.Install<CommonSubmoduleInstaller>();
+            c.Install<LocalizationInstaller<GoogleSheetsLocalizationController>>();
+            c.Install<InternetConnectionInstaller<InternetConnection>>();
+            c.Bind<LevelChanger>().AsSingle().NonLazy();
+            c.Bind<PopupManager>().FromComponentInNewPrefab(popupCamera).AsSingle();
+            c.Install<ContentServiceInstaller>();
+            InAppPurchasingInstaller.Install(c, storeScreen.gameObject);
+            c.Bind<IParentalControl>().To<WithoutParentalControl>().AsSingle();
+            c.Bind<FeedbackController>().AsSingle();
+            c.BindInterfacesAndSelfTo<RateController>().AsSingle();
+            more?.Invoke(c);
+        });
+    }
+
+    private static GameObject CreatePopupCameraPrefab()
+    {
+        var manager = TestSupport.CreatePrefab<PopupManager>("PopupCamera");
+        var cameraObject = TestSupport.AddChild(manager.gameObject, "Camera");
+        var camera = cameraObject.AddComponent<PopupCamera>();
+        TestSupport.SetField(camera, "camera", cameraObject.AddComponent<Camera>());
+        TestSupport.SetField(camera, "tk2dCamera", cameraObject.AddComponent<tk2dCamera>());
+        var dummy = TestSupport.AddChild(cameraObject, "Dummy");
+        var sprite = dummy.AddComponent<SpriteRendererUniversalSprite>();
+        TestSupport.SetField(sprite, "_spriteRenderer", dummy.AddComponent<SpriteRenderer>());
+        TestSupport.SetField(camera, "dummySprite", sprite);
+        TestSupport.SetField(camera, "dummyCollider", dummy.AddComponent<BoxCollider>());
+        TestSupport.SetField(manager, "_popupCamera", camera);
+        return manager.gameObject;
+    }
+
+    /// <summary>The rate popup prefab: a rate page with smiles of power 1..5 and a feedback page.</summary>
+    private static PopupRate RegisterRatePopup()
+    {
+        var popup = TestSupport.CreatePrefab<PopupRate>("PopupRate");
+        TestSupport.SetField(popup, "_settings", new PopupScreenSettings());
+        TestSupport.SetField(popup, "_window", TestSupport.AddChild(popup.gameObject, "Window").transform);
+        var ratePage = TestSupport.AddChild(popup.gameObject, "PageRate");
+        TestSupport.SetField(popup, "_pageRate", ratePage);
+        var feedbackPage = TestSupport.AddChild(popup.gameObject, "PageFeedBack");
+        TestSupport.SetField(popup, "_pageFeedBack", feedbackPage);
+        var sendButton = TestSupport.AddChild(feedbackPage, "Send").AddComponent<FeedBackButton>();
+        TestSupport.SetField(sendButton, "_textLetterBody", TestSupport.AddChild(feedbackPage, "Letter").AddComponent<TextMeshPro>());
+        for (int power = 1; power <= 5; power++)
+        {
+            var smile = TestSupport.AddChild(ratePage, "Smile" + power).AddComponent<PopupRateSmile>();
+            TestSupport.SetField(smile, "_popupRate", popup);
+            TestSupport.SetField(smile, "_power", power);
+        }
+        EngineHost.RegisterResource("Popups/Rate", popup.gameObject);
+        return popup;
+    }
+
+    private static PopupRateSmile Smile(PopupRate popup, int power) =>
+        popup.GetComponentsInChildren<PopupRateSmile>().Single(s => TestSupport.GetField<int>(s, "_power") == power);
+
+    /// <summary>A scene whose context runs CommonPopupInstaller, holding one button of each given type.</summary>
+    private static GameObject StartScene(params Type[] buttons)
+    {
+        var root = new GameObject("Scene");
+        root.SetActive(false);
+        foreach (var type in buttons)
+        {
+            TestSupport.AddChild(root, type.Name).AddComponent(type);
+        }
+        var contextObject = new GameObject("SceneContext");
+        var context = contextObject.AddComponent<SceneContext>();
+        context.Installers.Add(contextObject.AddComponent<CommonPopupInstaller>());
+        context.Run();
+        EngineHost.RunFrames(2);
+        return root;
+    }
+
+    private static void Click(Component button) => button.GetComponent<tk2dUIItem>().SimulateClick();
+
+    private static T ShowPopup<T>(PopupManager popupManager, PopupId id) where T : AbstractPopupScreen
+    {
+        popupManager.ShowPopup(id);
+        EngineHost.RunSeconds(0.5f);
+        return popupManager.GetComponentInChildren<T>();
+    }
+}
