@@ -69,8 +69,9 @@ public class GlobalInstaller : MonoInstaller
         Container.BindInterfacesAndSelfTo<RateController>().AsSingle();
 
         //Analytics
-        Container.BindInterfacesAndSelfTo<AnalyticsBaseEventsSender>().AsSingle();
+        // AppMetrica is bound first, so it is started before the sender's Initialize reports.
         AppMetricaInstaller.Install(Container, _appMetricaPrefab);
+        Container.BindInterfacesAndSelfTo<AnalyticsBaseEventsSender>().AsSingle();
 
         //PushNotification
         Container.Install<LocalPushNotificationInstaller<PushController, PushRequestChecker>>();

@@ -13,9 +13,85 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 using Zenject;
+using Object = UnityEngine.Object;
 
 public class AnalyticsPushRateFeedbackTests
 {
+    [Fact]
+    public void WithAnAgeOver12AppMetricaStartsAndTheAppEventsAreReported()
+    {
+        EngineHost.Reset();
+        PlayerPrefs.SetInt("USER_AGE", 20);
+        EngineHost.FrameStep = 1f;
+        var container = CreateAnalytics();
+        EngineHost.RunFrames(2);
+        Assert.Equal("YOUR_APPMETRICA_API_KEY", AppMetrica.Activation.ApiKey);
+        Assert.Equal(new[] { "first_launch" }, Reported());
+
+        EngineHost.RunSeconds(31 * 60);
+        Assert.Equal(Enumerable.Repeat("10_SST", 186), Reported().Skip(1));
+
+        EngineHost.FrameStep = 1f / 30f;
+        var inApps = container.Resolve<InAppController>();
+        Debug.isDebugBuild = true;
+        inApps.IsEmulationActive = true;
+        inApps.PurchaseProduct(InAppProduct.DisableAds);
+        EngineHost.RunSeconds(1.5f);
+        Assert.Equal("successful_purchase", Reported().Last());
+
+        var ads = container.Resolve<AdvertismentController>();
+        for (int i = 0; i < 10; i++)
+        {
+            Assert.True(EngineHost.RunUntil(() => ads.IsAvailable(Advertisment.AdType.Rewarded), 200));
+            ads.Show(Advertisment.AdType.Rewarded, "friend");
+            EngineHost.RunFrames(3);
+        }
+        // The cycle's actions are played in their own scenes; here the counts and states are set.
+        var cycle = container.Resolve<CycleController>();
+        PlayerPrefs.SetInt("CompletedCycleCount", 5);
+        cycle.PlayNextAction();
+        PlayerPrefs.SetInt("CompletedCycleCount", 2);
+        foreach (var action in cycle.GameCycle.Values) action.State = ActionState.Finished;
+        cycle.PlayNextAction();
+        Assert.Equal(new[] { "successful_purchase", "view_5_rewards", "view_10_rewards", "start_6lvl", "finish_3lvl" },
+            Reported().Where(e => e != "10_SST").Skip(1));
+
+        Relaunch();
+        Relaunch();
+        Assert.Equal(new[] { "lifetime_15min", "lifetime_30min" }, Reported().Where(e => e.StartsWith("l")).ToArray());
+        Assert.Single(Reported(), "first_launch");
+        Assert.All(AppMetrica.ReportedEvents, e => Assert.True(e.Activated));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void WithAnAgeOf12OrUnderNothingIsSent()
+    {
+        EngineHost.Reset();
+        PlayerPrefs.SetInt("USER_AGE", 12);
+        CreateAnalytics();
+        EngineHost.RunSeconds(30);
+        Assert.Null(AppMetrica.Activation);
+        Assert.Empty(AppMetrica.ReportedEvents);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void WithNoStoredAgeAppMetricaWaitsForTheAgeTheUserGives()
+    {
+        EngineHost.Reset();
+        var container = CreateAnalytics();
+        EngineHost.RunSeconds(11);
+        Assert.Null(AppMetrica.Activation);
+        Assert.Empty(AppMetrica.ReportedEvents);
+
+        container.Resolve<COPPA>().SetAge(30);
+        Assert.NotNull(AppMetrica.Activation);
+        EngineHost.RunSeconds(11);
+        Assert.Equal(new[] { "10_SST" }, Reported());
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
     [Fact]
     public void PausingTheAppSchedulesTheRemindersAtTheirDaysAndResumingCancelsThem()
     {
@@ -157,6 +233,43 @@ public class AnalyticsPushRateFeedbackTests
     }
 
     // ------------------------------------------------------------ helpers
+
+    private static List<string> Reported() => AppMetrica.ReportedEvents.Select(e => e.Name).ToList();
+
+    /// <summary>The project context with the bindings GlobalInstaller makes for analytics and the events it reports.</summary>
+    private static DiContainer CreateAnalytics()
+    {
+        var appMetrica = TestSupport.CreatePrefab<AppMetrica>("AppMetrica").gameObject;
+        var nativeAds = TestSupport.CreatePrefab<Advertisment.Mediation.Adapters.MediationNativeAdsView>("NativeAds");
+        TestSupport.SetField(nativeAds, "_canvasScaler", nativeAds.gameObject.AddComponent<UnityEngine.UI.CanvasScaler>());
+        TestSupport.SetField(nativeAds, "_bannersRoot", TestSupport.AddChild(nativeAds.gameObject, "Banners").transform);
+        TestSupport.SetField(nativeAds, "_interstitialsRoot", TestSupport.AddChild(nativeAds.gameObject, "Interstitials").transform);
+        var testSuite = TestSupport.CreatePrefab<Advertisment.Mediation.TestSuite.MediationTestSuiteController>("TestSuite");
+        var log = TestSupport.AddChild(testSuite.gameObject, "Log").AddComponent<Advertisment.Mediation.TestSuite.MediationTestSuiteLogPanel>();
+        TestSupport.SetField(log, "_logLabel", log.gameObject.AddComponent<TextMeshProUGUI>());
+        TestSupport.SetField(log, "_logLabelRectTransform", log.gameObject.AddComponent<RectTransform>());
+        TestSupport.SetField(testSuite, "_logPanel", log);
+        TestSupport.SetField(testSuite, "_cacheTimeLabel", testSuite.gameObject.AddComponent<TextMeshProUGUI>());
+        testSuite.gameObject.SetActive(false);
+        EngineHost.RegisterResource("MediationTestSuiteController", testSuite.gameObject);
+        return CreateServices(c =>
+        {
+            Advertisment.AdvertismentInstaller<AdvertismentController>.Install(c, null);
+            Advertisment.Mediation.MediationInstaller<Advertisment.Mediation.Crosspromo.CrosspromoBaseActions>.Install(c, nativeAds.gameObject);
+            c.BindInterfacesAndSelfTo<CheatPanel>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
+            c.Bind<CycleController>().FromNewComponentOnNewGameObject().AsCached().NonLazy();
+            AppMetricaInstaller.Install(c, appMetrica);
+            c.BindInterfacesAndSelfTo<AnalyticsBaseEventsSender>().AsSingle();
+        });
+    }
+
+    /// <summary>The app is closed and started again: the project context goes, a new one comes; prefs stay.</summary>
+    private static void Relaunch()
+    {
+        Object.DestroyImmediate(ProjectContext.Instance.gameObject);
+        CreateAnalytics();
+        EngineHost.RunFrames(2);
+    }
 
     private static string Mail(string subject, string body) =>
         $"mailto:support@studio.example?subject={Uri.EscapeDataString(subject)}&body={Uri.EscapeDataString(body)}";
