@@ -120,7 +120,7 @@ public class PopupManager : MonoBehaviour
         // Music is ducked to half volume over 0.1 s; this also runs on the path that hides the
         // previous pop-up first.
         if (_soundManager != null)
-            _soundManager.ChangeSoundVolume(SoundKeyType.tag, "bgmusic", 0.5f, 0.1f);
+            _soundManager.ChangeSoundVolume(SoundKeyType.tag, SoundManager.MusicTag, 0.5f, 0.1f);
     }
 
     public virtual void ClosePopup(Action callback = null)
@@ -253,7 +253,7 @@ public class PopupManager : MonoBehaviour
             PopupCamera.BlockColliderEnabled = false;
 
             if (_soundManager != null)
-                _soundManager.ChangeSoundVolume(SoundKeyType.tag, "bgmusic", 1, 0.1f);
+                _soundManager.ChangeSoundVolume(SoundKeyType.tag, SoundManager.MusicTag, 1, 0.1f);
         }
     }
 

@@ -1,0 +1,201 @@
+using System.Collections.Generic;
+using System.Linq;
+using Common.ContentService;
+using Common.UniversalSprites;
+using InAppPurchasing;
+using Localization;
+using Logo.DefaultScreens;
+using ParentalControl;
+using SoundsFramework;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Zenject;
+
+public class PopupTests
+{
+    [Fact]
+    public void PopupsOpenStackCloseCascadeAndClearOnLevelLoad()
+    {
+        var project = Boot();
+        WindowPopup(PopupId.Push);
+        var full = FullPopup<PopupScreenFullscreen>(PopupId.FullVersion);
+        AddButton<PopupCloseButton>(full.gameObject);
+        AddButton<ButtonCascadeClosePopup>(full.gameObject);
+        var openPush = SceneButton<PopupOpenButton>("OpenPush", b => TestSupport.SetField(b, "_popupId", PopupId.Push));
+        var openFull = SceneButton<PopupOpenButton>("OpenFull", b => TestSupport.SetField(b, "_popupId", PopupId.FullVersion));
+        var openNone = SceneButton<PopupOpenButton>("OpenNone", b => TestSupport.SetField(b, "_popupId", (PopupId)15478));
+        RunScene(null, null, openPush, openFull, openNone);
+        var popups = project.Resolve<PopupManager>();
+        var shown = new List<PopupId>();
+        popups.OnPopupShow += shown.Add;
+        var music = PlayMusic(project);
+
+        Click(openNone);
+        EngineHost.RunSeconds(0.5f);
+        Assert.False(popups.IsAnyPopupsOpened);
+        Assert.False(popups.PopupCamera.CameraEnabled);
+
+        Click(openPush);
+        Assert.True(popups.IsAnyPopupsOpened);
+        Assert.True(popups.PopupCamera.CameraEnabled);
+        Assert.True(popups.PopupCamera.BlockColliderEnabled);
+        Assert.False(tk2dUIManager.Instance.InputEnabled);
+        EngineHost.RunSeconds(0.3f);
+        Assert.True(tk2dUIManager.Instance.InputEnabled);
+        Assert.Equal(0.5f, music.volume, 3);
+
+        Click(openFull);
+        EngineHost.RunSeconds(0.7f);
+        var screens = popups.GetComponentsInChildren<AbstractPopupScreen>(true);
+        Assert.Equal(new[] { PopupId.Push, PopupId.FullVersion }, screens.Select(s => s.PopupData.PopupId));
+        Assert.False(screens[0].gameObject.activeSelf);
+        Assert.Equal(0.7f, DummyAlpha(popups), 3);
+        Assert.Equal(new[] { PopupId.Push, PopupId.FullVersion }, shown);
+
+        Click(screens[1].GetComponentsInChildren<PopupCloseButton>().Single());
+        EngineHost.RunSeconds(0.5f);
+        Assert.Equal(PopupId.Push, popups.LastPopupId);
+        Assert.True(screens[0].gameObject.activeSelf && screens[0].IsShown);
+
+        Click(openFull);
+        EngineHost.RunSeconds(0.7f);
+        Click(popups.GetComponentsInChildren<ButtonCascadeClosePopup>().Single());
+        EngineHost.RunSeconds(0.5f);
+        Assert.False(popups.IsAnyPopupsOpened);
+        Assert.Empty(popups.GetComponentsInChildren<AbstractPopupScreen>(true));
+        Assert.False(popups.PopupCamera.CameraEnabled);
+        Assert.Equal(1f, music.volume, 3);
+
+        Click(openPush);
+        EngineHost.RunSeconds(0.3f);
+        project.Resolve<LevelChanger>().StartLoadLevel(LevelId.MainMenu, false);
+        EngineHost.RunFrames(2);
+        Assert.Equal(LevelId.MainMenu.ToString(), SceneManager.GetActiveScene().name);
+        Assert.False(popups.IsAnyPopupsOpened);
+        Assert.Empty(popups.GetComponentsInChildren<AbstractPopupScreen>(true));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // ------------------------------------------------------------ helpers
+
+    /// <summary>The project context joined as GlobalInstaller joins the popup manager and the services popups, links and buttons use.</summary>
+    private static DiContainer Boot(bool numericParentalControl = false)
+    {
+        EngineHost.Reset();
+        SceneManager.LoadScene(LevelId.Logo.ToString());
+        var soundItem = TestSupport.CreatePrefab<SoundItemPoolObject>("SoundItemPoolObject");
+        TestSupport.SetField(soundItem, "_audioSource", soundItem.gameObject.AddComponent<AudioSource>());
+        EngineHost.RegisterResource("Sounds/SoundItemPoolObject", soundItem.gameObject);
+        var loadscreen = TestSupport.CreatePrefab<LoadscreenManager>("Loadscreen");
+        TestSupport.SetField(loadscreen, "_screen", TestSupport.AddChild(loadscreen.gameObject, "Screen"));
+        var popupCamera = PopupCameraPrefab();
+        return DelegateInstaller.CreateProjectContext(c =>
+        {
+            c.Install<CommonSubmoduleInstaller>();
+            c.Install<LocalizationInstaller<GoogleSheetsLocalizationController>>();
+            c.Install<InternetConnectionInstaller<InternetConnection>>();
+            SoundInstaller.Install(c, false);
+            c.Bind<LevelChanger>().AsSingle().NonLazy();
+            c.Bind<PopupManager>().FromComponentInNewPrefab(popupCamera).AsSingle();
+            c.Bind<LoadscreenManager>().FromComponentInNewPrefab(loadscreen.gameObject).AsSingle();
+            if (numericParentalControl)
+            {
+                // The numeric gate injects the content service, which rests on purchasing.
+                InAppPurchasingInstaller.Install(c, TestSupport.CreatePrefab<InAppController>("InAppCamera").gameObject);
+                c.Install<ContentServiceInstaller>();
+                ParentalControlInstaller<NumericParentalControl>.Install(c);
+            }
+            else
+                c.Bind<IParentalControl>().To<WithoutParentalControl>().AsSingle();
+        });
+    }
+
+    private static GameObject PopupCameraPrefab()
+    {
+        var manager = TestSupport.CreatePrefab<PopupManager>("PopupCamera");
+        var cameraObject = TestSupport.AddChild(manager.gameObject, "Camera");
+        var camera = cameraObject.AddComponent<PopupCamera>();
+        TestSupport.SetField(camera, "camera", cameraObject.AddComponent<Camera>());
+        TestSupport.SetField(camera, "tk2dCamera", cameraObject.AddComponent<tk2dCamera>());
+        TestSupport.SetField(camera, "tk2dUiCamera", cameraObject.AddComponent<tk2dUICamera>());
+        var dummy = TestSupport.AddChild(cameraObject, "Dummy");
+        TestSupport.SetField(camera, "dummySprite", SpriteOn(dummy));
+        TestSupport.SetField(camera, "dummyCollider", dummy.AddComponent<BoxCollider>());
+        TestSupport.SetField(manager, "_popupCamera", camera);
+        return manager.gameObject;
+    }
+
+    private static UniversalSprite SpriteOn(GameObject go)
+    {
+        var sprite = go.AddComponent<SpriteRendererUniversalSprite>();
+        TestSupport.SetField(sprite, "_spriteRenderer", go.AddComponent<SpriteRenderer>());
+        return sprite;
+    }
+
+    private static float DummyAlpha(PopupManager popups) =>
+        popups.PopupCamera.GetComponentInChildren<SpriteRenderer>(true).color.a;
+
+    /// <summary>A window popup prefab registered at its config path.</summary>
+    private static PopupScreenWindow WindowPopup(PopupId id)
+    {
+        var popup = TestSupport.CreatePrefab<PopupScreenWindow>(id.ToString());
+        TestSupport.SetField(popup, "_settings", new PopupScreenSettings());
+        TestSupport.SetField(popup, "_window", TestSupport.AddChild(popup.gameObject, "Window").transform);
+        EngineHost.RegisterResource(ConfigPath(id), popup.gameObject);
+        return popup;
+    }
+
+    /// <summary>A full-screen popup prefab (background and one element) registered at its config path.</summary>
+    private static T FullPopup<T>(PopupId id) where T : PopupScreenFullscreen
+    {
+        var popup = TestSupport.CreatePrefab<T>(id.ToString());
+        var settings = new PopupScreenSettings();
+        TestSupport.SetField(settings, "_popupType", PopupType.Full);
+        TestSupport.SetField(popup, "_settings", settings);
+        TestSupport.SetField(popup, "mainBG", SpriteOn(TestSupport.AddChild(popup.gameObject, "Background")));
+        TestSupport.SetField(popup, "_elems", new List<Transform> { TestSupport.AddChild(popup.gameObject, "Element").transform });
+        EngineHost.RegisterResource(ConfigPath(id), popup.gameObject);
+        return popup;
+    }
+
+    private static string ConfigPath(PopupId id) =>
+        new PopupFactory().GetPopupData(id).ResourcesPath;
+
+    private static T AddButton<T>(GameObject parent) where T : AbstractButton =>
+        TestSupport.AddChild(parent, typeof(T).Name).AddComponent<T>();
+
+    /// <summary>A root of the scene, built inactive as the scene context expects.</summary>
+    private static T SceneButton<T>(string name, System.Action<T> setup = null) where T : AbstractButton
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        var button = go.AddComponent<T>();
+        setup?.Invoke(button);
+        return button;
+    }
+
+    /// <summary>The scene context with the installers every scene has.</summary>
+    private static SceneContext RunScene(tk2dUIItem backButton, tk2dUIItem closeAppButton, params Component[] roots)
+    {
+        var go = new GameObject("SceneContext");
+        var context = go.AddComponent<SceneContext>();
+        var back = go.AddComponent<BackButtonInstaller>();
+        TestSupport.SetField(back, "_backButton", backButton);
+        TestSupport.SetField(back, "_closeAppButton", closeAppButton);
+        context.Installers.Add(go.AddComponent<CommonPopupInstaller>());
+        context.Installers.Add(back);
+        context.Run();
+        EngineHost.RunFrame();
+        return context;
+    }
+
+    private static void Click(Component button) => button.GetComponent<tk2dUIItem>().SimulateClick();
+
+    private static AudioSource PlayMusic(DiContainer project)
+    {
+        project.Resolve<SoundManager>().PlayMusic("bgMusic1");
+        return Object.FindObjectsOfType<SoundItemPoolObject>().Single(s => s.SoundTag == SoundManager.MusicTag).GetComponent<AudioSource>();
+    }
+}
