@@ -75,5 +75,6 @@ public class PopupSettings : PopupScreenFullscreen
         // The end marker sits below the last text, at the total stacked height.
         _authorsEnd.SetLocalY(offset);
         yield return new WaitForEndOfFrame();
+        StartCoroutine(ShowAuthorsAnim(_anchoredEnd.position.y - _authorsEnd.position.y));
     }
 }

@@ -78,6 +78,59 @@ public class PopupTests
         Assert.Empty(EngineHost.Exceptions);
     }
 
+    [Fact]
+    public void SettingsAndLanguagesPopupsAnimateInAndOutAndSettingsScrollsItsCredits()
+    {
+        Boot();
+        var settings = FullPopup<PopupSettings>(PopupId.Settings);
+        var pattern = TestSupport.AddChild(settings.gameObject, "Pattern").AddComponent<SpriteRenderer>();
+        TestSupport.SetField(settings, "_bgPattern", pattern);
+        var authors = TestSupport.AddChild(settings.gameObject, "Authors").transform;
+        var texts = new[] { "Code", "Art\nSound" }.Select(t => AddText(authors, t)).ToList();
+        var authorsEnd = TestSupport.AddChild(authors.gameObject, "End").transform;
+        var anchoredEnd = TestSupport.AddChild(settings.gameObject, "AnchoredEnd").transform;
+        anchoredEnd.localPosition = new Vector3(0, -1);
+        TestSupport.SetField(settings, "_authorsRoot", authors);
+        TestSupport.SetField(settings, "_authorsEnd", authorsEnd);
+        TestSupport.SetField(settings, "_anchoredEnd", anchoredEnd);
+        TestSupport.SetField(settings, "_textes", texts);
+        AddButton<PopupCloseButton>(settings.gameObject);
+        var languages = FullPopup<PopupLanguages>(PopupId.Languages);
+        TestSupport.SetField(languages, "_bgPattern", TestSupport.AddChild(languages.gameObject, "Pattern").AddComponent<SpriteRenderer>());
+        AddButton<PopupCloseButton>(languages.gameObject);
+        var openSettings = SceneButton<PopupOpenButton>("Settings", b => TestSupport.SetField(b, "_popupId", PopupId.Settings));
+        var openLanguages = SceneButton<PopupOpenButton>("Languages", b => TestSupport.SetField(b, "_popupId", PopupId.Languages));
+        RunScene(null, null, openSettings, openLanguages);
+        var popups = ProjectContext.Instance.Container.Resolve<PopupManager>();
+
+        foreach (var open in new[] { openSettings, openLanguages })
+        {
+            Click(open);
+            EngineHost.RunSeconds(0.5f);
+            var screen = popups.GetComponentsInChildren<PopupScreenFullscreen>().Single();
+            Assert.Equal(1f, screen.transform.Find("Pattern").GetComponent<SpriteRenderer>().color.a, 3);
+            Assert.Equal(Vector3.one, screen.transform.Find("Element").localScale);
+            if (open == openSettings)
+            {
+                var shownTexts = screen.GetComponentsInChildren<TextMeshPro>();
+                var end = screen.transform.Find("Authors/End");
+                Assert.Equal(-(shownTexts[0].renderedHeight + 0.3f), shownTexts[1].transform.localPosition.y, 3);
+                Assert.Equal(-(shownTexts[0].renderedHeight + shownTexts[1].renderedHeight + 0.6f), end.localPosition.y, 3);
+                EngineHost.RunSeconds(22.5f);
+                Assert.Equal(screen.transform.Find("AnchoredEnd").position.y, end.position.y, 3);
+            }
+
+            Click(screen.GetComponentInChildren<PopupCloseButton>());
+            EngineHost.RunSeconds(0.15f);
+            Assert.Equal(0f, screen.transform.Find("Element").localScale.x, 3);
+            EngineHost.RunSeconds(0.5f);
+            Assert.True(screen == null);
+            Assert.False(popups.IsAnyPopupsOpened);
+        }
+
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
     // ------------------------------------------------------------ helpers
 
     /// <summary>The project context joined as GlobalInstaller joins the popup manager and the services popups, links and buttons use.</summary>
@@ -189,6 +242,13 @@ public class PopupTests
         context.Run();
         EngineHost.RunFrame();
         return context;
+    }
+
+    private static TextMeshPro AddText(Transform parent, string text)
+    {
+        var label = TestSupport.AddChild(parent.gameObject, text).AddComponent<TextMeshPro>();
+        label.text = text;
+        return label;
     }
 
     private static void Click(Component button) => button.GetComponent<tk2dUIItem>().SimulateClick();
