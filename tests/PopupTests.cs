@@ -131,6 +131,42 @@ public class PopupTests
         Assert.Empty(EngineHost.Exceptions);
     }
 
+    [Fact]
+    public void EscapeClosesTheTopPopupElsePressesBackElseCloseAppAndWaitsOutTheLoadScreen()
+    {
+        var project = Boot();
+        WindowPopup(PopupId.Push);
+        var pressed = new List<string>();
+        var back = PressRecorder("Back", pressed);
+        RunScene(back, PressRecorder("CloseApp", pressed));
+        EngineHost.RegisterScene(LevelId.MainMenu.ToString(), () => RunScene(null, PressRecorder("MainMenuCloseApp", pressed)));
+        var popups = project.Resolve<PopupManager>();
+        popups.ShowPopup(PopupId.Push);
+        EngineHost.RunSeconds(0.3f);
+
+        Input.PressKey(KeyCode.Escape);
+        EngineHost.RunSeconds(0.5f);
+        Assert.False(popups.IsAnyPopupsOpened);
+        Assert.Empty(pressed);
+
+        Input.PressKey(KeyCode.Escape);
+        EngineHost.RunFrames(2);
+        Assert.Equal(new[] { "Back" }, pressed);
+
+        project.Resolve<LevelChanger>().StartLoadLevel(LevelId.MainMenu, true);
+        Input.PressKey(KeyCode.Escape);
+        EngineHost.RunFrames(2);
+        Assert.True(project.Resolve<LoadscreenManager>().IsLoadScreenShowed);
+        Assert.Equal(LevelId.Logo.ToString(), SceneManager.GetActiveScene().name);
+        Assert.Equal(new[] { "Back" }, pressed);
+
+        EngineHost.RunSeconds(0.5f);
+        Input.PressKey(KeyCode.Escape);
+        EngineHost.RunFrames(2);
+        Assert.Equal(new[] { "Back", "MainMenuCloseApp" }, pressed);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
     // ------------------------------------------------------------ helpers
 
     /// <summary>The project context joined as GlobalInstaller joins the popup manager and the services popups, links and buttons use.</summary>
@@ -240,7 +276,6 @@ public class PopupTests
         context.Installers.Add(go.AddComponent<CommonPopupInstaller>());
         context.Installers.Add(back);
         context.Run();
-        EngineHost.RunFrame();
         return context;
     }
 
@@ -249,6 +284,13 @@ public class PopupTests
         var label = TestSupport.AddChild(parent.gameObject, text).AddComponent<TextMeshPro>();
         label.text = text;
         return label;
+    }
+
+    private static tk2dUIItem PressRecorder(string name, List<string> pressed)
+    {
+        var item = new GameObject(name).AddComponent<tk2dUIItem>();
+        item.OnClick += () => pressed.Add(name);
+        return item;
     }
 
     private static void Click(Component button) => button.GetComponent<tk2dUIItem>().SimulateClick();
