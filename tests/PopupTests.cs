@@ -167,6 +167,40 @@ public class PopupTests
         Assert.Empty(EngineHost.Exceptions);
     }
 
+    [Fact]
+    public void LinkButtonsOpenTheirUrlThroughTheInternetCheckAndTheBoundParentalControl()
+    {
+        Boot();
+        var site = SceneButton<OpenUrlButton>("Site", b => TestSupport.SetField(b, "_url", "https://site.example/"));
+        var publisher = SceneButton<PublisherButton>("Publisher");
+        var terms = SceneButton<ButtonOpenTMPurl>("Terms", b =>
+        {
+            TestSupport.SetField(b, "_url", "https://terms.example/");
+            TestSupport.SetField(b, "_tmp", AddText(b.transform, "Terms"));
+        });
+        RunScene(null, null, site, publisher, terms);
+        var label = terms.GetComponentInChildren<TextMeshPro>();
+        label.color = Color.white;
+
+        Click(site);
+        Click(publisher);
+        Click(terms);
+        Assert.Equal(Color.black, label.color);
+        EngineHost.RunSeconds(0.3f);
+        Assert.Equal(Color.white, label.color);
+        Assert.Equal(new[] { "https://site.example/", ServicesIds.PublucherURL, "https://terms.example/" }, EngineHost.OpenedUrls);
+
+        Application.internetReachability = NetworkReachability.NotReachable;
+        Click(site);
+        Assert.Null(MNPopup.Current);
+        Click(publisher);
+        MNPopup.Current.Pick(MNPopup.Current.ActionLabels.Single());
+        Click(terms);
+        Assert.NotNull(MNPopup.Current);
+        Assert.Equal(new[] { "https://site.example/", ServicesIds.PublucherURL, "https://terms.example/", "https://site.example/" }, EngineHost.OpenedUrls);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
     // ------------------------------------------------------------ helpers
 
     /// <summary>The project context joined as GlobalInstaller joins the popup manager and the services popups, links and buttons use.</summary>
