@@ -45,7 +45,9 @@ public class NumericParentalControl : IParentalControl
 
 	public void ControlTransition(Action transition, Action parentalControl)
 	{
-		transition?.Invoke();
+		Transition = transition;
+		_originalSequence = GetNewSequence();
+		parentalControl?.Invoke();
 	}
 
 	/// <summary>

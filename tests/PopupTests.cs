@@ -201,6 +201,59 @@ public class PopupTests
         Assert.Empty(EngineHost.Exceptions);
     }
 
+    [Fact]
+    public void NumericParentalControlAsksThreeDigitsAndRunsTheStoredTransitionAfterTheRightOnes()
+    {
+        var project = Boot(numericParentalControl: true);
+        var gate = WindowPopup(PopupId.PopupParentControlAge);
+        var question = TestSupport.AddChild(gate.gameObject, "Question").AddComponent<ParentalControlQuestionLabel>();
+        TestSupport.SetField(question, "_label", AddText(question.transform, ""));
+        for (var digit = 0; digit < 10; digit++)
+        {
+            var key = AddButton<NumericParentalControlButton>(gate.gameObject);
+            key.name = digit.ToString();
+            TestSupport.SetField(key, "_number", digit);
+            TestSupport.SetField(key, "_unpickedObjects", new List<GameObject>());
+            TestSupport.SetField(key, "_pickedObjects", new List<GameObject>());
+        }
+        var go = AddButton<ParentalControlTransitionButton>(gate.gameObject);
+        TestSupport.SetField(go, "_unlockedObjects", new List<GameObject> { TestSupport.AddChild(go.gameObject, "Unlocked") });
+        TestSupport.SetField(go, "_lockedObjects", new List<GameObject>());
+        var site = SceneButton<OpenUrlButton>("Site", b => TestSupport.SetField(b, "_url", "https://site.example/"));
+        RunScene(null, null, site);
+        var popups = project.Resolve<PopupManager>();
+        var localization = project.Resolve<ILocalizationController>();
+        var digits = Enumerable.Range(0, 10).ToDictionary(d => localization.GetText($"Popup.ParentalControl.{d}"), d => d);
+
+        Click(site);
+        EngineHost.RunSeconds(0.5f);
+        Assert.Equal(PopupId.PopupParentControlAge, popups.LastPopupId);
+        var screen = popups.GetComponentsInChildren<AbstractPopupScreen>().Single();
+        var label = screen.GetComponentInChildren<TextMeshPro>();
+        var unlocked = screen.GetComponentInChildren<ParentalControlTransitionButton>().transform.Find("Unlocked").gameObject;
+        List<int> Asked() => label.text.Split(", ").Select(w => digits[w]).ToList();
+        void Pick(int digit) => Click(screen.GetComponentsInChildren<NumericParentalControlButton>().Single(k => k.name == digit.ToString()));
+        Assert.Equal(3, Asked().Distinct().Count());
+        Assert.DoesNotContain("Popup.", label.text);
+        Assert.False(unlocked.activeSelf);
+
+        var asked = Asked();
+        Pick((asked[0] + 1) % 10);
+        Pick(asked[1]);
+        Pick(asked[2]);
+        Assert.False(unlocked.activeSelf);
+        Assert.Empty(EngineHost.OpenedUrls);
+        Assert.True(screen.GetComponentsInChildren<NumericParentalControlButton>().All(k => k.GetComponent<Collider>().enabled));
+
+        Asked().ForEach(Pick);
+        Assert.True(unlocked.activeSelf);
+        Click(screen.GetComponentInChildren<ParentalControlTransitionButton>());
+        EngineHost.RunSeconds(0.5f);
+        Assert.Equal(new[] { "https://site.example/" }, EngineHost.OpenedUrls);
+        Assert.False(popups.IsAnyPopupsOpened);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
     // ------------------------------------------------------------ helpers
 
     /// <summary>The project context joined as GlobalInstaller joins the popup manager and the services popups, links and buttons use.</summary>
