@@ -48,7 +48,7 @@ public class FlyGameController : BaseGameController
         // The same scene serves both flights: once the mini-game is Finished this flight is
         // treated as the trip home.
         GameActionId = CycleController.GameCycle[global::GameActionId.MiniGame].State == ActionState.Finished
-            ? global::GameActionId.CleaningHeli
+            ? global::GameActionId.FlyToHome
             : global::GameActionId.FlyToAppliance;
 
         // GameActionId must be chosen before base.Awake runs.

@@ -25,9 +25,7 @@ public class MainMenuCycleTests
             Assert.Equal(MainMenuScene.ComputerHidden, menu.Computer.transform.localPosition);
 
             EngineHost.RunSeconds(8);
-            Assert.Equal(Vector3.zero, menu.Computer.transform.localPosition);
-            Assert.Equal(Vector3.zero, menu.Dedus.localPosition);
-            Assert.Equal(Vector3.zero, menu.Play.transform.localPosition);
+            AssertEndPose(menu);
             Assert.Equal(new Vector3(2.6f, 2.6f, 2.6f), preview.transform.localScale);
             Assert.Contains("Active", menu.Computer.GetComponentInChildren<Animator>().TriggerHistory);
 
@@ -51,12 +49,145 @@ public class MainMenuCycleTests
 
         container.Resolve<LevelChanger>().StartLoadLevel(LevelId.MainMenu);
         var menu = WaitForMenu(GameScenes.MainMenu);
-        Assert.Equal(Vector3.zero, menu.Computer.transform.localPosition);
-        Assert.Equal(Vector3.zero, menu.Dedus.localPosition);
-        Assert.Equal(Vector3.zero, menu.Play.transform.localPosition);
+        AssertEndPose(menu);
         Assert.Equal(appliance, PlayerPrefs.GetInt("LastAppliance"));
         Assert.Equal(ActionState.Finished, cycle.GameCycle[GameActionId.ConstructHeli].State);
         Assert.Equal(ActionState.Init, cycle.GameCycle[GameActionId.FlyToAppliance].State);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void ReturningFromLevel1WithoutTheUnlockShowsFullVersionBeforeTheAnimation()
+    {
+        var container = GameBoot.Boot();
+        Assert.True(GameBoot.PlayLogo(30));
+        var popups = container.Resolve<PopupManager>();
+        EngineHost.RunFrame();
+        Assert.True(GameBoot.Tap(GameScenes.MainMenu.Level1Button));
+        Assert.True(EngineHost.RunUntil(() => GameScenes.Level1 != null && IsActive(LevelId.Level1), 300));
+        EngineHost.RunFrame();
+
+        var menu = GameScenes.MainMenu;
+        Assert.True(GameBoot.Tap(GameScenes.Level1.BackButton));
+        menu = WaitForMenu(menu);
+        var popup = popups.GetComponentInChildren<PopupFullVersion>();
+        Assert.Equal(PopupId.FullVersion, popups.LastPopupId);
+        Assert.False(TestSupport.GetField<GameObject>(popup, "_paidSubscribeButtons").activeSelf);
+        Assert.Equal(0, PlayerPrefs.GetInt("Popup.FullVersion.NeedToHidePaidSubscribeButtons"));
+        EngineHost.RunSeconds(8);
+        Assert.Equal(MainMenuScene.ComputerHidden, menu.Computer.transform.localPosition);
+
+        popups.ClosePopup();
+        EngineHost.RunSeconds(8);
+        Assert.False(popups.IsAnyPopupsOpened);
+        AssertEndPose(menu);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void LevelButtonsLoadTheirLevelWithOrWithoutLoadScreenAndReloadTheCurrentOne()
+    {
+        var container = GameBoot.Boot();
+        Assert.True(GameBoot.PlayLogo(30));
+        var loadscreen = container.Resolve<LoadscreenManager>();
+        var levels = container.Resolve<LevelChanger>();
+        EngineHost.RunFrame();
+
+        Assert.True(GameBoot.Tap(GameScenes.MainMenu.Level1Button));
+        Assert.True(loadscreen.IsLoadScreenShowed);
+        Assert.True(EngineHost.RunUntil(() => IsActive(LevelId.Level1), 300));
+        var level1 = GameScenes.Level1;
+        EngineHost.RunSeconds(2);
+        Assert.False(loadscreen.IsLoadScreenShowed);
+
+        Assert.True(GameBoot.Tap(level1.ReloadButton));
+        Assert.True(loadscreen.IsLoadScreenShowed);
+        Assert.True(EngineHost.RunUntil(() => GameScenes.Level1 != level1, 300));
+        Assert.True(level1.Root == null);
+        Assert.Equal(LevelId.Level1, levels.CurrentLevel);
+        Assert.Equal(LevelId.Level1, levels.PreviousScene);
+        EngineHost.RunSeconds(2);
+
+        Assert.True(GameBoot.Tap(GameScenes.Level1.BackButton));
+        Assert.False(loadscreen.IsLoadScreenShowed);
+        EngineHost.RunFrame();
+        Assert.Equal(LevelId.MainMenu, levels.CurrentLevel);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void PlayReportsTheCycleStartOnTheFirstActionOnlyAndLoadsGarageWithLoadScreen()
+    {
+        var container = GameBoot.Boot(() => PlayerPrefs.SetInt("CompletedCycleCount", 5));
+        Assert.True(GameBoot.PlayLogo(30));
+        var loadscreen = container.Resolve<LoadscreenManager>();
+        var cycle = container.Resolve<CycleController>();
+        EngineHost.RunSeconds(8);
+
+        Assert.True(GameBoot.Tap(GameScenes.MainMenu.Play));
+        Assert.True(loadscreen.IsLoadScreenShowed);
+        Assert.True(EngineHost.RunUntil(() => IsActive(LevelId.Garage), 300));
+        Assert.Single(AppMetrica.ReportedEvents, e => e.Name == "start_6lvl");
+
+        // Mid-cycle (the garage done), back in the menu: Play goes on without a new start report.
+        PlayerPrefs.DeleteKey("Common.game_cycle_6_started");
+        cycle.GameCycle[GameActionId.ConstructHeli].State = ActionState.Finished;
+        container.Resolve<LevelChanger>().StartLoadLevel(LevelId.MainMenu);
+        var menu = WaitForMenu(GameScenes.MainMenu);
+        Assert.True(GameBoot.Tap(menu.Play));
+        Assert.True(EngineHost.RunUntil(() => IsActive(LevelId.CityFly), 300));
+        Assert.Single(AppMetrica.ReportedEvents, e => e.Name == "start_6lvl");
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void CyclePlaysItsLevelsInOrderThenReportsTheEndCountsItAndReturnsToTheMenu()
+    {
+        var container = GameBoot.Boot(() => PlayerPrefs.SetInt("CompletedCycleCount", 2));
+        // Least content: the flight's and the wash room's own controllers; the garage and the
+        // appliance preview stay empty, so the test plays their ends.
+        GameBoot.SceneBuilders[LevelId.Garage.ToString()] = root => { };
+        GameBoot.SceneBuilders[LevelId.FixingItemPreview.ToString()] = root => { };
+        GameBoot.SceneBuilders[LevelId.CityFly.ToString()] = BuildFlight;
+        MiniGameController wash = null;
+        GameBoot.SceneBuilders[LevelId.HeliWashRoom.ToString()] = root =>
+        {
+            wash = GameBoot.Add<MiniGameController>("MiniGameController", root);
+            TestSupport.SetField(wash, "_miniGame", MiniGameId.HeliWashRoom);
+            TestSupport.SetField(wash, "_gameActionId", GameActionId.CleaningHeli);
+        };
+        Assert.True(GameBoot.PlayLogo(30));
+        var cycle = container.Resolve<CycleController>();
+        var loaded = new List<LevelId>();
+        container.Resolve<LevelChanger>().OnEndLoad += loaded.Add;
+        EngineHost.RunSeconds(8);
+
+        Assert.True(GameBoot.Tap(GameScenes.MainMenu.Play));
+        WaitForLoads(loaded, 1);
+        cycle.GameCycle[GameActionId.ConstructHeli].State = ActionState.Finished; // a friend picked
+        cycle.PlayNextAction();
+        WaitForLoads(loaded, 2);
+        Assert.Equal(ActionState.Started, cycle.GameCycle[GameActionId.FlyToAppliance].State);
+        Land(cycle);
+        WaitForLoads(loaded, 3);
+        cycle.GameCycle[GameActionId.MiniGame].State = ActionState.Finished; // the board repaired
+        cycle.PlayNextAction(); // the Win popup closed
+        WaitForLoads(loaded, 4);
+        Assert.Equal(ActionState.Started, cycle.GameCycle[GameActionId.FlyToHome].State);
+        Land(cycle);
+        WaitForLoads(loaded, 5);
+        Assert.Equal(ActionState.Started, cycle.GameCycle[GameActionId.CleaningHeli].State);
+        wash.End();
+        WaitForLoads(loaded, 6);
+        Assert.True(cycle.CycleComplete);
+        cycle.PlayNextAction(); // the Win popup closed
+        WaitForLoads(loaded, 7);
+
+        Assert.Equal(new[] { LevelId.Garage, LevelId.CityFly, LevelId.FixingItemPreview, LevelId.CityFly,
+            LevelId.HeliWashRoom, LevelId.FixingItemPreview, LevelId.MainMenu }, loaded);
+        Assert.Equal(3, cycle.CompletedCycleCount);
+        Assert.Single(AppMetrica.ReportedEvents, e => e.Name == "finish_3lvl");
+        Assert.True(cycle.CycleEmpty);
         Assert.Empty(EngineHost.Exceptions);
     }
 
@@ -73,10 +204,69 @@ public class MainMenuCycleTests
         WaitForMenu(menu);
     }
 
+    /// <summary>The computer risen with the play button out, and Dedus beside it.</summary>
+    private static void AssertEndPose(MainMenuScene menu)
+    {
+        Assert.Equal(Vector3.zero, menu.Computer.transform.localPosition);
+        Assert.Equal(Vector3.zero, menu.Dedus.localPosition);
+        Assert.Equal(Vector3.zero, menu.Play.transform.localPosition);
+    }
+
+    private static void WaitForLoads(List<LevelId> loaded, int count)
+    {
+        Assert.True(EngineHost.RunUntil(() => loaded.Count >= count, 600));
+        EngineHost.RunSeconds(1);
+        Assert.Equal(count, loaded.Count);
+    }
+
+    /// <summary>What a flight's landing (ObstacleStartLevel at the house, ObstacleFlyBack at home) does at its end.</summary>
+    private static void Land(CycleController cycle)
+    {
+        cycle.GameCycle.Values.First(action => action.State == ActionState.Started).State = ActionState.Finished;
+        cycle.PlayNextAction();
+    }
+
+    /// <summary>
+    /// The flight's controller with one obstacle of each kind it places; the heli (its parts are
+    /// the garage's assets) stays asleep, so the landings are played by the test.
+    /// </summary>
+    private static void BuildFlight(Transform root)
+    {
+        var heli = Prefabs.CreateObject<HeliFlying>("Heli", root);
+        heli.gameObject.SetActive(false);
+        TestSupport.SetField(heli.PlayerHeli.HeliDirt, "_svgSprites", new List<SVGImporter.SVGRenderer>());
+        var input = GameBoot.Add<FlyInputController>("Input", root);
+        TestSupport.SetField(input, "_playerHeli", heli);
+        var flight = GameBoot.Add<FlyGameController>("FlyGameController", root);
+        TestSupport.SetField(flight, "_heliFlying", heli);
+        TestSupport.SetField(flight, "_flyInputController", input);
+        TestSupport.SetField(flight, "_nodeObstacles", Enumerable.Range(0, 7).Select(i => TestSupport.AddChild(root.gameObject, "Node" + i).transform).ToList());
+        TestSupport.SetField(flight, "_flylandingObstacles", new List<ActionObstacle> { Obstacle<ObstacleStartLevel>(ObstacleId.LandingBase),
+            Obstacle<ObstacleStartLevel>(ObstacleId.LandingHouse), Obstacle<ObstacleFlyBack>(ObstacleId.LandBackPath) });
+        TestSupport.SetField(flight, "_flyActionObstacles", new List<ActionObstacle> { Obstacle<ActionObstacle>(ObstacleId.ActionBarrier),
+            Obstacle<ActionObstacle>(ObstacleId.ActionCrows) });
+        var simple = Prefabs.Create<SimpleObstacle>("Balloon");
+        TestSupport.SetField(simple, "ObstacleId", ObstacleId.SimpleBalloon);
+        TestSupport.SetField(flight, "_gameplayObstacles", new List<SimpleObstacle> { simple });
+        TestSupport.SetField(flight, "_obstacleSpawners", new List<TriggerObstacleSpawner>());
+        TestSupport.SetField(flight, "_cityChunksPrefabs", new List<GameObject> { EngineHost.CreatePrefab("Chunk") });
+        Prefabs.Fill(flight, 1);
+    }
+
+    private static ActionObstacle Obstacle<T>(ObstacleId id) where T : ActionObstacle
+    {
+        var obstacle = Prefabs.Create<T>(id.ToString());
+        TestSupport.SetField(obstacle, "ObstacleId", id);
+        TestSupport.SetField(obstacle, "Weapons", new List<BaseObstacleWeapon>());
+        return obstacle;
+    }
+
+    private static bool IsActive(LevelId level) => SceneManager.GetActiveScene().name == level.ToString();
+
     /// <summary>Runs until a main menu other than the given one has loaded and started.</summary>
     private static MainMenuScene WaitForMenu(MainMenuScene previous)
     {
-        Assert.True(EngineHost.RunUntil(() => GameScenes.MainMenu != previous, 300));
+        Assert.True(EngineHost.RunUntil(() => GameScenes.MainMenu != previous && IsActive(LevelId.MainMenu), 300));
         EngineHost.RunFrame();
         return GameScenes.MainMenu;
     }
