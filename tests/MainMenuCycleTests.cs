@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Analytics;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
