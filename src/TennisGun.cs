@@ -48,7 +48,7 @@ public class TennisGun : BaseObstacleWeapon
 		// The bullet takes the color of the last ball in the ammo row.
 		temp.SetColor(_ammoBalls[_ammoBalls.Count - 1].color);
 		Reload();
-		_rigidBullet.transform.position = BarrelPosition.position;
+		temp.transform.position = BarrelPosition.position;
 		temp.gameObject.SetActive(true);
 		temp.Rigidbody.AddForce((BarrelPosition.position - transform.position) * Random.RandomRange(_powerDiapasone.x, _powerDiapasone.y), _forceMode);
 

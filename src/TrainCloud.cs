@@ -17,7 +17,7 @@ public class TrainCloud : MonoBehaviour
         transform.SetX(transform.position.x - _speed);
 
         // Wraps back to the start point once past the end point on the x axis.
-        if (transform.localPosition.x < _endPoint.position.x)
+        if (transform.position.x < _endPoint.position.x)
         {
             transform.SetX(_startPoint.position.x);
         }
