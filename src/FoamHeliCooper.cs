@@ -66,7 +66,7 @@ public class FoamHeliCooper : BaseBreakable
         {
             AddSoap(damagePoints);
         }
-        if (FixingToolId == ToolId.Kercher)
+        else if (FixingToolId == ToolId.Kercher)
         {
             Washing(damagePoints);
         }

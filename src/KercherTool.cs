@@ -91,7 +91,7 @@ public class KercherTool : BaseFixingTool
         _splashRoot.DOScale(Vector3.zero, 0.2f);
 
         // The water fade is delayed 0.1 s so it starts after the splash begins to shrink.
-        _water.ForEach(a => a.SetAlpha(1, 0.1f, null).SetDelay(0.1f));
+        _water.ForEach(a => a.SetAlpha(0, 0.1f, null).SetDelay(0.1f));
     }
 
     protected override void Update()

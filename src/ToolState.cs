@@ -1,11 +1,12 @@
 /// <summary>
-/// State of a fixing tool: lying in its slot, dragged by the finger, working on a part, or let go
-/// (a Free tool goes back to its start position).
+/// State of a fixing tool: lying in its slot, dragged by the finger, or working on a part. A tool
+/// let go is Idle again and goes back to its start position in its slot; the code names that
+/// return Free, the same state.
 /// </summary>
 public enum ToolState
 {
     Idle,
     InDrag,
     InUse,
-    Free
+    Free = Idle
 }
