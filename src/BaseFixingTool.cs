@@ -55,7 +55,7 @@ public class BaseFixingTool : DragItem
     protected virtual void ChangeState(ToolState newToolState)
     {
         ToolState = newToolState;
-        if (newToolState == ToolState.Free)
+        if (newToolState == ToolState.Idle)
             GoToStartPosition();
     }
 

@@ -1,12 +1,10 @@
 /// <summary>
-/// State of a fixing tool: lying in its slot, dragged by the finger, or working on a part. A tool
-/// let go is Idle again and goes back to its start position in its slot; the code names that
-/// return Free, the same state.
+/// State of a fixing or wash tool: lying in its slot, dragged by the finger, or working on a part.
 /// </summary>
 public enum ToolState
 {
     Idle,
     InDrag,
     InUse,
-    Free = Idle
+    Free
 }
