@@ -109,6 +109,17 @@ public class StartTests
         EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == LevelId.Garage.ToString(), 300);
         Assert.Equal(LevelId.Garage.ToString(), SceneManager.GetActiveScene().name);
 
+        var popup = Prefabs.Create<PopupScreenWindow>("Settings");
+        TestSupport.SetField(popup, "_settings", new PopupScreenSettings());
+        EngineHost.RegisterResource("Popups/Settings", popup.gameObject);
+        var shown = new System.Collections.Generic.List<PopupId>();
+        container.Resolve<PopupManager>().OnPopupShow += shown.Add;
+        GUI.QueuePress("Open\npopup");
+        EngineHost.RunSeconds(1f);
+        GUI.QueuePress(PopupId.Settings.ToString());
+        EngineHost.RunSeconds(1f);
+        Assert.Equal(new[] { PopupId.Settings }, shown);
+
         PlayerPrefs.SetInt("SomeProgress", 3);
         GUI.QueuePress("Settings");
         EngineHost.RunSeconds(1f);
