@@ -276,10 +276,10 @@ public class ButtonCumFriend : AbstractButton
 
     private void AdsCloseHandler(string adBehaviorId,Advertisment.AdType adType)
     {
-          // An interstitial plays on close no matter what; a rewarded ad needs the reward, and
-          // this button's friend must still be selected, since every button gets OnClosed.
-          if (adType == Advertisment.AdType.Interstitial
-            || adType == Advertisment.AdType.Rewarded && _rewardRecieved && _cycleController.CurrentFixiFriend == _fiendId )
+          // An interstitial plays on close; a rewarded ad needs the reward. Either way this
+          // button's friend must be the selected one, since every button gets OnClosed.
+          if ((adType == Advertisment.AdType.Interstitial
+            || adType == Advertisment.AdType.Rewarded && _rewardRecieved) && _cycleController.CurrentFixiFriend == _fiendId )
         {
             PlayWithSelectedFiend();
         }
