@@ -45,8 +45,7 @@ public static class GameBoot
         installerObject.SetActive(false);
         var installer = installerObject.AddComponent<GlobalInstaller>();
         SetField(installer, "_loadscreenCameraPrefab", Prefabs.Create<LoadScreenCustomManager>("LoadscreenCamera").gameObject);
-        // The dim dummy's sprite (PopupCamera.dummySprite) lies one level deeper than Create fills.
-        SetField(installer, "_popupCameraPrefab", Prefabs.Fill(Prefabs.Create<PopupManager>("PopupCamera").GetComponentInChildren<Common.UniversalSprites.SpriteRendererUniversalSprite>(true), 1).transform.root.gameObject);
+        SetField(installer, "_popupCameraPrefab", Prefabs.Create<PopupManager>("PopupCamera").gameObject);
         SetField(installer, "_connectionToStoreScreenPrefab", Prefabs.Create<InAppController>("ConnectionToStoreScreen").gameObject);
         SetField(installer, "_nativeAdsPrefab", Prefabs.Create<MediationNativeAdsView>("NativeAds").gameObject);
         SetField(installer, "_appMetricaPrefab", Prefabs.Create<AppMetrica>("AppMetrica").gameObject);

@@ -40,7 +40,7 @@ public abstract class AbstractRadioComponentAnimation : MonoBehaviour
             case BreakState.Stolen:
                 SetIdleAnim();
                 break;
-            case BreakState.Damaged:
+            case BreakState.Broken:
                 SetBrokenAnim();
                 break;
             // Dirty uses the fixed animation, so dirt shows no sparks.

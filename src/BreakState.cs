@@ -10,14 +10,7 @@ public enum BreakState
     Fixed,
 
     /// <summary>Broken and still in its socket: to be unscrewed or desoldered.</summary>
-    Damaged,
-
-    /// <summary>
-    /// The same state as Damaged. RadioComponent sets Damaged and the repair room counts Damaged
-    /// parts, while the screwdriver and solder iron look for Broken ones; both names mean the one
-    /// state.
-    /// </summary>
-    Broken = Damaged,
+    Broken,
 
     /// <summary>Dirty: to be cleaned with the sponge.</summary>
     Dirty,

@@ -146,7 +146,7 @@ public class FixingPlateController : MonoBehaviour
         {
             switch (_radioComponents[i].State)
             {
-                case BreakState.Damaged:
+                case BreakState.Broken:
                     decomposed += 1;
                     continue;
                 case BreakState.Dirty:
@@ -222,7 +222,7 @@ public class FixingPlateController : MonoBehaviour
                 if (dragItems.Contains(_fixingData.Tools[_radioComponents[i].FixingToolId]))
                     continue;
                 
-                if (_radioComponents[i].State == BreakState.Damaged ||
+                if (_radioComponents[i].State == BreakState.Broken ||
                     _radioComponents[i].State == BreakState.Dirty || 
                     _radioComponents[i].State == BreakState.Installed)
                     dragItems.Add(_fixingData.Tools[_radioComponents[i].FixingToolId]);

@@ -149,7 +149,7 @@ public class RadioComponent : BaseBreakable
             SocketNode = node.AddComponent<ComponentNode>();
             _mySocket = node.transform;
             SocketNode.Type = _componentId;
-            SetState(BreakState.Damaged);
+            SetState(BreakState.Broken);
 
             SocketNode.IsContainBreakComponent = true;
             // The random suffix keeps names, and so sound tags, distinct between parts.

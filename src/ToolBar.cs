@@ -210,7 +210,6 @@ public class ToolBar : MonoBehaviour
                 break;
             
             _tutorialController._tutorialGameObjects.Add(itemSlot.DragItem.gameObject);
-            break;
         }
 
         var isGrabbed = false;
