@@ -117,13 +117,13 @@ public class MiniGameController : Games.BaseGameController
     }
 
     /// <summary>
-    /// Full when every part has reached the last palette index; e.g. with PalletesCount 4 every
-    /// part needs value 3. An empty Parts counts as full.
+    /// Full when every part has unlocked all its palettes; e.g. with PalletesCount 4 every part
+    /// needs value 4. An empty Parts counts as full.
     /// </summary>
     private bool HeliIsFull(RewardHeliJson heli)
     {
         foreach (var part in heli.Parts)
-            if (part.Value < heli.PalletesCount - 1)
+            if (part.Value < heli.PalletesCount)
                 return false;
 
         return true;

@@ -22,7 +22,7 @@ public class FixingTests
         var broken = room.Controller.RadioComponents.Where(p => p.State == BreakState.Broken).ToList();
         var dirty = room.Controller.RadioComponents.Where(p => p.State == BreakState.Dirty).ToList();
         Assert.Equal(new[] { ToolId.ScrewDriver, ToolId.SolderIron }, broken.Select(p => p.FixingToolId).OrderBy(t => t));
-        Assert.NotEmpty(dirty);
+        Assert.Equal(2, dirty.Count);
         Assert.Equal(new[] { "ScrewDriver", "SolderIron", "Sponge" }, BarItems(room));
         Assert.Equal(room.ToolBar.Slots.Select(s => s.DragItem.gameObject), room.Tutorial._tutorialGameObjects);
 
@@ -66,6 +66,103 @@ public class FixingTests
         Assert.True(EngineHost.RunUntil(() => Scene == LevelId.FixingItemPreview.ToString(), 600));
         Assert.Equal(ActionState.Finished, cycle.GameCycle[GameActionId.MiniGame].State);
         Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void PreviewShowsTheBrokenApplianceLeadsToTheRoomAndAfterTheRepairShowsCheckWinRateThenTheNextAction()
+    {
+        var cycle = BootToMiniGame(() => PlayerPrefs.SetInt("CompletedCycleCount", 1));
+        var shownAt = Time.time;
+        EngineHost.RunFrames(2);
+        var appliance = UnityEngine.Object.FindObjectOfType<BaseAppliance>();
+        Assert.True(TestSupport.GetField<GameObject>(appliance, "BreakState").activeSelf);
+        Assert.False(TestSupport.GetField<GameObject>(appliance, "CleanState").activeSelf);
+        Assert.True(EngineHost.RunUntil(() => Scene == LevelId.BaseFixingRoom.ToString(), 600));
+        Assert.InRange(Time.time - shownAt, 6f, 9f);
+
+        cycle.GameCycle[GameActionId.MiniGame].State = ActionState.Finished;
+        GameBoot.Container.Resolve<LevelChanger>().StartLoadLevel(LevelId.FixingItemPreview);
+        Assert.True(EngineHost.RunUntil(() => Scene == LevelId.FixingItemPreview.ToString(), 600));
+        EngineHost.RunFrames(2);
+        appliance = UnityEngine.Object.FindObjectOfType<BaseAppliance>();
+        Assert.True(TestSupport.GetField<GameObject>(appliance, "CleanState").activeSelf);
+        var popups = GameBoot.Container.Resolve<PopupManager>();
+        Assert.True(EngineHost.RunUntil(() => popups.IsAnyPopupsOpened, 600));
+        Assert.Equal(PopupId.Win, popups.LastPopupId);
+        Assert.Equal(Vector3.one, GameScenes.FixingPreview.DawLabel.transform.localScale);
+
+        CloseTopPopup(popups);
+        Assert.True(EngineHost.RunUntil(() => popups.IsAnyPopupsOpened, 100));
+        Assert.Equal(PopupId.Rate, popups.LastPopupId);
+        Assert.Equal(LevelId.FixingItemPreview.ToString(), Scene);
+        CloseTopPopup(popups);
+        Assert.True(EngineHost.RunUntil(() => Scene == LevelId.CityFly.ToString(), 600));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void FixedPreviewSkipsTheRatePopupOnceVotedAndPlaysTheNextAction()
+    {
+        GameBoot.Boot(() => PlayerPrefs.SetInt("CompletedCycleCount", 5));
+        Assert.True(GameBoot.PlayLogo(30));
+        var cycle = GameBoot.Container.Resolve<CycleController>();
+        foreach (var step in new[] { GameActionId.ConstructHeli, GameActionId.FlyToAppliance, GameActionId.MiniGame })
+        {
+            cycle.GameCycle[step].State = ActionState.Finished;
+        }
+
+        GameBoot.Container.Resolve<RateController>().IsVotingAvailibale.Value = false;
+        var popups = GameBoot.Container.Resolve<PopupManager>();
+        var shown = new System.Collections.Generic.List<PopupId>();
+        popups.OnPopupShow += shown.Add;
+        GameBoot.Container.Resolve<LevelChanger>().StartLoadLevel(LevelId.FixingItemPreview);
+        Assert.True(EngineHost.RunUntil(() => popups.IsAnyPopupsOpened, 900));
+        CloseTopPopup(popups);
+        Assert.True(EngineHost.RunUntil(() => Scene == LevelId.CityFly.ToString(), 600));
+        Assert.Equal(new[] { PopupId.Win }, shown);
+    }
+
+    [Fact]
+    public void MiniGameEndRewardsTheLowestPartOfTheFirstHeliNotFullAndClosingThePopupEndsTheGame()
+    {
+        var cycle = BootToMiniGame(() => PlayerPrefs.SetString("Game.HeliPartsData",
+            "[{\"Name\":\"Standart\",\"CabineProgress\":4,\"NoseProgress\":4,\"TailProgress\":3,\"PalletesCount\":4}," +
+            "{\"Name\":\"Sport\",\"CabineProgress\":1,\"NoseProgress\":2,\"TailProgress\":1,\"PalletesCount\":4}]"));
+        Assert.True(EngineHost.RunUntil(() => Scene == LevelId.BaseFixingRoom.ToString(), 600));
+        var popups = GameBoot.Container.Resolve<PopupManager>();
+
+        GameScenes.FixingRoom.MiniGame.End();
+        Assert.True(EngineHost.RunUntil(() => popups.IsAnyPopupsOpened, 100));
+        Assert.Equal(PopupId.NewHeliPart, popups.LastPopupId);
+        var shown = popups.GetComponentInChildren<HeliPart>();
+        Assert.Equal((HeliPartId.Tail, 3), (shown.HeliPartId, shown.Custom.CurrentPallete));
+        Assert.Equal("Standart", PlayerPrefs.GetString("LastRewardedHeliName"));
+        EngineHost.RunSeconds(0.5f);
+        var saved = NewGameData().HeliPartsData;
+        Assert.Equal(new[] { 4, 4, 4, 1, 2, 1 }, saved.SelectMany(h => new[] { h.CabineProgress, h.NoseProgress, h.TailProgress }));
+
+        CloseTopPopup(popups);
+        Assert.True(EngineHost.RunUntil(() => Scene == LevelId.CityFly.ToString(), 600));
+        Assert.Equal(ActionState.Finished, cycle.GameCycle[GameActionId.MiniGame].State);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    /// <summary>Taps the close button of the top popup once its show animation lets input through.</summary>
+    private static void CloseTopPopup(PopupManager popups)
+    {
+        Assert.True(EngineHost.RunUntil(() => tk2dUIManager.Instance.InputEnabled, 100));
+        Assert.True(GameBoot.Tap(popups.GetComponentsInChildren<PopupCloseButton>().Last()));
+    }
+
+    /// <summary>A GameData made as the project context makes it: injected, then woken.</summary>
+    private static GameData NewGameData()
+    {
+        var gameObject = new GameObject("GameData");
+        gameObject.SetActive(false);
+        var gameData = gameObject.AddComponent<GameData>();
+        GameBoot.Container.InjectGameObject(gameObject);
+        gameObject.SetActive(true);
+        return gameData;
     }
 
     /// <summary>Boots, plays the logo, marks the garage and the flight done and plays the next action: the broken appliance's preview.</summary>
