@@ -48,7 +48,7 @@ public class CatchSparksController : MiniGameController
         if (_dustCleaner.CatchedSparkleCount >= _catshesToWin)
         {
             _dustCleaner.DustStorageJustShow();
-            CancelInvoke("CurrentSparklCount");
+            CancelInvoke("SpawnSparkleLoop");
             EndGame(3);
         }
         else

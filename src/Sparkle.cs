@@ -25,7 +25,7 @@ public class Sparkle : AbstractButton
         // Disabling the collider stops a second tap from catching the same spark twice.
         Collider.enabled = false;
 
-        StopCoroutine(Idle());
+        StopAllCoroutines();
         _mainParticle.transform.DOKill();
         // Cancels the timed fade so the on-screen count is not decremented again after CatchSpark.
         CancelInvoke("DeathYield");
