@@ -9,8 +9,7 @@ namespace AudienceNetwork
 {
     public class AdView : IDisposable
     {
-        private bool _disposed;
-        private bool _loaded;
+        private readonly SdkAd _ad = new SdkAd(oneLoadAtATime: false);
 
         public AdView(string placementId, AdSize size)
         {
@@ -30,7 +29,7 @@ namespace AudienceNetwork
 
         /// <summary>Host view: whether the banner is on screen.</summary>
         public bool IsVisible { get; private set; }
-        public bool IsDisposed => _disposed;
+        public bool IsDisposed => _ad.Destroyed;
 
         public void Register(GameObject gameObject)
         {
@@ -39,28 +38,20 @@ namespace AudienceNetwork
 
         public void LoadAd()
         {
-            if (_disposed) return;
-
-            SdkFrames.After(1, () =>
-            {
-                if (_disposed) return;
-                _loaded = true;
-                AdViewDidLoad?.Invoke();
-            });
+            _ad.Load(() => AdViewDidLoad?.Invoke());
         }
 
         public bool Show(AdPosition position)
         {
-            if (_disposed || !_loaded) return false;
+            if (!_ad.IsLoaded) return false;
 
             bool wasVisible = IsVisible;
             IsVisible = true;
             if (!wasVisible)
             {
-                SdkFrames.After(1, () =>
+                _ad.NextFrame(() =>
                 {
-                    if (_disposed || !IsVisible) return;
-                    AdViewWillLogImpression?.Invoke();
+                    if (IsVisible) AdViewWillLogImpression?.Invoke();
                 });
             }
             return true;
@@ -68,8 +59,7 @@ namespace AudienceNetwork
 
         public void Dispose()
         {
-            _disposed = true;
-            _loaded = false;
+            _ad.Destroy();
             IsVisible = false;
         }
     }

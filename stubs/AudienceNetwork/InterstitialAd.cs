@@ -9,9 +9,7 @@ namespace AudienceNetwork
 {
     public class InterstitialAd : IDisposable
     {
-        private bool _disposed;
-        private bool _loaded;
-        private bool _showing;
+        private readonly SdkAd _ad = new SdkAd(oneLoadAtATime: false);
 
         public InterstitialAd(string placementId)
         {
@@ -27,7 +25,7 @@ namespace AudienceNetwork
 
         public string PlacementId { get; }
         public GameObject RegisteredGameObject { get; private set; }
-        public bool IsDisposed => _disposed;
+        public bool IsDisposed => _ad.Destroyed;
 
         public void Register(GameObject gameObject)
         {
@@ -36,46 +34,28 @@ namespace AudienceNetwork
 
         public void LoadAd()
         {
-            if (_disposed) return;
-
-            SdkFrames.After(1, () =>
-            {
-                if (_disposed) return;
-                _loaded = true;
-                InterstitialAdDidLoad?.Invoke();
-            });
+            _ad.Load(() => InterstitialAdDidLoad?.Invoke());
         }
 
         public bool IsValid()
         {
-            return _loaded && !_disposed;
+            return _ad.IsLoaded;
         }
 
         public bool Show()
         {
-            if (_disposed || !_loaded || _showing) return false;
-
-            _loaded = false;
-            _showing = true;
-            SdkFrames.After(1, () =>
-            {
-                if (_disposed) return;
-                InterstitialAdWillLogImpression?.Invoke();
-                SdkFrames.After(1, () =>
+            return _ad.Show(
+                () => InterstitialAdWillLogImpression?.Invoke(),
+                () =>
                 {
-                    _showing = false;
-                    if (_disposed) return;
                     InterstitialAdWillClose?.Invoke();
                     InterstitialAdDidClose?.Invoke();
                 });
-            });
-            return true;
         }
 
         public void Dispose()
         {
-            _disposed = true;
-            _loaded = false;
+            _ad.Destroy();
         }
     }
 }

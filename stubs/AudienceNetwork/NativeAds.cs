@@ -10,8 +10,7 @@ namespace AudienceNetwork
 {
     public abstract class NativeAdBase : IDisposable
     {
-        private bool _disposed;
-        private bool _loaded;
+        private readonly SdkAd _ad = new SdkAd(oneLoadAtATime: false);
         private bool _impressionLogged;
 
         protected NativeAdBase(string placementId)
@@ -26,7 +25,7 @@ namespace AudienceNetwork
         public FBNativeAdBridgeCallback NativeAdDidFinishHandlingClick { get; set; }
 
         public string PlacementId { get; }
-        public bool IsDisposed => _disposed;
+        public bool IsDisposed => _ad.Destroyed;
 
         // Filled when the ad has loaded; the texts are placeholders, as from a test ad.
         public string AdvertiserName { get; private set; }
@@ -40,12 +39,8 @@ namespace AudienceNetwork
 
         public void LoadAd()
         {
-            if (_disposed) return;
-
-            SdkFrames.After(1, () =>
+            _ad.Load(() =>
             {
-                if (_disposed) return;
-                _loaded = true;
                 AdvertiserName = "Test Advertiser";
                 SocialContext = "Test ad";
                 SponsoredTranslation = "Sponsored";
@@ -59,7 +54,7 @@ namespace AudienceNetwork
 
         public bool IsValid()
         {
-            return _loaded && !_disposed;
+            return _ad.IsLoaded;
         }
 
         /// <summary>The impression is logged once, the frame after the ad's views are registered.</summary>
@@ -68,11 +63,7 @@ namespace AudienceNetwork
             if (!IsValid() || _impressionLogged) return;
 
             _impressionLogged = true;
-            SdkFrames.After(1, () =>
-            {
-                if (_disposed) return;
-                NativeAdWillLogImpression?.Invoke();
-            });
+            _ad.NextFrame(() => NativeAdWillLogImpression?.Invoke());
         }
 
         /// <summary>Host hook: the user taps the ad's registered view.</summary>
@@ -85,8 +76,7 @@ namespace AudienceNetwork
 
         public virtual void Dispose()
         {
-            _disposed = true;
-            _loaded = false;
+            _ad.Destroy();
         }
     }
 

@@ -9,9 +9,7 @@ namespace AudienceNetwork
 {
     public class RewardedVideoAd : IDisposable
     {
-        private bool _disposed;
-        private bool _loaded;
-        private bool _showing;
+        private readonly SdkAd _ad = new SdkAd(oneLoadAtATime: false);
 
         public RewardedVideoAd(string placementId)
         {
@@ -28,7 +26,7 @@ namespace AudienceNetwork
 
         public string PlacementId { get; }
         public GameObject RegisteredGameObject { get; private set; }
-        public bool IsDisposed => _disposed;
+        public bool IsDisposed => _ad.Destroyed;
 
         public void Register(GameObject gameObject)
         {
@@ -37,47 +35,29 @@ namespace AudienceNetwork
 
         public void LoadAd()
         {
-            if (_disposed) return;
-
-            SdkFrames.After(1, () =>
-            {
-                if (_disposed) return;
-                _loaded = true;
-                RewardedVideoAdDidLoad?.Invoke();
-            });
+            _ad.Load(() => RewardedVideoAdDidLoad?.Invoke());
         }
 
         public bool IsValid()
         {
-            return _loaded && !_disposed;
+            return _ad.IsLoaded;
         }
 
         public bool Show()
         {
-            if (_disposed || !_loaded || _showing) return false;
-
-            _loaded = false;
-            _showing = true;
-            SdkFrames.After(1, () =>
-            {
-                if (_disposed) return;
-                RewardedVideoAdWillLogImpression?.Invoke();
-                SdkFrames.After(1, () =>
+            return _ad.Show(
+                () => RewardedVideoAdWillLogImpression?.Invoke(),
+                () =>
                 {
-                    _showing = false;
-                    if (_disposed) return;
                     RewardedVideoAdComplete?.Invoke();
                     RewardedVideoAdWillClose?.Invoke();
                     RewardedVideoAdDidClose?.Invoke();
                 });
-            });
-            return true;
         }
 
         public void Dispose()
         {
-            _disposed = true;
-            _loaded = false;
+            _ad.Destroy();
         }
     }
 }

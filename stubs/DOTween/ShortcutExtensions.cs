@@ -18,12 +18,12 @@ namespace DG.Tweening
 
         public static Tweener DOMoveX(this Transform target, float endValue, float duration)
         {
-            return Float(target, () => target.position.x, x => { Vector3 p = target.position; p.x = x; target.position = p; }, endValue, duration);
+            return Axis(target, () => target.position, v => target.position = v, 0, endValue, duration);
         }
 
         public static Tweener DOMoveY(this Transform target, float endValue, float duration)
         {
-            return Float(target, () => target.position.y, y => { Vector3 p = target.position; p.y = y; target.position = p; }, endValue, duration);
+            return Axis(target, () => target.position, v => target.position = v, 1, endValue, duration);
         }
 
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
@@ -33,17 +33,17 @@ namespace DG.Tweening
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
         {
-            return Float(target, () => target.localPosition.x, x => { Vector3 p = target.localPosition; p.x = x; target.localPosition = p; }, endValue, duration);
+            return Axis(target, () => target.localPosition, v => target.localPosition = v, 0, endValue, duration);
         }
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
         {
-            return Float(target, () => target.localPosition.y, y => { Vector3 p = target.localPosition; p.y = y; target.localPosition = p; }, endValue, duration);
+            return Axis(target, () => target.localPosition, v => target.localPosition = v, 1, endValue, duration);
         }
 
         public static Tweener DOLocalMoveZ(this Transform target, float endValue, float duration)
         {
-            return Float(target, () => target.localPosition.z, z => { Vector3 p = target.localPosition; p.z = z; target.localPosition = p; }, endValue, duration);
+            return Axis(target, () => target.localPosition, v => target.localPosition = v, 2, endValue, duration);
         }
 
         // ------------------------------------------------------------ scale
@@ -61,12 +61,12 @@ namespace DG.Tweening
 
         public static Tweener DOScaleX(this Transform target, float endValue, float duration)
         {
-            return Float(target, () => target.localScale.x, x => { Vector3 s = target.localScale; s.x = x; target.localScale = s; }, endValue, duration);
+            return Axis(target, () => target.localScale, v => target.localScale = v, 0, endValue, duration);
         }
 
         public static Tweener DOScaleY(this Transform target, float endValue, float duration)
         {
-            return Float(target, () => target.localScale.y, y => { Vector3 s = target.localScale; s.y = y; target.localScale = s; }, endValue, duration);
+            return Axis(target, () => target.localScale, v => target.localScale = v, 1, endValue, duration);
         }
 
         // ------------------------------------------------------------ rotate
@@ -115,6 +115,19 @@ namespace DG.Tweening
         {
             return Register(target, new ValueTweener<float>(getter, setter, endValue, duration,
                 (a, b, t) => a + (b - a) * t, (a, b) => Math.Abs(b - a)));
+        }
+
+        /// <summary>Tweens one axis (0 x, 1 y, 2 z) of a vector, leaving the other two as they are at each step.</summary>
+        private static Tweener Axis(Transform target, Core.DOGetter<Vector3> getter, Core.DOSetter<Vector3> setter, int axis, float endValue, float duration)
+        {
+            return Float(target, () => axis == 0 ? getter().x : axis == 1 ? getter().y : getter().z, f =>
+            {
+                Vector3 v = getter();
+                if (axis == 0) v.x = f;
+                else if (axis == 1) v.y = f;
+                else v.z = f;
+                setter(v);
+            }, endValue, duration);
         }
 
         private static Tweener Vector(Transform target, Core.DOGetter<Vector3> getter, Core.DOSetter<Vector3> setter, Vector3 endValue, float duration)

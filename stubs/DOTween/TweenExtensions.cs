@@ -9,92 +9,54 @@ namespace DG.Tweening
     {
         public static T SetEase<T>(this T t, Ease ease) where T : Tween
         {
-            if (t != null)
-            {
-                t.easeType = ease;
-                t.easeCurve = null;
-            }
-            return t;
+            return Set(t, x => { x.easeType = ease; x.easeCurve = null; });
         }
 
         /// <summary>The curve maps the linear progress 0..1 to the eased progress.</summary>
         public static T SetEase<T>(this T t, AnimationCurve animCurve) where T : Tween
         {
-            if (t != null)
-            {
-                t.easeCurve = animCurve;
-            }
-            return t;
+            return Set(t, x => x.easeCurve = animCurve);
         }
 
         /// <summary>-1 loops forever.</summary>
         public static T SetLoops<T>(this T t, int loops) where T : Tween
         {
-            if (t != null)
-            {
-                t.loops = loops;
-            }
-            return t;
+            return Set(t, x => x.loops = loops);
         }
 
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
         {
-            if (t != null)
-            {
-                t.loops = loops;
-                t.loopType = loopType;
-            }
-            return t;
+            return Set(t, x => { x.loops = loops; x.loopType = loopType; });
         }
 
         /// <summary>Waits this long before starting (and before reading the start value).</summary>
         public static T SetDelay<T>(this T t, float delay) where T : Tween
         {
-            if (t != null)
-            {
-                t.delay = delay;
-            }
-            return t;
+            return Set(t, x => x.delay = delay);
         }
 
         /// <summary>The duration given to the tween becomes a speed: units (or degrees) per second.</summary>
         public static T SetSpeedBased<T>(this T t, bool isSpeedBased = true) where T : Tween
         {
-            if (t != null && !t.startupDone)
-            {
-                t.isSpeedBased = isSpeedBased;
-            }
-            return t;
+            return Set(t, x => { if (!x.startupDone) x.isSpeedBased = isSpeedBased; });
         }
 
         /// <summary>Sets the object DOKill finds the tween by.</summary>
         public static T SetTarget<T>(this T t, object target) where T : Tween
         {
-            if (t != null)
-            {
-                t.target = target;
-            }
-            return t;
+            return Set(t, x => x.target = target);
         }
 
         /// <summary>Runs when the tween starts, after its delay.</summary>
         public static T OnStart<T>(this T t, TweenCallback action) where T : Tween
         {
-            if (t != null)
-            {
-                t.onStart = action;
-            }
-            return t;
+            return Set(t, x => x.onStart = action);
         }
 
         /// <summary>Runs when the tween reaches its end (not when it is killed); replaces an earlier one.</summary>
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
         {
-            if (t != null)
-            {
-                t.onComplete = action;
-            }
-            return t;
+            return Set(t, x => x.onComplete = action);
         }
 
         /// <summary>Adds a tween at the end of the sequence.</summary>
@@ -133,6 +95,16 @@ namespace DG.Tweening
             if (t is PathTweener path)
             {
                 path.ClosePath = closePath;
+            }
+            return t;
+        }
+
+        /// <summary>Applies a chained setting to the tween, if there is one.</summary>
+        private static T Set<T>(T t, System.Action<T> set) where T : Tween
+        {
+            if (t != null)
+            {
+                set(t);
             }
             return t;
         }

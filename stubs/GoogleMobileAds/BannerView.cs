@@ -8,8 +8,7 @@ namespace GoogleMobileAds.Api
 {
     public class BannerView
     {
-        private bool _destroyed;
-        private int _loadRequest;
+        private readonly SdkBanner _banner = new SdkBanner();
 
         public BannerView(string adUnitId, AdSize adSize, AdPosition position)
         {
@@ -39,39 +38,32 @@ namespace GoogleMobileAds.Api
         public int Y { get; }
 
         /// <summary>Host view: whether the banner is on screen.</summary>
-        public bool IsVisible { get; private set; }
+        public bool IsVisible => _banner.Visible;
         public bool IsLoaded { get; private set; }
-        public bool IsDestroyed => _destroyed;
+        public bool IsDestroyed => _banner.Destroyed;
 
         public void LoadAd(AdRequest request)
         {
-            if (_destroyed) return;
-
-            int load = ++_loadRequest;
-            SdkFrames.After(1, () =>
+            _banner.Load(() =>
             {
-                if (_destroyed || load != _loadRequest) return;
                 IsLoaded = true;
-                IsVisible = true;
                 OnAdLoaded?.Invoke(this, EventArgs.Empty);
             });
         }
 
         public void Show()
         {
-            if (_destroyed) return;
-            IsVisible = true;
+            _banner.Show();
         }
 
         public void Hide()
         {
-            IsVisible = false;
+            _banner.Hide();
         }
 
         public void Destroy()
         {
-            _destroyed = true;
-            IsVisible = false;
+            _banner.Destroy();
             IsLoaded = false;
         }
     }

@@ -7,9 +7,7 @@ namespace GoogleMobileAds.Api
 {
     public class InterstitialAd
     {
-        private bool _destroyed;
-        private bool _loaded;
-        private bool _loading;
+        private readonly SdkAd _ad = new SdkAd(oneLoadAtATime: true);
 
         public InterstitialAd(string adUnitId)
         {
@@ -25,52 +23,27 @@ namespace GoogleMobileAds.Api
         public string AdUnitId { get; }
 
         /// <summary>Host view: true between the opening and the closing of a shown ad.</summary>
-        public bool IsShowing { get; private set; }
+        public bool IsShowing => _ad.Showing;
 
         public bool IsLoaded()
         {
-            return _loaded && !_destroyed;
+            return _ad.IsLoaded;
         }
 
         public void LoadAd(AdRequest request)
         {
-            if (_destroyed || _loading) return;
-
-            _loading = true;
-            SdkFrames.After(1, () =>
-            {
-                _loading = false;
-                if (_destroyed) return;
-                _loaded = true;
-                OnAdLoaded?.Invoke(this, EventArgs.Empty);
-            });
+            _ad.Load(() => OnAdLoaded?.Invoke(this, EventArgs.Empty));
         }
 
         public void Show()
         {
-            if (_destroyed || !_loaded || IsShowing) return;
-
             // An interstitial is shown once; it must be loaded again afterwards.
-            _loaded = false;
-            IsShowing = true;
-            SdkFrames.After(1, () =>
-            {
-                if (_destroyed) return;
-                OnAdOpening?.Invoke(this, EventArgs.Empty);
-                SdkFrames.After(1, () =>
-                {
-                    IsShowing = false;
-                    if (_destroyed) return;
-                    OnAdClosed?.Invoke(this, EventArgs.Empty);
-                });
-            });
+            _ad.Show(() => OnAdOpening?.Invoke(this, EventArgs.Empty), () => OnAdClosed?.Invoke(this, EventArgs.Empty));
         }
 
         public void Destroy()
         {
-            _destroyed = true;
-            _loaded = false;
-            IsShowing = false;
+            _ad.Destroy();
         }
     }
 }

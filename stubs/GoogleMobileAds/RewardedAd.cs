@@ -8,9 +8,7 @@ namespace GoogleMobileAds.Api
 {
     public class RewardedAd
     {
-        private bool _loaded;
-        private bool _loading;
-        private bool _showing;
+        private readonly SdkAd _ad = new SdkAd(oneLoadAtATime: true);
 
         public RewardedAd(string adUnitId)
         {
@@ -28,44 +26,24 @@ namespace GoogleMobileAds.Api
 
         public bool IsLoaded()
         {
-            return _loaded;
+            return _ad.IsLoaded;
         }
 
         public void LoadAd(AdRequest request)
         {
-            if (_loading) return;
-
-            _loading = true;
-            SdkFrames.After(1, () =>
-            {
-                _loading = false;
-                _loaded = true;
-                OnAdLoaded?.Invoke(this, EventArgs.Empty);
-            });
+            _ad.Load(() => OnAdLoaded?.Invoke(this, EventArgs.Empty));
         }
 
         public void Show()
         {
-            if (_showing) return;
-
-            if (!_loaded)
-            {
-                SdkFrames.After(1, () => OnAdFailedToShow?.Invoke(this, new AdErrorEventArgs { Message = "The ad is not ready to be shown." }));
-                return;
-            }
-
-            _loaded = false;
-            _showing = true;
-            SdkFrames.After(1, () =>
-            {
-                OnAdOpening?.Invoke(this, EventArgs.Empty);
-                SdkFrames.After(1, () =>
+            _ad.Show(
+                () => OnAdOpening?.Invoke(this, EventArgs.Empty),
+                () =>
                 {
-                    _showing = false;
                     OnUserEarnedReward?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
                     OnAdClosed?.Invoke(this, EventArgs.Empty);
-                });
-            });
+                },
+                () => OnAdFailedToShow?.Invoke(this, new AdErrorEventArgs { Message = "The ad is not ready to be shown." }));
         }
     }
 }

@@ -9,8 +9,7 @@ namespace YandexMobileAds
 {
     public class Banner
     {
-        private bool _destroyed;
-        private int _loadRequest;
+        private readonly SdkBanner _banner = new SdkBanner();
 
         public Banner(string blockId, AdSize adSize, AdPosition adPosition)
         {
@@ -30,37 +29,27 @@ namespace YandexMobileAds
         public AdPosition Position { get; }
 
         /// <summary>Host view: whether the banner is on screen.</summary>
-        public bool IsVisible { get; private set; }
-        public bool IsDestroyed => _destroyed;
+        public bool IsVisible => _banner.Visible;
+        public bool IsDestroyed => _banner.Destroyed;
 
         public void LoadAd(AdRequest request)
         {
-            if (_destroyed) return;
-
-            int load = ++_loadRequest;
-            SdkFrames.After(1, () =>
-            {
-                if (_destroyed || load != _loadRequest) return;
-                IsVisible = true;
-                OnAdLoaded?.Invoke(this, EventArgs.Empty);
-            });
+            _banner.Load(() => OnAdLoaded?.Invoke(this, EventArgs.Empty));
         }
 
         public void Show()
         {
-            if (_destroyed) return;
-            IsVisible = true;
+            _banner.Show();
         }
 
         public void Hide()
         {
-            IsVisible = false;
+            _banner.Hide();
         }
 
         public void Destroy()
         {
-            _destroyed = true;
-            IsVisible = false;
+            _banner.Destroy();
         }
     }
 }

@@ -9,10 +9,7 @@ namespace YandexMobileAds
 {
     public class Interstitial
     {
-        private bool _destroyed;
-        private bool _loaded;
-        private bool _loading;
-        private bool _showing;
+        private readonly SdkAd _ad = new SdkAd(oneLoadAtATime: true);
 
         public Interstitial(string blockId)
         {
@@ -32,56 +29,25 @@ namespace YandexMobileAds
 
         public bool IsLoaded()
         {
-            return _loaded && !_destroyed;
+            return _ad.IsLoaded;
         }
 
         public void LoadAd(AdRequest request)
         {
-            if (_destroyed || _loading) return;
-
-            _loading = true;
-            SdkFrames.After(1, () =>
-            {
-                _loading = false;
-                if (_destroyed) return;
-                _loaded = true;
-                OnInterstitialLoaded?.Invoke(this, EventArgs.Empty);
-            });
+            _ad.Load(() => OnInterstitialLoaded?.Invoke(this, EventArgs.Empty));
         }
 
         public void Show()
         {
-            if (_destroyed || _showing) return;
-
-            if (!_loaded)
-            {
-                SdkFrames.After(1, () =>
-                {
-                    if (_destroyed) return;
-                    OnInterstitialFailedToShow?.Invoke(this, new AdFailureEventArgs { Message = "Interstitial is not loaded." });
-                });
-                return;
-            }
-
-            _loaded = false;
-            _showing = true;
-            SdkFrames.After(1, () =>
-            {
-                if (_destroyed) return;
-                OnInterstitialShown?.Invoke(this, EventArgs.Empty);
-                SdkFrames.After(1, () =>
-                {
-                    _showing = false;
-                    if (_destroyed) return;
-                    OnInterstitialDismissed?.Invoke(this, EventArgs.Empty);
-                });
-            });
+            _ad.Show(
+                () => OnInterstitialShown?.Invoke(this, EventArgs.Empty),
+                () => OnInterstitialDismissed?.Invoke(this, EventArgs.Empty),
+                () => OnInterstitialFailedToShow?.Invoke(this, new AdFailureEventArgs { Message = "Interstitial is not loaded." }));
         }
 
         public void Destroy()
         {
-            _destroyed = true;
-            _loaded = false;
+            _ad.Destroy();
         }
     }
 }
