@@ -122,7 +122,7 @@ public class MiniGamesAndUiPartsTests
     }
 
     [Fact]
-    public void NotchAnchorsKeepTheirOffsetOnAPhoneWithoutANotchThroughARotation()
+    public void NotchAnchorsMoveByTheNotchOffsetOnAPhoneWithANotchAndStayOnOthers()
     {
         GameBoot.Boot(() =>
         {
@@ -143,6 +143,23 @@ public class MiniGamesAndUiPartsTests
         Screen.orientation = ScreenOrientation.LandscapeRight;
         EngineHost.RunFrames(1);
         Assert.Equal(new Vector2(20, -20), anchor.AnchorOffsetPixels);
+
+        // A phone with a notch, as the device reports it (the Android build's own check says none).
+        var isIphoneX = typeof(DeviceInfo).GetProperty(nameof(DeviceInfo.IsIphoneX));
+        isIphoneX.SetValue(null, true);
+        try
+        {
+            Screen.orientation = ScreenOrientation.LandscapeLeft;
+            EngineHost.RunFrames(1);
+            Assert.Equal(new Vector2(20 + 90, -20), anchor.AnchorOffsetPixels);
+            Screen.orientation = ScreenOrientation.LandscapeRight;
+            EngineHost.RunFrames(1);
+            Assert.Equal(new Vector2(20 + 40, -20), anchor.AnchorOffsetPixels);
+        }
+        finally
+        {
+            isIphoneX.SetValue(null, false);
+        }
     }
 
     [Fact]
