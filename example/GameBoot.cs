@@ -94,11 +94,21 @@ public static class GameBoot
     /// <summary>A logo window's own window object (its serialized _window).</summary>
     public static GameObject GetWindow(AbstractLogoWindow window)
     {
-        var field = window.GetType().GetField("_window", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-        return (GameObject)field.GetValue(window);
+        return GetField<GameObject>(window, "_window");
     }
 
+    /// <summary>Sets a serialized field (private ones and those of base classes too), as the editor fills them.</summary>
     public static void SetField(object target, string name, object value)
+    {
+        FindField(target, name).SetValue(target, value);
+    }
+
+    public static T GetField<T>(object target, string name)
+    {
+        return (T)FindField(target, name).GetValue(target);
+    }
+
+    private static System.Reflection.FieldInfo FindField(object target, string name)
     {
         for (var type = target.GetType(); type != null; type = type.BaseType)
         {
@@ -106,8 +116,7 @@ public static class GameBoot
                 | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
             if (field != null)
             {
-                field.SetValue(target, value);
-                return;
+                return field;
             }
         }
 

@@ -112,7 +112,7 @@ public class AdsTests
         var nativeAds = container.Resolve<MediationNativeAdsView>();
         var banner = nativeAds.GetComponentInChildren<CrosspromoNativeBannerView>();
         Assert.True(banner.gameObject.activeInHierarchy);
-        Assert.Equal(bannerImage, TestSupport.GetField<Image>(banner, "_image").sprite.texture.EncodeToPNG());
+        Assert.Equal(bannerImage, GameBoot.GetField<Image>(banner, "_image").sprite.texture.EncodeToPNG());
         banner.Click();
         banner.CloseBannerClick();
         banner.CloseBannerClick();
@@ -121,7 +121,7 @@ public class AdsTests
         ads.Show(AdType.Interstitial);
         var interstitial = nativeAds.GetComponentInChildren<CrosspromoNativeInterstitialView>();
         Assert.True(interstitial.gameObject.activeInHierarchy);
-        Assert.Equal(interstitialImage, TestSupport.GetField<Image>(interstitial, "_image").sprite.texture.EncodeToPNG());
+        Assert.Equal(interstitialImage, GameBoot.GetField<Image>(interstitial, "_image").sprite.texture.EncodeToPNG());
         interstitial.Click();
         Assert.Equal("https://store.example/app", EngineHost.OpenedUrls[3]);
         Assert.Empty(EngineHost.Exceptions);
@@ -182,11 +182,11 @@ public class AdsTests
         Assert.Equal("AdMob<admob-interstitial-placeholder>", ZoneButtonNames(suite, "_interstitialParent").Single());
         Assert.Equal("AdMob<admob-rewarded-placeholder>", ZoneButtonNames(suite, "_rewardParent").Single());
 
-        TestSupport.GetField<Transform>(suite, "_interstitialParent").GetComponentInChildren<MediationTestSuiteAdsZoneButton>(true).Click();
+        GameBoot.GetField<Transform>(suite, "_interstitialParent").GetComponentInChildren<MediationTestSuiteAdsZoneButton>(true).Click();
         EngineHost.RunFrames(3);
         Assert.Equal(new[] { AdType.Interstitial }, shown);
         var log = suite.GetComponentInChildren<MediationTestSuiteLogPanel>(true);
-        Assert.Contains("[DEBUG_ADS] AdMob<admob-interstitial-placeholder> on showed: Interstitial", TestSupport.GetField<TextMeshProUGUI>(log, "_logLabel").text);
+        Assert.Contains("[DEBUG_ADS] AdMob<admob-interstitial-placeholder> on showed: Interstitial", GameBoot.GetField<TextMeshProUGUI>(log, "_logLabel").text);
         Assert.Empty(EngineHost.Exceptions);
     }
 
@@ -199,13 +199,13 @@ public class AdsTests
 
     private static IEnumerable<string> ZoneButtonNames(MediationTestSuiteController suite, string parent)
     {
-        return TestSupport.GetField<Transform>(suite, parent).GetComponentsInChildren<MediationTestSuiteAdsZoneButton>(true).Select(b => b.name);
+        return GameBoot.GetField<Transform>(suite, parent).GetComponentsInChildren<MediationTestSuiteAdsZoneButton>(true).Select(b => b.name);
     }
 
     /// <summary>Whether the SDK's banner behind the zone is on screen.</summary>
     private static bool IsOnScreen(IBannerZone zone)
     {
-        var sdkBanner = TestSupport.GetField<object>(zone, "_banner");
+        var sdkBanner = GameBoot.GetField<object>(zone, "_banner");
         return (bool)sdkBanner.GetType().GetProperty("IsVisible").GetValue(sdkBanner);
     }
 
@@ -225,9 +225,9 @@ public class AdsTests
         TestSuitePrefab();
         var nativeAds = NativeAdsPrefab();
         var inAppScreen = TestSupport.CreatePrefab<InAppController>("InAppScreen");
-        TestSupport.SetField(inAppScreen, "_connectionToStoreScreen", TestSupport.AddChild(inAppScreen.gameObject, "Screen"));
+        GameBoot.SetField(inAppScreen, "_connectionToStoreScreen", TestSupport.AddChild(inAppScreen.gameObject, "Screen"));
         var popupCamera = TestSupport.CreatePrefab<PopupManager>("PopupCamera");
-        TestSupport.SetField(popupCamera, "_popupCamera", popupCamera.gameObject.AddComponent<PopupCamera>());
+        GameBoot.SetField(popupCamera, "_popupCamera", popupCamera.gameObject.AddComponent<PopupCamera>());
         return DelegateInstaller.CreateProjectContext(c =>
         {
             c.Install<CommonSubmoduleInstaller>();
@@ -247,7 +247,7 @@ public class AdsTests
     private static void SoundItemPrefab()
     {
         var item = TestSupport.CreatePrefab<SoundItemPoolObject>("SoundItemPoolObject");
-        TestSupport.SetField(item, "_audioSource", item.gameObject.AddComponent<AudioSource>());
+        GameBoot.SetField(item, "_audioSource", item.gameObject.AddComponent<AudioSource>());
         EngineHost.RegisterResource("Sounds/SoundItemPoolObject", item.gameObject);
     }
 
@@ -255,21 +255,21 @@ public class AdsTests
     {
         var view = TestSupport.CreatePrefab<MediationNativeAdsView>("NativeAds");
         var go = view.gameObject;
-        TestSupport.SetField(view, "_canvas", go.AddComponent<Canvas>());
-        TestSupport.SetField(view, "_canvasScaler", go.AddComponent<CanvasScaler>());
+        GameBoot.SetField(view, "_canvas", go.AddComponent<Canvas>());
+        GameBoot.SetField(view, "_canvasScaler", go.AddComponent<CanvasScaler>());
         var banners = TestSupport.AddChild(go, "Banners");
         var interstitials = TestSupport.AddChild(go, "Interstitials");
-        TestSupport.SetField(view, "_bannersRoot", banners.transform);
-        TestSupport.SetField(view, "_interstitialsRoot", interstitials.transform);
+        GameBoot.SetField(view, "_bannersRoot", banners.transform);
+        GameBoot.SetField(view, "_interstitialsRoot", interstitials.transform);
         var facebook = TestSupport.AddChild(banners, "Facebook").AddComponent<FacebookAudienceNativeBannerView>();
         var banner = TestSupport.AddChild(banners, "Crosspromo").AddComponent<CrosspromoNativeBannerView>();
-        TestSupport.SetField(banner, "_image", banner.gameObject.AddComponent<Image>());
+        GameBoot.SetField(banner, "_image", banner.gameObject.AddComponent<Image>());
         var interstitial = TestSupport.AddChild(interstitials, "Crosspromo").AddComponent<CrosspromoNativeInterstitialView>();
-        TestSupport.SetField(interstitial, "_image", interstitial.gameObject.AddComponent<Image>());
-        TestSupport.SetField(interstitial, "_closeButton", TestSupport.AddChild(interstitial.gameObject, "Close").transform);
-        TestSupport.SetField(view, "_facebookAudienceBannerView", facebook);
-        TestSupport.SetField(view, "_crosspromoBannerView", banner);
-        TestSupport.SetField(view, "_crosspromoInterstitialView", interstitial);
+        GameBoot.SetField(interstitial, "_image", interstitial.gameObject.AddComponent<Image>());
+        GameBoot.SetField(interstitial, "_closeButton", TestSupport.AddChild(interstitial.gameObject, "Close").transform);
+        GameBoot.SetField(view, "_facebookAudienceBannerView", facebook);
+        GameBoot.SetField(view, "_crosspromoBannerView", banner);
+        GameBoot.SetField(view, "_crosspromoInterstitialView", interstitial);
         facebook.gameObject.SetActive(false);
         banner.gameObject.SetActive(false);
         interstitial.gameObject.SetActive(false);
@@ -281,19 +281,19 @@ public class AdsTests
         var suite = TestSupport.CreatePrefab<MediationTestSuiteController>("MediationTestSuiteController");
         var go = suite.gameObject;
         var button = TestSupport.CreatePrefab<MediationTestSuiteAdsZoneButton>("ZoneButton");
-        TestSupport.SetField(button, "_label", button.gameObject.AddComponent<TextMeshProUGUI>());
-        TestSupport.SetField(button, "_image", button.gameObject.AddComponent<Image>());
-        TestSupport.SetField(suite, "_buttonPrefab", button.gameObject);
-        TestSupport.SetField(suite, "_adTypePicker", TestSupport.AddChild(go, "Picker").AddComponent<Dropdown>());
-        TestSupport.SetField(suite, "_bannerParent", TestSupport.AddChild(go, "Banners").transform);
-        TestSupport.SetField(suite, "_interstitialParent", TestSupport.AddChild(go, "Interstitials").transform);
-        TestSupport.SetField(suite, "_rewardParent", TestSupport.AddChild(go, "Rewards").transform);
-        TestSupport.SetField(suite, "_cacheTimeLabel", TestSupport.AddChild(go, "CacheTime").AddComponent<TextMeshProUGUI>());
+        GameBoot.SetField(button, "_label", button.gameObject.AddComponent<TextMeshProUGUI>());
+        GameBoot.SetField(button, "_image", button.gameObject.AddComponent<Image>());
+        GameBoot.SetField(suite, "_buttonPrefab", button.gameObject);
+        GameBoot.SetField(suite, "_adTypePicker", TestSupport.AddChild(go, "Picker").AddComponent<Dropdown>());
+        GameBoot.SetField(suite, "_bannerParent", TestSupport.AddChild(go, "Banners").transform);
+        GameBoot.SetField(suite, "_interstitialParent", TestSupport.AddChild(go, "Interstitials").transform);
+        GameBoot.SetField(suite, "_rewardParent", TestSupport.AddChild(go, "Rewards").transform);
+        GameBoot.SetField(suite, "_cacheTimeLabel", TestSupport.AddChild(go, "CacheTime").AddComponent<TextMeshProUGUI>());
         var log = TestSupport.AddChild(go, "Log").AddComponent<MediationTestSuiteLogPanel>();
         var logLabel = TestSupport.AddChild(log.gameObject, "Label").AddComponent<TextMeshProUGUI>();
-        TestSupport.SetField(log, "_logLabel", logLabel);
-        TestSupport.SetField(log, "_logLabelRectTransform", logLabel.rectTransform);
-        TestSupport.SetField(suite, "_logPanel", log);
+        GameBoot.SetField(log, "_logLabel", logLabel);
+        GameBoot.SetField(log, "_logLabelRectTransform", logLabel.rectTransform);
+        GameBoot.SetField(suite, "_logPanel", log);
         go.SetActive(false);
         EngineHost.RegisterResource("MediationTestSuiteController", go);
     }

@@ -149,8 +149,8 @@ public class AnalyticsPushRateFeedbackTests
         popup = ShowPopup<PopupRate>(popupManager, PopupId.Rate);
         Click(Smile(popup, 3));
         EngineHost.RunSeconds(0.5f);
-        Assert.False(TestSupport.GetField<GameObject>(popup, "_pageRate").activeSelf);
-        Assert.True(TestSupport.GetField<GameObject>(popup, "_pageFeedBack").activeSelf);
+        Assert.False(GameBoot.GetField<GameObject>(popup, "_pageRate").activeSelf);
+        Assert.True(GameBoot.GetField<GameObject>(popup, "_pageFeedBack").activeSelf);
         Assert.True(popupManager.IsAnyPopupsOpened);
         Assert.Equal(2, EngineHost.OpenedUrls.Count);
         Assert.Empty(EngineHost.Exceptions);
@@ -216,7 +216,7 @@ public class AnalyticsPushRateFeedbackTests
         RegisterRatePopup();
         var scene = StartScene(typeof(BaseFeedbackButon), typeof(CustomPopupFeedbackButton));
         var customButton = scene.GetComponentInChildren<CustomPopupFeedbackButton>();
-        TestSupport.SetField(customButton, "_customLostInternetPopupId", PopupId.Rate);
+        GameBoot.SetField(customButton, "_customLostInternetPopupId", PopupId.Rate);
         Application.internetReachability = NetworkReachability.NotReachable;
 
         Click(scene.transform.Find("BaseFeedbackButon"));
@@ -241,15 +241,15 @@ public class AnalyticsPushRateFeedbackTests
     {
         var appMetrica = TestSupport.CreatePrefab<AppMetrica>("AppMetrica").gameObject;
         var nativeAds = TestSupport.CreatePrefab<Advertisment.Mediation.Adapters.MediationNativeAdsView>("NativeAds");
-        TestSupport.SetField(nativeAds, "_canvasScaler", nativeAds.gameObject.AddComponent<UnityEngine.UI.CanvasScaler>());
-        TestSupport.SetField(nativeAds, "_bannersRoot", TestSupport.AddChild(nativeAds.gameObject, "Banners").transform);
-        TestSupport.SetField(nativeAds, "_interstitialsRoot", TestSupport.AddChild(nativeAds.gameObject, "Interstitials").transform);
+        GameBoot.SetField(nativeAds, "_canvasScaler", nativeAds.gameObject.AddComponent<UnityEngine.UI.CanvasScaler>());
+        GameBoot.SetField(nativeAds, "_bannersRoot", TestSupport.AddChild(nativeAds.gameObject, "Banners").transform);
+        GameBoot.SetField(nativeAds, "_interstitialsRoot", TestSupport.AddChild(nativeAds.gameObject, "Interstitials").transform);
         var testSuite = TestSupport.CreatePrefab<Advertisment.Mediation.TestSuite.MediationTestSuiteController>("TestSuite");
         var log = TestSupport.AddChild(testSuite.gameObject, "Log").AddComponent<Advertisment.Mediation.TestSuite.MediationTestSuiteLogPanel>();
-        TestSupport.SetField(log, "_logLabel", log.gameObject.AddComponent<TextMeshProUGUI>());
-        TestSupport.SetField(log, "_logLabelRectTransform", log.gameObject.AddComponent<RectTransform>());
-        TestSupport.SetField(testSuite, "_logPanel", log);
-        TestSupport.SetField(testSuite, "_cacheTimeLabel", testSuite.gameObject.AddComponent<TextMeshProUGUI>());
+        GameBoot.SetField(log, "_logLabel", log.gameObject.AddComponent<TextMeshProUGUI>());
+        GameBoot.SetField(log, "_logLabelRectTransform", log.gameObject.AddComponent<RectTransform>());
+        GameBoot.SetField(testSuite, "_logPanel", log);
+        GameBoot.SetField(testSuite, "_cacheTimeLabel", testSuite.gameObject.AddComponent<TextMeshProUGUI>());
         testSuite.gameObject.SetActive(false);
         EngineHost.RegisterResource("MediationTestSuiteController", testSuite.gameObject);
         return CreateServices(c =>
@@ -277,9 +277,9 @@ public class AnalyticsPushRateFeedbackTests
     /// <summary>The project context with the bindings GlobalInstaller makes for rating and feedback.</summary>
     private static DiContainer CreateServices(Action<DiContainer> more = null)
     {
-        var popupCamera = CreatePopupCameraPrefab();
+        var popupCamera = Prefabs.Create<PopupManager>("PopupCamera").gameObject;
         var storeScreen = TestSupport.CreatePrefab<InAppController>("ConnectionToStoreScreen");
-        TestSupport.SetField(storeScreen, "_connectionToStoreScreen", TestSupport.AddChild(storeScreen.gameObject, "Screen"));
+        GameBoot.SetField(storeScreen, "_connectionToStoreScreen", TestSupport.AddChild(storeScreen.gameObject, "Screen"));
         SceneManager.LoadScene(LevelId.MainMenu.ToString());
         return DelegateInstaller.CreateProjectContext(c =>
         {
@@ -297,46 +297,30 @@ public class AnalyticsPushRateFeedbackTests
         });
     }
 
-    private static GameObject CreatePopupCameraPrefab()
-    {
-        var manager = TestSupport.CreatePrefab<PopupManager>("PopupCamera");
-        var cameraObject = TestSupport.AddChild(manager.gameObject, "Camera");
-        var camera = cameraObject.AddComponent<PopupCamera>();
-        TestSupport.SetField(camera, "camera", cameraObject.AddComponent<Camera>());
-        TestSupport.SetField(camera, "tk2dCamera", cameraObject.AddComponent<tk2dCamera>());
-        var dummy = TestSupport.AddChild(cameraObject, "Dummy");
-        var sprite = dummy.AddComponent<SpriteRendererUniversalSprite>();
-        TestSupport.SetField(sprite, "_spriteRenderer", dummy.AddComponent<SpriteRenderer>());
-        TestSupport.SetField(camera, "dummySprite", sprite);
-        TestSupport.SetField(camera, "dummyCollider", dummy.AddComponent<BoxCollider>());
-        TestSupport.SetField(manager, "_popupCamera", camera);
-        return manager.gameObject;
-    }
-
     /// <summary>The rate popup prefab: a rate page with smiles of power 1..5 and a feedback page.</summary>
     private static PopupRate RegisterRatePopup()
     {
         var popup = TestSupport.CreatePrefab<PopupRate>("PopupRate");
-        TestSupport.SetField(popup, "_settings", new PopupScreenSettings());
-        TestSupport.SetField(popup, "_window", TestSupport.AddChild(popup.gameObject, "Window").transform);
+        GameBoot.SetField(popup, "_settings", new PopupScreenSettings());
+        GameBoot.SetField(popup, "_window", TestSupport.AddChild(popup.gameObject, "Window").transform);
         var ratePage = TestSupport.AddChild(popup.gameObject, "PageRate");
-        TestSupport.SetField(popup, "_pageRate", ratePage);
+        GameBoot.SetField(popup, "_pageRate", ratePage);
         var feedbackPage = TestSupport.AddChild(popup.gameObject, "PageFeedBack");
-        TestSupport.SetField(popup, "_pageFeedBack", feedbackPage);
+        GameBoot.SetField(popup, "_pageFeedBack", feedbackPage);
         var sendButton = TestSupport.AddChild(feedbackPage, "Send").AddComponent<FeedBackButton>();
-        TestSupport.SetField(sendButton, "_textLetterBody", TestSupport.AddChild(feedbackPage, "Letter").AddComponent<TextMeshPro>());
+        GameBoot.SetField(sendButton, "_textLetterBody", TestSupport.AddChild(feedbackPage, "Letter").AddComponent<TextMeshPro>());
         for (int power = 1; power <= 5; power++)
         {
             var smile = TestSupport.AddChild(ratePage, "Smile" + power).AddComponent<PopupRateSmile>();
-            TestSupport.SetField(smile, "_popupRate", popup);
-            TestSupport.SetField(smile, "_power", power);
+            GameBoot.SetField(smile, "_popupRate", popup);
+            GameBoot.SetField(smile, "_power", power);
         }
         EngineHost.RegisterResource("Popups/Rate", popup.gameObject);
         return popup;
     }
 
     private static PopupRateSmile Smile(PopupRate popup, int power) =>
-        popup.GetComponentsInChildren<PopupRateSmile>().Single(s => TestSupport.GetField<int>(s, "_power") == power);
+        popup.GetComponentsInChildren<PopupRateSmile>().Single(s => GameBoot.GetField<int>(s, "_power") == power);
 
     /// <summary>A scene whose context runs CommonPopupInstaller, holding one button of each given type.</summary>
     private static GameObject StartScene(params Type[] buttons)

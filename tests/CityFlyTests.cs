@@ -68,16 +68,16 @@ public class CityFlyTests
             case BarrierActionObstacle barrier:
                 EngineHost.RunSeconds(1);
                 Assert.Equal(barrier.HitCount, shots);
-                Assert.Equal(-11f, TestSupport.GetField<Transform>(barrier, "_barrierRoot").localPosition.y, 2);
+                Assert.Equal(-11f, GameBoot.GetField<Transform>(barrier, "_barrierRoot").localPosition.y, 2);
                 break;
             case CrowActionObstacle crows:
                 Assert.Equal(2, shots);
                 EngineHost.RunSeconds(3);
-                Assert.All(TestSupport.GetField<List<Crow>>(crows, "_crows"), c => Assert.False(c.gameObject.activeSelf));
+                Assert.All(GameBoot.GetField<List<Crow>>(crows, "_crows"), c => Assert.False(c.gameObject.activeSelf));
                 break;
             default:
                 Assert.Equal(2 * 2, shots);
-                Assert.All(TestSupport.GetField<List<SingleWire>>(obstacle, "_wires"), w => Assert.False(w.IsBreaking));
+                Assert.All(GameBoot.GetField<List<SingleWire>>(obstacle, "_wires"), w => Assert.False(w.IsBreaking));
                 break;
         }
 
@@ -100,7 +100,7 @@ public class CityFlyTests
         var flyBack = Obstacle<ObstacleFlyBack>(scene, 0);
         Assert.False(scene.Gui.activeSelf);
         Hold(scene, 5);
-        var leftDoor = TestSupport.GetField<FixiBaseGate>(flyBack, "_fixiBaseGate").transform.GetChild(0);
+        var leftDoor = GameBoot.GetField<FixiBaseGate>(flyBack, "_fixiBaseGate").transform.GetChild(0);
         Assert.True(EngineHost.RunUntil(() => leftDoor.localPosition.x < -2.4f, 300));
         Assert.Equal(flyBack.transform.position, scene.Heli.transform.position);
 
@@ -127,8 +127,8 @@ public class CityFlyTests
             return wrapped;
         }, 600));
 
-        Assert.InRange(lastX, TestSupport.GetField<Transform>(cloud, "_endPoint").position.x, TestSupport.GetField<Transform>(cloud, "_endPoint").position.x + 0.15f);
-        Assert.Equal(TestSupport.GetField<Transform>(cloud, "_startPoint").position.x, cloud.transform.position.x, 2);
+        Assert.InRange(lastX, GameBoot.GetField<Transform>(cloud, "_endPoint").position.x, GameBoot.GetField<Transform>(cloud, "_endPoint").position.x + 0.15f);
+        Assert.Equal(GameBoot.GetField<Transform>(cloud, "_startPoint").position.x, cloud.transform.position.x, 2);
     }
 
     /// <summary>
@@ -193,14 +193,14 @@ public class CityFlyTests
     /// </summary>
     private static int ClearActionObstacle(CityFlyScene scene, ActionObstacle obstacle)
     {
-        var toolBar = TestSupport.GetField<Transform>(obstacle, "ToolBar");
+        var toolBar = GameBoot.GetField<Transform>(obstacle, "ToolBar");
         var screen = scene.Input.GetComponent<tk2dUIItem>();
         Hold(scene, 0);
         Assert.True(EngineHost.RunUntil(() => toolBar.gameObject.activeInHierarchy && toolBar.localScale.x >= 1, 900));
         var stoppedAt = scene.Heli.transform.position;
         EngineHost.RunFrames(10);
         Assert.Equal(stoppedAt, scene.Heli.transform.position);
-        Assert.Equal(TestSupport.GetField<Transform>(obstacle, "PlayerPosition").position.x, stoppedAt.x, 2);
+        Assert.Equal(GameBoot.GetField<Transform>(obstacle, "PlayerPosition").position.x, stoppedAt.x, 2);
         Release(scene);
 
         var toolId = obstacle is WiresActionObstacle ? ObstacleToolId.TapeGun : ObstacleToolId.TennisGun;
@@ -227,7 +227,7 @@ public class CityFlyTests
                 Input.SetTouches();
             }
 
-            return TestSupport.GetField<bool>(obstacle, "_isFreezeWeapon");
+            return GameBoot.GetField<bool>(obstacle, "_isFreezeWeapon");
         }, 1200));
         return shots;
     }

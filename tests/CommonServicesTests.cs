@@ -84,7 +84,7 @@ public class CommonServicesTests
         var textInput = container.Resolve<ITextInput>();
         var prefab = TestSupport.CreatePrefab<TextMeshProInput>("NameField");
         var label = TestSupport.AddChild(prefab.gameObject, "Label").AddComponent<TextMeshPro>();
-        TestSupport.SetField(prefab, "_label", label);
+        GameBoot.SetField(prefab, "_label", label);
         var field = container.InstantiatePrefabForComponent<TextMeshProInput>(prefab.gameObject);
         var typed = new List<string>();
         textInput.OnInput += typed.Add;
@@ -147,7 +147,7 @@ public class CommonServicesTests
         var lines = new List<string>();
         container.Resolve<IDebugService>().OnLog += lines.Add;
         var labelPrefab = TestSupport.CreatePrefab<BuildVersionLabel>("Version");
-        TestSupport.SetField(labelPrefab, "_textMesh", labelPrefab.gameObject.AddComponent<TextMeshPro>());
+        GameBoot.SetField(labelPrefab, "_textMesh", labelPrefab.gameObject.AddComponent<TextMeshPro>());
 
         container.Resolve<IDebugService>().Log("DEBUG_ADS", "Banner show");
         var label = container.InstantiatePrefabForComponent<BuildVersionLabel>(labelPrefab.gameObject);

@@ -75,8 +75,8 @@ public class FixingTests
         var shownAt = Time.time;
         EngineHost.RunFrames(2);
         var appliance = UnityEngine.Object.FindObjectOfType<BaseAppliance>();
-        Assert.True(TestSupport.GetField<GameObject>(appliance, "BreakState").activeSelf);
-        Assert.False(TestSupport.GetField<GameObject>(appliance, "CleanState").activeSelf);
+        Assert.True(GameBoot.GetField<GameObject>(appliance, "BreakState").activeSelf);
+        Assert.False(GameBoot.GetField<GameObject>(appliance, "CleanState").activeSelf);
         Assert.True(EngineHost.RunUntil(() => Scene == LevelId.BaseFixingRoom.ToString(), 600));
         Assert.InRange(Time.time - shownAt, 6f, 9f);
 
@@ -85,7 +85,7 @@ public class FixingTests
         Assert.True(EngineHost.RunUntil(() => Scene == LevelId.FixingItemPreview.ToString(), 600));
         EngineHost.RunFrames(2);
         appliance = UnityEngine.Object.FindObjectOfType<BaseAppliance>();
-        Assert.True(TestSupport.GetField<GameObject>(appliance, "CleanState").activeSelf);
+        Assert.True(GameBoot.GetField<GameObject>(appliance, "CleanState").activeSelf);
         var popups = GameBoot.Container.Resolve<PopupManager>();
         Assert.True(EngineHost.RunUntil(() => popups.IsAnyPopupsOpened, 600));
         Assert.Equal(PopupId.Win, popups.LastPopupId);

@@ -30,7 +30,7 @@ public class GarageTests
         Assert.Same(garage.Heli.GetDetailNode(HeliPartId.Cabine), part.transform.parent);
         Assert.Equal(part.ResourcePath, cycle.CurrentHeli.Parts[HeliPartId.Cabine]);
         Assert.Equal(part.Custom.CurrentPallete, cycle.CurrentHeli.Palletes[HeliPartId.Cabine]);
-        Assert.True(TestSupport.GetField<ParticleSystem>(garage.Weld, "_weldEffect").isPlaying);
+        Assert.True(GameBoot.GetField<ParticleSystem>(garage.Weld, "_weldEffect").isPlaying);
         Assert.True(sound.IsPlayed("s_heliAssemble_partSoldering"));
         EngineHost.RunSeconds(1.5f);
         Assert.NotNull(garage.Slots[0].GetCurrentHeliPart);
@@ -78,7 +78,7 @@ public class GarageTests
             Assert.Same(slot.transform, part.transform.parent);
             Assert.Equal(PopupId.NewHeliBySubscribe, popups.LastPopupId);
             var popup = popups.GetComponentInChildren<PopupLockedHeliPart>();
-            Assert.Same(part.RewardHeli, TestSupport.GetField<RewardHeliJson>(popup, "_heliJson"));
+            Assert.Same(part.RewardHeli, GameBoot.GetField<RewardHeliJson>(popup, "_heliJson"));
             var shownCabine = popup.GetComponentInChildren<PlayerHeli>().GetDetailNode(HeliPartId.Cabine).GetComponentInChildren<HeliPart>();
             Assert.Equal(part.Custom.CurrentPallete, shownCabine.Custom.CurrentPallete);
             popups.ClosePopup();
@@ -97,7 +97,7 @@ public class GarageTests
         var part = garage.Slots[2].GetCurrentHeliPart;
         Assert.Equal("HeliParts/Sport/Cabine", part.ResourcePath);
         Assert.Equal(2, part.Custom.CurrentPallete);
-        Assert.True(TestSupport.GetField<ParticleSystem>(garage.Slots[2], "_particle").isPlaying);
+        Assert.True(GameBoot.GetField<ParticleSystem>(garage.Slots[2], "_particle").isPlaying);
 
         Drag(part, garage.Heli.GetDetailNode(HeliPartId.Cabine).position);
         EngineHost.RunSeconds(1f);
@@ -118,7 +118,7 @@ public class GarageTests
         Assert.True(garage.FlyFriends[0].gameObject.activeSelf);
         Assert.True(garage.Preview.gameObject.activeSelf);
         Assert.Equal(GameBoot.Container.Resolve<Localization.ILocalizationController>().GetText("Fixie.Name.Nolik"),
-            TestSupport.GetField<TextMeshPro>(garage.Preview, "_tmpLabelName").text);
+            GameBoot.GetField<TextMeshPro>(garage.Preview, "_tmpLabelName").text);
         EngineHost.RunSeconds(3f);
         Assert.Equal(40f, garage.Camera.transform.localPosition.x);
         Assert.Empty(EngineHost.Exceptions);
@@ -173,7 +173,7 @@ public class GarageTests
             EngineHost.RunSeconds(1f);
         }
 
-        Assert.StartsWith("28 : ", TestSupport.GetField<TextMeshPro>(garage.Friends[1], "_tmpTimer").text);
+        Assert.StartsWith("28 : ", GameBoot.GetField<TextMeshPro>(garage.Friends[1], "_tmpTimer").text);
         Assert.Equal(ActionState.Started, cycle.GameCycle[GameActionId.ConstructHeli].State);
         Assert.False(garage.Preview.gameObject.activeSelf);
     }
@@ -185,7 +185,7 @@ public class GarageTests
         var garage = GameScenes.Garage;
         var popups = GameBoot.Container.Resolve<PopupManager>();
         Assert.Equal(PopupId.NewHeliBySubscribe, popups.LastPopupId);
-        Assert.True(TestSupport.GetField<RewardHeliJson>(popups.GetComponentInChildren<PopupLockedHeliPart>(), "_heliJson").IsVipHelicopter);
+        Assert.True(GameBoot.GetField<RewardHeliJson>(popups.GetComponentInChildren<PopupLockedHeliPart>(), "_heliJson").IsVipHelicopter);
         popups.ClosePopup();
         EngineHost.RunSeconds(1f);
 
@@ -303,7 +303,7 @@ public class GarageTests
     /// </summary>
     private static void FillPopupDummy(PopupManager popupManager)
     {
-        Prefabs.Fill(TestSupport.GetField<UniversalSprite>(popupManager.PopupCamera, "dummySprite"), 1);
+        Prefabs.Fill(GameBoot.GetField<UniversalSprite>(popupManager.PopupCamera, "dummySprite"), 1);
         EngineHost.RunFrames(1);
         EngineHost.Exceptions.Clear();
     }

@@ -30,7 +30,7 @@ public class InAppPurchasingTests
         Assert.Equal("$1.99", PriceLabel(fullVersion).text);
         Assert.True(PriceObject(fullVersion).activeSelf);
         Assert.Equal("$3", PriceLabel(month).text);
-        Assert.Contains("0.10", TestSupport.GetField<TextMeshPro>(month, "_pricePerDayLabel").text);
+        Assert.Contains("0.10", GameBoot.GetField<TextMeshPro>(month, "_pricePerDayLabel").text);
         Assert.Contains("$1.99", PlayerPrefs.GetString("full_version_PRICES_DATA"));
 
         container = Restart();
@@ -207,7 +207,7 @@ public class InAppPurchasingTests
         EngineHost.RunSeconds(0.5f);
         var popup = popupManager.GetComponentInChildren<PopupFullVersion>();
         Assert.Equal(PopupId.FullVersion, popupManager.LastPopupId);
-        Assert.True(TestSupport.GetField<GameObject>(popup, "_paidSubscribeButtons").activeInHierarchy);
+        Assert.True(GameBoot.GetField<GameObject>(popup, "_paidSubscribeButtons").activeInHierarchy);
         Assert.All(popup.GetComponentsInChildren<InAppPurchaseSubscribeButton>(), b => Assert.Equal("$1.99", PriceLabel(b).text));
 
         popupManager.ClosePopup();
@@ -216,8 +216,8 @@ public class InAppPurchasingTests
         subscribe.GetComponent<tk2dUIItem>().SimulateClick();
         EngineHost.RunSeconds(0.5f);
         popup = popupManager.GetComponentInChildren<PopupFullVersion>();
-        Assert.False(TestSupport.GetField<GameObject>(popup, "_paidSubscribeButtons").activeSelf);
-        Assert.Equal(0f, TestSupport.GetField<Transform>(popup, "_trialSubscribeButton").localPosition.x);
+        Assert.False(GameBoot.GetField<GameObject>(popup, "_paidSubscribeButtons").activeSelf);
+        Assert.Equal(0f, GameBoot.GetField<Transform>(popup, "_trialSubscribeButton").localPosition.x);
         Assert.Equal(0, PlayerPrefs.GetInt("Popup.FullVersion.NeedToHidePaidSubscribeButtons"));
         Assert.Single(popup.GetComponentsInChildren<InAppPurchaseSubscribeButton>());
         Assert.Empty(EngineHost.Exceptions);
@@ -229,7 +229,7 @@ public class InAppPurchasingTests
         var storeScreen = TestSupport.CreatePrefab<InAppController>("ConnectionToStoreScreen");
         var screen = TestSupport.AddChild(storeScreen.gameObject, "Screen");
         screen.SetActive(false);
-        TestSupport.SetField(storeScreen, "_connectionToStoreScreen", screen);
+        GameBoot.SetField(storeScreen, "_connectionToStoreScreen", screen);
         return DelegateInstaller.CreateProjectContext(c =>
         {
             c.Install<CommonSubmoduleInstaller>();
@@ -240,7 +240,7 @@ public class InAppPurchasingTests
             if (popups)
             {
                 c.Bind<LevelChanger>().AsSingle().NonLazy();
-                c.Bind<PopupManager>().FromComponentInNewPrefab(PopupCameraPrefab()).AsSingle();
+                c.Bind<PopupManager>().FromComponentInNewPrefab(Prefabs.Create<PopupManager>("PopupCamera").gameObject).AsSingle();
                 EngineHost.RegisterResource("Popups/FullVersion", FullVersionPopupPrefab());
             }
         });
@@ -269,44 +269,30 @@ public class InAppPurchasingTests
         return Boot();
     }
 
-    private static GameObject PopupCameraPrefab()
-    {
-        var manager = TestSupport.CreatePrefab<PopupManager>("PopupCamera");
-        var camera = TestSupport.AddChild(manager.gameObject, "Camera").AddComponent<PopupCamera>();
-        TestSupport.SetField(camera, "camera", camera.gameObject.AddComponent<Camera>());
-        TestSupport.SetField(camera, "tk2dCamera", camera.gameObject.AddComponent<tk2dCamera>());
-        var dummy = TestSupport.AddChild(camera.gameObject, "Dummy").AddComponent<SpriteRendererUniversalSprite>();
-        TestSupport.SetField(dummy, "_spriteRenderer", dummy.gameObject.AddComponent<SpriteRenderer>());
-        TestSupport.SetField(camera, "dummySprite", dummy);
-        TestSupport.SetField(camera, "dummyCollider", camera.gameObject.AddComponent<BoxCollider>());
-        TestSupport.SetField(manager, "_popupCamera", camera);
-        return manager.gameObject;
-    }
-
     /// <summary>The offer: a centred trial (week) subscription and the paid month and year ones beside it.</summary>
     private static GameObject FullVersionPopupPrefab()
     {
         var popup = TestSupport.CreatePrefab<PopupFullVersion>("FullVersion");
-        TestSupport.SetField(popup, "_settings", new PopupScreenSettings());
-        TestSupport.SetField(popup, "_bgPattern", TestSupport.AddChild(popup.gameObject, "Pattern").AddComponent<SpriteRenderer>());
+        GameBoot.SetField(popup, "_settings", new PopupScreenSettings());
+        GameBoot.SetField(popup, "_bgPattern", TestSupport.AddChild(popup.gameObject, "Pattern").AddComponent<SpriteRenderer>());
         foreach (var icon in new[] { "_iconRays", "_iconShine", "_iconRibbons" })
-            TestSupport.SetField(popup, icon, TestSupport.AddChild(popup.gameObject, icon).transform);
+            GameBoot.SetField(popup, icon, TestSupport.AddChild(popup.gameObject, icon).transform);
         var trial = AddBuyButton<InAppPurchaseSubscribeButton>(popup.gameObject, InAppProduct.FullVersionSubscription_week);
         trial.transform.localPosition = new Vector3(-2, 0, 0);
-        TestSupport.SetField(popup, "_trialSubscribeButton", trial.transform);
+        GameBoot.SetField(popup, "_trialSubscribeButton", trial.transform);
         var paid = TestSupport.AddChild(popup.gameObject, "Paid");
         AddBuyButton<InAppPurchaseSubscribeButton>(paid, InAppProduct.FullVersionSubscription_month);
         AddBuyButton<InAppPurchaseSubscribeButton>(paid, InAppProduct.FullVersionSubscription_year);
-        TestSupport.SetField(popup, "_paidSubscribeButtons", paid);
+        GameBoot.SetField(popup, "_paidSubscribeButtons", paid);
         return popup.gameObject;
     }
 
     private static ButtonSubscribe AddSubscribeButton(GameObject parent)
     {
         var button = TestSupport.AddChild(parent, "Subscribe").AddComponent<ButtonSubscribe>();
-        TestSupport.SetField(button, "_popupId", PopupId.FullVersion);
+        GameBoot.SetField(button, "_popupId", PopupId.FullVersion);
         foreach (var icon in new[] { "_iconRays", "_iconShine", "_iconScrew" })
-            TestSupport.SetField(button, icon, TestSupport.AddChild(button.gameObject, icon).transform);
+            GameBoot.SetField(button, icon, TestSupport.AddChild(button.gameObject, icon).transform);
         return button;
     }
 
@@ -324,21 +310,21 @@ public class InAppPurchasingTests
     private static void TimeServerAnswers(DiContainer container, System.DateTime utcNow)
     {
         var timeService = container.Resolve<TimeService>();
-        TestSupport.SetField(timeService, "cachedRequestTime", utcNow);
-        TestSupport.SetField(timeService, "cachedTimeSinceStartup", Time.realtimeSinceStartup);
-        TestSupport.SetField(timeService, "timeRequestCompleted", true);
+        GameBoot.SetField(timeService, "cachedRequestTime", utcNow);
+        GameBoot.SetField(timeService, "cachedTimeSinceStartup", Time.realtimeSinceStartup);
+        GameBoot.SetField(timeService, "timeRequestCompleted", true);
     }
 
     private static T AddBuyButton<T>(GameObject parent, InAppProduct product) where T : InAppPurchaseProductButton
     {
         var button = TestSupport.AddChild(parent, product.ToString()).AddComponent<T>();
         var priceObject = TestSupport.AddChild(button.gameObject, "Price");
-        TestSupport.SetField(button, "_productType", product);
-        TestSupport.SetField(button, "_priceObj", priceObject);
-        TestSupport.SetField(button, "_priceLoadingIndicator", TestSupport.AddChild(button.gameObject, "Loading"));
-        TestSupport.SetField(button, "_priceTextMeshes", new List<TextMeshPro> { priceObject.AddComponent<TextMeshPro>() });
+        GameBoot.SetField(button, "_productType", product);
+        GameBoot.SetField(button, "_priceObj", priceObject);
+        GameBoot.SetField(button, "_priceLoadingIndicator", TestSupport.AddChild(button.gameObject, "Loading"));
+        GameBoot.SetField(button, "_priceTextMeshes", new List<TextMeshPro> { priceObject.AddComponent<TextMeshPro>() });
         if (button is InAppPurchaseSubscribeButton)
-            TestSupport.SetField(button, "_pricePerDayLabel", TestSupport.AddChild(button.gameObject, "PerDay").AddComponent<TextMeshPro>());
+            GameBoot.SetField(button, "_pricePerDayLabel", TestSupport.AddChild(button.gameObject, "PerDay").AddComponent<TextMeshPro>());
         return button;
     }
 
@@ -357,9 +343,9 @@ public class InAppPurchasingTests
         EngineHost.RunFrame();
     }
 
-    private static GameObject StoreScreen(InAppController inApp) => TestSupport.GetField<GameObject>(inApp, "_connectionToStoreScreen");
+    private static GameObject StoreScreen(InAppController inApp) => GameBoot.GetField<GameObject>(inApp, "_connectionToStoreScreen");
 
-    private static GameObject PriceObject(InAppPurchaseProductButton button) => TestSupport.GetField<GameObject>(button, "_priceObj");
+    private static GameObject PriceObject(InAppPurchaseProductButton button) => GameBoot.GetField<GameObject>(button, "_priceObj");
 
-    private static TextMeshPro PriceLabel(InAppPurchaseProductButton button) => TestSupport.GetField<List<TextMeshPro>>(button, "_priceTextMeshes")[0];
+    private static TextMeshPro PriceLabel(InAppPurchaseProductButton button) => GameBoot.GetField<List<TextMeshPro>>(button, "_priceTextMeshes")[0];
 }

@@ -11,7 +11,7 @@ public class LevelChangerTests
         EngineHost.Reset();
         SceneManager.LoadScene(LevelId.Logo.ToString());
         var loadscreenPrefab = TestSupport.CreatePrefab<LoadscreenManager>("Loadscreen");
-        TestSupport.SetField(loadscreenPrefab, "_screen", TestSupport.AddChild(loadscreenPrefab.gameObject, "Screen"));
+        GameBoot.SetField(loadscreenPrefab, "_screen", TestSupport.AddChild(loadscreenPrefab.gameObject, "Screen"));
         var container = DelegateInstaller.CreateProjectContext(c =>
             LevelChangerInstaller.Install<LoadscreenManager>(c, loadscreenPrefab.gameObject));
         var levelChanger = container.Resolve<LevelChanger>();

@@ -71,7 +71,7 @@ public class MainMenuCycleTests
         menu = WaitForMenu(menu);
         var popup = popups.GetComponentInChildren<PopupFullVersion>();
         Assert.Equal(PopupId.FullVersion, popups.LastPopupId);
-        Assert.False(TestSupport.GetField<GameObject>(popup, "_paidSubscribeButtons").activeSelf);
+        Assert.False(GameBoot.GetField<GameObject>(popup, "_paidSubscribeButtons").activeSelf);
         Assert.Equal(0, PlayerPrefs.GetInt("Popup.FullVersion.NeedToHidePaidSubscribeButtons"));
         EngineHost.RunSeconds(8);
         Assert.Equal(MainMenuScene.ComputerHidden, menu.Computer.transform.localPosition);
@@ -152,8 +152,8 @@ public class MainMenuCycleTests
         GameBoot.SceneBuilders[LevelId.HeliWashRoom.ToString()] = root =>
         {
             wash = GameBoot.Add<MiniGameController>("MiniGameController", root);
-            TestSupport.SetField(wash, "_miniGame", MiniGameId.HeliWashRoom);
-            TestSupport.SetField(wash, "_gameActionId", GameActionId.CleaningHeli);
+            GameBoot.SetField(wash, "_miniGame", MiniGameId.HeliWashRoom);
+            GameBoot.SetField(wash, "_gameActionId", GameActionId.CleaningHeli);
         };
         Assert.True(GameBoot.PlayLogo(30));
         var cycle = container.Resolve<CycleController>();
@@ -233,30 +233,30 @@ public class MainMenuCycleTests
     {
         var heli = Prefabs.CreateObject<HeliFlying>("Heli", root);
         heli.gameObject.SetActive(false);
-        TestSupport.SetField(heli.PlayerHeli.HeliDirt, "_svgSprites", new List<SVGImporter.SVGRenderer>());
+        GameBoot.SetField(heli.PlayerHeli.HeliDirt, "_svgSprites", new List<SVGImporter.SVGRenderer>());
         var input = GameBoot.Add<FlyInputController>("Input", root);
-        TestSupport.SetField(input, "_playerHeli", heli);
+        GameBoot.SetField(input, "_playerHeli", heli);
         var flight = GameBoot.Add<FlyGameController>("FlyGameController", root);
-        TestSupport.SetField(flight, "_heliFlying", heli);
-        TestSupport.SetField(flight, "_flyInputController", input);
-        TestSupport.SetField(flight, "_nodeObstacles", Enumerable.Range(0, 7).Select(i => TestSupport.AddChild(root.gameObject, "Node" + i).transform).ToList());
-        TestSupport.SetField(flight, "_flylandingObstacles", new List<ActionObstacle> { Obstacle<ObstacleStartLevel>(ObstacleId.LandingBase),
+        GameBoot.SetField(flight, "_heliFlying", heli);
+        GameBoot.SetField(flight, "_flyInputController", input);
+        GameBoot.SetField(flight, "_nodeObstacles", Enumerable.Range(0, 7).Select(i => TestSupport.AddChild(root.gameObject, "Node" + i).transform).ToList());
+        GameBoot.SetField(flight, "_flylandingObstacles", new List<ActionObstacle> { Obstacle<ObstacleStartLevel>(ObstacleId.LandingBase),
             Obstacle<ObstacleStartLevel>(ObstacleId.LandingHouse), Obstacle<ObstacleFlyBack>(ObstacleId.LandBackPath) });
-        TestSupport.SetField(flight, "_flyActionObstacles", new List<ActionObstacle> { Obstacle<ActionObstacle>(ObstacleId.ActionBarrier),
+        GameBoot.SetField(flight, "_flyActionObstacles", new List<ActionObstacle> { Obstacle<ActionObstacle>(ObstacleId.ActionBarrier),
             Obstacle<ActionObstacle>(ObstacleId.ActionCrows) });
         var simple = Prefabs.Create<SimpleObstacle>("Balloon");
-        TestSupport.SetField(simple, "ObstacleId", ObstacleId.SimpleBalloon);
-        TestSupport.SetField(flight, "_gameplayObstacles", new List<SimpleObstacle> { simple });
-        TestSupport.SetField(flight, "_obstacleSpawners", new List<TriggerObstacleSpawner>());
-        TestSupport.SetField(flight, "_cityChunksPrefabs", new List<GameObject> { EngineHost.CreatePrefab("Chunk") });
+        GameBoot.SetField(simple, "ObstacleId", ObstacleId.SimpleBalloon);
+        GameBoot.SetField(flight, "_gameplayObstacles", new List<SimpleObstacle> { simple });
+        GameBoot.SetField(flight, "_obstacleSpawners", new List<TriggerObstacleSpawner>());
+        GameBoot.SetField(flight, "_cityChunksPrefabs", new List<GameObject> { EngineHost.CreatePrefab("Chunk") });
         Prefabs.Fill(flight, 1);
     }
 
     private static ActionObstacle Obstacle<T>(ObstacleId id) where T : ActionObstacle
     {
         var obstacle = Prefabs.Create<T>(id.ToString());
-        TestSupport.SetField(obstacle, "ObstacleId", id);
-        TestSupport.SetField(obstacle, "Weapons", new List<BaseObstacleWeapon>());
+        GameBoot.SetField(obstacle, "ObstacleId", id);
+        GameBoot.SetField(obstacle, "Weapons", new List<BaseObstacleWeapon>());
         return obstacle;
     }
 

@@ -36,8 +36,8 @@ public class MiniGamesAndUiPartsTests
         }
 
         Assert.Equal(CatchSparksScene.CatchesToWin, scene.Cleaner.CatchedSparkleCount);
-        Assert.Same(TestSupport.GetField<Transform>(scene.Cleaner, "_trashStorage"), caught.transform.parent);
-        Assert.Equal(Vector3.zero, TestSupport.GetField<ParticleSystem>(caught, "_mainParticle").transform.localPosition);
+        Assert.Same(GameBoot.GetField<Transform>(scene.Cleaner, "_trashStorage"), caught.transform.parent);
+        Assert.Equal(Vector3.zero, GameBoot.GetField<ParticleSystem>(caught, "_mainParticle").transform.localPosition);
         Assert.False(scene.Controller.IsInvoking("SpawnSparkleLoop"));
 
         var popups = GameBoot.Container.Resolve<PopupManager>();
@@ -95,11 +95,11 @@ public class MiniGamesAndUiPartsTests
         var side = root.AddComponent<SidePivotFormater>();
         var left = Pivot(side, "_leftPivot", root, 0.5f);
         var right = Pivot(side, "_rightPivot", root, 0.5f);
-        TestSupport.SetField(side, "_textMesh", title);
+        GameBoot.SetField(side, "_textMesh", title);
         var list = root.AddComponent<VerticalListFormater>();
         var yes = Label(root, "Yes", "Common.Yes");
-        TestSupport.SetField(list, "_list", new List<TextMeshPro> { title, yes });
-        TestSupport.SetField(list, "_offset", 0.5f);
+        GameBoot.SetField(list, "_list", new List<TextMeshPro> { title, yes });
+        GameBoot.SetField(list, "_offset", 0.5f);
         var rebuilds = 0;
         list.OnRebuild += () => rebuilds++;
         GameBoot.Container.InjectGameObject(root);
@@ -233,15 +233,15 @@ public class MiniGamesAndUiPartsTests
         Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == level.ToString(), 600));
     }
 
-    private static T Field<T>(object target, string name) => TestSupport.GetField<T>(target, name);
+    private static T Field<T>(object target, string name) => GameBoot.GetField<T>(target, name);
 
     private static TextMeshPro Label(GameObject root, string name, string key)
     {
         var text = TestSupport.AddChild(root, name);
         var label = text.AddComponent<LocalizationLabel>();
         var mesh = text.AddComponent<TextMeshPro>();
-        TestSupport.SetField(label, "_key", key);
-        TestSupport.SetField(label, "_labels", new List<TMP_Text> { mesh });
+        GameBoot.SetField(label, "_key", key);
+        GameBoot.SetField(label, "_labels", new List<TMP_Text> { mesh });
         return mesh;
     }
 
@@ -249,9 +249,9 @@ public class MiniGamesAndUiPartsTests
     {
         var pivot = TestSupport.AddChild(root, field).transform;
         var data = System.Activator.CreateInstance(typeof(SidePivotFormater).GetNestedType("PivotData", System.Reflection.BindingFlags.NonPublic), true);
-        TestSupport.SetField(data, "_transform", pivot);
-        TestSupport.SetField(data, "_offset", offset);
-        TestSupport.SetField(formater, field, data);
+        GameBoot.SetField(data, "_transform", pivot);
+        GameBoot.SetField(data, "_offset", offset);
+        GameBoot.SetField(formater, field, data);
         return pivot;
     }
 

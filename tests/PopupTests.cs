@@ -23,9 +23,9 @@ public class PopupTests
         var full = FullPopup<PopupScreenFullscreen>(PopupId.FullVersion);
         AddButton<PopupCloseButton>(full.gameObject);
         AddButton<ButtonCascadeClosePopup>(full.gameObject);
-        var openPush = SceneButton<PopupOpenButton>("OpenPush", b => TestSupport.SetField(b, "_popupId", PopupId.Push));
-        var openFull = SceneButton<PopupOpenButton>("OpenFull", b => TestSupport.SetField(b, "_popupId", PopupId.FullVersion));
-        var openNone = SceneButton<PopupOpenButton>("OpenNone", b => TestSupport.SetField(b, "_popupId", (PopupId)15478));
+        var openPush = SceneButton<PopupOpenButton>("OpenPush", b => GameBoot.SetField(b, "_popupId", PopupId.Push));
+        var openFull = SceneButton<PopupOpenButton>("OpenFull", b => GameBoot.SetField(b, "_popupId", PopupId.FullVersion));
+        var openNone = SceneButton<PopupOpenButton>("OpenNone", b => GameBoot.SetField(b, "_popupId", (PopupId)15478));
         RunScene(null, null, openPush, openFull, openNone);
         var popups = project.Resolve<PopupManager>();
         var shown = new List<PopupId>();
@@ -84,22 +84,22 @@ public class PopupTests
         Boot();
         var settings = FullPopup<PopupSettings>(PopupId.Settings);
         var pattern = TestSupport.AddChild(settings.gameObject, "Pattern").AddComponent<SpriteRenderer>();
-        TestSupport.SetField(settings, "_bgPattern", pattern);
+        GameBoot.SetField(settings, "_bgPattern", pattern);
         var authors = TestSupport.AddChild(settings.gameObject, "Authors").transform;
         var texts = new[] { "Code", "Art\nSound" }.Select(t => AddText(authors, t)).ToList();
         var authorsEnd = TestSupport.AddChild(authors.gameObject, "End").transform;
         var anchoredEnd = TestSupport.AddChild(settings.gameObject, "AnchoredEnd").transform;
         anchoredEnd.localPosition = new Vector3(0, -1);
-        TestSupport.SetField(settings, "_authorsRoot", authors);
-        TestSupport.SetField(settings, "_authorsEnd", authorsEnd);
-        TestSupport.SetField(settings, "_anchoredEnd", anchoredEnd);
-        TestSupport.SetField(settings, "_textes", texts);
+        GameBoot.SetField(settings, "_authorsRoot", authors);
+        GameBoot.SetField(settings, "_authorsEnd", authorsEnd);
+        GameBoot.SetField(settings, "_anchoredEnd", anchoredEnd);
+        GameBoot.SetField(settings, "_textes", texts);
         AddButton<PopupCloseButton>(settings.gameObject);
         var languages = FullPopup<PopupLanguages>(PopupId.Languages);
-        TestSupport.SetField(languages, "_bgPattern", TestSupport.AddChild(languages.gameObject, "Pattern").AddComponent<SpriteRenderer>());
+        GameBoot.SetField(languages, "_bgPattern", TestSupport.AddChild(languages.gameObject, "Pattern").AddComponent<SpriteRenderer>());
         AddButton<PopupCloseButton>(languages.gameObject);
-        var openSettings = SceneButton<PopupOpenButton>("Settings", b => TestSupport.SetField(b, "_popupId", PopupId.Settings));
-        var openLanguages = SceneButton<PopupOpenButton>("Languages", b => TestSupport.SetField(b, "_popupId", PopupId.Languages));
+        var openSettings = SceneButton<PopupOpenButton>("Settings", b => GameBoot.SetField(b, "_popupId", PopupId.Settings));
+        var openLanguages = SceneButton<PopupOpenButton>("Languages", b => GameBoot.SetField(b, "_popupId", PopupId.Languages));
         RunScene(null, null, openSettings, openLanguages);
         var popups = ProjectContext.Instance.Container.Resolve<PopupManager>();
 
@@ -171,12 +171,12 @@ public class PopupTests
     public void LinkButtonsOpenTheirUrlThroughTheInternetCheckAndTheBoundParentalControl()
     {
         Boot();
-        var site = SceneButton<OpenUrlButton>("Site", b => TestSupport.SetField(b, "_url", "https://site.example/"));
+        var site = SceneButton<OpenUrlButton>("Site", b => GameBoot.SetField(b, "_url", "https://site.example/"));
         var publisher = SceneButton<PublisherButton>("Publisher");
         var terms = SceneButton<ButtonOpenTMPurl>("Terms", b =>
         {
-            TestSupport.SetField(b, "_url", "https://terms.example/");
-            TestSupport.SetField(b, "_tmp", AddText(b.transform, "Terms"));
+            GameBoot.SetField(b, "_url", "https://terms.example/");
+            GameBoot.SetField(b, "_tmp", AddText(b.transform, "Terms"));
         });
         RunScene(null, null, site, publisher, terms);
         var label = terms.GetComponentInChildren<TextMeshPro>();
@@ -207,19 +207,19 @@ public class PopupTests
         var project = Boot(numericParentalControl: true);
         var gate = WindowPopup(PopupId.PopupParentControlAge);
         var question = TestSupport.AddChild(gate.gameObject, "Question").AddComponent<ParentalControlQuestionLabel>();
-        TestSupport.SetField(question, "_label", AddText(question.transform, ""));
+        GameBoot.SetField(question, "_label", AddText(question.transform, ""));
         for (var digit = 0; digit < 10; digit++)
         {
             var key = AddButton<NumericParentalControlButton>(gate.gameObject);
             key.name = digit.ToString();
-            TestSupport.SetField(key, "_number", digit);
-            TestSupport.SetField(key, "_unpickedObjects", new List<GameObject>());
-            TestSupport.SetField(key, "_pickedObjects", new List<GameObject>());
+            GameBoot.SetField(key, "_number", digit);
+            GameBoot.SetField(key, "_unpickedObjects", new List<GameObject>());
+            GameBoot.SetField(key, "_pickedObjects", new List<GameObject>());
         }
         var go = AddButton<ParentalControlTransitionButton>(gate.gameObject);
-        TestSupport.SetField(go, "_unlockedObjects", new List<GameObject> { TestSupport.AddChild(go.gameObject, "Unlocked") });
-        TestSupport.SetField(go, "_lockedObjects", new List<GameObject>());
-        var site = SceneButton<OpenUrlButton>("Site", b => TestSupport.SetField(b, "_url", "https://site.example/"));
+        GameBoot.SetField(go, "_unlockedObjects", new List<GameObject> { TestSupport.AddChild(go.gameObject, "Unlocked") });
+        GameBoot.SetField(go, "_lockedObjects", new List<GameObject>());
+        var site = SceneButton<OpenUrlButton>("Site", b => GameBoot.SetField(b, "_url", "https://site.example/"));
         RunScene(null, null, site);
         var popups = project.Resolve<PopupManager>();
         var localization = project.Resolve<ILocalizationController>();
@@ -262,11 +262,11 @@ public class PopupTests
         EngineHost.Reset();
         SceneManager.LoadScene(LevelId.Logo.ToString());
         var soundItem = TestSupport.CreatePrefab<SoundItemPoolObject>("SoundItemPoolObject");
-        TestSupport.SetField(soundItem, "_audioSource", soundItem.gameObject.AddComponent<AudioSource>());
+        GameBoot.SetField(soundItem, "_audioSource", soundItem.gameObject.AddComponent<AudioSource>());
         EngineHost.RegisterResource("Sounds/SoundItemPoolObject", soundItem.gameObject);
         var loadscreen = TestSupport.CreatePrefab<LoadscreenManager>("Loadscreen");
-        TestSupport.SetField(loadscreen, "_screen", TestSupport.AddChild(loadscreen.gameObject, "Screen"));
-        var popupCamera = PopupCameraPrefab();
+        GameBoot.SetField(loadscreen, "_screen", TestSupport.AddChild(loadscreen.gameObject, "Screen"));
+        var popupCamera = Prefabs.Create<PopupManager>("PopupCamera").gameObject;
         return DelegateInstaller.CreateProjectContext(c =>
         {
             c.Install<CommonSubmoduleInstaller>();
@@ -288,25 +288,10 @@ public class PopupTests
         });
     }
 
-    private static GameObject PopupCameraPrefab()
-    {
-        var manager = TestSupport.CreatePrefab<PopupManager>("PopupCamera");
-        var cameraObject = TestSupport.AddChild(manager.gameObject, "Camera");
-        var camera = cameraObject.AddComponent<PopupCamera>();
-        TestSupport.SetField(camera, "camera", cameraObject.AddComponent<Camera>());
-        TestSupport.SetField(camera, "tk2dCamera", cameraObject.AddComponent<tk2dCamera>());
-        TestSupport.SetField(camera, "tk2dUiCamera", cameraObject.AddComponent<tk2dUICamera>());
-        var dummy = TestSupport.AddChild(cameraObject, "Dummy");
-        TestSupport.SetField(camera, "dummySprite", SpriteOn(dummy));
-        TestSupport.SetField(camera, "dummyCollider", dummy.AddComponent<BoxCollider>());
-        TestSupport.SetField(manager, "_popupCamera", camera);
-        return manager.gameObject;
-    }
-
     private static UniversalSprite SpriteOn(GameObject go)
     {
         var sprite = go.AddComponent<SpriteRendererUniversalSprite>();
-        TestSupport.SetField(sprite, "_spriteRenderer", go.AddComponent<SpriteRenderer>());
+        GameBoot.SetField(sprite, "_spriteRenderer", go.AddComponent<SpriteRenderer>());
         return sprite;
     }
 
@@ -317,8 +302,8 @@ public class PopupTests
     private static PopupScreenWindow WindowPopup(PopupId id)
     {
         var popup = TestSupport.CreatePrefab<PopupScreenWindow>(id.ToString());
-        TestSupport.SetField(popup, "_settings", new PopupScreenSettings());
-        TestSupport.SetField(popup, "_window", TestSupport.AddChild(popup.gameObject, "Window").transform);
+        GameBoot.SetField(popup, "_settings", new PopupScreenSettings());
+        GameBoot.SetField(popup, "_window", TestSupport.AddChild(popup.gameObject, "Window").transform);
         EngineHost.RegisterResource(ConfigPath(id), popup.gameObject);
         return popup;
     }
@@ -328,10 +313,10 @@ public class PopupTests
     {
         var popup = TestSupport.CreatePrefab<T>(id.ToString());
         var settings = new PopupScreenSettings();
-        TestSupport.SetField(settings, "_popupType", PopupType.Full);
-        TestSupport.SetField(popup, "_settings", settings);
-        TestSupport.SetField(popup, "mainBG", SpriteOn(TestSupport.AddChild(popup.gameObject, "Background")));
-        TestSupport.SetField(popup, "_elems", new List<Transform> { TestSupport.AddChild(popup.gameObject, "Element").transform });
+        GameBoot.SetField(settings, "_popupType", PopupType.Full);
+        GameBoot.SetField(popup, "_settings", settings);
+        GameBoot.SetField(popup, "mainBG", SpriteOn(TestSupport.AddChild(popup.gameObject, "Background")));
+        GameBoot.SetField(popup, "_elems", new List<Transform> { TestSupport.AddChild(popup.gameObject, "Element").transform });
         EngineHost.RegisterResource(ConfigPath(id), popup.gameObject);
         return popup;
     }
@@ -358,8 +343,8 @@ public class PopupTests
         var go = new GameObject("SceneContext");
         var context = go.AddComponent<SceneContext>();
         var back = go.AddComponent<BackButtonInstaller>();
-        TestSupport.SetField(back, "_backButton", backButton);
-        TestSupport.SetField(back, "_closeAppButton", closeAppButton);
+        GameBoot.SetField(back, "_backButton", backButton);
+        GameBoot.SetField(back, "_closeAppButton", closeAppButton);
         context.Installers.Add(go.AddComponent<CommonPopupInstaller>());
         context.Installers.Add(back);
         context.Run();

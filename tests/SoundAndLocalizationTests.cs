@@ -42,7 +42,7 @@ public class SoundAndLocalizationTests
         Assert.Equal(1, ended);
 
         container.Resolve<LevelChanger>().StartLoadLevel(LevelId.Garage, false);
-        var cached = TestSupport.GetField<Dictionary<SoundItem, AudioClip>>(sounds, "_clipsData").Keys.Select(a => a.SoundId).ToList();
+        var cached = GameBoot.GetField<Dictionary<SoundItem, AudioClip>>(sounds, "_clipsData").Keys.Select(a => a.SoundId).ToList();
         Assert.Contains("s_heliAssemble_partInstalled", cached);
         Assert.DoesNotContain("s_mainMenu_loupe", cached);
 
@@ -91,9 +91,9 @@ public class SoundAndLocalizationTests
         var container = CreateContext();
         var sounds = container.Resolve<SoundManager>();
         var prefab = TestSupport.CreatePrefab<SwitchSoundGroupButton>("SoundSwitch");
-        TestSupport.SetField(prefab, "_groups", new List<SoundGroup> { SoundGroup.Sfx, SoundGroup.Music, SoundGroup.Voice });
-        TestSupport.SetField(prefab, "_activatedSprite", new List<GameObject> { TestSupport.AddChild(prefab.gameObject, "On") });
-        TestSupport.SetField(prefab, "_deactivatedSprite", new List<GameObject> { TestSupport.AddChild(prefab.gameObject, "Off") });
+        GameBoot.SetField(prefab, "_groups", new List<SoundGroup> { SoundGroup.Sfx, SoundGroup.Music, SoundGroup.Voice });
+        GameBoot.SetField(prefab, "_activatedSprite", new List<GameObject> { TestSupport.AddChild(prefab.gameObject, "On") });
+        GameBoot.SetField(prefab, "_deactivatedSprite", new List<GameObject> { TestSupport.AddChild(prefab.gameObject, "Off") });
         var button = container.InstantiatePrefabForComponent<SwitchSoundGroupButton>(prefab.gameObject);
         var on = button.transform.Find("On").gameObject;
         var off = button.transform.Find("Off").gameObject;
@@ -177,7 +177,7 @@ public class SoundAndLocalizationTests
             EngineHost.RegisterResource("Badge", EngineHost.CreatePrefab("Badge"));
             EngineHost.RegisterResource("Badge_ru", EngineHost.CreatePrefab("Badge_ru"));
             var badgePrefab = TestSupport.CreatePrefab<LocalizationPrefab>("BadgeHolder");
-            TestSupport.SetField(badgePrefab, "_key", "Badge");
+            GameBoot.SetField(badgePrefab, "_key", "Badge");
             var badge = container.InstantiatePrefabForComponent<LocalizationPrefab>(badgePrefab.gameObject).transform;
             Assert.Equal("en", localization.CurrentLanguageCode);
             Assert.Equal("Badge(Clone)", badge.GetChild(0).name);
@@ -220,17 +220,17 @@ public class SoundAndLocalizationTests
     private static LocalizationChangerButton CreateLanguageButton(DiContainer container, string code)
     {
         var prefab = TestSupport.CreatePrefab<LocalizationChangerButton>("Language_" + code);
-        TestSupport.SetField(prefab, "_localizationCode", code);
-        TestSupport.SetField(prefab, "_activeStateObjects", new List<GameObject> { TestSupport.AddChild(prefab.gameObject, "Active") });
-        TestSupport.SetField(prefab, "_inativeStateObjects", new List<GameObject>());
+        GameBoot.SetField(prefab, "_localizationCode", code);
+        GameBoot.SetField(prefab, "_activeStateObjects", new List<GameObject> { TestSupport.AddChild(prefab.gameObject, "Active") });
+        GameBoot.SetField(prefab, "_inativeStateObjects", new List<GameObject>());
         return container.InstantiatePrefabForComponent<LocalizationChangerButton>(prefab.gameObject);
     }
 
     private static TMPro.TextMeshPro CreateLabel(DiContainer container, string key)
     {
         var prefab = TestSupport.CreatePrefab<LocalizationLabel>("Label");
-        TestSupport.SetField(prefab, "_key", key);
-        TestSupport.SetField(prefab, "_labels", new List<TMPro.TMP_Text> { prefab.gameObject.AddComponent<TMPro.TextMeshPro>() });
+        GameBoot.SetField(prefab, "_key", key);
+        GameBoot.SetField(prefab, "_labels", new List<TMPro.TMP_Text> { prefab.gameObject.AddComponent<TMPro.TextMeshPro>() });
         return container.InstantiatePrefabForComponent<LocalizationLabel>(prefab.gameObject).GetComponent<TMPro.TextMeshPro>();
     }
 
@@ -238,9 +238,9 @@ public class SoundAndLocalizationTests
     {
         var prefab = TestSupport.CreatePrefab<LocalizationSprite>("Sprite");
         var universal = prefab.gameObject.AddComponent<Common.UniversalSprites.tk2dUniversalSprite>();
-        TestSupport.SetField(universal, "_tk2dBaseSprite", prefab.gameObject.AddComponent<tk2dSprite>());
-        TestSupport.SetField(prefab, "_key", key);
-        TestSupport.SetField(prefab, "_sprites", new List<UniversalSprite> { universal });
+        GameBoot.SetField(universal, "_tk2dBaseSprite", prefab.gameObject.AddComponent<tk2dSprite>());
+        GameBoot.SetField(prefab, "_key", key);
+        GameBoot.SetField(prefab, "_sprites", new List<UniversalSprite> { universal });
         return container.InstantiatePrefabForComponent<LocalizationSprite>(prefab.gameObject).GetComponent<tk2dSprite>();
     }
 
@@ -250,14 +250,14 @@ public class SoundAndLocalizationTests
         var prefab = TestSupport.CreatePrefab<LocalizationGameObject>("LanguageObjects");
         var dataType = typeof(LocalizationGameObject).GetNestedType("GameObjectLocalizationData", System.Reflection.BindingFlags.NonPublic);
         var data = System.Activator.CreateInstance(dataType, true);
-        TestSupport.SetField(data, "_languageCode", code);
+        GameBoot.SetField(data, "_languageCode", code);
         var languageObject = TestSupport.AddChild(prefab.gameObject, code);
         languageObject.SetActive(false);
-        TestSupport.SetField(data, "_gameObject", languageObject);
+        GameBoot.SetField(data, "_gameObject", languageObject);
         var list = (System.Collections.IList)System.Activator.CreateInstance(typeof(List<>).MakeGenericType(dataType));
         list.Add(data);
-        TestSupport.SetField(prefab, "_objectsData", list);
-        TestSupport.SetField(prefab, "_defaultObject", TestSupport.AddChild(prefab.gameObject, "Default"));
+        GameBoot.SetField(prefab, "_objectsData", list);
+        GameBoot.SetField(prefab, "_defaultObject", TestSupport.AddChild(prefab.gameObject, "Default"));
         return container.InstantiatePrefabForComponent<LocalizationGameObject>(prefab.gameObject).transform;
     }
 
@@ -275,7 +275,7 @@ public class SoundAndLocalizationTests
         SceneManager.LoadScene(LevelId.Logo.ToString());
         PlayerPrefs.SetString("Localization.LanguageCode", savedLanguage);
         var pooled = TestSupport.CreatePrefab<SoundItemPoolObject>("SoundItemPoolObject");
-        TestSupport.SetField(pooled, "_audioSource", pooled.gameObject.AddComponent<AudioSource>());
+        GameBoot.SetField(pooled, "_audioSource", pooled.gameObject.AddComponent<AudioSource>());
         EngineHost.RegisterResource("Sounds/SoundItemPoolObject", pooled.gameObject);
         return DelegateInstaller.CreateProjectContext(c =>
         {

@@ -76,7 +76,7 @@ public class StartTests
         };
         var levelChanger = container.Resolve<LevelChanger>();
         var loadscreen = container.Resolve<LoadscreenManager>();
-        var door = TestSupport.GetField<Transform>(loadscreen, "_upLeftDoor");
+        var door = GameBoot.GetField<Transform>(loadscreen, "_upLeftDoor");
         levelChanger.StartLoadLevel(LevelId.Level1, false);
         EngineHost.RunFrames(2);
         Input.PressKey(KeyCode.Escape);
@@ -110,7 +110,7 @@ public class StartTests
         Assert.Equal(LevelId.Garage.ToString(), SceneManager.GetActiveScene().name);
 
         var popup = Prefabs.Create<PopupScreenWindow>("Settings");
-        TestSupport.SetField(popup, "_settings", new PopupScreenSettings());
+        GameBoot.SetField(popup, "_settings", new PopupScreenSettings());
         EngineHost.RegisterResource("Popups/Settings", popup.gameObject);
         var shown = new System.Collections.Generic.List<PopupId>();
         container.Resolve<PopupManager>().OnPopupShow += shown.Add;

@@ -1,40 +1,10 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using Zenject;
 
-/// <summary>Helpers the tests share: serialized fields and prefabs, as the Unity editor would fill them.</summary>
+/// <summary>Helpers the tests share: prefabs as the Unity editor would hold them (serialized fields: GameBoot.SetField/GetField).</summary>
 public static class TestSupport
 {
-    public static void SetField(object target, string name, object value)
-    {
-        for (var type = target.GetType(); type != null; type = type.BaseType)
-        {
-            var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                field.SetValue(target, value);
-                return;
-            }
-        }
-
-        throw new ArgumentException($"{target.GetType().Name} has no field {name}");
-    }
-
-    public static T GetField<T>(object target, string name)
-    {
-        for (var type = target.GetType(); type != null; type = type.BaseType)
-        {
-            var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                return (T)field.GetValue(target);
-            }
-        }
-
-        throw new ArgumentException($"{target.GetType().Name} has no field {name}");
-    }
-
     /// <summary>A prefab asset carrying one component, with a child that the component's fields may point at.</summary>
     public static T CreatePrefab<T>(string name) where T : Component
     {

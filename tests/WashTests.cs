@@ -13,12 +13,12 @@ public class WashTests
     {
         var cycle = StartWash(branches: true);
         var wash = GameScenes.Wash;
-        var branches = TestSupport.GetField<List<BaseBreakable>>(wash.Controller, "_branches");
+        var branches = GameBoot.GetField<List<BaseBreakable>>(wash.Controller, "_branches");
         Assert.Equal(2, branches.Count);
 
         var pliers = SlotTool<MechanicHandTool>();
         Assert.NotNull(pliers);
-        var tip = TestSupport.GetField<Transform>(pliers, "InteractivPoint");
+        var tip = GameBoot.GetField<Transform>(pliers, "InteractivPoint");
         foreach (var branch in branches)
         {
             Assert.IsType<MechanicHandTool>(SlotTool<BaseFixingTool>());
@@ -37,8 +37,8 @@ public class WashTests
         Press(soap);
         Assert.True(Hold(soap, wash.Heli.transform.position, () => !soap.IsHold, 90));
         Release(soap);
-        var suds = TestSupport.GetField<SoapSudsHeliCooper>(wash.Controller, "_soapSuds");
-        Assert.True(TestSupport.GetField<List<SVGImporter.SVGRenderer>>(suds, "_sprite")[0].color.a >= 0.99f);
+        var suds = GameBoot.GetField<SoapSudsHeliCooper>(wash.Controller, "_soapSuds");
+        Assert.True(GameBoot.GetField<List<SVGImporter.SVGRenderer>>(suds, "_sprite")[0].color.a >= 0.99f);
 
         var sponge = WaitForTool<WashSpongeTool>();
         Press(sponge);
@@ -46,10 +46,10 @@ public class WashTests
         Release(sponge);
 
         var kercher = WaitForTool<KercherTool>();
-        var foam = TestSupport.GetField<FoamHeliCooper>(wash.Controller, "_foam");
-        var foamSystems = new[] { "_cabine", "_nose", "_roof", "_tail" }.Select(f => TestSupport.GetField<ParticleSystem>(foam, f)).ToList();
+        var foam = GameBoot.GetField<FoamHeliCooper>(wash.Controller, "_foam");
+        var foamSystems = new[] { "_cabine", "_nose", "_roof", "_tail" }.Select(f => GameBoot.GetField<ParticleSystem>(foam, f)).ToList();
         foamSystems.ForEach(s => s.particleCount = 150);
-        var jet = TestSupport.GetField<List<SpriteRenderer>>(kercher, "_water")[0];
+        var jet = GameBoot.GetField<List<SpriteRenderer>>(kercher, "_water")[0];
         Press(kercher);
         Hold(kercher, new Vector3(-7, -4, 0), () => false, 10);
         Hold(kercher, wash.Heli.transform.position, () => false, 15);
@@ -81,7 +81,7 @@ public class WashTests
     {
         StartWash(branches: false);
         var wash = GameScenes.Wash;
-        Assert.Empty(TestSupport.GetField<List<BaseBreakable>>(wash.Controller, "_branches"));
+        Assert.Empty(GameBoot.GetField<List<BaseBreakable>>(wash.Controller, "_branches"));
         var soap = SlotTool<SoapTool>();
         Assert.NotNull(soap);
         var slot = wash.ToolBar.Slots[0].transform;
@@ -95,8 +95,8 @@ public class WashTests
         Assert.Same(slot, soap.transform.parent);
         Assert.Equal(new Vector3(0, 0, -0.1f), soap.transform.localPosition);
         Assert.Same(soap, SlotTool<SoapTool>());
-        Assert.Equal((int)ToolId.Soap, TestSupport.GetField<int>(wash.Controller, "_currentPhase"));
-        var suds = TestSupport.GetField<SoapSudsHeliCooper>(wash.Controller, "_soapSuds");
+        Assert.Equal((int)ToolId.Soap, GameBoot.GetField<int>(wash.Controller, "_currentPhase"));
+        var suds = GameBoot.GetField<SoapSudsHeliCooper>(wash.Controller, "_soapSuds");
         Assert.Equal(1f, suds.CurrentLifePoints);
         Assert.True(soap.GetComponent<BoxCollider>().enabled);
         Assert.Empty(EngineHost.Exceptions);
@@ -153,7 +153,7 @@ public class WashTests
     /// </summary>
     private static bool Hold(DragItem tool, Vector3 target, Func<bool> until, int frames)
     {
-        var tip = TestSupport.GetField<Transform>(tool, "InteractivPoint");
+        var tip = GameBoot.GetField<Transform>(tool, "InteractivPoint");
         var item = tool.GetComponent<tk2dUIItem>();
         return EngineHost.RunUntil(() =>
         {
