@@ -56,14 +56,6 @@ public class CityFlyPrefabs
         {
             Chunks.Add(Chunk(i));
         }
-
-        foreach (var part in new[] { "Standart/Cabine", "Standart/Nose", "Standart/Tail", "Roofs/Roof", "Chassis/Chassis" })
-        {
-            if (Resources.Load<GameObject>("HeliParts/" + part) == null)
-            {
-                EngineHost.RegisterResource("HeliParts/" + part, HeliPart(part));
-            }
-        }
     }
 
     public static void Set(object target, string field, object value) => GameBoot.SetField(target, field, value);
@@ -271,15 +263,6 @@ public class CityFlyPrefabs
         Set(cloud, "_endPoint", Point(chunk.transform, "CloudEnd", -12, 8));
         Set(cloud, "_speed", 0.1f);
         return chunk;
-    }
-
-    private static GameObject HeliPart(string path)
-    {
-        var part = Prefabs.Create<HeliPart>(path.Split('/')[1]);
-        part.HeliPartId = (HeliPartId)Enum.Parse(typeof(HeliPartId), path.Split('/')[1]);
-        Set(part.Custom, "_layers", new List<SvgSpriteGroup>());
-        Set(part.Custom, "_palletes", new List<HeliPallete> { new HeliPallete { Colors = new List<Color>() } });
-        return part.gameObject;
     }
 }
 

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using SVGImporter;
@@ -20,9 +19,7 @@ public static partial class GameScenes
         GameBoot.SceneBuilders[LevelId.FixingItemPreview.ToString()] = root => FixingPreview = new FixingPreviewScene(root);
         GameBoot.SceneBuilders[LevelId.BaseFixingRoom.ToString()] = root => FixingRoom = new FixingRoomScene(root);
         FixingAssets.RegisterBoardTiles();
-        FixingAssets.RegisterAppliances();
         FixingAssets.RegisterPopups();
-        FixingAssets.RegisterRewardHeliParts();
     }
 }
 
@@ -217,62 +214,12 @@ public static class FixingAssets
         return tool;
     }
 
-    /// <summary>An appliance for every ApplianceId (the microwave with its display), unless registered already.</summary>
-    public static void RegisterAppliances()
-    {
-        foreach (ApplianceId id in Enum.GetValues(typeof(ApplianceId)))
-        {
-            var path = "Appliances/" + id;
-            if (Resources.Load<GameObject>(path) != null)
-            {
-                continue;
-            }
-
-            var appliance = id == ApplianceId.E_Microwave
-                ? Prefabs.Create<Microwave>(id.ToString())
-                : Prefabs.Create<BaseAppliance>(id.ToString());
-            GameBoot.SetField(appliance, "MuddParticles", new List<ParticleSystem> { GameBoot.Add<ParticleSystem>("Mud", appliance.transform) });
-            GameBoot.SetField(appliance, "CleanParticles", new List<ParticleSystem> { GameBoot.Add<ParticleSystem>("Clean", appliance.transform) });
-            EngineHost.RegisterResource(path, appliance.gameObject);
-        }
-    }
-
     /// <summary>The Win, Rate and NewHeliPart popups (Configs/PopupsConfig paths), each closed by its close button.</summary>
     public static void RegisterPopups()
     {
         Popup<PopupWin>(PopupId.Win);
         Popup<PopupRate>(PopupId.Rate);
         Popup<PopupNewHeliPart>(PopupId.NewHeliPart);
-    }
-
-    /// <summary>The Cabine, Nose and Tail of every helicopter in Configs/HeliPartsData, unless registered already.</summary>
-    public static void RegisterRewardHeliParts()
-    {
-        var helis = JsonConvert.DeserializeObject<List<RewardHeliJson>>(Resources.Load<TextAsset>("Configs/HeliPartsData").text);
-        foreach (var heli in helis)
-        {
-            foreach (var partId in new[] { HeliPartId.Cabine, HeliPartId.Nose, HeliPartId.Tail })
-            {
-                var path = "HeliParts/" + heli.Name + "/" + partId;
-                if (Resources.Load<GameObject>(path) != null)
-                {
-                    continue;
-                }
-
-                var part = EngineHost.CreatePrefab(partId.ToString()).AddComponent<HeliPart>();
-                part.HeliPartId = partId;
-                part.Custom = part.gameObject.AddComponent<HeliPartCustom>();
-                GameBoot.SetField(part.Custom, "_layers", new List<SvgSpriteGroup>());
-                var palletes = new List<HeliPallete>();
-                for (var i = 0; i < heli.PalletesCount; i++)
-                {
-                    palletes.Add(new HeliPallete { Colors = new List<Color>() });
-                }
-
-                GameBoot.SetField(part.Custom, "_palletes", palletes);
-                EngineHost.RegisterResource(path, part.gameObject);
-            }
-        }
     }
 
     private static void Popup<T>(PopupId id) where T : AbstractPopupScreen

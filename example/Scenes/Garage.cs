@@ -216,7 +216,6 @@ public static partial class GameScenes
 
         // The popups the garage opens, unless the popups' own builder registered them.
         RegisterPopup<PopupLockedHeliPart>(PopupId.NewHeliBySubscribe);
-        RegisterPopup<PopupFullVersion>(PopupId.FullVersion);
         RegisterPopup<PopupScreenWindow>(PopupId.Push);
     }
 

@@ -20,15 +20,6 @@ public static class MiniGameScenes
         var spark = Prefabs.Create<Sparkle>("Sparkle");
         GameBoot.SceneBuilders[LevelId.CatchSparks.ToString()] = root => CatchSparks = new CatchSparksScene(root, spark);
         GameBoot.SceneBuilders[LevelId.FullScreenWash.ToString()] = root => FullScreenWash = new FullScreenWashScene(root);
-
-        // The reward shows the part from HeliParts/<heli>/<part>, which the flight registers.
-        if (Resources.Load<GameObject>("Popups/NewHeliPart") == null)
-        {
-            var popup = Prefabs.Create<PopupNewHeliPart>("NewHeliPart");
-            GameBoot.SetField(popup, "_settings", new PopupScreenSettings());
-            GameBoot.Add<PopupCloseButton>("Close", popup.transform);
-            EngineHost.RegisterResource("Popups/NewHeliPart", popup.gameObject);
-        }
     }
 }
 

@@ -15,39 +15,7 @@ public static partial class GameScenes
 
     static partial void RegisterWash()
     {
-        RegisterHeliParts();
         GameBoot.SceneBuilders[LevelId.HeliWashRoom.ToString()] = root => Wash = new WashScene(root);
-    }
-
-    /// <summary>The standard cabin, nose and tail, the roof and the chassis (unless the garage registered them).</summary>
-    private static void RegisterHeliParts()
-    {
-        var parts = new Dictionary<string, HeliPartId>
-        {
-            { "HeliParts/Standart/Cabine", HeliPartId.Cabine },
-            { "HeliParts/Standart/Nose", HeliPartId.Nose },
-            { "HeliParts/Standart/Tail", HeliPartId.Tail },
-            { "HeliParts/Roofs/Roof", HeliPartId.Roof },
-            { "HeliParts/Chassis/Chassis", HeliPartId.Chassis },
-        };
-        foreach (var part in parts)
-        {
-            if (Resources.Load<HeliPart>(part.Key) != null)
-            {
-                continue;
-            }
-
-            var heliPart = EngineHost.CreatePrefab(part.Value.ToString()).AddComponent<HeliPart>();
-            heliPart.HeliPartId = part.Value;
-            heliPart.Custom = GameBoot.Add<HeliPartCustom>("Custom", heliPart.transform);
-            GameBoot.SetField(heliPart.Custom, "_layers", new List<SvgSpriteGroup>());
-            GameBoot.SetField(heliPart.Custom, "_palletes", new List<HeliPallete> { new HeliPallete { Colors = new List<Color>() } });
-            GameBoot.SetField(heliPart.Custom, "_baseMeshRenderer", GameBoot.Add<MeshRenderer>("Base", heliPart.Custom.transform));
-            heliPart.Rotor = new GameObject("Rotor").transform;
-            heliPart.Rotor.SetParent(heliPart.transform, false);
-            heliPart.RotorWind = GameBoot.Add<SpriteRenderer>("RotorWind", heliPart.transform);
-            EngineHost.RegisterResource(part.Key, heliPart.gameObject);
-        }
     }
 }
 
