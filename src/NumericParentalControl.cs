@@ -47,6 +47,7 @@ public class NumericParentalControl : IParentalControl
 	{
 		Transition = transition;
 		_originalSequence = GetNewSequence();
+		_userSequence.Clear();
 		parentalControl?.Invoke();
 	}
 
