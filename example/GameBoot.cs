@@ -161,7 +161,7 @@ public static class GameBoot
     }
 }
 
-/// <summary>The logo scene: LogoLoadingController, LogoController and its windows, with the buttons the user presses.</summary>
+/// <summary>The logo scene: LogoLoadingController, LogoController and its windows, with the buttons and links the user presses.</summary>
 public class LogoScene
 {
     public readonly LogoLoadingController LoadingController;
@@ -200,6 +200,7 @@ public class LogoScene
         AgreeButton = Button("Agree", ConsentWindow.transform, () => ConsentWindow.ConsentGetResult(true));
         pages.Add(AgreeButton.gameObject);
         ContinueButton = Button("Continue", ConsentWindow.transform, ConsentWindow.End);
+        AddLinksAndDisagree();
 
         GameBoot.SetField(logoController, "_logoWindows",
             new List<AbstractLogoWindow> { logoAnimation, AgeWindow, TermsWindow, ConsentWindow });
@@ -234,6 +235,31 @@ public class LogoScene
         {
             (AgreeButton.gameObject.activeInHierarchy ? AgreeButton : ContinueButton).Press();
         }
+    }
+
+    public ButtonOpenTMPurl TermsLink { get; private set; }
+    public ButtonOpenTMPurl PrivacyLink { get; private set; }
+    public UnityEngine.UI.Button DisagreeButton { get; private set; }
+
+    /// <summary>The terms window's links; the consent window's disagree button, and the page each answer shows.</summary>
+    private void AddLinksAndDisagree()
+    {
+        var terms = GameBoot.GetWindow(TermsWindow).transform;
+        TermsLink = Link("TermsLink", terms, GameScenes.TermsUrl);
+        PrivacyLink = Link("PrivacyLink", terms, GameScenes.PrivacyUrl);
+        DisagreeButton = Button("Disagree", ConsentWindow.transform, () => ConsentWindow.ConsentGetResult(false));
+        GameBoot.GetField<List<GameObject>>(ConsentWindow, "_startPageObjs").Add(DisagreeButton.gameObject);
+        var consent = GameBoot.GetWindow(ConsentWindow).transform;
+        GameBoot.GetField<List<GameObject>>(ConsentWindow, "_agreePageObjs").Add(GarageScene.Child("AgreePage", consent, Vector3.zero).gameObject);
+        GameBoot.GetField<List<GameObject>>(ConsentWindow, "_disagreePageObjs").Add(GarageScene.Child("DisagreePage", consent, Vector3.zero).gameObject);
+    }
+
+    private static ButtonOpenTMPurl Link(string name, Transform window, string url)
+    {
+        var link = GameBoot.Add<ButtonOpenTMPurl>(name, window);
+        GameBoot.SetField(link, "_url", url);
+        GameBoot.SetField(link, "_tmp", link.gameObject.AddComponent<TMPro.TextMeshPro>());
+        return link;
     }
 
     private static UnityEngine.UI.Button Button(string name, Transform window, Action onClick)

@@ -13,6 +13,7 @@ public static partial class GameScenes
         RegisterFixing();
         RegisterWash();
         RegisterOtherLevels();
+        MiniGameScenes.Register();
     }
 
     static partial void RegisterPopups();

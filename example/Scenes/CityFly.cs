@@ -292,6 +292,7 @@ public class CityFlyScene
         Camera.transform.position = new Vector3(5, 0, -200);
         Camera.gameObject.AddComponent<tk2dCamera>();
         Camera.gameObject.AddComponent<CameraOverrideChanger>();
+        GameBoot.Add<BGMusicController>("BGMusicController", root);
         Input = CityFlyPrefabs.Add<FlyInputController>(Camera.transform, "FlyInput");
         Input.transform.localPosition = new Vector3(0, 0, 300);
         CityFlyPrefabs.Box(Input, 20, 12, false);

@@ -35,6 +35,7 @@ public class FixingPreviewScene
     {
         Camera = GameBoot.Add<Camera>("Main Camera", root).gameObject.AddComponent<tk2dCamera>();
         Camera.transform.localPosition = new Vector3(0, 0, -10);
+        GameBoot.Add<BGMusicController>("BGMusicController", root);
         var blackFade = GameBoot.Add<SpriteRenderer>("BlackFade", Camera.transform);
 
         DawLabel = GameBoot.Add<DawLabel>("DawLabel", root);
@@ -74,6 +75,7 @@ public class FixingRoomScene
         Camera = GameBoot.Add<Camera>("Main Camera", root);
         Camera.transform.localPosition = new Vector3(0, 0, -10);
         Camera.orthographicSize = 7;
+        GameBoot.Add<BGMusicController>("BGMusicController", root);
         var background = new GameObject("Background").transform;
         background.SetParent(root, false);
 
@@ -214,27 +216,27 @@ public static class FixingAssets
         return tool;
     }
 
-    /// <summary>The Win, Rate and NewHeliPart popups (Configs/PopupsConfig paths), each closed by its close button.</summary>
+    /// <summary>
+    /// The Win, Rate and NewHeliPart popups (Configs/PopupsConfig paths), each closed by its close
+    /// button; the rate popup's asks first (PopupRate.CloseButtonClick). The rate page holds the
+    /// smiles of power 1 to 5, the feedback page the letter and its send button.
+    /// </summary>
     public static void RegisterPopups()
     {
-        Popup<PopupWin>(PopupId.Win);
-        Popup<PopupRate>(PopupId.Rate);
-        Popup<PopupNewHeliPart>(PopupId.NewHeliPart);
-    }
-
-    private static void Popup<T>(PopupId id) where T : AbstractPopupScreen
-    {
-        var path = "Popups/" + id;
-        if (Resources.Load<GameObject>(path) != null)
+        GameScenes.Popup<PopupWin>(PopupId.Win);
+        GameScenes.Popup<PopupNewHeliPart>(PopupId.NewHeliPart);
+        var rate = GameScenes.Popup<PopupRate>(PopupId.Rate, PopupType.Window, nameof(PopupRate.CloseButtonClick));
+        var ratePage = GameBoot.GetField<GameObject>(rate, "_pageRate");
+        for (var power = 1; power <= 5; power++)
         {
-            return;
+            var smile = GameBoot.Add<PopupRateSmile>("Smile" + power, ratePage.transform);
+            GameBoot.SetField(smile, "_popupRate", rate);
+            GameBoot.SetField(smile, "_power", power);
         }
 
-        var popup = Prefabs.Create<T>(id.ToString());
-        GameBoot.SetField(popup, "_settings", new PopupScreenSettings());
-        var closeButton = GameBoot.Add<PopupCloseButton>("CloseButton", popup.transform);
-        GameBoot.SetField(popup, "_closeButton", closeButton.transform);
-        EngineHost.RegisterResource(path, popup.gameObject);
+        var feedbackPage = GameBoot.GetField<GameObject>(rate, "_pageFeedBack").transform;
+        var send = GameBoot.Add<FeedBackButton>("Send", feedbackPage);
+        GameBoot.SetField(send, "_textLetterBody", GameBoot.Add<TMPro.TextMeshPro>("Letter", feedbackPage));
     }
 
     /// <summary>A board part with its break/clean looks, solder spots, bolts, dirt and its break animation.</summary>

@@ -34,6 +34,7 @@ public class GarageScene
         Camera.tag = "MainCamera";
         Camera.orthographicSize = 10f;
         Camera.transform.position = new Vector3(0f, 0f, -10f);
+        GameBoot.Add<BGMusicController>("BGMusicController", root);
 
         var heliRoot = Child("Heli", root, new Vector3(0f, 2f, 0f));
         Heli = GameBoot.Add<PlayerHeli>("PlayerHeli", heliRoot);
@@ -214,9 +215,9 @@ public static partial class GameScenes
         RegisterHeliPart("HeliParts/Roofs/Roof", HeliPartId.Roof, 1);
         RegisterHeliPart("HeliParts/Chassis/Chassis", HeliPartId.Chassis, 1);
 
-        // The popups the garage opens, unless the popups' own builder registered them.
-        RegisterPopup<PopupLockedHeliPart>(PopupId.NewHeliBySubscribe);
-        RegisterPopup<PopupScreenWindow>(PopupId.Push);
+        // The popups the garage opens (the locked-part popup's PlayerHeli with its nodes filled).
+        Popup<PopupLockedHeliPart>(PopupId.NewHeliBySubscribe);
+        Popup<PopupScreenWindow>(PopupId.Push);
     }
 
     /// <summary>A part prefab: HeliPart with its palettes (one colour per layer), contour points for the weld, a rotor.</summary>
@@ -241,19 +242,5 @@ public static partial class GameScenes
         GameBoot.SetField(part, "_commonSvGs", new List<SVGRenderer> { body });
         Prefabs.Fill(part, 1);
         EngineHost.RegisterResource(path, prefab);
-    }
-
-    /// <summary>A popup prefab (its serialized references filled, the locked-part popup's PlayerHeli with its nodes).</summary>
-    private static void RegisterPopup<T>(PopupId id) where T : AbstractPopupScreen
-    {
-        var path = "Popups/" + id;
-        if (Resources.Load<GameObject>(path) != null)
-        {
-            return;
-        }
-
-        var popup = (T)Prefabs.Create(typeof(T), id.ToString());
-        GameBoot.SetField(popup, "_settings", new PopupScreenSettings());
-        EngineHost.RegisterResource(path, popup.gameObject);
     }
 }

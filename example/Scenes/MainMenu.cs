@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The main menu (MainMenuController, Dedus' computer with the play button, Dedus himself, the
-/// button to Level1), the Level1 scene's buttons, the appliance previews the computer shows and
+/// button to Level1, the settings and close-app buttons, the music), the Level1 scene's buttons, the appliance previews the computer shows and
 /// the full-version popup the menu opens.
 /// </summary>
 public static partial class GameScenes
@@ -29,6 +29,7 @@ public static partial class GameScenes
         {
             var popup = Prefabs.Create<PopupFullVersion>("FullVersion");
             GameBoot.SetField(popup, "_settings", new PopupScreenSettings());
+            AddCloseButton<PopupCloseButton>(popup);
             EngineHost.RegisterResource("Popups/FullVersion", popup.gameObject);
         }
     }
@@ -76,10 +77,25 @@ public class MainMenuScene
 
         Level1Button = GameBoot.Add<LevelChangerButton>("Level1Button", root);
         GameBoot.SetField(Level1Button, "_levelId", LevelId.Level1);
+        AddSettingsCloseAppAndMusic(root);
+    }
+
+    public PopupOpenButton SettingsButton { get; private set; }
+
+    /// <summary>Asks whether to leave the app; the back key presses it at the menu.</summary>
+    public CloseAppButton CloseAppButton { get; private set; }
+
+    private void AddSettingsCloseAppAndMusic(Transform root)
+    {
+        SettingsButton = GameBoot.Add<PopupOpenButton>("SettingsButton", root);
+        GameBoot.SetField(SettingsButton, "_popupId", PopupId.Settings);
+        CloseAppButton = GameBoot.Add<CloseAppButton>("CloseAppButton", root);
+        GameScenes.BindBackKey(root, null, CloseAppButton);
+        GameBoot.Add<BGMusicController>("BGMusicController", root);
     }
 }
 
-/// <summary>Level1: a button back to the main menu (no load screen) and one that reloads the level.</summary>
+/// <summary>Level1: a button back to the main menu (no load screen, pressed by the back key) and one that reloads the level.</summary>
 public class Level1Scene
 {
     public readonly Transform Root;
@@ -93,5 +109,6 @@ public class Level1Scene
         GameBoot.SetField(BackButton, "_levelId", LevelId.MainMenu);
         GameBoot.SetField(BackButton, "_withLoadScreen", false);
         ReloadButton = GameBoot.Add<LevelChangerReloadSceneButton>("ReloadButton", root);
+        GameScenes.BindBackKey(root, BackButton, null);
     }
 }

@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// The two levels that only the cheat panel's level list reaches: the spark-catching mini-game
 /// (CatchSparksController, the Sparkle prefab, DustCleaner) with the part reward popup it opens,
-/// and the full-screen wash (FullScreenWashConroller). Register after GameBoot.Boot().
+/// and the full-screen wash (FullScreenWashConroller).
 /// </summary>
 public static class MiniGameScenes
 {

@@ -36,6 +36,7 @@ public class WashScene
         Camera = GameBoot.Add<Camera>("Main Camera", root);
         Camera.tag = "MainCamera";
         Camera.transform.localPosition = new Vector3(0, 0, -10);
+        GameBoot.Add<BGMusicController>("BGMusicController", root);
 
         Heli = BuildHeli(root);
         Dirt = Heli.HeliDirt;

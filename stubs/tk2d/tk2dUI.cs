@@ -1,7 +1,7 @@
 // Stand-in for 2D Toolkit's UI system (tk2dUIManager, tk2dUIItem and the item controls; the real
 // package cannot run here). Nothing reads the screen: the host presses items through
 // tk2dUIItem.SimulateDown/SimulateMove/SimulateRelease/SimulateClick, which raise the item's events
-// as a touch on it would, while tk2dUIManager.Instance.InputEnabled is true. The manager raises
+// (and send its editor-set click message) as a touch on it would, while tk2dUIManager.Instance.InputEnabled is true. The manager raises
 // OnInputUpdate every engine frame.
 using System;
 using UnityEngine;
@@ -140,6 +140,10 @@ public class tk2dUIItem : MonoBehaviour
     /// <summary>True between a press and its release.</summary>
     public bool IsPressed { get; private set; }
 
+    /// <summary>The message a click sends to ClickMessageTarget, as set in the editor (none when empty).</summary>
+    public GameObject ClickMessageTarget;
+    public string ClickMessage;
+
     /// <summary>The touch pressing the item (its last position).</summary>
     public tk2dUITouch Touch
     {
@@ -224,6 +228,10 @@ public class tk2dUIItem : MonoBehaviour
         if (overItem)
         {
             OnClick?.Invoke();
+            if (ClickMessageTarget != null && !string.IsNullOrEmpty(ClickMessage))
+            {
+                ClickMessageTarget.SendMessage(ClickMessage, null);
+            }
         }
         OnRelease?.Invoke();
     }
