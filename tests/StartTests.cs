@@ -34,26 +34,37 @@ public class StartTests
     }
 
     [Fact]
-    public void StoredAgeSkipsTheAgeWindowAndConsentIsAskedWhereTheRegionNeedsIt()
+    public void StoredAgeSkipsTheAgeWindowAndConsentIsAskedWhereTheRegionNeedsItAndKeepsTheAnswer()
     {
         var culture = CultureInfo.CurrentCulture;
         CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         try
         {
-            var container = GameBoot.Boot(() => PlayerPrefs.SetInt("USER_AGE", 30));
-            var consentShown = false;
-            var ageShown = false;
-            Assert.True(EngineHost.RunUntil(() =>
+            foreach (var agree in new[] { true, false })
             {
-                ageShown |= GameBoot.GetWindow(GameBoot.Logo.AgeWindow).activeSelf;
-                consentShown |= GameBoot.GetWindow(GameBoot.Logo.ConsentWindow).activeSelf;
-                GameBoot.Logo.Answer(30);
-                return SceneManager.GetActiveScene().name == LevelId.MainMenu.ToString();
-            }, 600));
+                var container = GameBoot.Boot(() => PlayerPrefs.SetInt("USER_AGE", 30));
+                var consentShown = false;
+                var ageShown = false;
+                Assert.True(EngineHost.RunUntil(() =>
+                {
+                    var logo = GameBoot.Logo;
+                    ageShown |= GameBoot.GetWindow(logo.AgeWindow).activeSelf;
+                    consentShown |= GameBoot.GetWindow(logo.ConsentWindow).activeSelf;
+                    if (!agree && logo.DisagreeButton != null && logo.DisagreeButton.gameObject.activeInHierarchy)
+                    {
+                        logo.DisagreeButton.Press();
+                        Assert.True(GameBoot.GetWindow(logo.ConsentWindow).transform.Find("DisagreePage").gameObject.activeSelf);
+                        Assert.False(logo.AgreeButton.gameObject.activeSelf);
+                    }
 
-            Assert.False(ageShown);
-            Assert.True(consentShown);
-            Assert.True(container.Resolve<IAskForConsent>().ConsentResult);
+                    logo.Answer(30);
+                    return SceneManager.GetActiveScene().name == LevelId.MainMenu.ToString();
+                }, 600));
+
+                Assert.False(ageShown);
+                Assert.True(consentShown);
+                Assert.Equal(agree, container.Resolve<IAskForConsent>().ConsentResult);
+            }
         }
         finally
         {
@@ -62,31 +73,30 @@ public class StartTests
     }
 
     [Fact]
-    public void LoadScreenDoorsCloseOverALevelChangeAndBackButtonWaitsMeanwhile()
+    public void BackKeyClosesThePopupThenGoesBackFromLevel1WaitsOutTheLoadScreenDoorsAndAsksToLeaveAtTheMenu()
     {
         var container = GameBoot.Boot();
         GameBoot.PlayLogo(30);
-        var backPresses = 0;
-        GameBoot.SceneBuilders[LevelId.Level1.ToString()] = root =>
-        {
-            var back = Prefabs.CreateObject<tk2dUIItem>("BackButton", root);
-            back.OnClick += () => backPresses++;
-            var installer = GameBoot.Add<BackButtonInstaller>("BackButtonInstaller", root);
-            GameBoot.SetField(installer, "_backButton", back);
-        };
         var levelChanger = container.Resolve<LevelChanger>();
         var loadscreen = container.Resolve<LoadscreenManager>();
+        var popups = container.Resolve<PopupManager>();
         var door = GameBoot.GetField<Transform>(loadscreen, "_upLeftDoor");
         levelChanger.StartLoadLevel(LevelId.Level1, false);
         EngineHost.RunFrames(2);
+        popups.ShowPopup(PopupId.Push);
+        EngineHost.RunSeconds(0.3f);
+        Input.PressKey(KeyCode.Escape);
+        EngineHost.RunSeconds(0.5f);
+        Assert.False(popups.IsAnyPopupsOpened);
+        Assert.Equal(LevelId.Level1.ToString(), SceneManager.GetActiveScene().name);
         Input.PressKey(KeyCode.Escape);
         EngineHost.RunFrames(3);
-        Assert.Equal(1, backPresses);
+        Assert.Equal(LevelId.MainMenu.ToString(), SceneManager.GetActiveScene().name);
 
         levelChanger.StartLoadLevel(LevelId.MainMenu, true);
         Input.PressKey(KeyCode.Escape);
         EngineHost.RunSeconds(0.8f);
-        Assert.Equal(1, backPresses);
+        Assert.Null(MNPopup.Current);
         Assert.True(loadscreen.IsLoadScreenShowed);
         Assert.Equal(Vector3.zero, door.localPosition);
         Assert.True(container.Resolve<SoundManager>().IsPlayed("s_loading"));
@@ -95,6 +105,11 @@ public class StartTests
         Assert.Equal(LevelId.MainMenu.ToString(), SceneManager.GetActiveScene().name);
         EngineHost.RunSeconds(1f);
         Assert.Equal(new Vector3(-15, 15, 0), door.localPosition);
+        Input.PressKey(KeyCode.Escape);
+        EngineHost.RunFrames(2);
+        Assert.Equal("Do you want to leave the game?", MNPopup.Current.Message);
+        MNPopup.Current.Pick("Leave");
+        Assert.True(EngineHost.QuitCalled);
         Assert.Empty(EngineHost.Exceptions);
     }
 
