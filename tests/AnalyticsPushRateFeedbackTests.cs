@@ -130,7 +130,7 @@ public class AnalyticsPushRateFeedbackTests
         var container = CreateServices();
         var rateController = container.Resolve<RateController>();
         var popupManager = container.Resolve<PopupManager>();
-        RegisterRatePopup();
+        FixingAssets.RegisterPopups();
         var rateButton = StartScene(typeof(RateButton)).GetComponentInChildren<RateButton>();
         var storePage = "https://play.google.com/store/apps/details?id=" + Application.identifier;
 
@@ -162,18 +162,17 @@ public class AnalyticsPushRateFeedbackTests
         EngineHost.Reset();
         var container = CreateServices();
         var popupManager = container.Resolve<PopupManager>();
-        RegisterRatePopup();
+        FixingAssets.RegisterPopups();
         StartScene(typeof(RateButton));
         var popup = ShowPopup<PopupRate>(popupManager, PopupId.Rate);
 
-        // The close button calls CloseButtonClick through its inspector-set message.
-        popup.CloseButtonClick();
+        Click(popup.transform.Find("CloseButton"));
         Assert.Equal("Close without rating the game?", MNPopup.Current.Message);
         MNPopup.Current.Pick("No");
         EngineHost.RunSeconds(0.5f);
         Assert.True(popupManager.IsAnyPopupsOpened);
 
-        popup.CloseButtonClick();
+        Click(popup.transform.Find("CloseButton"));
         MNPopup.Current.Pick("Yes");
         EngineHost.RunSeconds(0.5f);
         Assert.False(popupManager.IsAnyPopupsOpened);
@@ -188,7 +187,7 @@ public class AnalyticsPushRateFeedbackTests
         var container = CreateServices();
         var feedback = container.Resolve<FeedbackController>();
         var popupManager = container.Resolve<PopupManager>();
-        RegisterRatePopup();
+        FixingAssets.RegisterPopups();
         var button = StartScene(typeof(BaseFeedbackButon)).GetComponentInChildren<BaseFeedbackButon>();
 
         Click(button);
@@ -199,7 +198,7 @@ public class AnalyticsPushRateFeedbackTests
 
         var popup = ShowPopup<PopupRate>(popupManager, PopupId.Rate);
         Click(Smile(popup, 2));
-        popup.GetComponentInChildren<TextMeshPro>().text = "The rotor & tail\nfall off";
+        popup.GetComponentsInChildren<TextMeshPro>().Single(t => t.name == "Letter").text = "The rotor & tail\nfall off";
         Click(popup.GetComponentInChildren<FeedBackButton>());
         EngineHost.RunSeconds(0.5f);
         Assert.Equal(Mail(subject, "The rotor & tail\nfall off"), EngineHost.OpenedUrls.Last());
@@ -213,7 +212,7 @@ public class AnalyticsPushRateFeedbackTests
         EngineHost.Reset();
         var container = CreateServices();
         var popupManager = container.Resolve<PopupManager>();
-        RegisterRatePopup();
+        FixingAssets.RegisterPopups();
         var scene = StartScene(typeof(BaseFeedbackButon), typeof(CustomPopupFeedbackButton));
         var customButton = scene.GetComponentInChildren<CustomPopupFeedbackButton>();
         GameBoot.SetField(customButton, "_customLostInternetPopupId", PopupId.Rate);
@@ -295,28 +294,6 @@ public class AnalyticsPushRateFeedbackTests
             c.BindInterfacesAndSelfTo<RateController>().AsSingle();
             more?.Invoke(c);
         });
-    }
-
-    /// <summary>The rate popup prefab: a rate page with smiles of power 1..5 and a feedback page.</summary>
-    private static PopupRate RegisterRatePopup()
-    {
-        var popup = TestSupport.CreatePrefab<PopupRate>("PopupRate");
-        GameBoot.SetField(popup, "_settings", new PopupScreenSettings());
-        GameBoot.SetField(popup, "_window", TestSupport.AddChild(popup.gameObject, "Window").transform);
-        var ratePage = TestSupport.AddChild(popup.gameObject, "PageRate");
-        GameBoot.SetField(popup, "_pageRate", ratePage);
-        var feedbackPage = TestSupport.AddChild(popup.gameObject, "PageFeedBack");
-        GameBoot.SetField(popup, "_pageFeedBack", feedbackPage);
-        var sendButton = TestSupport.AddChild(feedbackPage, "Send").AddComponent<FeedBackButton>();
-        GameBoot.SetField(sendButton, "_textLetterBody", TestSupport.AddChild(feedbackPage, "Letter").AddComponent<TextMeshPro>());
-        for (int power = 1; power <= 5; power++)
-        {
-            var smile = TestSupport.AddChild(ratePage, "Smile" + power).AddComponent<PopupRateSmile>();
-            GameBoot.SetField(smile, "_popupRate", popup);
-            GameBoot.SetField(smile, "_power", power);
-        }
-        EngineHost.RegisterResource("Popups/Rate", popup.gameObject);
-        return popup;
     }
 
     private static PopupRateSmile Smile(PopupRate popup, int power) =>

@@ -223,13 +223,18 @@ public class MiniGamesAndUiPartsTests
         Assert.Empty(EngineHost.Exceptions);
     }
 
+    /// <summary>The level opened from the cheat panel's level list (a debug build), as a tester reaches it.</summary>
     private static void LoadLevel(LevelId level, System.Action afterReset = null)
     {
-        GameBoot.Boot(afterReset);
+        GameBoot.Boot(() =>
+        {
+            Debug.isDebugBuild = true;
+            afterReset?.Invoke();
+        });
         Assert.True(GameBoot.PlayLogo(30));
-        MiniGameScenes.Register();
-        // As the cheat panel's level list loads a level.
-        GameBoot.Container.Resolve<LevelChanger>().StartLoadLevel(level, true);
+        GUI.QueuePress("Change\nlevel");
+        EngineHost.RunSeconds(1f);
+        GUI.QueuePress(level.ToString());
         Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == level.ToString(), 600));
     }
 

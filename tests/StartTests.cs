@@ -124,9 +124,6 @@ public class StartTests
         EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == LevelId.Garage.ToString(), 300);
         Assert.Equal(LevelId.Garage.ToString(), SceneManager.GetActiveScene().name);
 
-        var popup = Prefabs.Create<PopupScreenWindow>("Settings");
-        GameBoot.SetField(popup, "_settings", new PopupScreenSettings());
-        EngineHost.RegisterResource("Popups/Settings", popup.gameObject);
         var shown = new System.Collections.Generic.List<PopupId>();
         container.Resolve<PopupManager>().OnPopupShow += shown.Add;
         GUI.QueuePress("Open\npopup");
