@@ -81,8 +81,9 @@ public class GarageTests
             Assert.Same(part.RewardHeli, GameBoot.GetField<RewardHeliJson>(popup, "_heliJson"));
             var shownCabine = popup.GetComponentInChildren<PlayerHeli>().GetDetailNode(HeliPartId.Cabine).GetComponentInChildren<HeliPart>();
             Assert.Equal(part.Custom.CurrentPallete, shownCabine.Custom.CurrentPallete);
-            popups.ClosePopup();
+            Assert.True(GameBoot.Tap(popup.transform.Find("CloseButton")));
             EngineHost.RunSeconds(1f);
+            Assert.False(popups.IsAnyPopupsOpened);
         }
 
         Assert.True(garage.Slots[3].GetCurrentHeliPart.RewardHeli.IsVipHelicopter);
