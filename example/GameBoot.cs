@@ -161,7 +161,7 @@ public static class GameBoot
     }
 }
 
-/// <summary>The logo scene: LogoLoadingController, LogoController and its windows, with the buttons and links the user presses.</summary>
+/// <summary>The logo scene: LogoLoadingController, LogoController and its windows, with the buttons the user presses.</summary>
 public class LogoScene
 {
     public readonly LogoLoadingController LoadingController;

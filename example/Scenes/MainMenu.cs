@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The main menu (MainMenuController, Dedus' computer with the play button, Dedus himself, the
-/// button to Level1, the settings and close-app buttons, the music), the Level1 scene's buttons, the appliance previews the computer shows and
+/// button to Level1), the Level1 scene's buttons, the appliance previews the computer shows and
 /// the full-version popup the menu opens.
 /// </summary>
 public static partial class GameScenes
@@ -85,6 +85,7 @@ public class MainMenuScene
     /// <summary>Asks whether to leave the app; the back key presses it at the menu.</summary>
     public CloseAppButton CloseAppButton { get; private set; }
 
+    /// <summary>The settings button, the close-app button bound for the back key, and the music.</summary>
     private void AddSettingsCloseAppAndMusic(Transform root)
     {
         SettingsButton = GameBoot.Add<PopupOpenButton>("SettingsButton", root);
@@ -95,7 +96,7 @@ public class MainMenuScene
     }
 }
 
-/// <summary>Level1: a button back to the main menu (no load screen, pressed by the back key) and one that reloads the level.</summary>
+/// <summary>Level1: a button back to the main menu (no load screen) and one that reloads the level.</summary>
 public class Level1Scene
 {
     public readonly Transform Root;
