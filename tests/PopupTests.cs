@@ -71,7 +71,7 @@ public class PopupTests
     }
 
     [Fact]
-    public void SettingsFromTheMenuScrollTheCreditsSwitchTheMusicOffAndTheLanguagesPopupChangesTheLanguage()
+    public void MusicPlaysAndTheSettingsFromTheMenuScrollTheCreditsAndOpenTheLanguagesPopupThatChangesTheLanguage()
     {
         var popups = BootToMenu();
         var sounds = GameBoot.Container.Resolve<SoundManager>();
@@ -93,12 +93,6 @@ public class PopupTests
         Assert.Equal(-(texts[0].renderedHeight + texts[1].renderedHeight + 0.6f), end.localPosition.y, 3);
         EngineHost.RunSeconds(22.5f);
         Assert.Equal(GameBoot.GetField<Transform>(settings, "_anchoredEnd").position.y, end.position.y, 3);
-
-        Assert.True(GameBoot.Tap(panel.Find("SwitchMusic").GetComponent<SwitchSoundGroupButton>()));
-        Assert.False(sounds.GetSoundGroupState(SoundGroup.Music));
-        Assert.True(sounds.GetSoundGroupState(SoundGroup.Sfx));
-        Assert.Equal(0, PlayerPrefs.GetInt("IS_MUSIC_ENABLED", 1));
-        Assert.True(panel.Find("SwitchMusic/Off").gameObject.activeSelf);
 
         Assert.True(GameBoot.Tap(panel.Find("Languages").GetComponent<PopupOpenButton>()));
         EngineHost.RunSeconds(0.7f);

@@ -85,38 +85,36 @@ public class SoundAndLocalizationTests
     }
 
     [Fact]
-    public void SwitchSoundGroupButtonTurnsItsGroupsOffAndOnAndTheStateIsKept()
+    public void SettingsSoundSwitchesTurnTheirGroupOffAndOnAndTheStateIsKept()
     {
-        EngineHost.Reset();
-        var container = CreateContext();
-        var sounds = container.Resolve<SoundManager>();
-        var prefab = TestSupport.CreatePrefab<SwitchSoundGroupButton>("SoundSwitch");
-        GameBoot.SetField(prefab, "_groups", new List<SoundGroup> { SoundGroup.Sfx, SoundGroup.Music, SoundGroup.Voice });
-        GameBoot.SetField(prefab, "_activatedSprite", new List<GameObject> { TestSupport.AddChild(prefab.gameObject, "On") });
-        GameBoot.SetField(prefab, "_deactivatedSprite", new List<GameObject> { TestSupport.AddChild(prefab.gameObject, "Off") });
-        var button = container.InstantiatePrefabForComponent<SwitchSoundGroupButton>(prefab.gameObject);
-        var on = button.transform.Find("On").gameObject;
-        var off = button.transform.Find("Off").gameObject;
-        Assert.True(on.activeSelf && !off.activeSelf);
-        sounds.PlayMusic("bgMusic1");
-        var music = Playing(sounds).Single().GetComponent<AudioSource>();
-
-        Assert.True(GameBoot.Tap(button));
+        GameBoot.Boot();
+        Assert.True(GameBoot.PlayLogo(30));
+        var sounds = GameBoot.Container.Resolve<SoundManager>();
+        Assert.True(GameBoot.Tap(GameScenes.MainMenu.SettingsButton));
+        EngineHost.RunSeconds(0.5f);
+        var panel = GameBoot.Container.Resolve<PopupManager>().GetComponentInChildren<PopupSettings>().transform.Find("Panel");
+        SwitchSoundGroupButton Switch(string group) => panel.Find("Switch" + group).GetComponent<SwitchSoundGroupButton>();
+        bool Shows(string group, string state) => panel.Find($"Switch{group}/{state}").gameObject.activeSelf;
         int[] Prefs() => new[] { "IS_SFX_ENABLED", "IS_MUSIC_ENABLED", "IS_VOICE_ENABLED" }.Select(a => PlayerPrefs.GetInt(a, 1)).ToArray();
+        Assert.True(Shows("Music", "On") && !Shows("Music", "Off"));
+
+        foreach (var group in new[] { "Sfx", "Music", "Voice" })
+        {
+            Assert.True(GameBoot.Tap(Switch(group)));
+        }
+
         Assert.Equal(new[] { 0, 0, 0 }, Prefs());
         Assert.True(sounds.MasterMixer.GetFloat("MusicVolume", out var musicVolume));
         Assert.Equal(-80f, musicVolume);
-        Assert.Equal(0f, music.volume);
-        Assert.True(off.activeSelf && !on.activeSelf);
+        Assert.True(Shows("Music", "Off") && !Shows("Music", "On"));
         Assert.True(sounds.IsPlayed("ui_click"));
-        Assert.False(container.Instantiate<SoundSavedSettings>().VoiceEnabled);
+        Assert.False(GameBoot.Container.Instantiate<SoundSavedSettings>().VoiceEnabled);
 
-        Assert.True(GameBoot.Tap(button));
-        Assert.Equal(new[] { 1, 1, 1 }, Prefs());
-        sounds.MasterMixer.GetFloat("SfxVolume", out var sfxVolume);
-        Assert.Equal(0f, sfxVolume);
-        Assert.Equal(1f, music.volume);
-        Assert.True(on.activeSelf && !off.activeSelf);
+        Assert.True(GameBoot.Tap(Switch("Music")));
+        Assert.Equal(new[] { 0, 1, 0 }, Prefs());
+        sounds.MasterMixer.GetFloat("MusicVolume", out musicVolume);
+        Assert.Equal(0f, musicVolume);
+        Assert.True(Shows("Music", "On") && Shows("Sfx", "Off"));
         Assert.Empty(EngineHost.Exceptions);
     }
 
