@@ -141,6 +141,11 @@ public class GarageTests
         ads.OnShowed += (id, type) => shown.Add(type);
         var selected = new List<FixiFriendId>();
         garage.Friends.ForEach(f => f.OnSelect += selected.Add);
+        // The tap comes a frame before an ad caching pass, so the pass runs while the ad is on screen.
+        var passes = 0;
+        GameBoot.Container.Resolve<Advertisment.Mediation.MediationAdBehavior>().OnCache += () => passes++;
+        Assert.True(EngineHost.RunUntil(() => passes > 0, 300));
+        EngineHost.RunSeconds(Advertisment.Mediation.MediationAdBehavior.CacheRepeateTime - EngineHost.FrameStep);
 
         Assert.True(Tap(garage.Friends[2]));
         Assert.Empty(selected);

@@ -6,7 +6,8 @@ using System;
 namespace SdkStandIns
 {
     /// <summary>A full-screen (or native) ad: it loads on the next frame; a show opens on the next frame
-    /// and closes one frame later, and the ad must be loaded again afterwards.</summary>
+    /// and closes one frame later, and the ad must be loaded again afterwards. A shown ad counts as loaded
+    /// until it closes (on a device the game does not run while it covers the screen).</summary>
     internal sealed class SdkAd
     {
         private readonly bool _oneLoadAtATime;
@@ -50,7 +51,6 @@ namespace SdkStandIns
                 return false;
             }
 
-            Loaded = false;
             Showing = true;
             NextFrame(() =>
             {
@@ -58,6 +58,7 @@ namespace SdkStandIns
                 SdkFrames.After(1, () =>
                 {
                     Showing = false;
+                    Loaded = false;
                     if (Destroyed) return;
                     closed();
                 });
