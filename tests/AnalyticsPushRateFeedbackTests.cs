@@ -32,13 +32,6 @@ public class AnalyticsPushRateFeedbackTests
         Assert.Equal(Enumerable.Repeat("10_SST", 186), Reported().Skip(1));
 
         EngineHost.FrameStep = 1f / 30f;
-        var inApps = container.Resolve<InAppController>();
-        Debug.isDebugBuild = true;
-        inApps.IsEmulationActive = true;
-        inApps.PurchaseProduct(InAppProduct.DisableAds);
-        EngineHost.RunSeconds(1.5f);
-        Assert.Equal("successful_purchase", Reported().Last());
-
         var ads = container.Resolve<AdvertismentController>();
         for (int i = 0; i < 10; i++)
         {
@@ -46,6 +39,14 @@ public class AnalyticsPushRateFeedbackTests
             ads.Show(Advertisment.AdType.Rewarded, "friend");
             EngineHost.RunFrames(3);
         }
+
+        var inApps = container.Resolve<InAppController>();
+        Debug.isDebugBuild = true;
+        inApps.IsEmulationActive = true;
+        inApps.PurchaseProduct(InAppProduct.DisableAds);
+        EngineHost.RunSeconds(1.5f);
+        Assert.Equal("successful_purchase", Reported().Last());
+
         // The cycle's actions are played in their own scenes; here the counts and states are set.
         var cycle = container.Resolve<CycleController>();
         PlayerPrefs.SetInt("CompletedCycleCount", 5);
@@ -53,7 +54,7 @@ public class AnalyticsPushRateFeedbackTests
         PlayerPrefs.SetInt("CompletedCycleCount", 2);
         foreach (var action in cycle.GameCycle.Values) action.State = ActionState.Finished;
         cycle.PlayNextAction();
-        Assert.Equal(new[] { "successful_purchase", "view_5_rewards", "view_10_rewards", "start_6lvl", "finish_3lvl" },
+        Assert.Equal(new[] { "view_5_rewards", "view_10_rewards", "successful_purchase", "start_6lvl", "finish_3lvl" },
             Reported().Where(e => e != "10_SST").Skip(1));
 
         Relaunch();

@@ -112,7 +112,7 @@ public class InAppPurchasingTests
     }
 
     [Fact]
-    public void EmulatedFullVersionTurnsAdsOffAndStaysOwnedAfterRestart()
+    public void EmulatedDisableAdsTurnsAdsOffAndStaysOwnedAfterRestart()
     {
         EngineHost.Reset();
         var container = Boot();
@@ -124,7 +124,7 @@ public class InAppPurchasingTests
         content.OnAdsDisabled += () => events.Add("ads off");
         content.OnUnlockAll += () => events.Add("unlock all");
         var root = NewRoot("MainMenu");
-        var noAds = AddBuyButton<InAppPurchaseProductButton>(root, InAppProduct.FullVersion);
+        var noAds = AddBuyButton<InAppPurchaseProductButton>(root, InAppProduct.DisableAds);
         noAds.gameObject.AddComponent<ButtonNoAdsWatcher>();
         Show(container, root);
 
@@ -145,7 +145,7 @@ public class InAppPurchasingTests
         root = NewRoot("MainMenu");
         var watcher = TestSupport.AddChild(root, "NoAds").AddComponent<ButtonNoAdsWatcher>();
         Show(container, root);
-        Assert.True(container.Resolve<InAppDictionary>().GetProductData<NonConcumableProductData>(InAppProduct.FullVersion).IsPurchased);
+        Assert.True(container.Resolve<InAppDictionary>().GetProductData<NonConcumableProductData>(InAppProduct.DisableAds).IsPurchased);
         Assert.False(content.AdsEnabled);
         Assert.False(watcher.gameObject.activeSelf);
         Assert.Empty(EngineHost.Exceptions);

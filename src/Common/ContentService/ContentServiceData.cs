@@ -12,9 +12,10 @@ namespace Common.ContentService
         public bool IsParentalControllForcedOn => false;
 
         /// <summary>
-        /// Ads stay on until a subscription is active or FullVersion is purchased.
+        /// Ads stay on until a subscription is active or FullVersion or DisableAds is purchased.
         /// </summary>
-        public bool IsAdsEnabled => !IsUnlockAll && !_inAppDictionary.GetProductData<NonConcumableProductData>(InAppProduct.FullVersion).IsPurchased;
+        public bool IsAdsEnabled => !IsUnlockAll && !_inAppDictionary.GetProductData<NonConcumableProductData>(InAppProduct.FullVersion).IsPurchased
+            && !_inAppDictionary.GetProductData<NonConcumableProductData>(InAppProduct.DisableAds).IsPurchased;
         public bool IsUnlockAll => _inAppDictionary.IsAnySubscriptionActive();
 
 
@@ -30,7 +31,7 @@ namespace Common.ContentService
         /// </summary>
         public bool IsInAppDisableAds(InAppProduct inAppProduct)
         {
-            return (inAppProduct == InAppProduct.FullVersion) || IsInAppFullVersion(inAppProduct);
+            return (inAppProduct == InAppProduct.FullVersion) || (inAppProduct == InAppProduct.DisableAds) || IsInAppFullVersion(inAppProduct);
         }
     }
 }
