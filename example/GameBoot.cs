@@ -46,8 +46,8 @@ public static class GameBoot
         var installer = installerObject.AddComponent<GlobalInstaller>();
         SetField(installer, "_loadscreenCameraPrefab", Prefabs.Create<LoadScreenCustomManager>("LoadscreenCamera").gameObject);
         SetField(installer, "_popupCameraPrefab", Prefabs.Create<PopupManager>("PopupCamera").gameObject);
-        SetField(installer, "_connectionToStoreScreenPrefab", Prefabs.Create<InAppController>("ConnectionToStoreScreen").gameObject);
-        SetField(installer, "_nativeAdsPrefab", Prefabs.Create<MediationNativeAdsView>("NativeAds").gameObject);
+        SetField(installer, "_connectionToStoreScreenPrefab", StoreAndAds.ConnectionToStoreScreen());
+        SetField(installer, "_nativeAdsPrefab", StoreAndAds.NativeAds());
         SetField(installer, "_appMetricaPrefab", Prefabs.Create<AppMetrica>("AppMetrica").gameObject);
         Container = ProjectContext.Create(installer).Container;
 
@@ -127,8 +127,7 @@ public static class GameBoot
     {
         EngineHost.RegisterResource("Sounds/SoundItemPoolObject", Prefabs.Create<SoundItemPoolObject>("SoundItemPoolObject").gameObject);
         // The test suite panel is saved hidden; MediationTestSuiteShowButton opens it.
-        var testSuite = Prefabs.Create<MediationTestSuiteController>("MediationTestSuite").gameObject;
-        testSuite.SetActive(false);
+        var testSuite = StoreAndAds.TestSuite();
         EngineHost.RegisterResource("MediationTestSuiteController", testSuite);
         EngineHost.RegisterResource("TutorialFinger", Prefabs.Create<TutorialFinger>("TutorialFinger").gameObject);
     }

@@ -163,30 +163,29 @@ public class AdsTests
     [Fact]
     public void TestSuiteButtonOpensTheSuiteListingZonesByTypeAndShowsThePressedZoneWithTheAdsLog()
     {
-        EngineHost.Reset();
-        Debug.isDebugBuild = true;
-        var container = BootAds();
+        var container = GameBoot.Boot(() => Debug.isDebugBuild = true);
+        Assert.True(GameBoot.PlayLogo(30));
         var ads = container.Resolve<AdvertismentController>();
         Assert.True(EngineHost.RunUntil(() => ads.IsAvailable(AdType.Interstitial)));
         var shown = new List<AdType>();
         ads.OnShowed += (id, type) => shown.Add(type);
-        var buttonPrefab = EngineHost.CreatePrefab("TestSuiteButton");
-        buttonPrefab.AddComponent<MediationTestSuiteShowButton>();
-        var showButton = container.InstantiatePrefab(buttonPrefab);
-        EngineHost.RunFrame();
 
-        showButton.GetComponent<tk2dUIItem>().SimulateClick();
+        Assert.True(GameBoot.Tap(GameScenes.MainMenu.Store.TestSuiteButton));
         var suite = container.Resolve<MediationTestSuiteController>();
         Assert.True(suite.IsShowed);
         Assert.Equal("AdMob<admob-banner-placeholder>", ZoneButtonNames(suite, "_bannerParent").Single());
         Assert.Equal("AdMob<admob-interstitial-placeholder>", ZoneButtonNames(suite, "_interstitialParent").Single());
         Assert.Equal("AdMob<admob-rewarded-placeholder>", ZoneButtonNames(suite, "_rewardParent").Single());
 
-        GameBoot.GetField<Transform>(suite, "_interstitialParent").GetComponentInChildren<MediationTestSuiteAdsZoneButton>(true).Click();
+        GameBoot.GetField<Dropdown>(suite, "_adTypePicker").value = 1;
+        GameBoot.GetField<Transform>(suite, "_interstitialParent").GetComponentInChildren<Button>().Press();
         EngineHost.RunFrames(3);
         Assert.Equal(new[] { AdType.Interstitial }, shown);
         var log = suite.GetComponentInChildren<MediationTestSuiteLogPanel>(true);
         Assert.Contains("[DEBUG_ADS] AdMob<admob-interstitial-placeholder> on showed: Interstitial", GameBoot.GetField<TextMeshProUGUI>(log, "_logLabel").text);
+        suite.transform.Find("CloseButton").GetComponent<Button>().Press();
+        Assert.False(suite.IsShowed);
+        Assert.True(tk2dUIManager.Instance.InputEnabled);
         Assert.Empty(EngineHost.Exceptions);
     }
 
@@ -222,8 +221,8 @@ public class AdsTests
     private static DiContainer BootAds()
     {
         SoundItemPrefab();
-        TestSuitePrefab();
-        var nativeAds = NativeAdsPrefab();
+        EngineHost.RegisterResource("MediationTestSuiteController", StoreAndAds.TestSuite());
+        var nativeAds = StoreAndAds.NativeAds();
         var inAppScreen = TestSupport.CreatePrefab<InAppController>("InAppScreen");
         GameBoot.SetField(inAppScreen, "_connectionToStoreScreen", TestSupport.AddChild(inAppScreen.gameObject, "Screen"));
         var popupCamera = TestSupport.CreatePrefab<PopupManager>("PopupCamera");
@@ -249,52 +248,5 @@ public class AdsTests
         var item = TestSupport.CreatePrefab<SoundItemPoolObject>("SoundItemPoolObject");
         GameBoot.SetField(item, "_audioSource", item.gameObject.AddComponent<AudioSource>());
         EngineHost.RegisterResource("Sounds/SoundItemPoolObject", item.gameObject);
-    }
-
-    private static GameObject NativeAdsPrefab()
-    {
-        var view = TestSupport.CreatePrefab<MediationNativeAdsView>("NativeAds");
-        var go = view.gameObject;
-        GameBoot.SetField(view, "_canvas", go.AddComponent<Canvas>());
-        GameBoot.SetField(view, "_canvasScaler", go.AddComponent<CanvasScaler>());
-        var banners = TestSupport.AddChild(go, "Banners");
-        var interstitials = TestSupport.AddChild(go, "Interstitials");
-        GameBoot.SetField(view, "_bannersRoot", banners.transform);
-        GameBoot.SetField(view, "_interstitialsRoot", interstitials.transform);
-        var facebook = TestSupport.AddChild(banners, "Facebook").AddComponent<FacebookAudienceNativeBannerView>();
-        var banner = TestSupport.AddChild(banners, "Crosspromo").AddComponent<CrosspromoNativeBannerView>();
-        GameBoot.SetField(banner, "_image", banner.gameObject.AddComponent<Image>());
-        var interstitial = TestSupport.AddChild(interstitials, "Crosspromo").AddComponent<CrosspromoNativeInterstitialView>();
-        GameBoot.SetField(interstitial, "_image", interstitial.gameObject.AddComponent<Image>());
-        GameBoot.SetField(interstitial, "_closeButton", TestSupport.AddChild(interstitial.gameObject, "Close").transform);
-        GameBoot.SetField(view, "_facebookAudienceBannerView", facebook);
-        GameBoot.SetField(view, "_crosspromoBannerView", banner);
-        GameBoot.SetField(view, "_crosspromoInterstitialView", interstitial);
-        facebook.gameObject.SetActive(false);
-        banner.gameObject.SetActive(false);
-        interstitial.gameObject.SetActive(false);
-        return go;
-    }
-
-    private static void TestSuitePrefab()
-    {
-        var suite = TestSupport.CreatePrefab<MediationTestSuiteController>("MediationTestSuiteController");
-        var go = suite.gameObject;
-        var button = TestSupport.CreatePrefab<MediationTestSuiteAdsZoneButton>("ZoneButton");
-        GameBoot.SetField(button, "_label", button.gameObject.AddComponent<TextMeshProUGUI>());
-        GameBoot.SetField(button, "_image", button.gameObject.AddComponent<Image>());
-        GameBoot.SetField(suite, "_buttonPrefab", button.gameObject);
-        GameBoot.SetField(suite, "_adTypePicker", TestSupport.AddChild(go, "Picker").AddComponent<Dropdown>());
-        GameBoot.SetField(suite, "_bannerParent", TestSupport.AddChild(go, "Banners").transform);
-        GameBoot.SetField(suite, "_interstitialParent", TestSupport.AddChild(go, "Interstitials").transform);
-        GameBoot.SetField(suite, "_rewardParent", TestSupport.AddChild(go, "Rewards").transform);
-        GameBoot.SetField(suite, "_cacheTimeLabel", TestSupport.AddChild(go, "CacheTime").AddComponent<TextMeshProUGUI>());
-        var log = TestSupport.AddChild(go, "Log").AddComponent<MediationTestSuiteLogPanel>();
-        var logLabel = TestSupport.AddChild(log.gameObject, "Label").AddComponent<TextMeshProUGUI>();
-        GameBoot.SetField(log, "_logLabel", logLabel);
-        GameBoot.SetField(log, "_logLabelRectTransform", logLabel.rectTransform);
-        GameBoot.SetField(suite, "_logPanel", log);
-        go.SetActive(false);
-        EngineHost.RegisterResource("MediationTestSuiteController", go);
     }
 }

@@ -42,25 +42,42 @@ public class InAppPurchasingTests
     }
 
     [Fact]
-    public void BuyingUnpaidIsRefusedAndNothingIsOwned()
+    public void TheMainMenuShowsPricesRefusesAnUnpaidPurchaseAndOpensAndClosesTheFullVersionPopup()
     {
-        EngineHost.Reset();
-        var events = new List<string>();
-        var container = BootConnectedShop(events, out var fullVersion);
+        var container = GameBoot.Boot();
+        Assert.True(GameBoot.PlayLogo(30));
+        EngineHost.RunFrame();
+        var menu = GameScenes.MainMenu.Store;
         var inApp = container.Resolve<InAppController>();
-        var content = container.Resolve<IContentService>();
-
-        fullVersion.GetComponent<tk2dUIItem>().SimulateClick();
-        Assert.True(StoreScreen(inApp).activeSelf);
-        EngineHost.RunFrames(3);
-
-        Assert.Equal(new[] { "full_version" }, UnityPurchasing.PurchaseRequests);
-        Assert.Equal(new[] { "cancel" }, events);
+        var popups = container.Resolve<PopupManager>();
+        var cancels = 0;
+        inApp.OnPurchaseCancel += () => cancels++;
         Assert.False(StoreScreen(inApp).activeSelf);
-        Assert.False(container.Resolve<InAppDictionary>().GetProductData<NonConcumableProductData>(InAppProduct.FullVersion).IsPurchased);
-        Assert.True(content.AdsEnabled);
-        Assert.False(content.IsUnlockAll);
-        Assert.Equal("$1.99", PriceLabel(fullVersion).text);
+        Assert.Equal("$1.99", PriceLabel(menu.NoAds).text);
+
+        Assert.True(GameBoot.Tap(menu.NoAds));
+        Assert.True(StoreScreen(inApp).activeSelf);
+        Assert.Contains("Google Play", StoreScreen(inApp).GetComponentInChildren<TextMeshPro>().text);
+        EngineHost.RunFrames(3);
+        Assert.Equal(new[] { "disable_ads" }, UnityPurchasing.PurchaseRequests);
+        Assert.Equal(1, cancels);
+        Assert.False(StoreScreen(inApp).activeSelf);
+        Assert.True(container.Resolve<IContentService>().AdsEnabled);
+        Assert.True(menu.NoAds.gameObject.activeSelf);
+        Assert.True(menu.FreeVersion.gameObject.activeSelf && menu.Offer.gameObject.activeSelf);
+
+        Assert.True(GameBoot.Tap(menu.Subscribe));
+        EngineHost.RunSeconds(0.5f);
+        var popup = popups.GetComponentInChildren<PopupFullVersion>();
+        var offer = popup.GetComponentsInChildren<InAppPurchaseSubscribeButton>();
+        Assert.Equal(3, offer.Length);
+        Assert.All(offer, b => Assert.Equal("$1.99", PriceLabel(b).text));
+        Assert.Equal("only $0.28 a day", GameBoot.GetField<TextMeshPro>(offer[0], "_pricePerDayLabel").text);
+        EngineHost.RunSeconds(4f);
+        Assert.True(GameBoot.Tap(popup.GetComponentInChildren<PopupCloseButton>()));
+        EngineHost.RunSeconds(0.5f);
+        Assert.False(popups.IsAnyPopupsOpened);
+        Assert.True(popup == null);
         Assert.Empty(EngineHost.Exceptions);
     }
 
@@ -192,37 +209,6 @@ public class InAppPurchasingTests
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    [Fact]
-    public void ButtonSubscribeOpensTheFullVersionPopupWithItsSubscribeButtons()
-    {
-        EngineHost.Reset();
-        var container = Boot(true);
-        var root = NewRoot("MainMenu");
-        var subscribe = AddSubscribeButton(root);
-        var popupManager = ShowScene(container, root);
-        container.Resolve<InAppController>().Store.Connection();
-        EngineHost.RunFrames(3);
-
-        subscribe.GetComponent<tk2dUIItem>().SimulateClick();
-        EngineHost.RunSeconds(0.5f);
-        var popup = popupManager.GetComponentInChildren<PopupFullVersion>();
-        Assert.Equal(PopupId.FullVersion, popupManager.LastPopupId);
-        Assert.True(GameBoot.GetField<GameObject>(popup, "_paidSubscribeButtons").activeInHierarchy);
-        Assert.All(popup.GetComponentsInChildren<InAppPurchaseSubscribeButton>(), b => Assert.Equal("$1.99", PriceLabel(b).text));
-
-        popupManager.ClosePopup();
-        EngineHost.RunSeconds(0.5f);
-        PlayerPrefs.SetInt("Popup.FullVersion.NeedToHidePaidSubscribeButtons", 1);
-        subscribe.GetComponent<tk2dUIItem>().SimulateClick();
-        EngineHost.RunSeconds(0.5f);
-        popup = popupManager.GetComponentInChildren<PopupFullVersion>();
-        Assert.False(GameBoot.GetField<GameObject>(popup, "_paidSubscribeButtons").activeSelf);
-        Assert.Equal(0f, GameBoot.GetField<Transform>(popup, "_trialSubscribeButton").localPosition.x);
-        Assert.Equal(0, PlayerPrefs.GetInt("Popup.FullVersion.NeedToHidePaidSubscribeButtons"));
-        Assert.Single(popup.GetComponentsInChildren<InAppPurchaseSubscribeButton>());
-        Assert.Empty(EngineHost.Exceptions);
-    }
-
     private static DiContainer Boot(bool popups = false)
     {
         SceneManager.LoadScene(LevelId.Logo.ToString());
@@ -241,7 +227,7 @@ public class InAppPurchasingTests
             {
                 c.Bind<LevelChanger>().AsSingle().NonLazy();
                 c.Bind<PopupManager>().FromComponentInNewPrefab(Prefabs.Create<PopupManager>("PopupCamera").gameObject).AsSingle();
-                EngineHost.RegisterResource("Popups/FullVersion", FullVersionPopupPrefab());
+                StoreAndAds.RegisterFullVersionPopup();
             }
         });
     }
@@ -267,24 +253,6 @@ public class InAppPurchasingTests
         Object.DestroyImmediate(ProjectContext.Instance.gameObject);
         EngineHost.RunFrame();
         return Boot();
-    }
-
-    /// <summary>The offer: a centred trial (week) subscription and the paid month and year ones beside it.</summary>
-    private static GameObject FullVersionPopupPrefab()
-    {
-        var popup = TestSupport.CreatePrefab<PopupFullVersion>("FullVersion");
-        GameBoot.SetField(popup, "_settings", new PopupScreenSettings());
-        GameBoot.SetField(popup, "_bgPattern", TestSupport.AddChild(popup.gameObject, "Pattern").AddComponent<SpriteRenderer>());
-        foreach (var icon in new[] { "_iconRays", "_iconShine", "_iconRibbons" })
-            GameBoot.SetField(popup, icon, TestSupport.AddChild(popup.gameObject, icon).transform);
-        var trial = AddBuyButton<InAppPurchaseSubscribeButton>(popup.gameObject, InAppProduct.FullVersionSubscription_week);
-        trial.transform.localPosition = new Vector3(-2, 0, 0);
-        GameBoot.SetField(popup, "_trialSubscribeButton", trial.transform);
-        var paid = TestSupport.AddChild(popup.gameObject, "Paid");
-        AddBuyButton<InAppPurchaseSubscribeButton>(paid, InAppProduct.FullVersionSubscription_month);
-        AddBuyButton<InAppPurchaseSubscribeButton>(paid, InAppProduct.FullVersionSubscription_year);
-        GameBoot.SetField(popup, "_paidSubscribeButtons", paid);
-        return popup.gameObject;
     }
 
     private static ButtonSubscribe AddSubscribeButton(GameObject parent)

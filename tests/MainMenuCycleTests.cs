@@ -72,6 +72,7 @@ public class MainMenuCycleTests
         var popup = popups.GetComponentInChildren<PopupFullVersion>();
         Assert.Equal(PopupId.FullVersion, popups.LastPopupId);
         Assert.False(GameBoot.GetField<GameObject>(popup, "_paidSubscribeButtons").activeSelf);
+        Assert.Equal(0f, GameBoot.GetField<Transform>(popup, "_trialSubscribeButton").localPosition.x);
         Assert.Equal(0, PlayerPrefs.GetInt("Popup.FullVersion.NeedToHidePaidSubscribeButtons"));
         EngineHost.RunSeconds(8);
         Assert.Equal(MainMenuScene.ComputerHidden, menu.Computer.transform.localPosition);

@@ -25,12 +25,7 @@ public static partial class GameScenes
             EngineHost.RegisterResource($"Appliances/{appliance}", preview.gameObject);
         }
 
-        if (Resources.Load<GameObject>("Popups/FullVersion") == null)
-        {
-            var popup = Prefabs.Create<PopupFullVersion>("FullVersion");
-            GameBoot.SetField(popup, "_settings", new PopupScreenSettings());
-            EngineHost.RegisterResource("Popups/FullVersion", popup.gameObject);
-        }
+        StoreAndAds.RegisterFullVersionPopup();
     }
 
     static partial void RegisterOtherLevels()
@@ -52,6 +47,7 @@ public class MainMenuScene
     public readonly BigButtonPlay Play;
     public readonly Transform ApplianceWp;
     public readonly LevelChangerButton Level1Button;
+    public readonly MainMenuStore Store;
 
     public MainMenuScene(Transform root)
     {
@@ -76,6 +72,7 @@ public class MainMenuScene
 
         Level1Button = GameBoot.Add<LevelChangerButton>("Level1Button", root);
         GameBoot.SetField(Level1Button, "_levelId", LevelId.Level1);
+        Store = new MainMenuStore(root);
     }
 }
 

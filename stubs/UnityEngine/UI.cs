@@ -131,6 +131,7 @@ namespace UnityEngine.UI
 
     public class Button : Selectable, IPointerClickHandler
     {
+        [System.Serializable]
         public class ButtonClickedEvent : UnityEvent
         {
         }
@@ -202,6 +203,7 @@ namespace UnityEngine.UI
 
     public class Dropdown : Selectable
     {
+        [System.Serializable]
         public class DropdownEvent : UnityEvent<int>
         {
         }

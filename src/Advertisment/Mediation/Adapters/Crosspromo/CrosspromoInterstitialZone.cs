@@ -49,7 +49,8 @@ namespace Advertisment.Mediation.Adapters.Crosspromo
         {
             if (IsLoaded == false) return;
 
-            _nativeAdsView.Show(AdType, MediationNetwork.Crosspromo);
+            _nativeAdsView.Show(AdType, MediationNetwork.Crosspromo, (System.Action)(() => _adapter.Closed(ZoneData, AdType)));
+            _adapter.Showed(ZoneData, AdType);
         }
     }
 }

@@ -17,10 +17,12 @@ namespace Advertisment.Mediation.Adapters.Crosspromo
         private Image _image;
         [SerializeField]
         private Transform _closeButton;
+        private System.Action _closed;
 
         public override void Show(params object[] args)
         {
             gameObject.SetActive(true);
+            _closed = args.Length > 0 ? args[0] as System.Action : null;
 
             _image.sprite = _crosspromoContoller.GetInterstitialSprite();
 
@@ -40,6 +42,8 @@ namespace Advertisment.Mediation.Adapters.Crosspromo
         public override void Hide()
         {
             gameObject.SetActive(false);
+            _closed?.Invoke();
+            _closed = null;
         }
 
         #region UINetworkHandlers
