@@ -5,13 +5,14 @@ using UnityEngine.SceneManagement;
 /// <summary>
 /// The start: boots the game as Unity would (project context, logo scene), answers the logo
 /// windows as a user would with the age given on the command line, and runs until the main menu
-/// has loaded.
+/// has loaded. The stand-in ad server serves the ad configs and images meanwhile.
 /// </summary>
 public static class Program
 {
     public static int Main(string[] args)
     {
         var age = args.Length > 0 ? int.Parse(args[0]) : 30;
+        using var adServer = AdServerStandIn.LocalAdServer.Start();
         GameBoot.Boot();
         var loaded = GameBoot.PlayLogo(age);
         Console.WriteLine(loaded

@@ -8,6 +8,7 @@ using Advertisment.Mediation.Adapters;
 using Advertisment.Mediation.Adapters.Crosspromo;
 using Advertisment.Mediation.Adapters.FacebookAudience;
 using Advertisment.Mediation.Crosspromo;
+using AdServerStandIn;
 using Advertisment.Mediation.TestSuite;
 using Common.ContentService;
 using Common.Utils;
@@ -93,37 +94,42 @@ public class AdsTests
     }
 
     [Fact]
-    public void CrosspromoZonesShowThePromotedAppOpenItsUrlAndRunTheCloseAction()
+    public void TheServedCrosspromoBannerOpensTheAppAndRunsItsCloseActionAndTheInterstitialClosesOnItsButton()
     {
-        EngineHost.Reset();
-        FileManager.Save("MediationData.json", "{\"AdTypesData\":[" +
-            "{\"AdType\":\"Banner\",\"ZonesData\":[{\"Network\":\"Crosspromo\",\"ZoneId\":\"promo-banner\"}]}," +
-            "{\"AdType\":\"Interstitial\",\"ZonesData\":[{\"Network\":\"Crosspromo\",\"ZoneId\":\"promo-interstitial\"}]}]}");
-        FileManager.Save("CrosspromoData.json", "{\"AdTypes\":[" + PromoAdType("Banner") + "," + PromoAdType("Interstitial") + "]}");
-        var bannerImage = new byte[] { 1, 2, 3 };
-        var interstitialImage = new byte[] { 4, 5, 6 };
-        FileManager.SaveBytes("Banner_app.png", bannerImage);
-        FileManager.SaveBytes("Interstitial_app.png", interstitialImage);
-        var container = BootAds();
+        using var server = LocalAdServer.Start();
+        var container = GameBoot.Boot();
+        Assert.True(GameBoot.PlayLogo(30));
+        var crosspromo = container.Resolve<CrosspromoContoller>();
+        Assert.True(EngineHost.RunUntil(() => crosspromo.IsBannerLoaded && crosspromo.IsInterstitialLoaded, 300));
         var ads = container.Resolve<AdvertismentController>();
-        Assert.True(EngineHost.RunUntil(() => ads.IsAvailable(AdType.Banner) && ads.IsAvailable(AdType.Interstitial)));
+        var events = new List<string>();
+        ads.OnShowed += (id, type) => events.Add("showed " + type);
+        ads.OnClosed += (id, type) => events.Add("closed " + type);
 
         container.Resolve<AdvertismentBannerController>().Show();
         var nativeAds = container.Resolve<MediationNativeAdsView>();
         var banner = nativeAds.GetComponentInChildren<CrosspromoNativeBannerView>();
-        Assert.True(banner.gameObject.activeInHierarchy);
-        Assert.Equal(bannerImage, GameBoot.GetField<Image>(banner, "_image").sprite.texture.EncodeToPNG());
-        banner.Click();
-        banner.CloseBannerClick();
-        banner.CloseBannerClick();
-        Assert.Equal(new[] { "https://store.example/app", "https://store.example/app", "https://example.com/close" }, EngineHost.OpenedUrls);
+        var bannerImage = GameBoot.GetField<Image>(banner, "_image");
+        Assert.Equal(8, bannerImage.sprite.texture.width);
+        bannerImage.GetComponent<Button>().Press();
+        var closeBanner = banner.transform.Find("CloseButton").GetComponent<Button>();
+        closeBanner.Press();
+        closeBanner.Press();
+        Assert.Equal(new[] { "https://store.example/apps/promoted-game", "https://store.example/apps/promoted-game",
+            "https://store.example/apps/promoted-game/about" }, EngineHost.OpenedUrls);
+        container.Resolve<ILocalizationController>().LocalizationChange("ru");
+        bannerImage.GetComponent<Button>().Press();
+        Assert.Equal("https://store.example/ru/apps/promoted-game", EngineHost.OpenedUrls[3]);
 
         ads.Show(AdType.Interstitial);
         var interstitial = nativeAds.GetComponentInChildren<CrosspromoNativeInterstitialView>();
-        Assert.True(interstitial.gameObject.activeInHierarchy);
-        Assert.Equal(interstitialImage, GameBoot.GetField<Image>(interstitial, "_image").sprite.texture.EncodeToPNG());
-        interstitial.Click();
-        Assert.Equal("https://store.example/app", EngineHost.OpenedUrls[3]);
+        Assert.Equal(3, GameBoot.GetField<Image>(interstitial, "_image").sprite.texture.height);
+        EngineHost.RunSeconds(3.5f);
+        GameBoot.GetField<Transform>(interstitial, "_closeButton").GetComponent<Button>().Press();
+        EngineHost.RunFrame();
+        Assert.False(interstitial.gameObject.activeSelf);
+        Assert.Equal(1f, AudioListener.volume);
+        Assert.Equal(new[] { "showed Interstitial", "closed Interstitial" }, events);
         Assert.Empty(EngineHost.Exceptions);
     }
 
@@ -187,13 +193,6 @@ public class AdsTests
         Assert.False(suite.IsShowed);
         Assert.True(tk2dUIManager.Instance.InputEnabled);
         Assert.Empty(EngineHost.Exceptions);
-    }
-
-    private static string PromoAdType(string adType)
-    {
-        return "{\"AdType\":\"" + adType + "\",\"CustomZones\":[],\"DefaultZone\":{\"ZoneId\":\"app\"," +
-            "\"ImageUrl\":\"https://promo.example/app.png\",\"Url\":\"https://store.example/app\"," +
-            "\"CloseAction\":{\"ActionType\":\"Url\",\"Url\":\"https://example.com/close\"}}}";
     }
 
     private static IEnumerable<string> ZoneButtonNames(MediationTestSuiteController suite, string parent)
