@@ -47,7 +47,7 @@ public static class StoreAndAds
     /// <summary>
     /// The native ads canvas: the cross-promo banner (a tap on its image opens the app, its close
     /// button runs the close action) and interstitial (a tap on its image opens the app, its close
-    /// button hides it), saved hidden like the Facebook banner view.
+    /// button hides it); each view is saved hidden until it is shown.
     /// </summary>
     public static GameObject NativeAds()
     {
@@ -90,11 +90,9 @@ public static class StoreAndAds
         return button;
     }
 
-    private static UnityEngine.UI.Button UiButton(GameObject gameObject, Component target, string method)
+    private static void UiButton(GameObject gameObject, Component target, string method)
     {
-        var button = gameObject.AddComponent<UnityEngine.UI.Button>();
-        button.onClick.AddPersistentListener(target, method);
-        return button;
+        gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddPersistentListener(target, method);
     }
 
     private static GameObject Child(string name, Transform parent, float x)
