@@ -89,7 +89,7 @@ public class BaseFixingTool : DragItem
 
     /// <summary>
     /// Ends a use: the sprite returns, then the release logic runs, and the collider stays off
-    /// until Free state re-enables it.
+    /// until the next Idle state re-enables it.
     /// </summary>
     public void Release()
     {
