@@ -246,7 +246,6 @@ public class GarageTests
     {
         var container = GameBoot.Boot(afterReset);
         Assert.True(GameBoot.PlayLogo(30));
-        FillPopupDummy(container.Resolve<PopupManager>());
         var cycle = container.Resolve<CycleController>();
         cycle.PlayNextAction();
         Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == LevelId.Garage.ToString(), 600));
@@ -294,17 +293,5 @@ public class GarageTests
         item.SimulateMove(target);
         EngineHost.RunFrames(10);
         item.SimulateRelease();
-    }
-
-    /// <summary>
-    /// The example's popup camera prefab leaves the dummy's SpriteRenderer blank (too deep for
-    /// Prefabs.Create), so every level change records a fade exception: filled here, and the
-    /// exceptions of the start dropped.
-    /// </summary>
-    private static void FillPopupDummy(PopupManager popupManager)
-    {
-        Prefabs.Fill(GameBoot.GetField<UniversalSprite>(popupManager.PopupCamera, "dummySprite"), 1);
-        EngineHost.RunFrames(1);
-        EngineHost.Exceptions.Clear();
     }
 }
