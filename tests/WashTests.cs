@@ -102,11 +102,27 @@ public class WashTests
         Assert.Empty(EngineHost.Exceptions);
     }
 
+    [Theory]
+    [InlineData("Nolik", "v_nolik_15", "v_simka_4")]
+    [InlineData("Simka", "v_simka_4", "v_nolik_15")]
+    public void TheWashRoomFriendSpeaksItsOwnLineWhenALayerIsDone(string friend, string line, string otherLine)
+    {
+        StartWash(branches: false, friend);
+        var sounds = GameBoot.Container.Resolve<SoundManager>();
+        var soap = SlotTool<SoapTool>();
+        Press(soap);
+        Assert.True(Hold(soap, GameScenes.Wash.Heli.transform.position, () => !soap.IsHold, 90));
+        Release(soap);
+        Assert.True(EngineHost.RunUntil(() => sounds.IsPlayed(line), 60));
+        Assert.False(sounds.IsPlayed(otherLine));
+    }
+
     /// <summary>
     /// Plays up to the wash as the cycle gets there: every earlier action finished, the friend
-    /// picked in the garage, branches left (or not) by the flight's storm, then the next action.
+    /// picked in the garage, branches left (or not) by the flight's storm, then the next action,
+    /// again (as for an unfinished wash) until the wash room shows the wanted friend, if one is named.
     /// </summary>
-    private static CycleController StartWash(bool branches)
+    private static CycleController StartWash(bool branches, string friend = null)
     {
         var container = GameBoot.Boot();
         GameBoot.PlayLogo(30);
@@ -118,11 +134,21 @@ public class WashTests
 
         cycle.CurrentFixiFriend = FixiFriendId.Simka;
         cycle.CurrentHeli.PollutedByBranches = branches;
-        cycle.PlayNextAction();
-        Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == LevelId.HeliWashRoom.ToString()
-            && GameScenes.Wash.ToolBar.Slots.Count == 1, 600));
-        EngineHost.RunSeconds(1f);
-        return cycle;
+        for (var i = 0; i < 30; i++)
+        {
+            var last = GameScenes.Wash;
+            cycle.PlayNextAction();
+            Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == LevelId.HeliWashRoom.ToString()
+                && GameScenes.Wash != last && GameScenes.Wash.ToolBar.Slots.Count == 1, 600));
+            EngineHost.RunSeconds(1f);
+            var friends = GameBoot.GetField<FixiNpcAnimations>(GameScenes.Wash.Controller, "_npcAnimations");
+            if (friend == null || GameBoot.GetField<Npc2D>(friends, "_currentNpc").name == friend)
+            {
+                return cycle;
+            }
+        }
+
+        throw new InvalidOperationException("the wash room never showed " + friend);
     }
 
     private static T SlotTool<T>() where T : DragItem

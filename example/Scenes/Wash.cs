@@ -137,11 +137,11 @@ public class WashScene
         return heli;
     }
 
-    /// <summary>Nolik and Simka, each with two spots to move between.</summary>
+    /// <summary>Nolik and Simka, each with its own line and two spots to move between.</summary>
     private static FixiNpcAnimations Friends(Transform root)
     {
         var friends = GameBoot.Add<FixiNpcAnimations>("FixiNpcAnimations", root);
-        foreach (var (npc, name) in new[] { ("_noLick", "Nolik"), ("_simka", "Simka") })
+        foreach (var (npc, name, voice) in new[] { ("_noLick", "Nolik", "v_nolik_15"), ("_simka", "Simka", "v_simka_4") })
         {
             var spots = new List<Transform>();
             for (var i = 0; i < 2; i++)
@@ -156,7 +156,7 @@ public class WashScene
             var character = GameBoot.Add<Npc2D>(name, npcRoot.transform);
             character.gameObject.AddComponent<Animator>();
             character.gameObject.SetActive(false);
-            GameBoot.SetField(character, "_voiceSpeechList", new List<string> { "v_nolik_15" });
+            GameBoot.SetField(character, "_voiceSpeechList", new List<string> { voice });
             GameBoot.SetField(friends, npc, character);
             GameBoot.SetField(friends, npc + "Root", npcRoot.transform);
             GameBoot.SetField(friends, npc == "_noLick" ? "_nolickPositions" : "_simkaPositions", spots);
