@@ -8,7 +8,7 @@ using Xunit;
 public class CityFlyTests
 {
     [Fact]
-    public void FlightOutTakesOffPassesTheObstaclesAndLandsAtTheHouse()
+    public void FlightOutTakesOffCleanPassesTheObstaclesAndLandsAtTheHouse()
     {
         var lastAction = 0;
         var scene = LoadFlight(cycle => cycle.GameCycle[GameActionId.ConstructHeli].State = ActionState.Finished,
@@ -40,6 +40,7 @@ public class CityFlyTests
         ClearActionObstacle(scene, action2);
         ClearActionObstacle(scene, action3);
         var dirt = scene.Heli.PlayerHeli.HeliDirt.GetComponentInChildren<SVGImporter.SVGRenderer>();
+        Assert.Equal(0f, dirt.color.a);
         Hold(scene, 0);
         Assert.True(EngineHost.RunUntil(() => heli.position.x > 4 * CityFlyScene.NodeStep - 5, 300));
         EngineHost.RunSeconds(1);

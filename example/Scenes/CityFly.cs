@@ -338,7 +338,10 @@ public class CityFlyScene
             CityFlyPrefabs.Point(playerHeli.transform, "BranchPoint1", 0.5f, -0.5f),
         });
         var dirt = CityFlyPrefabs.Add<HeliDirt>(playerHeli.transform, "HeliDirt");
-        CityFlyPrefabs.Set(dirt, "_svgSprites", new List<SVGRenderer> { CityFlyPrefabs.Add<SVGRenderer>(dirt.transform, "Dirt") });
+        // A new helicopter is clean: its dirt shows only once the storm (or the trip home) shows it.
+        var dirtSprite = CityFlyPrefabs.Add<SVGRenderer>(dirt.transform, "Dirt");
+        dirtSprite.color = new Color(1, 1, 1, 0);
+        CityFlyPrefabs.Set(dirt, "_svgSprites", new List<SVGRenderer> { dirtSprite });
         CityFlyPrefabs.Set(playerHeli, "_heliDirt", dirt);
         Prefabs.Fill(playerHeli, 1);
 
