@@ -52,6 +52,25 @@ public class CityFlyTests
         Assert.Equal(ActionState.Init, cycle.GameCycle[GameActionId.MiniGame].State);
     }
 
+    [Fact]
+    public void LightningAheadBringsRainAndFog()
+    {
+        var scene = LoadFlight(cycle => cycle.GameCycle[GameActionId.ConstructHeli].State = ActionState.Finished,
+            s => Obstacle<SimpleObstacle>(s, 4) is LightingObstacle);
+        var fog = GameBoot.GetField<SpriteRenderer>(Obstacle<LightingObstacle>(scene, 4), "_fog");
+        var sounds = GameBoot.Container.Resolve<SoundManager>();
+        EngineHost.RunSeconds(8);
+        ClearActionObstacle(scene, Obstacle<ActionObstacle>(scene, 2));
+        ClearActionObstacle(scene, Obstacle<ActionObstacle>(scene, 3));
+        Assert.Equal(0f, fog.color.a);
+        Assert.False(sounds.IsPlayed("s_simpleObstacle_storm_rain"));
+
+        Hold(scene, 0);
+        Assert.True(EngineHost.RunUntil(() => fog.color.a >= 0.99f, 300));
+        Assert.True(sounds.IsPlayed("s_simpleObstacle_storm_rain"));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
     [Theory]
     [InlineData(ObstacleId.ActionBarrier)]
     [InlineData(ObstacleId.ActionCrows)]

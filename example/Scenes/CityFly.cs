@@ -235,11 +235,13 @@ public class CityFlyPrefabs
         return wires;
     }
 
+    /// <summary>A simple obstacle with its box and, ahead of it, the trigger that starts it (Execute).</summary>
     private static T SimplePrefab<T>(string name, ObstacleId id, float width, float height, Action<T> fill) where T : SimpleObstacle
     {
         var obstacle = EngineHost.CreatePrefab(name).AddComponent<T>();
         Box(obstacle, width, height, true);
         Set(obstacle, "ObstacleId", id);
+        Trigger(obstacle, -12, 1, 40);
         fill(obstacle);
         Prefabs.Fill(obstacle, 2);
         return obstacle;
