@@ -72,17 +72,17 @@ public class CityFlyTests
     }
 
     [Theory]
-    [InlineData(ObstacleId.ActionBarrier)]
-    [InlineData(ObstacleId.ActionCrows)]
-    [InlineData(ObstacleId.ActionWires)]
-    public void ActionObstacleStopsTheHeliAndIsClearedByShootingAtTheTouch(ObstacleId kind)
+    [InlineData(ObstacleId.ActionBarrier, ObstacleToolId.TennisGun)]
+    [InlineData(ObstacleId.ActionCrows, ObstacleToolId.TennisGun)]
+    [InlineData(ObstacleId.ActionWires, ObstacleToolId.TapeGun)]
+    public void ActionObstacleStopsTheHeliAndIsClearedWithEachWeaponOfItsBar(ObstacleId kind, ObstacleToolId tool)
     {
         var scene = LoadFlight(cycle => cycle.GameCycle[GameActionId.ConstructHeli].State = ActionState.Finished,
             s => Obstacle<ActionObstacle>(s, 2).GetObstacleId == kind);
         var obstacle = Obstacle<ActionObstacle>(scene, 2);
         EngineHost.RunSeconds(8);
 
-        var shots = ClearActionObstacle(scene, obstacle);
+        var shots = ClearActionObstacle(scene, obstacle, tool);
         switch (obstacle)
         {
             case BarrierActionObstacle barrier:
@@ -208,10 +208,10 @@ public class CityFlyTests
 
     /// <summary>
     /// Flies on (holding the screen) to the obstacle: the heli stops and the weapon bar appears;
-    /// picks the tape gun for wires and the tennis gun otherwise, then taps the screen on a live
-    /// target whenever no shot is in the air, until the obstacle ends. Returns the shots fired.
+    /// picks the given weapon (the bar's first by default), then taps the screen on a live target
+    /// whenever no shot is in the air, until the obstacle ends. Returns the shots fired.
     /// </summary>
-    private static int ClearActionObstacle(CityFlyScene scene, ActionObstacle obstacle)
+    private static int ClearActionObstacle(CityFlyScene scene, ActionObstacle obstacle, ObstacleToolId? toolId = null)
     {
         var toolBar = GameBoot.GetField<Transform>(obstacle, "ToolBar");
         var screen = scene.Input.GetComponent<tk2dUIItem>();
@@ -223,8 +223,7 @@ public class CityFlyTests
         Assert.Equal(GameBoot.GetField<Transform>(obstacle, "PlayerPosition").position.x, stoppedAt.x, 2);
         Release(scene);
 
-        var toolId = obstacle is WiresActionObstacle ? ObstacleToolId.TapeGun : ObstacleToolId.TennisGun;
-        var weapon = obstacle.GetComponentsInChildren<BaseObstacleWeapon>().First(w => w.ToolId == toolId);
+        var weapon = obstacle.GetComponentsInChildren<BaseObstacleWeapon>().First(w => w.ToolId == (toolId ?? w.ToolId));
         Assert.True(GameBoot.Tap(weapon));
         Assert.False(toolBar.gameObject.activeSelf);
         Assert.Equal(scene.Heli.CurrentFlyFriend.WeaponPosition, weapon.transform.parent);

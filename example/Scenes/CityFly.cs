@@ -131,8 +131,8 @@ public class CityFlyPrefabs
         return landing;
     }
 
-    /// <summary>An action obstacle: the heli stops at PlayerPosition, the bar holds a tennis gun and a tape gun.</summary>
-    private static T Action<T>(string name, ObstacleId id) where T : ActionObstacle
+    /// <summary>An action obstacle: the heli stops at PlayerPosition, the bar holds the weapons the obstacle acts on.</summary>
+    private static T Action<T>(string name, ObstacleId id, params Func<Transform, float, BaseObstacleWeapon>[] weapons) where T : ActionObstacle
     {
         var obstacle = Prefab<T>(name, id);
         var root = obstacle.transform;
@@ -142,16 +142,23 @@ public class CityFlyPrefabs
         var toolBar = Point(root, "ToolBar", -8, -3);
         Set(obstacle, "ToolBar", toolBar);
         Set(obstacle, "VoiceiverStart", new List<string> { "v_simka_2" });
-        Set(obstacle, "Weapons", new List<BaseObstacleWeapon> { TennisGun(toolBar), TapeGun(toolBar) });
+        Set(obstacle, "Weapons", weapons.Select((weapon, i) => weapon(toolBar, 2 * i - weapons.Length + 1)).ToList());
         Trigger(obstacle, -12, 1, 40);
         return obstacle;
     }
 
-    private static T Weapon<T>(Transform toolBar, string name, ObstacleToolId id, float x, string bulletField) where T : BaseObstacleWeapon
+    private static T Weapon<T>(Transform toolBar, string name, ObstacleToolId id, float x) where T : BaseObstacleWeapon
     {
         var weapon = Add<T>(toolBar, name, x);
         weapon.ToolId = id;
         Set(weapon, "BarrelPosition", Point(weapon.transform, "Barrel", 0.5f, 0));
+        return weapon;
+    }
+
+    /// <summary>A gun that fires bullets (tagged "bullet", which the targets take).</summary>
+    private static T Gun<T>(Transform toolBar, string name, ObstacleToolId id, float x, string bulletField) where T : BaseObstacleWeapon
+    {
+        var weapon = Weapon<T>(toolBar, name, id, x);
         // The bullet template sits in the gun's magazine, below and behind the barrel.
         var bullet = Add<WpnBullet>(weapon.transform, "Bullet", -0.3f, -0.5f);
         bullet.tag = "bullet";
@@ -167,25 +174,25 @@ public class CityFlyPrefabs
         return weapon;
     }
 
-    private static BaseObstacleWeapon TennisGun(Transform toolBar)
+    private static BaseObstacleWeapon TennisGun(Transform toolBar, float x)
     {
-        var gun = Weapon<TennisGun>(toolBar, "TennisGun", ObstacleToolId.TennisGun, -1, "_rigidBullet");
+        var gun = Gun<TennisGun>(toolBar, "TennisGun", ObstacleToolId.TennisGun, x, "_rigidBullet");
         Set(gun, "_ammoBalls", Many<SpriteRenderer>(gun, "Ball", 3));
         Set(gun, "_ammoPallete", new List<Color> { Color.yellow, Color.green });
         Set(gun, "_gm", new List<GameObject>());
         return gun;
     }
 
-    private static BaseObstacleWeapon TapeGun(Transform toolBar)
+    private static BaseObstacleWeapon TapeGun(Transform toolBar, float x)
     {
-        var gun = Weapon<TapeGun>(toolBar, "TapeGun", ObstacleToolId.TapeGun, 1, "_bullet");
+        var gun = Gun<TapeGun>(toolBar, "TapeGun", ObstacleToolId.TapeGun, x, "_bullet");
         Set(gun, "_tapeReel", Add<SpriteRenderer>(gun.transform, "TapeReel"));
         return gun;
     }
 
     private static ActionObstacle Barrier()
     {
-        var barrier = Action<BarrierActionObstacle>("Barrier", ObstacleId.ActionBarrier);
+        var barrier = Action<BarrierActionObstacle>("Barrier", ObstacleId.ActionBarrier, TennisGun);
         barrier.HitCount = 3;
         var target = Add<BarrierTarget>(barrier.transform, "Target", 0, 0.5f);
         Box(target, 1, 1, true);
@@ -200,7 +207,7 @@ public class CityFlyPrefabs
 
     private static ActionObstacle Crows()
     {
-        var crows = Action<CrowActionObstacle>("Crows", ObstacleId.ActionCrows);
+        var crows = Action<CrowActionObstacle>("Crows", ObstacleId.ActionCrows, TennisGun);
         var list = new List<Crow> { Add<Crow>(crows.transform, "Crow0", 0, 1.5f), Add<Crow>(crows.transform, "Crow1", 1, -1) };
         foreach (var crow in list)
         {
@@ -214,7 +221,7 @@ public class CityFlyPrefabs
 
     private static ActionObstacle Wires()
     {
-        var wires = Action<WiresActionObstacle>("Wires", ObstacleId.ActionWires);
+        var wires = Action<WiresActionObstacle>("Wires", ObstacleId.ActionWires, TapeGun);
         var parent = Point(wires.transform, "WireParent", 0, 0);
         var list = new List<SingleWire>();
         foreach (var y in new[] { 1.5f, -1.5f })
