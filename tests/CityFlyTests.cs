@@ -74,6 +74,8 @@ public class CityFlyTests
     [Theory]
     [InlineData(ObstacleId.ActionBarrier, ObstacleToolId.TennisGun)]
     [InlineData(ObstacleId.ActionCrows, ObstacleToolId.TennisGun)]
+    [InlineData(ObstacleId.ActionCrows, ObstacleToolId.KercherGun)]
+    [InlineData(ObstacleId.ActionCrows, ObstacleToolId.AirBlowerGun)]
     [InlineData(ObstacleId.ActionWires, ObstacleToolId.TapeGun)]
     public void ActionObstacleStopsTheHeliAndIsClearedWithEachWeaponOfItsBar(ObstacleId kind, ObstacleToolId tool)
     {
@@ -91,7 +93,8 @@ public class CityFlyTests
                 Assert.Equal(-11f, GameBoot.GetField<Transform>(barrier, "_barrierRoot").localPosition.y, 2);
                 break;
             case CrowActionObstacle crows:
-                Assert.Equal(2, shots);
+                // A ball takes one crow; a jet may sweep both on its way to the first.
+                Assert.InRange(shots, 1, 2);
                 EngineHost.RunSeconds(3);
                 Assert.All(GameBoot.GetField<List<Crow>>(crows, "_crows"), c => Assert.False(c.gameObject.activeSelf));
                 break;
@@ -208,8 +211,9 @@ public class CityFlyTests
 
     /// <summary>
     /// Flies on (holding the screen) to the obstacle: the heli stops and the weapon bar appears;
-    /// picks the given weapon (the bar's first by default), then taps the screen on a live target
-    /// whenever no shot is in the air, until the obstacle ends. Returns the shots fired.
+    /// picks the given weapon (the bar's first by default) and, once the friend has raised it, taps
+    /// the screen on a live target whenever no shot is in the air (or, for a jet, holds the finger on
+    /// one), until the obstacle ends. Returns the shots fired (the targets aimed at).
     /// </summary>
     private static int ClearActionObstacle(CityFlyScene scene, ActionObstacle obstacle, ObstacleToolId? toolId = null)
     {
@@ -227,6 +231,7 @@ public class CityFlyTests
         Assert.True(GameBoot.Tap(weapon));
         Assert.False(toolBar.gameObject.activeSelf);
         Assert.Equal(scene.Heli.CurrentFlyFriend.WeaponPosition, weapon.transform.parent);
+        EngineHost.RunSeconds(1);
 
         var shots = 0;
         var wait = 0;
@@ -242,12 +247,15 @@ public class CityFlyTests
                 var touch = (Vector2)scene.Camera.WorldToScreenPoint(target.transform.position);
                 Input.SetTouches(new Touch(0, touch, TouchPhase.Began));
                 screen.SimulateDown(touch);
-                screen.SimulateRelease();
-                Input.SetTouches();
+                if (!weapon.IsConstantShooting)
+                {
+                    Release(scene);
+                }
             }
 
             return GameBoot.GetField<bool>(obstacle, "_isFreezeWeapon");
         }, 1200));
+        Release(scene);
         return shots;
     }
 }

@@ -174,6 +174,22 @@ public class CityFlyPrefabs
         return weapon;
     }
 
+    /// <summary>
+    /// A gun that shoots while the finger is held: its jet (hidden until it shoots) lies along the
+    /// barrel, which the gun stretches to the target, and is tagged "flow", which crows take.
+    /// </summary>
+    private static T JetGun<T>(Transform toolBar, string name, ObstacleToolId id, float x, Action<T, GameObject> fill) where T : BaseObstacleWeapon
+    {
+        var weapon = Weapon<T>(toolBar, name, id, x);
+        weapon.IsConstantShooting = true;
+        var jet = Point(GameBoot.GetField<Transform>(weapon, "BarrelPosition"), "Jet", 0.25f, 0);
+        jet.tag = "flow";
+        Box(jet, 0.5f, 0.5f, true);
+        jet.gameObject.SetActive(false);
+        fill(weapon, jet.gameObject);
+        return weapon;
+    }
+
     private static BaseObstacleWeapon TennisGun(Transform toolBar, float x)
     {
         var gun = Gun<TennisGun>(toolBar, "TennisGun", ObstacleToolId.TennisGun, x, "_rigidBullet");
@@ -188,6 +204,31 @@ public class CityFlyPrefabs
         var gun = Gun<TapeGun>(toolBar, "TapeGun", ObstacleToolId.TapeGun, x, "_bullet");
         Set(gun, "_tapeReel", Add<SpriteRenderer>(gun.transform, "TapeReel"));
         return gun;
+    }
+
+    /// <summary>The water gun: the jet is the water mesh, the splash goes where the water lands.</summary>
+    private static BaseObstacleWeapon KercherGun(Transform toolBar, float x)
+    {
+        return JetGun<KercherGun>(toolBar, "KercherGun", ObstacleToolId.KercherGun, x, (gun, jet) =>
+        {
+            Set(gun, "_meshWater", jet.AddComponent<MeshRenderer>());
+            var splash = Point(gun.transform, "WaterSplash", 0, 0).gameObject;
+            splash.SetActive(false);
+            Set(gun, "_waterSplash", splash);
+            Set(gun, "_splashMask", Point(gun.transform, "SplashMask", 0, 0));
+        });
+    }
+
+    /// <summary>The air gun: the jet is the wind, with its sprite, particles and the spinning rotor.</summary>
+    private static BaseObstacleWeapon AirBlowerGun(Transform toolBar, float x)
+    {
+        return JetGun<AirBlowerGun>(toolBar, "AirBlowerGun", ObstacleToolId.AirBlowerGun, x, (gun, jet) =>
+        {
+            Set(gun, "_meshWater", jet);
+            Set(gun, "_particleSystem", jet.AddComponent<ParticleSystem>());
+            Set(gun, "_sprWind", Add<SpriteRenderer>(gun.transform, "Wind"));
+            Set(gun, "_rotor", Point(gun.transform, "Rotor", 0, 0));
+        });
     }
 
     private static ActionObstacle Barrier()
@@ -207,7 +248,7 @@ public class CityFlyPrefabs
 
     private static ActionObstacle Crows()
     {
-        var crows = Action<CrowActionObstacle>("Crows", ObstacleId.ActionCrows, TennisGun);
+        var crows = Action<CrowActionObstacle>("Crows", ObstacleId.ActionCrows, TennisGun, KercherGun, AirBlowerGun);
         var list = new List<Crow> { Add<Crow>(crows.transform, "Crow0", 0, 1.5f), Add<Crow>(crows.transform, "Crow1", 1, -1) };
         foreach (var crow in list)
         {
@@ -363,6 +404,10 @@ public class CityFlyScene
         {
             var friend = CityFlyPrefabs.Add<FlyFriend>(heli.transform, "FlyFriend" + id);
             var hand = CityFlyPrefabs.Point(friend.transform, "Hand", 0, 0);
+            // The arm's IK turns the hand toward the IK target, which rests ahead of the friend.
+            var handIk = CityFlyPrefabs.Point(friend.transform, "HandIk", 3, 0);
+            hand.gameObject.AddComponent<Anima2D.IkCCD2D>().target = handIk;
+            CityFlyPrefabs.Set(friend, "_handIk", handIk);
             CityFlyPrefabs.Set(friend, "_fiendId", id);
             CityFlyPrefabs.Set(friend, "_hand", hand);
             CityFlyPrefabs.Set(friend, "_weaponPosition", CityFlyPrefabs.Point(hand, "WeaponPosition", 0, 0));
