@@ -8,7 +8,7 @@ using Xunit;
 public class CityFlyTests
 {
     [Fact]
-    public void FlightOutTakesOffPassesTheObstaclesAndLandsAtTheHouse()
+    public void FlightOutTakesOffCleanPassesTheObstaclesAndLandsAtTheHouse()
     {
         var lastAction = 0;
         var scene = LoadFlight(cycle => cycle.GameCycle[GameActionId.ConstructHeli].State = ActionState.Finished,
@@ -40,6 +40,7 @@ public class CityFlyTests
         ClearActionObstacle(scene, action2);
         ClearActionObstacle(scene, action3);
         var dirt = scene.Heli.PlayerHeli.HeliDirt.GetComponentInChildren<SVGImporter.SVGRenderer>();
+        Assert.Equal(0f, dirt.color.a);
         Hold(scene, 0);
         Assert.True(EngineHost.RunUntil(() => heli.position.x > 4 * CityFlyScene.NodeStep - 5, 300));
         EngineHost.RunSeconds(1);
@@ -51,18 +52,39 @@ public class CityFlyTests
         Assert.Equal(ActionState.Init, cycle.GameCycle[GameActionId.MiniGame].State);
     }
 
+    [Fact]
+    public void LightningAheadBringsRainAndFog()
+    {
+        var scene = LoadFlight(cycle => cycle.GameCycle[GameActionId.ConstructHeli].State = ActionState.Finished,
+            s => Obstacle<SimpleObstacle>(s, 4) is LightingObstacle);
+        var fog = GameBoot.GetField<SpriteRenderer>(Obstacle<LightingObstacle>(scene, 4), "_fog");
+        var sounds = GameBoot.Container.Resolve<SoundManager>();
+        EngineHost.RunSeconds(8);
+        ClearActionObstacle(scene, Obstacle<ActionObstacle>(scene, 2));
+        ClearActionObstacle(scene, Obstacle<ActionObstacle>(scene, 3));
+        Assert.Equal(0f, fog.color.a);
+        Assert.False(sounds.IsPlayed("s_simpleObstacle_storm_rain"));
+
+        Hold(scene, 0);
+        Assert.True(EngineHost.RunUntil(() => fog.color.a >= 0.99f, 300));
+        Assert.True(sounds.IsPlayed("s_simpleObstacle_storm_rain"));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
     [Theory]
-    [InlineData(ObstacleId.ActionBarrier)]
-    [InlineData(ObstacleId.ActionCrows)]
-    [InlineData(ObstacleId.ActionWires)]
-    public void ActionObstacleStopsTheHeliAndIsClearedByShootingAtTheTouch(ObstacleId kind)
+    [InlineData(ObstacleId.ActionBarrier, ObstacleToolId.TennisGun)]
+    [InlineData(ObstacleId.ActionCrows, ObstacleToolId.TennisGun)]
+    [InlineData(ObstacleId.ActionCrows, ObstacleToolId.KercherGun)]
+    [InlineData(ObstacleId.ActionCrows, ObstacleToolId.AirBlowerGun)]
+    [InlineData(ObstacleId.ActionWires, ObstacleToolId.TapeGun)]
+    public void ActionObstacleStopsTheHeliAndIsClearedWithEachWeaponOfItsBar(ObstacleId kind, ObstacleToolId tool)
     {
         var scene = LoadFlight(cycle => cycle.GameCycle[GameActionId.ConstructHeli].State = ActionState.Finished,
             s => Obstacle<ActionObstacle>(s, 2).GetObstacleId == kind);
         var obstacle = Obstacle<ActionObstacle>(scene, 2);
         EngineHost.RunSeconds(8);
 
-        var shots = ClearActionObstacle(scene, obstacle);
+        var shots = ClearActionObstacle(scene, obstacle, tool);
         switch (obstacle)
         {
             case BarrierActionObstacle barrier:
@@ -71,7 +93,8 @@ public class CityFlyTests
                 Assert.Equal(-11f, GameBoot.GetField<Transform>(barrier, "_barrierRoot").localPosition.y, 2);
                 break;
             case CrowActionObstacle crows:
-                Assert.Equal(2, shots);
+                // A ball takes one crow; a jet may sweep both on its way to the first.
+                Assert.InRange(shots, 1, 2);
                 EngineHost.RunSeconds(3);
                 Assert.All(GameBoot.GetField<List<Crow>>(crows, "_crows"), c => Assert.False(c.gameObject.activeSelf));
                 break;
@@ -188,10 +211,11 @@ public class CityFlyTests
 
     /// <summary>
     /// Flies on (holding the screen) to the obstacle: the heli stops and the weapon bar appears;
-    /// picks the tape gun for wires and the tennis gun otherwise, then taps the screen on a live
-    /// target whenever no shot is in the air, until the obstacle ends. Returns the shots fired.
+    /// picks the given weapon (the bar's first by default) and, once the friend has raised it, taps
+    /// the screen on a live target whenever no shot is in the air (or, for a jet, holds the finger on
+    /// one), until the obstacle ends. Returns the shots fired (the targets aimed at).
     /// </summary>
-    private static int ClearActionObstacle(CityFlyScene scene, ActionObstacle obstacle)
+    private static int ClearActionObstacle(CityFlyScene scene, ActionObstacle obstacle, ObstacleToolId? toolId = null)
     {
         var toolBar = GameBoot.GetField<Transform>(obstacle, "ToolBar");
         var screen = scene.Input.GetComponent<tk2dUIItem>();
@@ -203,11 +227,11 @@ public class CityFlyTests
         Assert.Equal(GameBoot.GetField<Transform>(obstacle, "PlayerPosition").position.x, stoppedAt.x, 2);
         Release(scene);
 
-        var toolId = obstacle is WiresActionObstacle ? ObstacleToolId.TapeGun : ObstacleToolId.TennisGun;
-        var weapon = obstacle.GetComponentsInChildren<BaseObstacleWeapon>().First(w => w.ToolId == toolId);
+        var weapon = obstacle.GetComponentsInChildren<BaseObstacleWeapon>().First(w => w.ToolId == (toolId ?? w.ToolId));
         Assert.True(GameBoot.Tap(weapon));
         Assert.False(toolBar.gameObject.activeSelf);
         Assert.Equal(scene.Heli.CurrentFlyFriend.WeaponPosition, weapon.transform.parent);
+        EngineHost.RunSeconds(1);
 
         var shots = 0;
         var wait = 0;
@@ -223,12 +247,15 @@ public class CityFlyTests
                 var touch = (Vector2)scene.Camera.WorldToScreenPoint(target.transform.position);
                 Input.SetTouches(new Touch(0, touch, TouchPhase.Began));
                 screen.SimulateDown(touch);
-                screen.SimulateRelease();
-                Input.SetTouches();
+                if (!weapon.IsConstantShooting)
+                {
+                    Release(scene);
+                }
             }
 
             return GameBoot.GetField<bool>(obstacle, "_isFreezeWeapon");
         }, 1200));
+        Release(scene);
         return shots;
     }
 }

@@ -131,8 +131,8 @@ public class CityFlyPrefabs
         return landing;
     }
 
-    /// <summary>An action obstacle: the heli stops at PlayerPosition, the bar holds a tennis gun and a tape gun.</summary>
-    private static T Action<T>(string name, ObstacleId id) where T : ActionObstacle
+    /// <summary>An action obstacle: the heli stops at PlayerPosition, the bar holds the weapons the obstacle acts on.</summary>
+    private static T Action<T>(string name, ObstacleId id, params Func<Transform, float, BaseObstacleWeapon>[] weapons) where T : ActionObstacle
     {
         var obstacle = Prefab<T>(name, id);
         var root = obstacle.transform;
@@ -142,16 +142,23 @@ public class CityFlyPrefabs
         var toolBar = Point(root, "ToolBar", -8, -3);
         Set(obstacle, "ToolBar", toolBar);
         Set(obstacle, "VoiceiverStart", new List<string> { "v_simka_2" });
-        Set(obstacle, "Weapons", new List<BaseObstacleWeapon> { TennisGun(toolBar), TapeGun(toolBar) });
+        Set(obstacle, "Weapons", weapons.Select((weapon, i) => weapon(toolBar, 2 * i - weapons.Length + 1)).ToList());
         Trigger(obstacle, -12, 1, 40);
         return obstacle;
     }
 
-    private static T Weapon<T>(Transform toolBar, string name, ObstacleToolId id, float x, string bulletField) where T : BaseObstacleWeapon
+    private static T Weapon<T>(Transform toolBar, string name, ObstacleToolId id, float x) where T : BaseObstacleWeapon
     {
         var weapon = Add<T>(toolBar, name, x);
         weapon.ToolId = id;
         Set(weapon, "BarrelPosition", Point(weapon.transform, "Barrel", 0.5f, 0));
+        return weapon;
+    }
+
+    /// <summary>A gun that fires bullets (tagged "bullet", which the targets take).</summary>
+    private static T Gun<T>(Transform toolBar, string name, ObstacleToolId id, float x, string bulletField) where T : BaseObstacleWeapon
+    {
+        var weapon = Weapon<T>(toolBar, name, id, x);
         // The bullet template sits in the gun's magazine, below and behind the barrel.
         var bullet = Add<WpnBullet>(weapon.transform, "Bullet", -0.3f, -0.5f);
         bullet.tag = "bullet";
@@ -167,25 +174,66 @@ public class CityFlyPrefabs
         return weapon;
     }
 
-    private static BaseObstacleWeapon TennisGun(Transform toolBar)
+    /// <summary>
+    /// A gun that shoots while the finger is held: its jet (hidden until it shoots) lies along the
+    /// barrel, which the gun stretches to the target, and is tagged "flow", which crows take.
+    /// </summary>
+    private static T JetGun<T>(Transform toolBar, string name, ObstacleToolId id, float x, Action<T, GameObject> fill) where T : BaseObstacleWeapon
     {
-        var gun = Weapon<TennisGun>(toolBar, "TennisGun", ObstacleToolId.TennisGun, -1, "_rigidBullet");
+        var weapon = Weapon<T>(toolBar, name, id, x);
+        weapon.IsConstantShooting = true;
+        var jet = Point(GameBoot.GetField<Transform>(weapon, "BarrelPosition"), "Jet", 0.25f, 0);
+        jet.tag = "flow";
+        Box(jet, 0.5f, 0.5f, true);
+        jet.gameObject.SetActive(false);
+        fill(weapon, jet.gameObject);
+        return weapon;
+    }
+
+    private static BaseObstacleWeapon TennisGun(Transform toolBar, float x)
+    {
+        var gun = Gun<TennisGun>(toolBar, "TennisGun", ObstacleToolId.TennisGun, x, "_rigidBullet");
         Set(gun, "_ammoBalls", Many<SpriteRenderer>(gun, "Ball", 3));
         Set(gun, "_ammoPallete", new List<Color> { Color.yellow, Color.green });
         Set(gun, "_gm", new List<GameObject>());
         return gun;
     }
 
-    private static BaseObstacleWeapon TapeGun(Transform toolBar)
+    private static BaseObstacleWeapon TapeGun(Transform toolBar, float x)
     {
-        var gun = Weapon<TapeGun>(toolBar, "TapeGun", ObstacleToolId.TapeGun, 1, "_bullet");
+        var gun = Gun<TapeGun>(toolBar, "TapeGun", ObstacleToolId.TapeGun, x, "_bullet");
         Set(gun, "_tapeReel", Add<SpriteRenderer>(gun.transform, "TapeReel"));
         return gun;
     }
 
+    /// <summary>The water gun: the jet is the water mesh, the splash goes where the water lands.</summary>
+    private static BaseObstacleWeapon KercherGun(Transform toolBar, float x)
+    {
+        return JetGun<KercherGun>(toolBar, "KercherGun", ObstacleToolId.KercherGun, x, (gun, jet) =>
+        {
+            Set(gun, "_meshWater", jet.AddComponent<MeshRenderer>());
+            var splash = Point(gun.transform, "WaterSplash", 0, 0).gameObject;
+            splash.SetActive(false);
+            Set(gun, "_waterSplash", splash);
+            Set(gun, "_splashMask", Point(gun.transform, "SplashMask", 0, 0));
+        });
+    }
+
+    /// <summary>The air gun: the jet is the wind, with its sprite, particles and the spinning rotor.</summary>
+    private static BaseObstacleWeapon AirBlowerGun(Transform toolBar, float x)
+    {
+        return JetGun<AirBlowerGun>(toolBar, "AirBlowerGun", ObstacleToolId.AirBlowerGun, x, (gun, jet) =>
+        {
+            Set(gun, "_meshWater", jet);
+            Set(gun, "_particleSystem", jet.AddComponent<ParticleSystem>());
+            Set(gun, "_sprWind", Add<SpriteRenderer>(gun.transform, "Wind"));
+            Set(gun, "_rotor", Point(gun.transform, "Rotor", 0, 0));
+        });
+    }
+
     private static ActionObstacle Barrier()
     {
-        var barrier = Action<BarrierActionObstacle>("Barrier", ObstacleId.ActionBarrier);
+        var barrier = Action<BarrierActionObstacle>("Barrier", ObstacleId.ActionBarrier, TennisGun);
         barrier.HitCount = 3;
         var target = Add<BarrierTarget>(barrier.transform, "Target", 0, 0.5f);
         Box(target, 1, 1, true);
@@ -200,7 +248,7 @@ public class CityFlyPrefabs
 
     private static ActionObstacle Crows()
     {
-        var crows = Action<CrowActionObstacle>("Crows", ObstacleId.ActionCrows);
+        var crows = Action<CrowActionObstacle>("Crows", ObstacleId.ActionCrows, TennisGun, KercherGun, AirBlowerGun);
         var list = new List<Crow> { Add<Crow>(crows.transform, "Crow0", 0, 1.5f), Add<Crow>(crows.transform, "Crow1", 1, -1) };
         foreach (var crow in list)
         {
@@ -214,7 +262,7 @@ public class CityFlyPrefabs
 
     private static ActionObstacle Wires()
     {
-        var wires = Action<WiresActionObstacle>("Wires", ObstacleId.ActionWires);
+        var wires = Action<WiresActionObstacle>("Wires", ObstacleId.ActionWires, TapeGun);
         var parent = Point(wires.transform, "WireParent", 0, 0);
         var list = new List<SingleWire>();
         foreach (var y in new[] { 1.5f, -1.5f })
@@ -235,11 +283,13 @@ public class CityFlyPrefabs
         return wires;
     }
 
+    /// <summary>A simple obstacle with its box and, ahead of it, the trigger that starts it (Execute).</summary>
     private static T SimplePrefab<T>(string name, ObstacleId id, float width, float height, Action<T> fill) where T : SimpleObstacle
     {
         var obstacle = EngineHost.CreatePrefab(name).AddComponent<T>();
         Box(obstacle, width, height, true);
         Set(obstacle, "ObstacleId", id);
+        Trigger(obstacle, -12, 1, 40);
         fill(obstacle);
         Prefabs.Fill(obstacle, 2);
         return obstacle;
@@ -339,7 +389,10 @@ public class CityFlyScene
             CityFlyPrefabs.Point(playerHeli.transform, "BranchPoint1", 0.5f, -0.5f),
         });
         var dirt = CityFlyPrefabs.Add<HeliDirt>(playerHeli.transform, "HeliDirt");
-        CityFlyPrefabs.Set(dirt, "_svgSprites", new List<SVGRenderer> { CityFlyPrefabs.Add<SVGRenderer>(dirt.transform, "Dirt") });
+        // A new helicopter is clean: its dirt shows only once the storm (or the trip home) shows it.
+        var dirtSprite = CityFlyPrefabs.Add<SVGRenderer>(dirt.transform, "Dirt");
+        dirtSprite.color = new Color(1, 1, 1, 0);
+        CityFlyPrefabs.Set(dirt, "_svgSprites", new List<SVGRenderer> { dirtSprite });
         CityFlyPrefabs.Set(playerHeli, "_heliDirt", dirt);
         Prefabs.Fill(playerHeli, 1);
 
@@ -352,6 +405,10 @@ public class CityFlyScene
         {
             var friend = CityFlyPrefabs.Add<FlyFriend>(heli.transform, "FlyFriend" + id);
             var hand = CityFlyPrefabs.Point(friend.transform, "Hand", 0, 0);
+            // The arm's IK turns the hand toward the IK target, which rests ahead of the friend.
+            var handIk = CityFlyPrefabs.Point(friend.transform, "HandIk", 3, 0);
+            hand.gameObject.AddComponent<Anima2D.IkCCD2D>().target = handIk;
+            CityFlyPrefabs.Set(friend, "_handIk", handIk);
             CityFlyPrefabs.Set(friend, "_fiendId", id);
             CityFlyPrefabs.Set(friend, "_hand", hand);
             CityFlyPrefabs.Set(friend, "_weaponPosition", CityFlyPrefabs.Point(hand, "WeaponPosition", 0, 0));
