@@ -94,7 +94,7 @@ public class CityFlyTests
                 break;
             case CrowActionObstacle crows:
                 // A ball takes one crow; a jet may sweep both on its way to the first.
-                Assert.InRange(shots, 1, 2);
+                Assert.InRange(shots, tool == ObstacleToolId.TennisGun ? 2 : 1, 2);
                 EngineHost.RunSeconds(3);
                 Assert.All(GameBoot.GetField<List<Crow>>(crows, "_crows"), c => Assert.False(c.gameObject.activeSelf));
                 break;
