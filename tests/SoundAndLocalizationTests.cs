@@ -95,7 +95,8 @@ public class SoundAndLocalizationTests
         var panel = GameBoot.Container.Resolve<PopupManager>().GetComponentInChildren<PopupSettings>().transform.Find("Panel");
         SwitchSoundGroupButton Switch(string group) => panel.Find("Switch" + group).GetComponent<SwitchSoundGroupButton>();
         bool Shows(string group, string state) => panel.Find($"Switch{group}/{state}").gameObject.activeSelf;
-        int[] Prefs() => new[] { "IS_SFX_ENABLED", "IS_MUSIC_ENABLED", "IS_VOICE_ENABLED" }.Select(a => PlayerPrefs.GetInt(a, 1)).ToArray();
+        var keys = new[] { "IS_SFX_ENABLED", "IS_MUSIC_ENABLED", "IS_VOICE_ENABLED" };
+        int[] Prefs() => keys.Select(a => PlayerPrefs.GetInt(a, 1)).ToArray();
         Assert.True(Shows("Music", "On") && !Shows("Music", "Off"));
 
         foreach (var group in new[] { "Sfx", "Music", "Voice" })
@@ -115,6 +116,19 @@ public class SoundAndLocalizationTests
         sounds.MasterMixer.GetFloat("MusicVolume", out musicVolume);
         Assert.Equal(0f, musicVolume);
         Assert.True(Shows("Music", "On") && Shows("Sfx", "Off"));
+        Assert.Empty(EngineHost.Exceptions);
+
+        // A restart with the saved prefs starts muted where it was left.
+        var kept = Prefs();
+        GameBoot.Boot(() => { for (var i = 0; i < keys.Length; i++) PlayerPrefs.SetInt(keys[i], kept[i]); });
+        Assert.True(GameBoot.PlayLogo(30));
+        sounds = GameBoot.Container.Resolve<SoundManager>();
+        Assert.True(sounds.MasterMixer.GetFloat("SfxVolume", out var sfxVolume));
+        Assert.Equal(-80f, sfxVolume);
+        Assert.True(GameBoot.Tap(GameScenes.MainMenu.SettingsButton));
+        EngineHost.RunSeconds(0.5f);
+        panel = GameBoot.Container.Resolve<PopupManager>().GetComponentInChildren<PopupSettings>().transform.Find("Panel");
+        Assert.True(Shows("Sfx", "Off") && Shows("Music", "On") && Shows("Voice", "Off"));
         Assert.Empty(EngineHost.Exceptions);
     }
 
