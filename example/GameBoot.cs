@@ -27,10 +27,13 @@ public static class GameBoot
 
     public static LogoScene Logo { get; private set; }
 
-    /// <summary>Resets the engine, registers the assets, creates the project context and loads the logo scene.</summary>
-    public static DiContainer Boot(Action afterReset = null)
+    /// <summary>
+    /// Resets the engine, registers the assets, creates the project context and loads the logo scene.
+    /// With keepPrefs the saved PlayerPrefs stay: the app closed and started again.
+    /// </summary>
+    public static DiContainer Boot(Action afterReset = null, bool keepPrefs = false)
     {
-        EngineHost.Reset();
+        EngineHost.Reset(keepPrefs);
         afterReset?.Invoke();
         RegisterAssets();
         SceneBuilders.Clear();

@@ -95,8 +95,7 @@ public class SoundAndLocalizationTests
         var panel = GameBoot.Container.Resolve<PopupManager>().GetComponentInChildren<PopupSettings>().transform.Find("Panel");
         SwitchSoundGroupButton Switch(string group) => panel.Find("Switch" + group).GetComponent<SwitchSoundGroupButton>();
         bool Shows(string group, string state) => panel.Find($"Switch{group}/{state}").gameObject.activeSelf;
-        var keys = new[] { "IS_SFX_ENABLED", "IS_MUSIC_ENABLED", "IS_VOICE_ENABLED" };
-        int[] Prefs() => keys.Select(a => PlayerPrefs.GetInt(a, 1)).ToArray();
+        int[] Prefs() => new[] { "IS_SFX_ENABLED", "IS_MUSIC_ENABLED", "IS_VOICE_ENABLED" }.Select(a => PlayerPrefs.GetInt(a, 1)).ToArray();
         Assert.True(Shows("Music", "On") && !Shows("Music", "Off"));
 
         foreach (var group in new[] { "Sfx", "Music", "Voice" })
@@ -118,9 +117,8 @@ public class SoundAndLocalizationTests
         Assert.True(Shows("Music", "On") && Shows("Sfx", "Off"));
         Assert.Empty(EngineHost.Exceptions);
 
-        // A restart with the saved prefs starts muted where it was left.
-        var kept = Prefs();
-        GameBoot.Boot(() => { for (var i = 0; i < keys.Length; i++) PlayerPrefs.SetInt(keys[i], kept[i]); });
+        // A restart starts muted where it was left.
+        GameBoot.Boot(keepPrefs: true);
         Assert.True(GameBoot.PlayLogo(30));
         sounds = GameBoot.Container.Resolve<SoundManager>();
         Assert.True(sounds.MasterMixer.GetFloat("SfxVolume", out var sfxVolume));

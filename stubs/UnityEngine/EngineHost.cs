@@ -70,12 +70,13 @@ namespace UnityEngine
         /// Invokes, clears PlayerPrefs, registered resources and scenes, sceneLoaded handlers, the URL/quit
         /// records and logged exceptions; time and frame count go to 0, timeScale to 1, FrameStep to 1/30,
         /// isDebugBuild to false, Application settings to defaults, the active scene to an empty one.
-        /// Then raises <see cref="Resetting"/>.
+        /// Then raises <see cref="Resetting"/>. With keepPrefs the PlayerPrefs stay, as when the app is closed
+        /// and started again.
         /// </summary>
-        public static void Reset()
+        public static void Reset(bool keepPrefs = false)
         {
             EngineRuntime.Reset();
-            PlayerPrefs.DeleteAll();
+            if (!keepPrefs) PlayerPrefs.DeleteAll();
             Resources.Clear();
             SceneManager.ClearHandlers();
             OpenedUrls.Clear();
