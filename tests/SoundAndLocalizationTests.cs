@@ -6,29 +6,35 @@ using Localization;
 using Localization.Data;
 using SoundsFramework;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
-using Zenject;
 
 public class SoundAndLocalizationTests
 {
     [Fact]
     public void SoundManagerPlaysStopsFadesReleasesPreloadsAndMusicChains()
     {
-        EngineHost.Reset();
-        var container = CreateContext();
-        var sounds = container.Resolve<SoundManager>();
+        var sounds = BootToMenu();
         var ended = 0;
 
+        // The menu's music: a track half a second after the menu starts, then another as it ends.
+        EngineHost.RunSeconds(0.6f);
+        var first = Music(sounds).SoundKey;
+        EngineHost.RunSeconds(1f);
+        var second = Music(sounds).SoundKey;
+        Assert.StartsWith("bgMusic", first);
+        Assert.StartsWith("bgMusic", second);
+        Assert.NotEqual(first, second);
+        Assert.Equal("Music", Source(Music(sounds)).outputAudioMixerGroup.name);
+
         sounds.PlaySfx("ui_click", "ui", () => ended++);
-        var source = Playing(sounds).Single().GetComponent<AudioSource>();
+        var source = Source(Playing(sounds).Single(a => a.SoundKey == "ui_click"));
         Assert.True(sounds.IsPlayed("ui_click") && sounds.IsPlayedTag("ui") && source.isPlaying);
         Assert.Equal("Sfx", source.outputAudioMixerGroup.name);
         sounds.ChangeSoundVolume(SoundKeyType.tag, "ui", 0.5f, 0f);
         Assert.Equal(0.5f, source.volume);
         sounds.StopSound(SoundKeyType.key, "ui_click");
         Assert.False(sounds.IsPlayed("ui_click"));
-        Assert.Empty(Playing(sounds));
+        Assert.DoesNotContain(Playing(sounds), a => a.SoundKey == "ui_click");
 
         sounds.PlaySfx("ui_click", "ui", () => ended++);
         sounds.StopSound(SoundKeyType.tag, "ui", 0.5f);
@@ -41,29 +47,19 @@ public class SoundAndLocalizationTests
         Assert.False(sounds.IsPlayed("ui_click"));
         Assert.Equal(1, ended);
 
-        container.Resolve<LevelChanger>().StartLoadLevel(LevelId.Garage, false);
+        GameBoot.Container.Resolve<LevelChanger>().StartLoadLevel(LevelId.Garage, false);
         var cached = GameBoot.GetField<Dictionary<SoundItem, AudioClip>>(sounds, "_clipsData").Keys.Select(a => a.SoundId).ToList();
         Assert.Contains("s_heliAssemble_partInstalled", cached);
         Assert.DoesNotContain("s_mainMenu_loupe", cached);
-
-        container.InstantiatePrefabForComponent<BGMusicController>(TestSupport.CreatePrefab<BGMusicController>("Music").gameObject);
-        EngineHost.RunSeconds(0.6f);
-        var first = Playing(sounds).Single().SoundKey;
-        EngineHost.RunSeconds(1f);
-        var second = Playing(sounds).Single().SoundKey;
-        Assert.StartsWith("bgMusic", first);
-        Assert.StartsWith("bgMusic", second);
-        Assert.NotEqual(first, second);
-        Assert.Equal("Music", Playing(sounds).Single().GetComponent<AudioSource>().outputAudioMixerGroup.name);
         Assert.Empty(EngineHost.Exceptions);
     }
 
     [Fact]
     public void PoolGrowsWhenAllAreBusyAndASceneChangeReleasesAllButDontDestroyOnLoadSounds()
     {
-        EngineHost.Reset();
-        var container = CreateContext();
-        var sounds = container.Resolve<SoundManager>();
+        var sounds = BootToMenu();
+        Assert.Empty(Playing(sounds));
+        Assert.Equal(5, sounds.GetComponentsInChildren<SoundItemPoolObject>(true).Length);
 
         sounds.PlaySfx("ui_click", "ui", null, true, true);
         for (var i = 0; i < 5; i++)
@@ -71,7 +67,7 @@ public class SoundAndLocalizationTests
             sounds.PlaySfx("s_loading", "", null, true);
         }
         Assert.Equal(6, Playing(sounds).Count);
-        container.Resolve<LevelChanger>().StartLoadLevel(LevelId.MainMenu, false);
+        GameBoot.Container.Resolve<LevelChanger>().StartLoadLevel(LevelId.MainMenu, false);
         Assert.Equal("ui_click", Playing(sounds).Single().SoundKey);
         sounds.StopAll();
         for (var i = 0; i < 6; i++)
@@ -87,9 +83,7 @@ public class SoundAndLocalizationTests
     [Fact]
     public void SettingsSoundSwitchesTurnTheirGroupOffAndOnAndTheStateIsKept()
     {
-        GameBoot.Boot();
-        Assert.True(GameBoot.PlayLogo(30));
-        var sounds = GameBoot.Container.Resolve<SoundManager>();
+        var sounds = BootToMenu();
         Assert.True(GameBoot.Tap(GameScenes.MainMenu.SettingsButton));
         EngineHost.RunSeconds(0.5f);
         var panel = GameBoot.Container.Resolve<PopupManager>().GetComponentInChildren<PopupSettings>().transform.Find("Panel");
@@ -133,19 +127,19 @@ public class SoundAndLocalizationTests
     [Fact]
     public void LanguageButtonSwitchesTextsSpritesObjectsAndVoiceClips()
     {
-        EngineHost.Reset();
-        var container = CreateContext();
-        var localization = container.Resolve<ILocalizationController>();
-        var sounds = container.Resolve<SoundManager>();
+        var sounds = BootToMenu();
+        var localization = GameBoot.Container.Resolve<ILocalizationController>();
         var changes = new List<string>();
         localization.OnLocalizationChange += changes.Add;
-        var button = CreateLanguageButton(container, "ru");
-        var label = CreateLabel(container, "Common.Yes");
-        var sprite = CreateSprite(container, "Logo");
-        var objects = CreateLanguageObjects(container, "ru");
+        var sprite = CreateSprite("Logo");
+        var objects = CreateLanguageObjects("ru");
+        var languages = OpenLanguages();
+        var settings = GameBoot.Container.Resolve<PopupManager>().GetComponentInChildren<PopupSettings>(true);
+        var label = GameBoot.GetField<List<TMPro.TextMeshPro>>(settings, "_textes")[0];
+        var button = languages.Find("Language_ru").GetComponent<LocalizationChangerButton>();
         sounds.PlayVoice("v_dedus_1");
-        Assert.Equal("Yes", localization.GetText("Common.Yes"));
-        Assert.Equal("Yes", label.text);
+        Assert.Equal("Helicopter Workshop", localization.GetText("Common.AppName"));
+        Assert.Equal("Helicopter Workshop", label.text);
         Assert.Equal("Logo_en", sprite.CurrentSpriteName);
         Assert.Same(Resources.Load<AudioClip>("Sounds/en/v_dedus_1"), sounds.GetClip("v_dedus_1"));
         Assert.True(objects.Find("Default").gameObject.activeSelf && !objects.Find("ru").gameObject.activeSelf);
@@ -157,13 +151,16 @@ public class SoundAndLocalizationTests
         Assert.Equal(new[] { "ru" }, changes);
         Assert.Equal("ru", localization.CurrentLanguageCode);
         Assert.Equal("ru", PlayerPrefs.GetString("Localization.LanguageCode"));
-        Assert.Equal(localization.GetText("Common.Yes"), label.text);
-        Assert.NotEqual("Yes", label.text);
         Assert.Equal("Logo_ru", sprite.CurrentSpriteName);
         Assert.True(objects.Find("ru").gameObject.activeSelf && !objects.Find("Default").gameObject.activeSelf);
         Assert.True(button.transform.Find("Active").gameObject.activeSelf);
         Assert.False(sounds.IsPlayed("v_dedus_1"));
         Assert.Same(Resources.Load<AudioClip>("Sounds/ru/v_dedus_1"), sounds.GetClip("v_dedus_1"));
+        // The settings under the languages popup show the new texts when they come back.
+        Assert.True(GameBoot.Tap(languages.parent.Find("CloseButton")));
+        EngineHost.RunSeconds(0.7f);
+        Assert.Equal(localization.GetText("Common.AppName"), label.text);
+        Assert.NotEqual("Helicopter Workshop", label.text);
         Assert.Empty(EngineHost.Exceptions);
     }
 
@@ -173,32 +170,32 @@ public class SoundAndLocalizationTests
         var culture = CultureInfo.CurrentUICulture;
         try
         {
-            EngineHost.Reset();
             CultureInfo.CurrentUICulture = new CultureInfo("ru-RU");
-            Assert.Equal("ru", CreateContext("de").Resolve<ILocalizationController>().CurrentLanguageCode);
+            GameBoot.Boot(() => PlayerPrefs.SetString("Localization.LanguageCode", "de"));
+            Assert.Equal("ru", GameBoot.Container.Resolve<ILocalizationController>().CurrentLanguageCode);
 
-            EngineHost.Reset();
             CultureInfo.CurrentUICulture = new CultureInfo("fr-FR");
-            var container = CreateContext("de");
-            var localization = container.Resolve<ILocalizationController>();
+            BootToMenu(() => PlayerPrefs.SetString("Localization.LanguageCode", "de"));
+            var localization = GameBoot.Container.Resolve<ILocalizationController>();
             var changes = new List<string>();
             localization.OnLocalizationChange += changes.Add;
-            var objects = CreateLanguageObjects(container, "de");
+            var objects = CreateLanguageObjects("de");
             EngineHost.RegisterResource("Badge", EngineHost.CreatePrefab("Badge"));
             EngineHost.RegisterResource("Badge_ru", EngineHost.CreatePrefab("Badge_ru"));
             var badgePrefab = TestSupport.CreatePrefab<LocalizationPrefab>("BadgeHolder");
             GameBoot.SetField(badgePrefab, "_key", "Badge");
-            var badge = container.InstantiatePrefabForComponent<LocalizationPrefab>(badgePrefab.gameObject).transform;
+            var badge = GameBoot.Container.InstantiatePrefabForComponent<LocalizationPrefab>(badgePrefab.gameObject).transform;
             Assert.Equal("en", localization.CurrentLanguageCode);
             Assert.Equal("Badge(Clone)", badge.GetChild(0).name);
 
-            Assert.True(GameBoot.Tap(CreateLanguageButton(container, "de")));
+            // The languages popup has a button a supported language only; the controller turns others down.
+            localization.LocalizationChange("de");
             Assert.Equal("en", localization.CurrentLanguageCode);
             Assert.Empty(changes);
             Assert.Equal(string.Empty, localization.GetText("No.Such.Key"));
             Assert.True(objects.Find("Default").gameObject.activeSelf && !objects.Find("de").gameObject.activeSelf);
 
-            Assert.True(GameBoot.Tap(CreateLanguageButton(container, "ru")));
+            Assert.True(GameBoot.Tap(OpenLanguages().Find("Language_ru").GetComponent<LocalizationChangerButton>()));
             EngineHost.RunFrame();
             Assert.Equal("Badge_ru(Clone)", badge.GetChild(0).name);
             Assert.Equal(1, badge.childCount);
@@ -214,10 +211,12 @@ public class SoundAndLocalizationTests
     [Fact]
     public void CachedSheetTextsOverlayTheShippedOnesAndADamagedCacheIsDropped()
     {
-        EngineHost.Reset();
-        FileManager.Save("Localization/en.json", new LocalizationLanguage("en", new Dictionary<string, string> { { "Common.Yes", "Yep" } }));
-        FileManager.Save("Localization/ru.json", "{ broken");
-        var localization = CreateContext().Resolve<ILocalizationController>();
+        GameBoot.Boot(() =>
+        {
+            FileManager.Save("Localization/en.json", new LocalizationLanguage("en", new Dictionary<string, string> { { "Common.Yes", "Yep" } }));
+            FileManager.Save("Localization/ru.json", "{ broken");
+        });
+        var localization = GameBoot.Container.Resolve<ILocalizationController>();
 
         Assert.Equal("Yep", localization.GetText("Common.Yes"));
         Assert.Equal("No", localization.GetText("Common.No"));
@@ -227,35 +226,37 @@ public class SoundAndLocalizationTests
         Assert.NotEqual("Yep", localization.GetText("Common.Yes"));
     }
 
-    private static LocalizationChangerButton CreateLanguageButton(DiContainer container, string code)
+    /// <summary>The start, played to the main menu (after the given setup of a fresh install); its sound manager.</summary>
+    private static SoundManager BootToMenu(System.Action afterReset = null)
     {
-        var prefab = TestSupport.CreatePrefab<LocalizationChangerButton>("Language_" + code);
-        GameBoot.SetField(prefab, "_localizationCode", code);
-        GameBoot.SetField(prefab, "_activeStateObjects", new List<GameObject> { TestSupport.AddChild(prefab.gameObject, "Active") });
-        GameBoot.SetField(prefab, "_inativeStateObjects", new List<GameObject>());
-        return container.InstantiatePrefabForComponent<LocalizationChangerButton>(prefab.gameObject);
+        GameBoot.Boot(afterReset);
+        Assert.True(GameBoot.PlayLogo(30));
+        return GameBoot.Container.Resolve<SoundManager>();
     }
 
-    private static TMPro.TextMeshPro CreateLabel(DiContainer container, string key)
+    /// <summary>The languages popup opened from the menu's settings, as a player does; its panel with a button a language.</summary>
+    private static Transform OpenLanguages()
     {
-        var prefab = TestSupport.CreatePrefab<LocalizationLabel>("Label");
-        GameBoot.SetField(prefab, "_key", key);
-        GameBoot.SetField(prefab, "_labels", new List<TMPro.TMP_Text> { prefab.gameObject.AddComponent<TMPro.TextMeshPro>() });
-        return container.InstantiatePrefabForComponent<LocalizationLabel>(prefab.gameObject).GetComponent<TMPro.TextMeshPro>();
+        Assert.True(GameBoot.Tap(GameScenes.MainMenu.SettingsButton));
+        EngineHost.RunSeconds(0.5f);
+        var popups = GameBoot.Container.Resolve<PopupManager>();
+        Assert.True(GameBoot.Tap(popups.GetComponentInChildren<PopupSettings>().transform.Find("Panel/Languages").GetComponent<PopupOpenButton>()));
+        EngineHost.RunSeconds(0.7f);
+        return popups.GetComponentInChildren<PopupLanguages>().transform.Find("Panel");
     }
 
-    private static tk2dSprite CreateSprite(DiContainer container, string key)
+    private static tk2dSprite CreateSprite(string key)
     {
         var prefab = TestSupport.CreatePrefab<LocalizationSprite>("Sprite");
         var universal = prefab.gameObject.AddComponent<Common.UniversalSprites.tk2dUniversalSprite>();
         GameBoot.SetField(universal, "_tk2dBaseSprite", prefab.gameObject.AddComponent<tk2dSprite>());
         GameBoot.SetField(prefab, "_key", key);
         GameBoot.SetField(prefab, "_sprites", new List<UniversalSprite> { universal });
-        return container.InstantiatePrefabForComponent<LocalizationSprite>(prefab.gameObject).GetComponent<tk2dSprite>();
+        return GameBoot.Container.InstantiatePrefabForComponent<LocalizationSprite>(prefab.gameObject).GetComponent<tk2dSprite>();
     }
 
     /// <summary>A LocalizationGameObject with a "Default" child and a hidden child shown for the given language.</summary>
-    private static Transform CreateLanguageObjects(DiContainer container, string code)
+    private static Transform CreateLanguageObjects(string code)
     {
         var prefab = TestSupport.CreatePrefab<LocalizationGameObject>("LanguageObjects");
         var dataType = typeof(LocalizationGameObject).GetNestedType("GameObjectLocalizationData", System.Reflection.BindingFlags.NonPublic);
@@ -268,7 +269,7 @@ public class SoundAndLocalizationTests
         list.Add(data);
         GameBoot.SetField(prefab, "_objectsData", list);
         GameBoot.SetField(prefab, "_defaultObject", TestSupport.AddChild(prefab.gameObject, "Default"));
-        return container.InstantiatePrefabForComponent<LocalizationGameObject>(prefab.gameObject).transform;
+        return GameBoot.Container.InstantiatePrefabForComponent<LocalizationGameObject>(prefab.gameObject).transform;
     }
 
     private static List<SoundItemPoolObject> Playing(SoundManager sounds)
@@ -276,22 +277,7 @@ public class SoundAndLocalizationTests
         return sounds.GetComponentsInChildren<SoundItemPoolObject>().ToList();
     }
 
-    /// <summary>
-    /// A project context with localization and sound joined as GlobalInstaller joins them, the
-    /// pooled sound prefab registered, and the saved language choice (English unless given).
-    /// </summary>
-    private static DiContainer CreateContext(string savedLanguage = "en")
-    {
-        SceneManager.LoadScene(LevelId.Logo.ToString());
-        PlayerPrefs.SetString("Localization.LanguageCode", savedLanguage);
-        var pooled = TestSupport.CreatePrefab<SoundItemPoolObject>("SoundItemPoolObject");
-        GameBoot.SetField(pooled, "_audioSource", pooled.gameObject.AddComponent<AudioSource>());
-        EngineHost.RegisterResource("Sounds/SoundItemPoolObject", pooled.gameObject);
-        return DelegateInstaller.CreateProjectContext(c =>
-        {
-            c.Install<LocalizationInstaller<GoogleSheetsLocalizationController>>();
-            SoundInstaller.Install(c, false);
-            c.Bind<LevelChanger>().AsSingle().NonLazy();
-        });
-    }
+    private static AudioSource Source(SoundItemPoolObject sound) => GameBoot.GetField<AudioSource>(sound, "_audioSource");
+
+    private static SoundItemPoolObject Music(SoundManager sounds) => Playing(sounds).Single(a => a.SoundTag == SoundManager.MusicTag);
 }
