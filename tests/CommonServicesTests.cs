@@ -1,22 +1,17 @@
-using System;
 using System.Collections.Generic;
-using Common.ContentService;
-using InAppPurchasing;
 using Localization;
 using TMPro;
 using UnityEngine;
 using Xunit;
-using Zenject;
 
 public class CommonServicesTests
 {
     [Fact]
     public void CheckConnectionRunsOnSuccessOnlineAndShowsTheAskedMessageOffline()
     {
-        EngineHost.Reset();
-        var container = CreateContext();
-        var connection = container.Resolve<IInternetConnection>();
-        var localization = container.Resolve<ILocalizationController>();
+        BootToMenu();
+        var connection = GameBoot.Container.Resolve<IInternetConnection>();
+        var localization = GameBoot.Container.Resolve<ILocalizationController>();
         var calls = new List<string>();
 
         connection.CheckConnection(() => calls.Add("online ok"), () => calls.Add("online failed"), LostInternetMessage.Dialog);
@@ -36,21 +31,18 @@ public class CommonServicesTests
     [Fact]
     public void CloseAppButtonAsksOnceNoClosesTheDialogAndYesQuits()
     {
-        EngineHost.Reset();
-        var container = CreateContext();
-        var localization = container.Resolve<ILocalizationController>();
-        var button = container.InstantiatePrefabForComponent<CloseAppButton>(
-            TestSupport.CreatePrefab<CloseAppButton>("CloseAppButton").gameObject);
-        var item = button.GetComponent<tk2dUIItem>();
+        BootToMenu();
+        var localization = GameBoot.Container.Resolve<ILocalizationController>();
+        var button = GameScenes.MainMenu.CloseAppButton;
 
-        item.SimulateClick();
-        item.SimulateClick();
+        Assert.True(GameBoot.Tap(button));
+        Assert.True(GameBoot.Tap(button));
         Assert.Single(MNPopup.Shown);
         Assert.Equal(localization.GetText("Common.Allert.CloseApp.Body"), MNPopup.Current.Message);
         MNPopup.Current.Pick(localization.GetText("Common.Allert.CloseApp.No"));
         Assert.False(EngineHost.QuitCalled);
 
-        item.SimulateClick();
+        Assert.True(GameBoot.Tap(button));
         Assert.Equal(2, MNPopup.Shown.Count);
         MNPopup.Current.Pick(localization.GetText("Common.Allert.CloseApp.Yes"));
         Assert.True(EngineHost.QuitCalled);
@@ -60,13 +52,13 @@ public class CommonServicesTests
     [Fact]
     public void CoppaStoresTheAgeAndCountsTwelveAndBelowAsUnderAge()
     {
-        EngineHost.Reset();
-        var coppa = CreateContext().Resolve<COPPA>();
+        GameBoot.Boot();
+        var coppa = GameBoot.Container.Resolve<COPPA>();
         var updates = 0;
         coppa.OnAgeUpdate += () => updates++;
         Assert.False(coppa.AgeExists);
 
-        coppa.SetAge(12);
+        Assert.True(GameBoot.PlayLogo(12));
         Assert.True(coppa.AgeExists);
         Assert.True(coppa.IsUnderAge);
         coppa.SetAge(13);
@@ -79,78 +71,73 @@ public class CommonServicesTests
     [Fact]
     public void PressedTextFieldGetsTheTypedTextUntilTheInputStops()
     {
-        EngineHost.Reset();
-        var container = CreateContext();
-        var textInput = container.Resolve<ITextInput>();
-        var prefab = TestSupport.CreatePrefab<TextMeshProInput>("NameField");
-        var label = TestSupport.AddChild(prefab.gameObject, "Label").AddComponent<TextMeshPro>();
-        GameBoot.SetField(prefab, "_label", label);
-        var field = container.InstantiatePrefabForComponent<TextMeshProInput>(prefab.gameObject);
+        GameBoot.Boot();
+        var textInput = GameBoot.Container.Resolve<ITextInput>();
+        var field = GameBoot.Logo.AgeInput;
         var typed = new List<string>();
         textInput.OnInput += typed.Add;
-        field.Text = "Al";
 
-        field.GetComponent<tk2dUIItem>().SimulateClick();
+        // The age window presses its field for the player: the keyboard opens with the field's (empty) text.
+        Assert.True(EngineHost.RunUntil(() => TouchScreenKeyboard.visible, 300));
         var keyboard = TouchScreenKeyboard.Current;
-        Assert.Equal("Al", keyboard.text);
+        Assert.Equal(field.Text, keyboard.text);
         EngineHost.RunFrame();
-        keyboard.text = "Alex";
+        keyboard.text = "12";
         EngineHost.RunFrame();
-        Assert.Equal("Alex", field.Text);
-        Assert.Equal("Alex", field.GetComponentInChildren<TextMeshPro>().text);
+        Assert.Equal("12", field.Text);
+        Assert.Equal("12", field.GetComponentInChildren<TextMeshPro>().text);
 
         textInput.StopInput();
         Assert.False(keyboard.active);
-        keyboard.text = "Bob";
+        keyboard.text = "3";
         EngineHost.RunFrames(2);
-        Assert.Equal("Alex", field.Text);
-        Assert.Equal(new[] { "Alex" }, typed);
+        Assert.Equal("12", field.Text);
+        Assert.Equal(new[] { "12" }, typed);
         Assert.Empty(EngineHost.Exceptions);
     }
 
     [Fact]
     public void KeyboardClosedByTheUserEndsTheInputAndTheFieldCanBePressedAgain()
     {
-        EngineHost.Reset();
-        var container = CreateContext();
-        var field = container.InstantiatePrefabForComponent<TextMeshProInput>(
-            TestSupport.CreatePrefab<TextMeshProInput>("NameField").gameObject);
+        GameBoot.Boot();
+        var field = GameBoot.Logo.AgeInput;
         var focus = new List<string>();
         field.OnFocusEnable += () => focus.Add("on");
         field.OnFocusDisable += () => focus.Add("off");
 
-        field.GetComponent<tk2dUIItem>().SimulateClick();
+        Assert.True(EngineHost.RunUntil(() => TouchScreenKeyboard.visible, 300));
         EngineHost.RunFrame();
-        TouchScreenKeyboard.Current.text = "Sam";
+        TouchScreenKeyboard.Current.text = "7";
         EngineHost.RunFrame();
         TouchScreenKeyboard.Current.Submit();
         EngineHost.RunFrame();
-        field.GetComponent<tk2dUIItem>().SimulateClick();
+        Assert.True(GameBoot.Tap(field));
 
         Assert.Equal(new[] { "on", "off", "on" }, focus);
         Assert.True(TouchScreenKeyboard.visible);
-        Assert.Equal("Sam", TouchScreenKeyboard.Current.text);
+        Assert.Equal("7", TouchScreenKeyboard.Current.text);
     }
 
     [Fact]
     public void DeviceInfoDebugLogVersionLabelAndPlayTime()
     {
-        EngineHost.Reset();
-        Screen.width = 2340;
-        Screen.height = 1080;
-        Application.internetReachability = NetworkReachability.NotReachable;
-        var container = CreateContext(c =>
+        BootToMenu(() =>
         {
-            c.Install<ContentServiceInstaller>();
-            InAppPurchasingInstaller.Install(c, TestSupport.CreatePrefab<InAppController>("InAppCamera").gameObject);
+            Screen.width = 2340;
+            Screen.height = 1080;
         });
+        var debug = GameBoot.Container.Resolve<IDebugService>();
+        var timer = GameBoot.Container.Resolve<AppTimeCounterService>();
         var lines = new List<string>();
-        container.Resolve<IDebugService>().OnLog += lines.Add;
-        var labelPrefab = TestSupport.CreatePrefab<BuildVersionLabel>("Version");
-        GameBoot.SetField(labelPrefab, "_textMesh", labelPrefab.gameObject.AddComponent<TextMeshPro>());
+        debug.OnLog += lines.Add;
+        debug.Log("DEBUG_ADS", "Banner show");
+        debug.OnLog -= lines.Add;
+        Assert.True(GameBoot.Tap(GameScenes.MainMenu.SettingsButton));
+        EngineHost.RunSeconds(0.5f);
+        var label = GameBoot.Container.Resolve<PopupManager>().GetComponentInChildren<BuildVersionLabel>();
 
-        container.Resolve<IDebugService>().Log("DEBUG_ADS", "Banner show");
-        var label = container.InstantiatePrefabForComponent<BuildVersionLabel>(labelPrefab.gameObject);
+        var totalBefore = PlayerPrefs.GetFloat("Common.TotalSessionTimer");
+        var sessionBefore = timer.CurrentSessionTimer;
         EngineHost.RunSeconds(2f);
         EngineHost.SetApplicationPause(true);
 
@@ -158,20 +145,15 @@ public class CommonServicesTests
         Assert.Equal(DeviceAspectRatio.ratio_217x100, DeviceInfo.DeviceAspectRatio);
         Assert.Equal(new[] { "[DEBUG_ADS] Banner show" }, lines);
         Assert.Equal("v1.0f(1)", label.GetComponent<TextMeshPro>().text);
-        Assert.InRange(PlayerPrefs.GetFloat("Common.TotalSessionTimer"), 1.9f, 2.1f);
-        Assert.InRange(container.Resolve<AppTimeCounterService>().LastSessionTimer, 1.9f, 2.1f);
+        Assert.InRange(PlayerPrefs.GetFloat("Common.TotalSessionTimer") - totalBefore, 1.9f, 2.1f);
+        Assert.InRange(timer.LastSessionTimer - sessionBefore, 1.9f, 2.1f);
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    /// <summary>A project context with the common services joined as GlobalInstaller joins them.</summary>
-    private static DiContainer CreateContext(Action<DiContainer> more = null)
+    /// <summary>The start (after the given setup of a fresh install), played to the main menu.</summary>
+    private static void BootToMenu(System.Action afterReset = null)
     {
-        return DelegateInstaller.CreateProjectContext(c =>
-        {
-            c.Install<CommonSubmoduleInstaller>();
-            c.Install<LocalizationInstaller<GoogleSheetsLocalizationController>>();
-            c.Install<InternetConnectionInstaller<InternetConnection>>();
-            more?.Invoke(c);
-        });
+        GameBoot.Boot(afterReset);
+        Assert.True(GameBoot.PlayLogo(30));
     }
 }
