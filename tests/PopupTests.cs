@@ -71,7 +71,7 @@ public class PopupTests
     }
 
     [Fact]
-    public void MusicPlaysAndTheSettingsFromTheMenuScrollTheCreditsAndOpenTheLanguagesPopupThatChangesTheLanguage()
+    public void MusicPlaysAndTheSettingsFromTheMenuScrollTheCreditsAndClose()
     {
         var popups = BootToMenu();
         var sounds = GameBoot.Container.Resolve<SoundManager>();
@@ -94,20 +94,6 @@ public class PopupTests
         EngineHost.RunSeconds(22.5f);
         Assert.Equal(GameBoot.GetField<Transform>(settings, "_anchoredEnd").position.y, end.position.y, 3);
 
-        Assert.True(GameBoot.Tap(panel.Find("Languages").GetComponent<PopupOpenButton>()));
-        EngineHost.RunSeconds(0.7f);
-        Assert.False(settings.gameObject.activeSelf);
-        var languages = Panel<PopupLanguages>(popups);
-        Assert.Equal(new[] { "Language_en", "Language_ru" }, languages.GetComponentsInChildren<LocalizationChangerButton>().Select(b => b.name));
-        Assert.True(GameBoot.Tap(languages.Find("Language_ru").GetComponent<LocalizationChangerButton>()));
-        Assert.Equal("ru", localization.CurrentLanguageCode);
-        Assert.True(languages.Find("Language_ru/Active").gameObject.activeSelf);
-        Assert.False(languages.Find("Language_en/Active").gameObject.activeSelf);
-
-        Assert.True(GameBoot.Tap(CloseButton(languages.GetComponentInParent<PopupLanguages>())));
-        EngineHost.RunSeconds(0.7f);
-        Assert.Equal(localization.GetText("Common.AppName"), texts[0].text);
-        Assert.NotEqual("Helicopter Workshop", texts[0].text);
         Assert.True(GameBoot.Tap(CloseButton(settings)));
         EngineHost.RunSeconds(0.15f);
         Assert.Equal(0f, panel.localScale.x, 3);

@@ -136,6 +136,7 @@ public class SoundAndLocalizationTests
         var languages = OpenLanguages();
         var settings = GameBoot.Container.Resolve<PopupManager>().GetComponentInChildren<PopupSettings>(true);
         var label = GameBoot.GetField<List<TMPro.TextMeshPro>>(settings, "_textes")[0];
+        Assert.Equal(new[] { "Language_en", "Language_ru" }, languages.GetComponentsInChildren<LocalizationChangerButton>().Select(b => b.name));
         var button = languages.Find("Language_ru").GetComponent<LocalizationChangerButton>();
         sounds.PlayVoice("v_dedus_1");
         Assert.Equal("Helicopter Workshop", localization.GetText("Common.AppName"));
@@ -154,6 +155,7 @@ public class SoundAndLocalizationTests
         Assert.Equal("Logo_ru", sprite.CurrentSpriteName);
         Assert.True(objects.Find("ru").gameObject.activeSelf && !objects.Find("Default").gameObject.activeSelf);
         Assert.True(button.transform.Find("Active").gameObject.activeSelf);
+        Assert.False(languages.Find("Language_en/Active").gameObject.activeSelf);
         Assert.False(sounds.IsPlayed("v_dedus_1"));
         Assert.Same(Resources.Load<AudioClip>("Sounds/ru/v_dedus_1"), sounds.GetClip("v_dedus_1"));
         // The settings under the languages popup show the new texts when they come back.
