@@ -1,54 +1,44 @@
 using System.Collections.Generic;
+using System.Linq;
 using Common.ContentService;
-using Common.UniversalSprites;
 using InAppPurchasing;
-using Localization;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using UnityEngine.SceneManagement;
 using Xunit;
-using Zenject;
 
 public class InAppPurchasingTests
 {
     [Fact]
     public void StoreConnectionShowsThePricesOnTheButtonsAndCachesThem()
     {
-        EngineHost.Reset();
-        UnityPurchasing.TestPrices["full_version_subscription_month"] = new ProductMetadata("$3,00", "Month", "", "USD", 3m);
-        var container = Boot();
-        var root = NewRoot("Shop");
-        var fullVersion = AddBuyButton<InAppPurchaseProductButton>(root, InAppProduct.FullVersion);
-        var month = AddBuyButton<InAppPurchaseSubscribeButton>(root, InAppProduct.FullVersionSubscription_month);
-        Show(container, root);
-        Assert.False(PriceObject(fullVersion).activeSelf);
+        // A debug build with the emulation store, which never connects: no price is known yet.
+        StartToMenu(emulation: true);
+        Assert.False(PriceObject(GameScenes.MainMenu.Store.NoAds).activeSelf);
 
-        container.Resolve<InAppController>().Store.Connection();
-        EngineHost.RunFrames(3);
-
-        Assert.Equal("$1.99", PriceLabel(fullVersion).text);
-        Assert.True(PriceObject(fullVersion).activeSelf);
+        // Started again as released: the store connects during the logo.
+        StartToMenu(keepPrefs: true, afterReset: () =>
+            UnityPurchasing.TestPrices["full_version_subscription_month"] = new ProductMetadata("$3,00", "Month", "", "USD", 3m));
+        var noAds = GameScenes.MainMenu.Store.NoAds;
+        Assert.Equal("$1.99", PriceLabel(noAds).text);
+        Assert.True(PriceObject(noAds).activeSelf);
+        var month = OfferButton(OpenOffer(), InAppProduct.FullVersionSubscription_month);
         Assert.Equal("$3", PriceLabel(month).text);
         Assert.Contains("0.10", GameBoot.GetField<TextMeshPro>(month, "_pricePerDayLabel").text);
-        Assert.Contains("$1.99", PlayerPrefs.GetString("full_version_PRICES_DATA"));
+        Assert.Contains("$1.99", PlayerPrefs.GetString("disable_ads_PRICES_DATA"));
 
-        container = Restart();
-        root = NewRoot("Shop");
-        fullVersion = AddBuyButton<InAppPurchaseProductButton>(root, InAppProduct.FullVersion);
-        Show(container, root);
-        Assert.Equal("$1.99", PriceLabel(fullVersion).text);
+        // Started again without a store connection: the cached price shows.
+        StartToMenu(emulation: true, keepPrefs: true);
+        Assert.Equal("$1.99", PriceLabel(GameScenes.MainMenu.Store.NoAds).text);
         Assert.Empty(EngineHost.Exceptions);
     }
 
     [Fact]
     public void TheMainMenuShowsPricesRefusesAnUnpaidPurchaseAndOpensAndClosesTheFullVersionPopup()
     {
-        var container = GameBoot.Boot();
-        Assert.True(GameBoot.PlayLogo(30));
-        EngineHost.RunFrame();
+        var inApp = StartToMenu();
+        var container = GameBoot.Container;
         var menu = GameScenes.MainMenu.Store;
-        var inApp = container.Resolve<InAppController>();
         var popups = container.Resolve<PopupManager>();
         var cancels = 0;
         inApp.OnPurchaseCancel += () => cancels++;
@@ -66,9 +56,7 @@ public class InAppPurchasingTests
         Assert.True(menu.NoAds.gameObject.activeSelf);
         Assert.True(menu.FreeVersion.gameObject.activeSelf && menu.Offer.gameObject.activeSelf);
 
-        Assert.True(GameBoot.Tap(menu.Subscribe));
-        EngineHost.RunSeconds(0.5f);
-        var popup = popups.GetComponentInChildren<PopupFullVersion>();
+        var popup = OpenOffer();
         var offer = popup.GetComponentsInChildren<InAppPurchaseSubscribeButton>();
         Assert.Equal(3, offer.Length);
         Assert.All(offer, b => Assert.Equal("$1.99", PriceLabel(b).text));
@@ -84,13 +72,14 @@ public class InAppPurchasingTests
     [Fact]
     public void PurchaseIsNotGrantedOfflineOrOnAReceiptThatCannotBeVerified()
     {
-        EngineHost.Reset();
+        var inApp = StartToMenu();
         var events = new List<string>();
-        var container = BootConnectedShop(events, out var fullVersion);
-        var inApp = container.Resolve<InAppController>();
+        inApp.OnPurchaseCancel += () => events.Add("cancel");
+        inApp.OnPurchaseSuccesses += product => events.Add("bought " + product);
+        var noAds = GameScenes.MainMenu.Store.NoAds;
 
         Application.internetReachability = NetworkReachability.NotReachable;
-        fullVersion.GetComponent<tk2dUIItem>().SimulateClick();
+        Assert.True(GameBoot.Tap(noAds));
         EngineHost.RunFrames(3);
         Assert.True(MNPopup.Current.IsOpen);
         Assert.Empty(UnityPurchasing.PurchaseRequests);
@@ -98,54 +87,43 @@ public class InAppPurchasingTests
 
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         UnityPurchasing.TestApproveNextPurchase();
-        fullVersion.GetComponent<tk2dUIItem>().SimulateClick();
+        Assert.True(GameBoot.Tap(noAds));
         EngineHost.RunFrames(3);
-        Assert.Equal(new[] { "full_version" }, UnityPurchasing.PurchaseRequests);
-        Assert.True(UnityPurchasing.Controller.products.WithID("full_version").hasReceipt);
+        Assert.Equal(new[] { "disable_ads" }, UnityPurchasing.PurchaseRequests);
+        Assert.True(UnityPurchasing.Controller.products.WithID("disable_ads").hasReceipt);
         Assert.Equal(new[] { "cancel" }, events);
-        Assert.True(container.Resolve<IContentService>().AdsEnabled);
+        Assert.True(GameBoot.Container.Resolve<IContentService>().AdsEnabled);
         Assert.Empty(EngineHost.Exceptions);
     }
 
     [Fact]
     public void EmulationStoreIsNotUsedInAReleaseBuild()
     {
-        EngineHost.Reset();
-        var container = Boot();
-        var inApp = container.Resolve<InAppController>();
+        var inApp = StartToMenu();
         inApp.IsEmulationActive = true;
         var cancels = 0;
         inApp.OnPurchaseCancel += () => cancels++;
-        inApp.Store.Connection();
-        EngineHost.RunFrames(3);
 
-        inApp.PurchaseProduct(InAppProduct.FullVersionSubscription_year);
+        Assert.True(GameBoot.Tap(OfferButton(OpenOffer(), InAppProduct.FullVersionSubscription_year)));
         EngineHost.RunSeconds(1.5f);
 
         Assert.Equal(new[] { "full_version_subscription_year" }, UnityPurchasing.PurchaseRequests);
         Assert.Equal(1, cancels);
-        Assert.False(container.Resolve<IContentService>().IsUnlockAll);
+        Assert.False(GameBoot.Container.Resolve<IContentService>().IsUnlockAll);
         Assert.Empty(EngineHost.Exceptions);
     }
 
     [Fact]
     public void EmulatedDisableAdsTurnsAdsOffAndStaysOwnedAfterRestart()
     {
-        EngineHost.Reset();
-        var container = Boot();
-        Debug.isDebugBuild = true;
-        var inApp = container.Resolve<InAppController>();
-        inApp.IsEmulationActive = true;
-        var content = container.Resolve<IContentService>();
+        var inApp = StartToMenu(emulation: true);
+        var content = GameBoot.Container.Resolve<IContentService>();
         var events = new List<string>();
         content.OnAdsDisabled += () => events.Add("ads off");
         content.OnUnlockAll += () => events.Add("unlock all");
-        var root = NewRoot("MainMenu");
-        var noAds = AddBuyButton<InAppPurchaseProductButton>(root, InAppProduct.DisableAds);
-        noAds.gameObject.AddComponent<ButtonNoAdsWatcher>();
-        Show(container, root);
+        var noAds = GameScenes.MainMenu.Store.NoAds;
 
-        noAds.GetComponent<tk2dUIItem>().SimulateClick();
+        Assert.True(GameBoot.Tap(noAds));
         EngineHost.RunFrame();
         Assert.True(StoreScreen(inApp).activeSelf);
         EngineHost.RunSeconds(1.1f);
@@ -157,158 +135,86 @@ public class InAppPurchasingTests
         Assert.False(noAds.gameObject.activeSelf);
         Assert.Empty(UnityPurchasing.PurchaseRequests);
 
-        container = Restart();
-        content = container.Resolve<IContentService>();
-        root = NewRoot("MainMenu");
-        var watcher = TestSupport.AddChild(root, "NoAds").AddComponent<ButtonNoAdsWatcher>();
-        Show(container, root);
-        Assert.True(container.Resolve<InAppDictionary>().GetProductData<NonConcumableProductData>(InAppProduct.DisableAds).IsPurchased);
-        Assert.False(content.AdsEnabled);
-        Assert.False(watcher.gameObject.activeSelf);
+        // Started again as released: the store connects, and the purchase stays.
+        StartToMenu(keepPrefs: true);
+        Assert.True(GameBoot.Container.Resolve<InAppDictionary>().GetProductData<NonConcumableProductData>(InAppProduct.DisableAds).IsPurchased);
+        Assert.False(GameBoot.Container.Resolve<IContentService>().AdsEnabled);
+        Assert.False(GameScenes.MainMenu.Store.NoAds.gameObject.activeSelf);
         Assert.Empty(EngineHost.Exceptions);
     }
 
     [Fact]
     public void EmulatedSubscriptionUnlocksAllClosesThePopupAndEndsWithItsPeriod()
     {
-        EngineHost.Reset();
-        var container = Boot(true);
-        Debug.isDebugBuild = true;
-        container.Resolve<InAppController>().IsEmulationActive = true;
-        var content = container.Resolve<IContentService>();
+        StartToMenu(emulation: true);
+        var content = GameBoot.Container.Resolve<IContentService>();
+        var popups = GameBoot.Container.Resolve<PopupManager>();
         var events = new List<string>();
         content.OnUnlockAll += () => events.Add("unlock all");
         content.OnAdsDisabled += () => events.Add("ads off");
-        var root = NewRoot("MainMenu");
-        var freeOnly = TestSupport.AddChild(root, "FreeOnly").AddComponent<FreeVersionElement>();
-        var hiddenOnSubscription = TestSupport.AddChild(root, "Offer").AddComponent<DisabledOnSubscription>();
-        var subscribe = AddSubscribeButton(root);
-        var popupManager = ShowScene(container, root);
+        var menu = GameScenes.MainMenu.Store;
 
-        subscribe.GetComponent<tk2dUIItem>().SimulateClick();
-        EngineHost.RunSeconds(0.5f);
-        var popup = popupManager.GetComponentInChildren<PopupFullVersion>();
-        var month = popup.GetComponentsInChildren<InAppPurchaseSubscribeButton>(true)[1];
-        month.GetComponent<tk2dUIItem>().SimulateClick();
+        var popup = OpenOffer();
+        Assert.True(GameBoot.Tap(OfferButton(popup, InAppProduct.FullVersionSubscription_month)));
         EngineHost.RunSeconds(1.5f);
 
         Assert.Equal(new[] { "unlock all", "ads off" }, events);
         Assert.True(content.IsUnlockAll);
         Assert.False(content.AdsEnabled);
-        Assert.False(popupManager.IsAnyPopupsOpened);
+        Assert.False(popups.IsAnyPopupsOpened);
         Assert.True(popup == null);
-        Assert.False(freeOnly.gameObject.activeSelf);
-        Assert.False(hiddenOnSubscription.gameObject.activeSelf);
-        Assert.False(subscribe.gameObject.activeSelf);
+        Assert.False(menu.FreeVersion.gameObject.activeSelf);
+        Assert.False(menu.Offer.gameObject.activeSelf);
+        Assert.False(menu.Subscribe.gameObject.activeSelf);
 
-        Assert.True(Restart().Resolve<IContentService>().IsUnlockAll);
-        container = Restart();
-        TimeServerAnswers(container, System.DateTime.UtcNow.AddMinutes(6));
-        Assert.False(container.Resolve<IContentService>().IsUnlockAll);
-        Assert.True(container.Resolve<IContentService>().AdsEnabled);
+        StartToMenu(emulation: true, keepPrefs: true);
+        Assert.True(GameBoot.Container.Resolve<IContentService>().IsUnlockAll);
+        StartToMenu(emulation: true, keepPrefs: true, atStart: () => TimeServerAnswers(System.DateTime.UtcNow.AddMinutes(6)));
+        Assert.False(GameBoot.Container.Resolve<IContentService>().IsUnlockAll);
+        Assert.True(GameBoot.Container.Resolve<IContentService>().AdsEnabled);
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    private static DiContainer Boot(bool popups = false)
+    /// <summary>
+    /// Starts the app (again, with keepPrefs: its saved prefs stay) and plays the logo to the main
+    /// menu. With emulation it is a debug build whose emulation store is on before the logo would
+    /// connect the store.
+    /// </summary>
+    private static InAppController StartToMenu(bool emulation = false, bool keepPrefs = false, System.Action afterReset = null, System.Action atStart = null)
     {
-        SceneManager.LoadScene(LevelId.Logo.ToString());
-        var storeScreen = TestSupport.CreatePrefab<InAppController>("ConnectionToStoreScreen");
-        var screen = TestSupport.AddChild(storeScreen.gameObject, "Screen");
-        screen.SetActive(false);
-        GameBoot.SetField(storeScreen, "_connectionToStoreScreen", screen);
-        return DelegateInstaller.CreateProjectContext(c =>
+        GameBoot.Boot(() =>
         {
-            c.Install<CommonSubmoduleInstaller>();
-            c.Install<LocalizationInstaller<GoogleSheetsLocalizationController>>();
-            c.Install<InternetConnectionInstaller<InternetConnection>>();
-            c.Install<ContentServiceInstaller>();
-            InAppPurchasingInstaller.Install(c, storeScreen.gameObject);
-            if (popups)
-            {
-                c.Bind<LevelChanger>().AsSingle().NonLazy();
-                c.Bind<PopupManager>().FromComponentInNewPrefab(Prefabs.Create<PopupManager>("PopupCamera").gameObject).AsSingle();
-                StoreAndAds.RegisterFullVersionPopup();
-            }
-        });
-    }
-
-    /// <summary>A shop with the FullVersion button, connected to the store; the purchase events go to the list.</summary>
-    private static DiContainer BootConnectedShop(List<string> events, out InAppPurchaseProductButton fullVersion)
-    {
-        var container = Boot();
-        var inApp = container.Resolve<InAppController>();
-        inApp.OnPurchaseCancel += () => events.Add("cancel");
-        inApp.OnPurchaseSuccesses += product => events.Add("bought " + product);
-        var root = NewRoot("Shop");
-        fullVersion = AddBuyButton<InAppPurchaseProductButton>(root, InAppProduct.FullVersion);
-        Show(container, root);
-        inApp.Store.Connection();
-        EngineHost.RunFrames(3);
-        return container;
-    }
-
-    /// <summary>The app closes and starts again: objects and services go, the prefs stay.</summary>
-    private static DiContainer Restart()
-    {
-        Object.DestroyImmediate(ProjectContext.Instance.gameObject);
+            Debug.isDebugBuild = emulation;
+            afterReset?.Invoke();
+        }, keepPrefs);
+        var inApp = GameBoot.Container.Resolve<InAppController>();
+        inApp.IsEmulationActive = emulation;
+        atStart?.Invoke();
+        Assert.True(GameBoot.PlayLogo(30));
         EngineHost.RunFrame();
-        return Boot();
+        return inApp;
     }
 
-    private static ButtonSubscribe AddSubscribeButton(GameObject parent)
+    /// <summary>Taps the main menu's ButtonSubscribe; the full-version popup it opens.</summary>
+    private static PopupFullVersion OpenOffer()
     {
-        var button = TestSupport.AddChild(parent, "Subscribe").AddComponent<ButtonSubscribe>();
-        GameBoot.SetField(button, "_popupId", PopupId.FullVersion);
-        foreach (var icon in new[] { "_iconRays", "_iconShine", "_iconScrew" })
-            GameBoot.SetField(button, icon, TestSupport.AddChild(button.gameObject, icon).transform);
-        return button;
+        Assert.True(GameBoot.Tap(GameScenes.MainMenu.Store.Subscribe));
+        EngineHost.RunSeconds(0.5f);
+        return GameBoot.Container.Resolve<PopupManager>().GetComponentInChildren<PopupFullVersion>();
     }
 
-    /// <summary>A scene whose context runs the popup installer and injects the scene's root.</summary>
-    private static PopupManager ShowScene(DiContainer container, GameObject root)
+    private static InAppPurchaseSubscribeButton OfferButton(PopupFullVersion popup, InAppProduct product)
     {
-        var context = new GameObject("SceneContext").AddComponent<SceneContext>();
-        context.Installers.Add(context.gameObject.AddComponent<CommonPopupInstaller>());
-        context.Run();
-        EngineHost.RunFrame();
-        return container.Resolve<PopupManager>();
+        return popup.GetComponentsInChildren<InAppPurchaseSubscribeButton>(true).Single(b => GameBoot.GetField<InAppProduct>(b, "_productType") == product);
     }
 
     /// <summary>The time server's answer as TimeService keeps it (there is no network here to ask it).</summary>
-    private static void TimeServerAnswers(DiContainer container, System.DateTime utcNow)
+    private static void TimeServerAnswers(System.DateTime utcNow)
     {
-        var timeService = container.Resolve<TimeService>();
+        var timeService = GameBoot.Container.Resolve<TimeService>();
         GameBoot.SetField(timeService, "cachedRequestTime", utcNow);
         GameBoot.SetField(timeService, "cachedTimeSinceStartup", Time.realtimeSinceStartup);
         GameBoot.SetField(timeService, "timeRequestCompleted", true);
-    }
-
-    private static T AddBuyButton<T>(GameObject parent, InAppProduct product) where T : InAppPurchaseProductButton
-    {
-        var button = TestSupport.AddChild(parent, product.ToString()).AddComponent<T>();
-        var priceObject = TestSupport.AddChild(button.gameObject, "Price");
-        GameBoot.SetField(button, "_productType", product);
-        GameBoot.SetField(button, "_priceObj", priceObject);
-        GameBoot.SetField(button, "_priceLoadingIndicator", TestSupport.AddChild(button.gameObject, "Loading"));
-        GameBoot.SetField(button, "_priceTextMeshes", new List<TextMeshPro> { priceObject.AddComponent<TextMeshPro>() });
-        if (button is InAppPurchaseSubscribeButton)
-            GameBoot.SetField(button, "_pricePerDayLabel", TestSupport.AddChild(button.gameObject, "PerDay").AddComponent<TextMeshPro>());
-        return button;
-    }
-
-    /// <summary>A scene root built inactive, as the scene context finds it, so nothing wakes before injection.</summary>
-    private static GameObject NewRoot(string name)
-    {
-        var root = new GameObject(name);
-        root.SetActive(false);
-        return root;
-    }
-
-    private static void Show(DiContainer container, GameObject root)
-    {
-        container.InjectGameObject(root);
-        root.SetActive(true);
-        EngineHost.RunFrame();
     }
 
     private static GameObject StoreScreen(InAppController inApp) => GameBoot.GetField<GameObject>(inApp, "_connectionToStoreScreen");
