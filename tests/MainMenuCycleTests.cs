@@ -144,18 +144,6 @@ public class MainMenuCycleTests
     public void CyclePlaysItsLevelsInOrderThenReportsTheEndCountsItAndReturnsToTheMenu()
     {
         var container = GameBoot.Boot(() => PlayerPrefs.SetInt("CompletedCycleCount", 2));
-        // Least content: the flight's and the wash room's own controllers; the garage and the
-        // appliance preview stay empty, so the test plays their ends.
-        GameBoot.SceneBuilders[LevelId.Garage.ToString()] = root => { };
-        GameBoot.SceneBuilders[LevelId.FixingItemPreview.ToString()] = root => { };
-        GameBoot.SceneBuilders[LevelId.CityFly.ToString()] = BuildFlight;
-        MiniGameController wash = null;
-        GameBoot.SceneBuilders[LevelId.HeliWashRoom.ToString()] = root =>
-        {
-            wash = GameBoot.Add<MiniGameController>("MiniGameController", root);
-            GameBoot.SetField(wash, "_miniGame", MiniGameId.HeliWashRoom);
-            GameBoot.SetField(wash, "_gameActionId", GameActionId.CleaningHeli);
-        };
         Assert.True(GameBoot.PlayLogo(30));
         var cycle = container.Resolve<CycleController>();
         var loaded = new List<LevelId>();
@@ -177,7 +165,7 @@ public class MainMenuCycleTests
         Land(cycle);
         WaitForLoads(loaded, 5);
         Assert.Equal(ActionState.Started, cycle.GameCycle[GameActionId.CleaningHeli].State);
-        wash.End();
+        GameScenes.Wash.MiniGame.End();
         WaitForLoads(loaded, 6);
         Assert.True(cycle.CycleComplete);
         cycle.PlayNextAction(); // the Win popup closed
@@ -224,41 +212,6 @@ public class MainMenuCycleTests
     {
         cycle.GameCycle.Values.First(action => action.State == ActionState.Started).State = ActionState.Finished;
         cycle.PlayNextAction();
-    }
-
-    /// <summary>
-    /// The flight's controller with one obstacle of each kind it places; the heli (its parts are
-    /// the garage's assets) stays asleep, so the landings are played by the test.
-    /// </summary>
-    private static void BuildFlight(Transform root)
-    {
-        var heli = Prefabs.CreateObject<HeliFlying>("Heli", root);
-        heli.gameObject.SetActive(false);
-        GameBoot.SetField(heli.PlayerHeli.HeliDirt, "_svgSprites", new List<SVGImporter.SVGRenderer>());
-        var input = GameBoot.Add<FlyInputController>("Input", root);
-        GameBoot.SetField(input, "_playerHeli", heli);
-        var flight = GameBoot.Add<FlyGameController>("FlyGameController", root);
-        GameBoot.SetField(flight, "_heliFlying", heli);
-        GameBoot.SetField(flight, "_flyInputController", input);
-        GameBoot.SetField(flight, "_nodeObstacles", Enumerable.Range(0, 7).Select(i => TestSupport.AddChild(root.gameObject, "Node" + i).transform).ToList());
-        GameBoot.SetField(flight, "_flylandingObstacles", new List<ActionObstacle> { Obstacle<ObstacleStartLevel>(ObstacleId.LandingBase),
-            Obstacle<ObstacleStartLevel>(ObstacleId.LandingHouse), Obstacle<ObstacleFlyBack>(ObstacleId.LandBackPath) });
-        GameBoot.SetField(flight, "_flyActionObstacles", new List<ActionObstacle> { Obstacle<ActionObstacle>(ObstacleId.ActionBarrier),
-            Obstacle<ActionObstacle>(ObstacleId.ActionCrows) });
-        var simple = Prefabs.Create<SimpleObstacle>("Balloon");
-        GameBoot.SetField(simple, "ObstacleId", ObstacleId.SimpleBalloon);
-        GameBoot.SetField(flight, "_gameplayObstacles", new List<SimpleObstacle> { simple });
-        GameBoot.SetField(flight, "_obstacleSpawners", new List<TriggerObstacleSpawner>());
-        GameBoot.SetField(flight, "_cityChunksPrefabs", new List<GameObject> { EngineHost.CreatePrefab("Chunk") });
-        Prefabs.Fill(flight, 1);
-    }
-
-    private static ActionObstacle Obstacle<T>(ObstacleId id) where T : ActionObstacle
-    {
-        var obstacle = Prefabs.Create<T>(id.ToString());
-        GameBoot.SetField(obstacle, "ObstacleId", id);
-        GameBoot.SetField(obstacle, "Weapons", new List<BaseObstacleWeapon>());
-        return obstacle;
     }
 
     private static bool IsActive(LevelId level) => SceneManager.GetActiveScene().name == level.ToString();
