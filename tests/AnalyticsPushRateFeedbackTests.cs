@@ -1,38 +1,31 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Analytics;
 using Assets.SimpleAndroidNotifications;
-using Common.ContentService;
-using Common.UniversalSprites;
 using InAppPurchasing;
 using Localization;
-using PushNotifications;
 using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
-using Zenject;
-using Object = UnityEngine.Object;
 
 public class AnalyticsPushRateFeedbackTests
 {
     [Fact]
     public void WithAnAgeOver12AppMetricaStartsAndTheAppEventsAreReported()
     {
-        EngineHost.Reset();
-        PlayerPrefs.SetInt("USER_AGE", 20);
-        EngineHost.FrameStep = 1f;
-        var container = CreateAnalytics();
-        EngineHost.RunFrames(2);
+        GameBoot.Boot(() => PlayerPrefs.SetInt("USER_AGE", 20));
+        Assert.True(GameBoot.PlayLogo(20));
         Assert.Equal("YOUR_APPMETRICA_API_KEY", AppMetrica.Activation.ApiKey);
-        Assert.Equal(new[] { "first_launch" }, Reported());
+        Assert.Equal("first_launch", Reported()[0]);
+        Assert.All(Reported().Skip(1), e => Assert.Equal("10_SST", e));
 
+        var atMenu = Reported().Count;
+        EngineHost.FrameStep = 1f;
         EngineHost.RunSeconds(31 * 60);
-        Assert.Equal(Enumerable.Repeat("10_SST", 186), Reported().Skip(1));
+        Assert.Equal(Enumerable.Repeat("10_SST", 186), Reported().Skip(atMenu));
 
         EngineHost.FrameStep = 1f / 30f;
-        var ads = container.Resolve<AdvertismentController>();
+        var ads = GameBoot.Container.Resolve<AdvertismentController>();
         for (int i = 0; i < 10; i++)
         {
             Assert.True(EngineHost.RunUntil(() => ads.IsAvailable(Advertisment.AdType.Rewarded), 200));
@@ -40,37 +33,49 @@ public class AnalyticsPushRateFeedbackTests
             EngineHost.RunFrames(3);
         }
 
-        var inApps = container.Resolve<InAppController>();
+        // The no-ads button of the main menu, bought through the debug build's emulation store.
         Debug.isDebugBuild = true;
-        inApps.IsEmulationActive = true;
-        inApps.PurchaseProduct(InAppProduct.DisableAds);
+        GameBoot.Container.Resolve<InAppController>().IsEmulationActive = true;
+        Assert.True(GameBoot.Tap(GameScenes.MainMenu.Store.NoAds));
         EngineHost.RunSeconds(1.5f);
         Assert.Equal("successful_purchase", Reported().Last());
 
-        // The cycle's actions are played in their own scenes; here the counts and states are set.
-        var cycle = container.Resolve<CycleController>();
+        // The sixth cycle starts from the menu's play button; its actions are played in their own
+        // scenes, so here the third cycle's actions are marked played and it ends.
         PlayerPrefs.SetInt("CompletedCycleCount", 5);
-        cycle.PlayNextAction();
+        Assert.True(GameBoot.Tap(GameScenes.MainMenu.Play));
+        var cycle = GameBoot.Container.Resolve<CycleController>();
         PlayerPrefs.SetInt("CompletedCycleCount", 2);
         foreach (var action in cycle.GameCycle.Values) action.State = ActionState.Finished;
         cycle.PlayNextAction();
         Assert.Equal(new[] { "view_5_rewards", "view_10_rewards", "successful_purchase", "start_6lvl", "finish_3lvl" },
             Reported().Where(e => e != "10_SST").Skip(1));
 
-        Relaunch();
-        Relaunch();
-        Assert.Equal(new[] { "lifetime_15min", "lifetime_30min" }, Reported().Where(e => e.StartsWith("l")).ToArray());
-        Assert.Single(Reported(), "first_launch");
-        Assert.All(AppMetrica.ReportedEvents, e => Assert.True(e.Activated));
-        Assert.Empty(EngineHost.Exceptions);
+        // The app is closed and started again twice, keeping its saved prefs.
+        var runs = new List<List<AppMetricaEvent>>();
+        for (var launch = 0; launch < 3; launch++)
+        {
+            if (launch > 0)
+            {
+                GameBoot.Boot(keepPrefs: true);
+                Assert.True(GameBoot.PlayLogo(20));
+            }
+
+            Assert.Empty(EngineHost.Exceptions);
+            runs.Add(AppMetrica.ReportedEvents.ToList());
+        }
+
+        var names = runs.SelectMany(r => r.Select(e => e.Name)).ToList();
+        Assert.Equal(new[] { "lifetime_15min", "lifetime_30min" }, names.Where(e => e.StartsWith("l")).ToArray());
+        Assert.Single(names, "first_launch");
+        Assert.All(runs.SelectMany(r => r), e => Assert.True(e.Activated));
     }
 
     [Fact]
     public void WithAnAgeOf12OrUnderNothingIsSent()
     {
-        EngineHost.Reset();
-        PlayerPrefs.SetInt("USER_AGE", 12);
-        CreateAnalytics();
+        GameBoot.Boot();
+        Assert.True(GameBoot.PlayLogo(12));
         EngineHost.RunSeconds(30);
         Assert.Null(AppMetrica.Activation);
         Assert.Empty(AppMetrica.ReportedEvents);
@@ -80,14 +85,17 @@ public class AnalyticsPushRateFeedbackTests
     [Fact]
     public void WithNoStoredAgeAppMetricaWaitsForTheAgeTheUserGives()
     {
-        EngineHost.Reset();
-        var container = CreateAnalytics();
+        GameBoot.Boot();
         EngineHost.RunSeconds(11);
         Assert.Null(AppMetrica.Activation);
         Assert.Empty(AppMetrica.ReportedEvents);
 
-        container.Resolve<COPPA>().SetAge(30);
-        Assert.NotNull(AppMetrica.Activation);
+        // The user types the age in the logo's age window.
+        Assert.True(EngineHost.RunUntil(() =>
+        {
+            GameBoot.Logo.Answer(30);
+            return AppMetrica.Activation != null;
+        }, 300));
         EngineHost.RunSeconds(11);
         Assert.Equal(new[] { "10_SST" }, Reported());
         Assert.Empty(EngineHost.Exceptions);
@@ -96,14 +104,9 @@ public class AnalyticsPushRateFeedbackTests
     [Fact]
     public void PausingTheAppSchedulesTheRemindersAtTheirDaysAndResumingCancelsThem()
     {
-        EngineHost.Reset();
-        var container = DelegateInstaller.CreateProjectContext(c =>
-        {
-            c.Install<LocalizationInstaller<GoogleSheetsLocalizationController>>();
-            c.Install<LocalPushNotificationInstaller<PushController, PushRequestChecker>>();
-        });
-        var localization = container.Resolve<ILocalizationController>();
-        EngineHost.RunFrames(2);
+        GameBoot.Boot();
+        Assert.True(GameBoot.PlayLogo(30));
+        var localization = GameBoot.Container.Resolve<ILocalizationController>();
 
         var pausedAt = DateTime.Now;
         EngineHost.SetApplicationPause(true);
@@ -127,27 +130,23 @@ public class AnalyticsPushRateFeedbackTests
     [Fact]
     public void RateButtonAndPopupRateSendGoodRatingsToTheStoreAndLowOnesToTheFeedbackPage()
     {
-        EngineHost.Reset();
-        var container = CreateServices();
-        var rateController = container.Resolve<RateController>();
-        var popupManager = container.Resolve<PopupManager>();
-        FixingAssets.RegisterPopups();
-        var rateButton = StartScene(typeof(RateButton)).GetComponentInChildren<RateButton>();
+        var popupManager = BootToMenu();
+        var rateController = GameBoot.Container.Resolve<RateController>();
         var storePage = "https://play.google.com/store/apps/details?id=" + Application.identifier;
 
         Assert.True(rateController.IsVotingAvailibale.Value);
-        Click(rateButton);
+        TapInSettings("Rate");
         Assert.Equal(new[] { storePage }, EngineHost.OpenedUrls);
         Assert.False(rateController.IsVotingAvailibale.Value);
 
-        var popup = ShowPopup<PopupRate>(popupManager, PopupId.Rate);
+        var popup = OpenRatePopup(popupManager);
         Click(Smile(popup, 4));
         EngineHost.RunSeconds(0.5f);
         Assert.False(popupManager.IsAnyPopupsOpened);
         Assert.True(popup == null);
         Assert.Equal(new[] { storePage, storePage }, EngineHost.OpenedUrls);
 
-        popup = ShowPopup<PopupRate>(popupManager, PopupId.Rate);
+        popup = OpenRatePopup(popupManager);
         Click(Smile(popup, 3));
         EngineHost.RunSeconds(0.5f);
         Assert.False(GameBoot.GetField<GameObject>(popup, "_pageRate").activeSelf);
@@ -160,12 +159,8 @@ public class AnalyticsPushRateFeedbackTests
     [Fact]
     public void PopupRateCloseButtonAsksThroughTheSystemDialogAndYesCloses()
     {
-        EngineHost.Reset();
-        var container = CreateServices();
-        var popupManager = container.Resolve<PopupManager>();
-        FixingAssets.RegisterPopups();
-        StartScene(typeof(RateButton));
-        var popup = ShowPopup<PopupRate>(popupManager, PopupId.Rate);
+        var popupManager = BootToMenu();
+        var popup = OpenRatePopup(popupManager);
 
         Click(popup.transform.Find("CloseButton"));
         Assert.Equal("Close without rating the game?", MNPopup.Current.Message);
@@ -184,20 +179,16 @@ public class AnalyticsPushRateFeedbackTests
     [Fact]
     public void FeedbackButtonsOnlineOpenASupportMailFromFeedbackController()
     {
-        EngineHost.Reset();
-        var container = CreateServices();
-        var feedback = container.Resolve<FeedbackController>();
-        var popupManager = container.Resolve<PopupManager>();
-        FixingAssets.RegisterPopups();
-        var button = StartScene(typeof(BaseFeedbackButon)).GetComponentInChildren<BaseFeedbackButon>();
+        var popupManager = BootToMenu();
+        var feedback = GameBoot.Container.Resolve<FeedbackController>();
 
-        Click(button);
+        TapInSettings("Feedback");
         var subject = feedback.GetFeedbackSubject();
         Assert.Equal("Helicopter Workshop feedback, v1.0 (" + BuildVersionHolder.GetVersion() + ")", subject);
         Assert.Contains("Platform: Android", feedback.GetFeedbackBody());
         Assert.Equal(new[] { Mail(subject, feedback.GetFeedbackBody()) }, EngineHost.OpenedUrls);
 
-        var popup = ShowPopup<PopupRate>(popupManager, PopupId.Rate);
+        var popup = OpenRatePopup(popupManager);
         Click(Smile(popup, 2));
         popup.GetComponentsInChildren<TextMeshPro>().Single(t => t.name == "Letter").text = "The rotor & tail\nfall off";
         Click(popup.GetComponentInChildren<FeedBackButton>());
@@ -210,20 +201,23 @@ public class AnalyticsPushRateFeedbackTests
     [Fact]
     public void FeedbackButtonsOfflineShowTheLostInternetMessageOrTheCustomPopup()
     {
-        EngineHost.Reset();
-        var container = CreateServices();
-        var popupManager = container.Resolve<PopupManager>();
-        FixingAssets.RegisterPopups();
-        var scene = StartScene(typeof(BaseFeedbackButon), typeof(CustomPopupFeedbackButton));
-        var customButton = scene.GetComponentInChildren<CustomPopupFeedbackButton>();
-        GameBoot.SetField(customButton, "_customLostInternetPopupId", PopupId.Rate);
+        var popupManager = BootToMenu();
         Application.internetReachability = NetworkReachability.NotReachable;
 
-        Click(scene.transform.Find("BaseFeedbackButon"));
+        TapInSettings("Feedback");
         Assert.Equal("The page needs an internet connection. Connect and try again.", MNPopup.Current.Message);
         MNPopup.Current.Pick("OK");
 
-        Click(customButton);
+        // No scene of the game holds this variant: it is placed on the menu with the popup it shows.
+        var customObject = new GameObject("CustomPopupFeedbackButton");
+        customObject.SetActive(false);
+        customObject.transform.SetParent(GameScenes.MainMenu.Controller.transform.parent, false);
+        var customButton = customObject.AddComponent<CustomPopupFeedbackButton>();
+        GameBoot.SetField(customButton, "_customLostInternetPopupId", PopupId.Rate);
+        GameBoot.Scene.Container.InjectGameObject(customObject);
+        customObject.SetActive(true);
+
+        Assert.True(GameBoot.Tap(customButton));
         EngineHost.RunSeconds(0.5f);
         Assert.Null(MNPopup.Current);
         Assert.Equal(PopupId.Rate, popupManager.LastPopupId);
@@ -236,93 +230,40 @@ public class AnalyticsPushRateFeedbackTests
 
     private static List<string> Reported() => AppMetrica.ReportedEvents.Select(e => e.Name).ToList();
 
-    /// <summary>The project context with the bindings GlobalInstaller makes for analytics and the events it reports.</summary>
-    private static DiContainer CreateAnalytics()
-    {
-        var appMetrica = TestSupport.CreatePrefab<AppMetrica>("AppMetrica").gameObject;
-        var nativeAds = TestSupport.CreatePrefab<Advertisment.Mediation.Adapters.MediationNativeAdsView>("NativeAds");
-        GameBoot.SetField(nativeAds, "_canvasScaler", nativeAds.gameObject.AddComponent<UnityEngine.UI.CanvasScaler>());
-        GameBoot.SetField(nativeAds, "_bannersRoot", TestSupport.AddChild(nativeAds.gameObject, "Banners").transform);
-        GameBoot.SetField(nativeAds, "_interstitialsRoot", TestSupport.AddChild(nativeAds.gameObject, "Interstitials").transform);
-        var testSuite = TestSupport.CreatePrefab<Advertisment.Mediation.TestSuite.MediationTestSuiteController>("TestSuite");
-        var log = TestSupport.AddChild(testSuite.gameObject, "Log").AddComponent<Advertisment.Mediation.TestSuite.MediationTestSuiteLogPanel>();
-        GameBoot.SetField(log, "_logLabel", log.gameObject.AddComponent<TextMeshProUGUI>());
-        GameBoot.SetField(log, "_logLabelRectTransform", log.gameObject.AddComponent<RectTransform>());
-        GameBoot.SetField(testSuite, "_logPanel", log);
-        GameBoot.SetField(testSuite, "_cacheTimeLabel", testSuite.gameObject.AddComponent<TextMeshProUGUI>());
-        testSuite.gameObject.SetActive(false);
-        EngineHost.RegisterResource("MediationTestSuiteController", testSuite.gameObject);
-        return CreateServices(c =>
-        {
-            Advertisment.AdvertismentInstaller<AdvertismentController>.Install(c, null);
-            Advertisment.Mediation.MediationInstaller<Advertisment.Mediation.Crosspromo.CrosspromoBaseActions>.Install(c, nativeAds.gameObject);
-            c.BindInterfacesAndSelfTo<CheatPanel>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
-            c.Bind<CycleController>().FromNewComponentOnNewGameObject().AsCached().NonLazy();
-            AppMetricaInstaller.Install(c, appMetrica);
-            c.BindInterfacesAndSelfTo<AnalyticsBaseEventsSender>().AsSingle();
-        });
-    }
-
-    /// <summary>The app is closed and started again: the project context goes, a new one comes; prefs stay.</summary>
-    private static void Relaunch()
-    {
-        Object.DestroyImmediate(ProjectContext.Instance.gameObject);
-        CreateAnalytics();
-        EngineHost.RunFrames(2);
-    }
-
     private static string Mail(string subject, string body) =>
         $"mailto:support@studio.example?subject={Uri.EscapeDataString(subject)}&body={Uri.EscapeDataString(body)}";
 
-    /// <summary>The project context with the bindings GlobalInstaller makes for rating and feedback.</summary>
-    private static DiContainer CreateServices(Action<DiContainer> more = null)
+    /// <summary>A debug build (its cheat panel opens any popup) booted to the main menu.</summary>
+    private static PopupManager BootToMenu()
     {
-        var popupCamera = Prefabs.Create<PopupManager>("PopupCamera").gameObject;
-        var storeScreen = TestSupport.CreatePrefab<InAppController>("ConnectionToStoreScreen");
-        GameBoot.SetField(storeScreen, "_connectionToStoreScreen", TestSupport.AddChild(storeScreen.gameObject, "Screen"));
-        SceneManager.LoadScene(LevelId.MainMenu.ToString());
-        return DelegateInstaller.CreateProjectContext(c =>
-        {
-            c.Install<CommonSubmoduleInstaller>();
-            c.Install<LocalizationInstaller<GoogleSheetsLocalizationController>>();
-            c.Install<InternetConnectionInstaller<InternetConnection>>();
-            c.Bind<LevelChanger>().AsSingle().NonLazy();
-            c.Bind<PopupManager>().FromComponentInNewPrefab(popupCamera).AsSingle();
-            c.Install<ContentServiceInstaller>();
-            InAppPurchasingInstaller.Install(c, storeScreen.gameObject);
-            c.Bind<IParentalControl>().To<WithoutParentalControl>().AsSingle();
-            c.Bind<FeedbackController>().AsSingle();
-            c.BindInterfacesAndSelfTo<RateController>().AsSingle();
-            more?.Invoke(c);
-        });
+        GameBoot.Boot(() => Debug.isDebugBuild = true);
+        Assert.True(GameBoot.PlayLogo(30));
+        return GameBoot.Container.Resolve<PopupManager>();
+    }
+
+    /// <summary>Opens the menu's settings, taps the named button on its panel and closes the settings.</summary>
+    private static void TapInSettings(string button)
+    {
+        Assert.True(GameBoot.Tap(GameScenes.MainMenu.SettingsButton));
+        EngineHost.RunSeconds(0.5f);
+        var settings = GameBoot.Container.Resolve<PopupManager>().GetComponentInChildren<PopupSettings>().transform;
+        Assert.True(GameBoot.Tap(settings.Find("Panel/" + button)));
+        Assert.True(GameBoot.Tap(settings.Find("CloseButton")));
+        EngineHost.RunSeconds(0.5f);
+    }
+
+    /// <summary>The rate popup, opened from the cheat panel's popup list as a tester reaches it.</summary>
+    private static PopupRate OpenRatePopup(PopupManager popupManager)
+    {
+        GUI.QueuePress("Open\npopup");
+        EngineHost.RunSeconds(1f);
+        GUI.QueuePress(nameof(PopupId.Rate));
+        EngineHost.RunSeconds(1f);
+        return popupManager.GetComponentInChildren<PopupRate>();
     }
 
     private static PopupRateSmile Smile(PopupRate popup, int power) =>
         popup.GetComponentsInChildren<PopupRateSmile>().Single(s => GameBoot.GetField<int>(s, "_power") == power);
 
-    /// <summary>A scene whose context runs CommonPopupInstaller, holding one button of each given type.</summary>
-    private static GameObject StartScene(params Type[] buttons)
-    {
-        var root = new GameObject("Scene");
-        root.SetActive(false);
-        foreach (var type in buttons)
-        {
-            TestSupport.AddChild(root, type.Name).AddComponent(type);
-        }
-        var contextObject = new GameObject("SceneContext");
-        var context = contextObject.AddComponent<SceneContext>();
-        context.Installers.Add(contextObject.AddComponent<CommonPopupInstaller>());
-        context.Run();
-        EngineHost.RunFrames(2);
-        return root;
-    }
-
-    private static void Click(Component button) => button.GetComponent<tk2dUIItem>().SimulateClick();
-
-    private static T ShowPopup<T>(PopupManager popupManager, PopupId id) where T : AbstractPopupScreen
-    {
-        popupManager.ShowPopup(id);
-        EngineHost.RunSeconds(0.5f);
-        return popupManager.GetComponentInChildren<T>();
-    }
+    private static void Click(Component button) => Assert.True(GameBoot.Tap(button));
 }
