@@ -6,7 +6,6 @@ using Advertisment.Additional;
 using Advertisment.Mediation;
 using Advertisment.Mediation.Adapters;
 using Advertisment.Mediation.Adapters.Crosspromo;
-using Advertisment.Mediation.Adapters.FacebookAudience;
 using Advertisment.Mediation.Crosspromo;
 using AdServerStandIn;
 using Advertisment.Mediation.TestSuite;
@@ -14,7 +13,6 @@ using Common.ContentService;
 using Common.Utils;
 using InAppPurchasing;
 using Localization;
-using SoundsFramework;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -26,8 +24,8 @@ public class AdsTests
     [Fact]
     public void InterstitialMutesSoundWhileShowingRewardedEndsWithItsTagAndNoneShowWithAdsDisabled()
     {
-        EngineHost.Reset();
-        var container = BootAds();
+        var container = GameBoot.Boot();
+        Assert.True(GameBoot.PlayLogo(30));
         var ads = container.Resolve<AdvertismentController>();
         Assert.True(EngineHost.RunUntil(() => ads.IsAvailable(AdType.Interstitial) && ads.IsAvailable(AdType.Rewarded)));
         var shown = new List<AdType>();
@@ -57,16 +55,14 @@ public class AdsTests
     [Fact]
     public void BannerShowsRotatesAmongLoadedZonesHidesAndStaysHiddenOnceAdsAreDisabled()
     {
-        EngineHost.Reset();
-        FileManager.Save("MediationData.json", "{\"AdTypesData\":[{\"AdType\":\"Banner\",\"ZonesData\":[" +
-            "{\"Network\":\"AdMob\",\"ZoneId\":\"admob-banner\"},{\"Network\":\"Yandex\",\"ZoneId\":\"yandex-banner\"}]}]}");
-        var container = BootAds();
+        var container = GameBoot.Boot(() => FileManager.Save("MediationData.json", "{\"AdTypesData\":[{\"AdType\":\"Banner\",\"ZonesData\":[" +
+            "{\"Network\":\"AdMob\",\"ZoneId\":\"admob-banner\"},{\"Network\":\"Yandex\",\"ZoneId\":\"yandex-banner\"}]}]}"));
+        Assert.True(GameBoot.PlayLogo(30));
         var behavior = container.Resolve<MediationAdBehavior>();
         var banners = container.Resolve<AdvertismentBannerController>();
-        Assert.True(EngineHost.RunUntil(() => behavior.IsAvailable(AdType.Banner)));
-        EngineHost.RunFrames(2);
 
-        banners.Show();
+        // The main menu shows the banner.
+        Assert.True(EngineHost.RunUntil(() => behavior.CurrentBanner != null, 3000));
         Assert.Equal("admob-banner", behavior.CurrentBanner.ZoneData.ZoneId);
         Assert.True(IsOnScreen(behavior.CurrentBanner));
         var first = behavior.CurrentBanner;
@@ -136,29 +132,33 @@ public class AdsTests
     [Fact]
     public void ConsentIsAskedByRegionStoresTheAnswerAndReportsTheCoppaAge()
     {
-        EngineHost.Reset();
         var culture = CultureInfo.CurrentCulture;
         try
         {
-            var container = BootAds();
-            var consent = (AskForConsent)container.Resolve<IAskForConsent>();
             CultureInfo.CurrentCulture = new CultureInfo("ja-JP");
+            GameBoot.Boot();
+            Assert.True(GameBoot.PlayLogo(7));
+            var consent = (AskForConsent)GameBoot.Container.Resolve<IAskForConsent>();
             Assert.False(consent.IsAskingNeeded());
             Assert.True(consent.ConsentExists && consent.ConsentResult);
+            Assert.Equal(7, consent.UserAge);
 
+            // The app started again in a region that asks: the logo's consent window waits for the answer.
             CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            GameBoot.Boot(keepPrefs: true);
+            consent = (AskForConsent)GameBoot.Container.Resolve<IAskForConsent>();
             Assert.True(consent.IsAskingNeeded());
             Assert.False(consent.ConsentExists);
             var answers = new List<bool>();
             consent.OnConsentAnswer += answers.Add;
-            consent.SetConsentResult(false);
+            Assert.True(EngineHost.RunUntil(() => GameBoot.Logo.DisagreeButton.gameObject.activeInHierarchy, 600));
+            GameBoot.Logo.DisagreeButton.Press();
             Assert.Equal(new[] { false }, answers);
             Assert.True(consent.ConsentExists);
             Assert.False(consent.ConsentResult);
-            Assert.True(container.Resolve<IAskForConsent>().ConsentExists);
 
-            container.Resolve<COPPA>().SetAge(7);
-            Assert.Equal(7, consent.UserAge);
+            GameBoot.Boot(keepPrefs: true);
+            Assert.True(GameBoot.Container.Resolve<IAskForConsent>().ConsentExists);
         }
         finally
         {
@@ -215,37 +215,5 @@ public class AdsTests
         inApp.IsEmulationActive = true;
         inApp.PurchaseProduct(product);
         EngineHost.RunSeconds(1.2f);
-    }
-
-    private static DiContainer BootAds()
-    {
-        SoundItemPrefab();
-        EngineHost.RegisterResource("MediationTestSuiteController", StoreAndAds.TestSuite());
-        var nativeAds = StoreAndAds.NativeAds();
-        var inAppScreen = TestSupport.CreatePrefab<InAppController>("InAppScreen");
-        GameBoot.SetField(inAppScreen, "_connectionToStoreScreen", TestSupport.AddChild(inAppScreen.gameObject, "Screen"));
-        var popupCamera = TestSupport.CreatePrefab<PopupManager>("PopupCamera");
-        GameBoot.SetField(popupCamera, "_popupCamera", popupCamera.gameObject.AddComponent<PopupCamera>());
-        return DelegateInstaller.CreateProjectContext(c =>
-        {
-            c.Install<CommonSubmoduleInstaller>();
-            c.Install<LocalizationInstaller<GoogleSheetsLocalizationController>>();
-            c.Install<InternetConnectionInstaller<InternetConnection>>();
-            SoundInstaller.Install(c, false);
-            AdvertismentInstaller<AdvertismentController>.Install(c, null);
-            MediationInstaller<CrosspromoBaseActions>.Install(c, nativeAds);
-            c.Bind<IAskForConsent>().To<AskForConsent>().AsSingle();
-            c.Bind<LevelChanger>().AsSingle().NonLazy();
-            c.Bind<PopupManager>().FromComponentInNewPrefab(popupCamera.gameObject).AsSingle();
-            c.Install<ContentServiceInstaller>();
-            InAppPurchasingInstaller.Install(c, inAppScreen.gameObject);
-        });
-    }
-
-    private static void SoundItemPrefab()
-    {
-        var item = TestSupport.CreatePrefab<SoundItemPoolObject>("SoundItemPoolObject");
-        GameBoot.SetField(item, "_audioSource", item.gameObject.AddComponent<AudioSource>());
-        EngineHost.RegisterResource("Sounds/SoundItemPoolObject", item.gameObject);
     }
 }
