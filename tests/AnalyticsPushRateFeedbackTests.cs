@@ -242,7 +242,7 @@ public class AnalyticsPushRateFeedbackTests
     }
 
     /// <summary>Opens the menu's settings, taps the named button on its panel and closes the settings.</summary>
-    private static void TapInSettings(string button)
+    internal static void TapInSettings(string button)
     {
         Assert.True(GameBoot.Tap(GameScenes.MainMenu.SettingsButton));
         EngineHost.RunSeconds(0.5f);

@@ -111,7 +111,9 @@ public class FixingTests
             cycle.GameCycle[step].State = ActionState.Finished;
         }
 
-        GameBoot.Container.Resolve<RateController>().IsVotingAvailibale.Value = false;
+        // The player has rated the game from the settings.
+        AnalyticsPushRateFeedbackTests.TapInSettings("Rate");
+        Assert.False(GameBoot.Container.Resolve<RateController>().IsVotingAvailibale.Value);
         var popups = GameBoot.Container.Resolve<PopupManager>();
         var shown = new System.Collections.Generic.List<PopupId>();
         popups.OnPopupShow += shown.Add;
@@ -138,13 +140,16 @@ public class FixingTests
         Assert.Equal((HeliPartId.Tail, 3), (shown.HeliPartId, shown.Custom.CurrentPallete));
         Assert.Equal("Standart", PlayerPrefs.GetString("LastRewardedHeliName"));
         EngineHost.RunSeconds(0.5f);
-        var saved = NewGameData().HeliPartsData;
-        Assert.Equal(new[] { 4, 4, 4, 1, 2, 1 }, saved.SelectMany(h => new[] { h.CabineProgress, h.NoseProgress, h.TailProgress }));
 
         CloseTopPopup(popups);
         Assert.True(EngineHost.RunUntil(() => Scene == LevelId.CityFly.ToString(), 600));
         Assert.Equal(ActionState.Finished, cycle.GameCycle[GameActionId.MiniGame].State);
         Assert.Empty(EngineHost.Exceptions);
+
+        // The reward is saved: the app started again reads it.
+        GameBoot.Boot(keepPrefs: true);
+        var saved = GameBoot.Container.Resolve<GameData>().HeliPartsData;
+        Assert.Equal(new[] { 4, 4, 4, 1, 2, 1 }, saved.SelectMany(h => new[] { h.CabineProgress, h.NoseProgress, h.TailProgress }));
     }
 
     /// <summary>Taps the close button of the top popup once its show animation lets input through.</summary>
@@ -154,18 +159,7 @@ public class FixingTests
         Assert.True(GameBoot.Tap(popups.GetComponentsInChildren<PopupCloseButton>().Last()));
     }
 
-    /// <summary>A GameData made as the project context makes it: injected, then woken.</summary>
-    private static GameData NewGameData()
-    {
-        var gameObject = new GameObject("GameData");
-        gameObject.SetActive(false);
-        var gameData = gameObject.AddComponent<GameData>();
-        GameBoot.Container.InjectGameObject(gameObject);
-        gameObject.SetActive(true);
-        return gameData;
-    }
-
-    /// <summary>Boots, plays the logo, marks the garage and the flight done and plays the next action: the broken appliance's preview.</summary>
+    /// <summary>Boots, plays the logo, marks the garage and the flight done and presses the menu's play button: the broken appliance's preview.</summary>
     private static CycleController BootToMiniGame(Action seed = null)
     {
         GameBoot.Boot(seed);
@@ -173,7 +167,7 @@ public class FixingTests
         var cycle = GameBoot.Container.Resolve<CycleController>();
         cycle.GameCycle[GameActionId.ConstructHeli].State = ActionState.Finished;
         cycle.GameCycle[GameActionId.FlyToAppliance].State = ActionState.Finished;
-        cycle.PlayNextAction();
+        Assert.True(EngineHost.RunUntil(() => GameBoot.Tap(GameScenes.MainMenu.Play), 600));
         Assert.True(EngineHost.RunUntil(() => Scene == LevelId.FixingItemPreview.ToString(), 600));
         return cycle;
     }
