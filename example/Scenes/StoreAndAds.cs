@@ -27,21 +27,13 @@ public static class StoreAndAds
     /// <summary>The offer: the week trial left of centre, the paid month and year beside it, and the close button.</summary>
     public static void RegisterFullVersionPopup()
     {
-        if (Resources.Load<GameObject>("Popups/FullVersion") != null)
-        {
-            return;
-        }
-
-        var popup = Prefabs.Create<PopupFullVersion>("FullVersion");
-        GameBoot.SetField(popup, "_settings", new PopupScreenSettings());
+        var popup = GameScenes.Popup<PopupFullVersion>(PopupId.FullVersion);
         var trial = GameBoot.GetField<Transform>(popup, "_trialSubscribeButton");
         trial.localPosition = new Vector3(-2f, 0f, 0f);
         BuyButton<InAppPurchaseSubscribeButton>(trial.gameObject, InAppProduct.FullVersionSubscription_week);
         var paid = GameBoot.GetField<GameObject>(popup, "_paidSubscribeButtons").transform;
         BuyButton<InAppPurchaseSubscribeButton>(Child("Month", paid, 0f), InAppProduct.FullVersionSubscription_month);
         BuyButton<InAppPurchaseSubscribeButton>(Child("Year", paid, 2f), InAppProduct.FullVersionSubscription_year);
-        GameBoot.GetField<Transform>(popup, "_closeButton").gameObject.AddComponent<PopupCloseButton>();
-        EngineHost.RegisterResource("Popups/FullVersion", popup.gameObject);
     }
 
     /// <summary>
