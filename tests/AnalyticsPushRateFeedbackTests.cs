@@ -135,7 +135,7 @@ public class AnalyticsPushRateFeedbackTests
         var storePage = "https://play.google.com/store/apps/details?id=" + Application.identifier;
 
         Assert.True(rateController.IsVotingAvailibale.Value);
-        TapInSettings("Rate");
+        TestSupport.TapInSettings("Rate");
         Assert.Equal(new[] { storePage }, EngineHost.OpenedUrls);
         Assert.False(rateController.IsVotingAvailibale.Value);
 
@@ -182,7 +182,7 @@ public class AnalyticsPushRateFeedbackTests
         var popupManager = BootToMenu();
         var feedback = GameBoot.Container.Resolve<FeedbackController>();
 
-        TapInSettings("Feedback");
+        TestSupport.TapInSettings("Feedback");
         var subject = feedback.GetFeedbackSubject();
         Assert.Equal("Helicopter Workshop feedback, v1.0 (" + BuildVersionHolder.GetVersion() + ")", subject);
         Assert.Contains("Platform: Android", feedback.GetFeedbackBody());
@@ -204,7 +204,7 @@ public class AnalyticsPushRateFeedbackTests
         var popupManager = BootToMenu();
         Application.internetReachability = NetworkReachability.NotReachable;
 
-        TapInSettings("Feedback");
+        TestSupport.TapInSettings("Feedback");
         Assert.Equal("The page needs an internet connection. Connect and try again.", MNPopup.Current.Message);
         MNPopup.Current.Pick("OK");
 
@@ -236,20 +236,8 @@ public class AnalyticsPushRateFeedbackTests
     /// <summary>A debug build (its cheat panel opens any popup) booted to the main menu.</summary>
     private static PopupManager BootToMenu()
     {
-        GameBoot.Boot(() => Debug.isDebugBuild = true);
-        Assert.True(GameBoot.PlayLogo(30));
+        TestSupport.BootToMenu(() => Debug.isDebugBuild = true);
         return GameBoot.Container.Resolve<PopupManager>();
-    }
-
-    /// <summary>Opens the menu's settings, taps the named button on its panel and closes the settings.</summary>
-    internal static void TapInSettings(string button)
-    {
-        Assert.True(GameBoot.Tap(GameScenes.MainMenu.SettingsButton));
-        EngineHost.RunSeconds(0.5f);
-        var settings = GameBoot.Container.Resolve<PopupManager>().GetComponentInChildren<PopupSettings>().transform;
-        Assert.True(GameBoot.Tap(settings.Find("Panel/" + button)));
-        Assert.True(GameBoot.Tap(settings.Find("CloseButton")));
-        EngineHost.RunSeconds(0.5f);
     }
 
     /// <summary>The rate popup, opened from the cheat panel's popup list as a tester reaches it.</summary>

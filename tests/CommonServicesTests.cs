@@ -9,7 +9,7 @@ public class CommonServicesTests
     [Fact]
     public void CheckConnectionRunsOnSuccessOnlineAndShowsTheAskedMessageOffline()
     {
-        BootToMenu();
+        TestSupport.BootToMenu();
         var connection = GameBoot.Container.Resolve<IInternetConnection>();
         var localization = GameBoot.Container.Resolve<ILocalizationController>();
         var calls = new List<string>();
@@ -31,7 +31,7 @@ public class CommonServicesTests
     [Fact]
     public void CloseAppButtonAsksOnceNoClosesTheDialogAndYesQuits()
     {
-        BootToMenu();
+        TestSupport.BootToMenu();
         var localization = GameBoot.Container.Resolve<ILocalizationController>();
         var button = GameScenes.MainMenu.CloseAppButton;
 
@@ -121,7 +121,7 @@ public class CommonServicesTests
     [Fact]
     public void DeviceInfoDebugLogVersionLabelAndPlayTime()
     {
-        BootToMenu(() =>
+        TestSupport.BootToMenu(() =>
         {
             Screen.width = 2340;
             Screen.height = 1080;
@@ -132,8 +132,7 @@ public class CommonServicesTests
         debug.OnLog += lines.Add;
         debug.Log("DEBUG_ADS", "Banner show");
         debug.OnLog -= lines.Add;
-        Assert.True(GameBoot.Tap(GameScenes.MainMenu.SettingsButton));
-        EngineHost.RunSeconds(0.5f);
+        TestSupport.OpenSettings();
         var label = GameBoot.Container.Resolve<PopupManager>().GetComponentInChildren<BuildVersionLabel>();
 
         var totalBefore = PlayerPrefs.GetFloat("Common.TotalSessionTimer");
@@ -148,12 +147,5 @@ public class CommonServicesTests
         Assert.InRange(PlayerPrefs.GetFloat("Common.TotalSessionTimer") - totalBefore, 1.9f, 2.1f);
         Assert.InRange(timer.LastSessionTimer - sessionBefore, 1.9f, 2.1f);
         Assert.Empty(EngineHost.Exceptions);
-    }
-
-    /// <summary>The start (after the given setup of a fresh install), played to the main menu.</summary>
-    private static void BootToMenu(System.Action afterReset = null)
-    {
-        GameBoot.Boot(afterReset);
-        Assert.True(GameBoot.PlayLogo(30));
     }
 }

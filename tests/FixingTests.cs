@@ -112,7 +112,7 @@ public class FixingTests
         }
 
         // The player has rated the game from the settings.
-        AnalyticsPushRateFeedbackTests.TapInSettings("Rate");
+        TestSupport.TapInSettings("Rate");
         Assert.False(GameBoot.Container.Resolve<RateController>().IsVotingAvailibale.Value);
         var popups = GameBoot.Container.Resolve<PopupManager>();
         var shown = new System.Collections.Generic.List<PopupId>();

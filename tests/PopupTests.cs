@@ -51,7 +51,7 @@ public class PopupTests
 
         popups.ShowPopup(PopupId.Settings);
         EngineHost.RunSeconds(0.7f);
-        Assert.True(GameBoot.Tap(Panel<PopupSettings>(popups).Find("Languages").GetComponent<PopupOpenButton>()));
+        Assert.True(GameBoot.Tap(popups.GetComponentInChildren<PopupSettings>().transform.Find("Panel/Languages").GetComponent<PopupOpenButton>()));
         EngineHost.RunSeconds(0.7f);
         Assert.True(GameBoot.Tap(popups.GetComponentsInChildren<ButtonCascadeClosePopup>().Single()));
         EngineHost.RunSeconds(0.5f);
@@ -79,10 +79,8 @@ public class PopupTests
         EngineHost.RunSeconds(1f);
         Assert.True(sounds.IsPlayedTag(SoundManager.MusicTag));
 
-        Assert.True(GameBoot.Tap(GameScenes.MainMenu.SettingsButton));
-        EngineHost.RunSeconds(0.5f);
+        var panel = TestSupport.OpenSettings();
         var settings = popups.GetComponentInChildren<PopupSettings>();
-        var panel = Panel<PopupSettings>(popups);
         Assert.Equal(1f, GameBoot.GetField<SpriteRenderer>(settings, "_bgPattern").color.a, 3);
         Assert.Equal(Vector3.one, panel.localScale);
         var texts = GameBoot.GetField<List<TextMeshPro>>(settings, "_textes");
@@ -127,9 +125,7 @@ public class PopupTests
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Assert.True(GameBoot.PlayLogo(30));
         var popups = GameBoot.Container.Resolve<PopupManager>();
-        Assert.True(GameBoot.Tap(GameScenes.MainMenu.SettingsButton));
-        EngineHost.RunSeconds(0.5f);
-        var panel = Panel<PopupSettings>(popups);
+        var panel = TestSupport.OpenSettings();
         Assert.True(GameBoot.Tap(panel.Find("Privacy").GetComponent<OpenUrlButton>()));
         Assert.True(GameBoot.Tap(panel.Find("Publisher").GetComponent<PublisherButton>()));
         Assert.Equal(new[] { GameScenes.TermsUrl, GameScenes.PrivacyUrl, ServicesIds.PublucherURL }, EngineHost.OpenedUrls);
@@ -158,9 +154,7 @@ public class PopupTests
         var popups = GameBoot.Container.Resolve<PopupManager>();
         var localization = GameBoot.Container.Resolve<ILocalizationController>();
         var digits = Enumerable.Range(0, 10).ToDictionary(d => localization.GetText($"Popup.ParentalControl.{d}"), d => d);
-        Assert.True(GameBoot.Tap(GameScenes.MainMenu.SettingsButton));
-        EngineHost.RunSeconds(0.5f);
-        var privacy = Panel<PopupSettings>(popups).Find("Privacy").GetComponent<OpenUrlButton>();
+        var privacy = TestSupport.OpenSettings().Find("Privacy").GetComponent<OpenUrlButton>();
 
         for (var use = 1; use <= 2; use++)
         {
@@ -201,14 +195,9 @@ public class PopupTests
     /// <summary>The start, played to the main menu; its popup manager.</summary>
     private static PopupManager BootToMenu()
     {
-        GameBoot.Boot();
-        Assert.True(GameBoot.PlayLogo(30));
+        TestSupport.BootToMenu();
         return GameBoot.Container.Resolve<PopupManager>();
     }
-
-    /// <summary>The panel of the shown full-screen popup T, where its buttons are.</summary>
-    private static Transform Panel<T>(PopupManager popups) where T : PopupScreenFullscreen =>
-        popups.GetComponentInChildren<T>().transform.Find("Panel");
 
     private static Component CloseButton(AbstractPopupScreen popup) => popup.transform.Find("CloseButton");
 }

@@ -84,9 +84,7 @@ public class SoundAndLocalizationTests
     public void SettingsSoundSwitchesTurnTheirGroupOffAndOnAndTheStateIsKept()
     {
         var sounds = BootToMenu();
-        Assert.True(GameBoot.Tap(GameScenes.MainMenu.SettingsButton));
-        EngineHost.RunSeconds(0.5f);
-        var panel = GameBoot.Container.Resolve<PopupManager>().GetComponentInChildren<PopupSettings>().transform.Find("Panel");
+        var panel = TestSupport.OpenSettings();
         SwitchSoundGroupButton Switch(string group) => panel.Find("Switch" + group).GetComponent<SwitchSoundGroupButton>();
         bool Shows(string group, string state) => panel.Find($"Switch{group}/{state}").gameObject.activeSelf;
         int[] Prefs() => new[] { "IS_SFX_ENABLED", "IS_MUSIC_ENABLED", "IS_VOICE_ENABLED" }.Select(a => PlayerPrefs.GetInt(a, 1)).ToArray();
@@ -117,9 +115,7 @@ public class SoundAndLocalizationTests
         sounds = GameBoot.Container.Resolve<SoundManager>();
         Assert.True(sounds.MasterMixer.GetFloat("SfxVolume", out var sfxVolume));
         Assert.Equal(-80f, sfxVolume);
-        Assert.True(GameBoot.Tap(GameScenes.MainMenu.SettingsButton));
-        EngineHost.RunSeconds(0.5f);
-        panel = GameBoot.Container.Resolve<PopupManager>().GetComponentInChildren<PopupSettings>().transform.Find("Panel");
+        panel = TestSupport.OpenSettings();
         Assert.True(Shows("Sfx", "Off") && Shows("Music", "On") && Shows("Voice", "Off"));
         Assert.Empty(EngineHost.Exceptions);
     }
@@ -231,20 +227,16 @@ public class SoundAndLocalizationTests
     /// <summary>The start, played to the main menu (after the given setup of a fresh install); its sound manager.</summary>
     private static SoundManager BootToMenu(System.Action afterReset = null)
     {
-        GameBoot.Boot(afterReset);
-        Assert.True(GameBoot.PlayLogo(30));
+        TestSupport.BootToMenu(afterReset);
         return GameBoot.Container.Resolve<SoundManager>();
     }
 
     /// <summary>The languages popup opened from the menu's settings, as a player does; its panel with a button a language.</summary>
     private static Transform OpenLanguages()
     {
-        Assert.True(GameBoot.Tap(GameScenes.MainMenu.SettingsButton));
-        EngineHost.RunSeconds(0.5f);
-        var popups = GameBoot.Container.Resolve<PopupManager>();
-        Assert.True(GameBoot.Tap(popups.GetComponentInChildren<PopupSettings>().transform.Find("Panel/Languages").GetComponent<PopupOpenButton>()));
+        Assert.True(GameBoot.Tap(TestSupport.OpenSettings().Find("Languages").GetComponent<PopupOpenButton>()));
         EngineHost.RunSeconds(0.7f);
-        return popups.GetComponentInChildren<PopupLanguages>().transform.Find("Panel");
+        return GameBoot.Container.Resolve<PopupManager>().GetComponentInChildren<PopupLanguages>().transform.Find("Panel");
     }
 
     private static tk2dSprite CreateSprite(string key)

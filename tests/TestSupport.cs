@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Xunit;
 using Zenject;
 
 /// <summary>Helpers the tests share: prefabs as the Unity editor would hold them (serialized fields: GameBoot.SetField/GetField).</summary>
@@ -9,6 +10,30 @@ public static class TestSupport
     public static T CreatePrefab<T>(string name) where T : Component
     {
         return EngineHost.CreatePrefab(name).AddComponent<T>();
+    }
+
+    /// <summary>The start (after the given setup of the install), played to the main menu.</summary>
+    public static void BootToMenu(Action afterReset = null)
+    {
+        GameBoot.Boot(afterReset);
+        Assert.True(GameBoot.PlayLogo(30));
+    }
+
+    /// <summary>Opens the settings from the main menu as a player does; the panel that holds its buttons.</summary>
+    public static Transform OpenSettings()
+    {
+        Assert.True(GameBoot.Tap(GameScenes.MainMenu.SettingsButton));
+        EngineHost.RunSeconds(0.5f);
+        return GameBoot.Container.Resolve<PopupManager>().GetComponentInChildren<PopupSettings>().transform.Find("Panel");
+    }
+
+    /// <summary>Opens the menu's settings, taps the named button on its panel and closes the settings.</summary>
+    public static void TapInSettings(string button)
+    {
+        var panel = OpenSettings();
+        Assert.True(GameBoot.Tap(panel.Find(button)));
+        Assert.True(GameBoot.Tap(panel.parent.Find("CloseButton")));
+        EngineHost.RunSeconds(0.5f);
     }
 
     public static GameObject AddChild(GameObject parent, string name)
