@@ -118,6 +118,9 @@ public class CityFlyTests
             {
                 cycle.GameCycle[id].State = ActionState.Finished;
             }
+
+            // The house window's set that the flight out saved.
+            PlayerPrefs.SetString("Game.WindowCustomizatuionSet", "00");
         });
         var cycle = GameBoot.Container.Resolve<CycleController>();
         var flyBack = Obstacle<ObstacleFlyBack>(scene, 0);
@@ -134,6 +137,25 @@ public class CityFlyTests
         Assert.Equal(ActionState.Init, cycle.GameCycle[GameActionId.CleaningHeli].State);
         Assert.Empty(EngineHost.Exceptions);
         Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == LevelId.HeliWashRoom.ToString(), 300));
+    }
+
+    [Fact]
+    public void FlightOutRollsAndSavesTheHouseWindowsSetAndTheFlightHomeShowsIt()
+    {
+        var scene = LoadFlight(cycle => cycle.GameCycle[GameActionId.ConstructHeli].State = ActionState.Finished);
+        EngineHost.RunFrame();
+        var set = PlayerPrefs.GetString("Game.WindowCustomizatuionSet");
+        Assert.Equal(2, set.Length);
+        Assert.Equal(set, ShownSet(Obstacle<ActionObstacle>(scene, 6)));
+
+        var cycle = GameBoot.Container.Resolve<CycleController>();
+        cycle.GameCycle[GameActionId.FlyToAppliance].State = ActionState.Finished;
+        cycle.GameCycle[GameActionId.MiniGame].State = ActionState.Finished;
+        scene = PlayFlight(cycle);
+        EngineHost.RunFrame();
+        Assert.Equal(set, PlayerPrefs.GetString("Game.WindowCustomizatuionSet"));
+        Assert.Equal(set, ShownSet(Obstacle<ObstacleFlyBack>(scene, 0)));
+        Assert.Empty(EngineHost.Exceptions);
     }
 
     [Fact]
@@ -167,17 +189,33 @@ public class CityFlyTests
         for (var i = 0; i < 60; i++)
         {
             beforeLoad?.Invoke();
-            CityFlyScene.Current = null;
-            cycle.PlayNextAction();
-            Assert.True(EngineHost.RunUntil(() => CityFlyScene.Current != null && SceneManager.GetActiveScene().name == LevelId.CityFly.ToString(), 600));
-            EngineHost.Exceptions.Clear();
-            if (fits == null || fits(CityFlyScene.Current))
+            var scene = PlayFlight(cycle);
+            if (fits == null || fits(scene))
             {
-                return CityFlyScene.Current;
+                return scene;
             }
         }
 
         throw new InvalidOperationException("the flight never had the wanted layout");
+    }
+
+    /// <summary>Plays the cycle's next action (a flight) and waits for its scene.</summary>
+    private static CityFlyScene PlayFlight(CycleController cycle)
+    {
+        CityFlyScene.Current = null;
+        cycle.PlayNextAction();
+        Assert.True(EngineHost.RunUntil(() => CityFlyScene.Current != null && SceneManager.GetActiveScene().name == LevelId.CityFly.ToString(), 600));
+        EngineHost.Exceptions.Clear();
+        return CityFlyScene.Current;
+    }
+
+    /// <summary>The landing's window as shown: the palette index of its tint, then the index of its one shown object.</summary>
+    private static string ShownSet(ActionObstacle landing)
+    {
+        var color = landing.GetComponentInChildren<WindCustomGroupColor>();
+        var tint = color.GetComponentInChildren<SVGImporter.SVGRenderer>().color;
+        var objects = GameBoot.GetField<List<GameObject>>(landing.GetComponentInChildren<WindCustomGroupGameObject>(), "_objectVariants");
+        return $"{GameBoot.GetField<List<Color>>(color, "_palletes").IndexOf(tint)}{objects.IndexOf(objects.Single(o => o.activeSelf))}";
     }
 
     private static T Obstacle<T>(CityFlyScene scene, int node) where T : Component

@@ -31,6 +31,9 @@ public class CityFlyPrefabs
         Landings.Add(Landing<ObstacleStartLevel>("LandingBase", ObstacleId.LandingBase, 0, new[] { (0f, 0f), (6f, 3f), (12f, 3f) }));
         Landings.Add(Landing<ObstacleStartLevel>("LandingHouse", ObstacleId.LandingHouse, -8, new[] { (-4f, 2f), (0f, 0.5f) }));
         Landings.Add(Landing<ObstacleFlyBack>("LandBackPath", ObstacleId.LandBackPath, 0, new[] { (-20f, 3f), (-8f, 3f), (0f, 0f) }));
+        // The house's window on the house landing and where the trip home leaves the house.
+        HouseWindow(Landings[1], 0);
+        HouseWindow(Landings[2], -20);
         Actions.Add(Barrier());
         Actions.Add(Crows());
         Actions.Add(Wires());
@@ -129,6 +132,23 @@ public class CityFlyPrefabs
         }
 
         return landing;
+    }
+
+    /// <summary>
+    /// The house's window with its slots: a tint of its SVG and sprite from a palette, and one of its
+    /// objects shown.
+    /// </summary>
+    private static void HouseWindow(ActionObstacle landing, float x)
+    {
+        var window = Add<WindowCustomization>(landing.transform, "HouseWindow", x, -2);
+        var color = Add<WindCustomGroupColor>(window.transform, "Color");
+        Set(color, "_svgVariants", Many<SVGRenderer>(color, "Frame", 1));
+        Set(color, "_sprVariants", Many<SpriteRenderer>(color, "Sill", 1));
+        Set(color, "_palletes", new List<Color> { Color.red, Color.green, Color.blue });
+        var objects = Add<WindCustomGroupGameObject>(window.transform, "Objects");
+        Set(objects, "_objectVariants", Many<Transform>(objects, "Variant", 3).Select(t => t.gameObject).ToList());
+        Set(window, "_actionObstacle", landing);
+        Set(window, "_customGroups", new List<WindCustomGroup> { color, objects });
     }
 
     /// <summary>An action obstacle: the heli stops at PlayerPosition, the bar holds the weapons the obstacle acts on.</summary>
