@@ -93,8 +93,12 @@ public class CityFlyTests
                 Assert.Equal(-11f, GameBoot.GetField<Transform>(barrier, "_barrierRoot").localPosition.y, 2);
                 break;
             case CrowActionObstacle crows:
-                // A ball takes one crow; a jet may sweep both on its way to the first.
-                Assert.InRange(shots, tool == ObstacleToolId.TennisGun ? 2 : 1, 2);
+                // A ball takes one crow; a jet may sweep others on its way to the first.
+                Assert.InRange(shots, tool == ObstacleToolId.TennisGun ? 3 : 1, 3);
+                var judas = crows.GetComponentInChildren<BalonObstacleJudas>();
+                Assert.True(GameBoot.GetField<BalloonSample>(judas, "_balloon").IsKilled);
+                Assert.False(GameBoot.GetField<GameObject>(judas, "_judasIdle").activeSelf);
+                Assert.True(GameBoot.GetField<GameObject>(judas, "_judasFly").activeSelf);
                 EngineHost.RunSeconds(3);
                 Assert.All(GameBoot.GetField<List<Crow>>(crows, "_crows"), c => Assert.False(c.gameObject.activeSelf));
                 break;

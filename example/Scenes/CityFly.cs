@@ -276,6 +276,14 @@ public class CityFlyPrefabs
             Set(crow, "_clouds", Many<Transform>(crow, "Cloud", 1));
         }
 
+        // Judas hangs under a balloon: idle until hit, then the balloon bursts and he falls.
+        var judas = Add<BalonObstacleJudas>(crows.transform, "Judas", 2, 3);
+        Box(judas, 1, 2, true);
+        Set(judas, "_balloon", Balloon(judas.transform));
+        Set(judas, "_judasIdle", Point(judas.transform, "JudasIdle", 0, -0.5f).gameObject);
+        Set(judas, "_judasFly", Point(judas.transform, "JudasFly", 0, -0.5f).gameObject);
+        list.Add(judas);
+
         Set(crows, "_crows", list);
         return crows;
     }
