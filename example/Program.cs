@@ -5,7 +5,8 @@ using UnityEngine.SceneManagement;
 /// <summary>
 /// The start: boots the game as Unity would (project context, logo scene), answers the logo
 /// windows as a user would with the age given on the command line, and runs until the main menu
-/// has loaded. The stand-in ad server serves the ad configs and images meanwhile.
+/// has loaded. The stand-in ad server serves the ad configs and images meanwhile, and the stand-in
+/// time server answers TimeService's request for the current UTC time.
 /// </summary>
 public static class Program
 {
@@ -13,6 +14,7 @@ public static class Program
     {
         var age = args.Length > 0 ? int.Parse(args[0]) : 30;
         using var adServer = AdServerStandIn.LocalAdServer.Start();
+        using var timeServer = TimeServerStandIn.LocalTimeServer.Start();
         GameBoot.Boot();
         var loaded = GameBoot.PlayLogo(age);
         Console.WriteLine(loaded

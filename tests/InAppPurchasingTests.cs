@@ -175,6 +175,16 @@ public class InAppPurchasingTests
         Assert.Empty(EngineHost.Exceptions);
     }
 
+    [Fact]
+    public void TimeServiceTakesTheTimeServersAnswerAtTheStart()
+    {
+        using var server = TimeServerStandIn.LocalTimeServer.Start();
+        StartToMenu();
+        var timeService = GameBoot.Container.Resolve<TimeService>();
+        Assert.True(GameBoot.GetField<bool>(timeService, "timeRequestCompleted"));
+        Assert.InRange(timeService.GlobalUtcTime, System.DateTime.UtcNow.AddMinutes(-2), System.DateTime.UtcNow.AddMinutes(1));
+    }
+
     /// <summary>
     /// Starts the app (again, with keepPrefs: its saved prefs stay) and plays the logo to the main
     /// menu. With emulation it is a debug build whose emulation store is on before the logo would
@@ -208,7 +218,7 @@ public class InAppPurchasingTests
         return popup.GetComponentsInChildren<InAppPurchaseSubscribeButton>(true).Single(b => GameBoot.GetField<InAppProduct>(b, "_productType") == product);
     }
 
-    /// <summary>The time server's answer as TimeService keeps it (there is no network here to ask it).</summary>
+    /// <summary>The time server's answer as TimeService keeps it (the stand-in server answers only the real time).</summary>
     private static void TimeServerAnswers(System.DateTime utcNow)
     {
         var timeService = GameBoot.Container.Resolve<TimeService>();
