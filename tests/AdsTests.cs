@@ -130,6 +130,25 @@ public class AdsTests
     }
 
     [Fact]
+    public void AFacebookAudienceVideoRewardsThenClosesAndTheSoundComesBack()
+    {
+        var container = GameBoot.Boot(() => SaveFacebookAudienceZones("Rewarded"));
+        Assert.True(GameBoot.PlayLogo(30));
+        var ads = container.Resolve<AdvertismentController>();
+        Assert.True(EngineHost.RunUntil(() => ads.IsAvailable(AdType.Rewarded)));
+        var events = new List<string>();
+        ads.OnShowed += (id, type) => events.Add("showed " + type);
+        ads.OnRewardRecieved += (id, tag) => events.Add("reward " + tag);
+        ads.OnClosed += (id, type) => events.Add("closed " + type);
+
+        ads.Show(AdType.Rewarded, "friend");
+        EngineHost.RunFrames(5);
+        Assert.Equal(new[] { "showed Rewarded", "reward friend", "closed Rewarded" }, events);
+        Assert.Equal(1f, AudioListener.volume);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
     public void ConsentIsAskedByRegionStoresTheAnswerAndReportsTheCoppaAge()
     {
         var culture = CultureInfo.CurrentCulture;
@@ -198,6 +217,13 @@ public class AdsTests
     private static IEnumerable<string> ZoneButtonNames(MediationTestSuiteController suite, string parent)
     {
         return GameBoot.GetField<Transform>(suite, parent).GetComponentsInChildren<MediationTestSuiteAdsZoneButton>(true).Select(b => b.name);
+    }
+
+    /// <summary>A saved mediation config whose zones of the ad types are Audience Network's.</summary>
+    private static void SaveFacebookAudienceZones(params string[] adTypes)
+    {
+        var zones = "\"ZonesData\":[{\"Network\":\"FacebookAudience\",\"ZoneId\":\"zone\"}]";
+        FileManager.Save("MediationData.json", "{\"AdTypesData\":[" + string.Join(",", adTypes.Select(type => $"{{\"AdType\":\"{type}\",{zones}}}")) + "]}");
     }
 
     /// <summary>Whether the SDK's banner behind the zone is on screen.</summary>

@@ -75,12 +75,13 @@ namespace Advertisment.Mediation.Adapters.FacebookAudience
             };
             _reward.RewardedVideoAdDidClose = delegate()
             {
-                // Loading starts before the reward is reported, so the next video is already being
-                // fetched; the reward is granted on every close, whether or not the video
-                // finished.
+                // Loading starts before the reward and the close are reported, so the next video is
+                // already being fetched; the reward is granted on every close, whether or not the
+                // video finished, and reported before the close that its listeners wait for.
                 Load();
 
                 _adapter.RewardRecieved(ZoneData, string.Empty);
+                _adapter.Closed(ZoneData, AdType);
             };
             
             _reward.LoadAd();
