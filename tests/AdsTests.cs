@@ -6,8 +6,10 @@ using Advertisment.Additional;
 using Advertisment.Mediation;
 using Advertisment.Mediation.Adapters;
 using Advertisment.Mediation.Adapters.Crosspromo;
+using Advertisment.Mediation.Adapters.FacebookAudience;
 using Advertisment.Mediation.Crosspromo;
 using AdServerStandIn;
+using AudienceNetwork;
 using Advertisment.Mediation.TestSuite;
 using Common.ContentService;
 using Common.Utils;
@@ -145,6 +147,28 @@ public class AdsTests
         EngineHost.RunFrames(5);
         Assert.Equal(new[] { "showed Rewarded", "reward friend", "closed Rewarded" }, events);
         Assert.Equal(1f, AudioListener.volume);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void TheFacebookAudienceBannerFillsItsTextsAndOpensAdChoices()
+    {
+        var container = GameBoot.Boot(() => SaveFacebookAudienceZones("Banner"));
+        Assert.True(GameBoot.PlayLogo(30));
+        var behavior = container.Resolve<MediationAdBehavior>();
+        var shown = new List<AdType>();
+        container.Resolve<AdvertismentController>().OnShowed += (id, type) => shown.Add(type);
+        Assert.True(EngineHost.RunUntil(() => behavior.CurrentBanner != null, 3000));
+        EngineHost.RunSeconds(0.5f);
+        var view = container.Resolve<MediationNativeAdsView>().GetComponentInChildren<FacebookAudienceNativeBannerView>();
+        var ad = GameBoot.GetField<NativeBannerAd>(view, "_nativeBannerAd");
+        Assert.Equal(new[] { ad.AdvertiserName, ad.SocialContext, ad.SponsoredTranslation, ad.CallToAction, ad.AdChoicesText },
+            new[] { "_advertiserNameLabel", "_socialContextLabel", "_sponsoredLabel", "_callToActionButtonLabel", "_choicesLabel" }
+                .Select(label => GameBoot.GetField<TextMeshProUGUI>(view, label).text));
+        Assert.Equal(new[] { AdType.Banner }, shown);
+        GameBoot.GetField<Image>(view, "_choicesImage").GetComponent<Button>().Press();
+        Assert.Equal(new[] { ad.AdChoicesLinkURL }, EngineHost.OpenedUrls);
+
         Assert.Empty(EngineHost.Exceptions);
     }
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Advertisment.Mediation.Adapters;
 using Advertisment.Mediation.Adapters.Crosspromo;
+using Advertisment.Mediation.Adapters.FacebookAudience;
 using Advertisment.Mediation.TestSuite;
 using InAppPurchasing;
 using TMPro;
@@ -39,7 +40,9 @@ public static class StoreAndAds
     /// <summary>
     /// The native ads canvas: the cross-promo banner (a tap on its image opens the app, its close
     /// button runs the close action) and interstitial (a tap on its image opens the app, its close
-    /// button hides it); each view is saved hidden until it is shown.
+    /// button hides it), and the Audience Network banner (its icon and call-to-action button are UI
+    /// images, a tap on its AdChoices image opens the AdChoices link); each view is saved hidden
+    /// until it is shown.
     /// </summary>
     public static GameObject NativeAds()
     {
@@ -50,7 +53,11 @@ public static class StoreAndAds
         var interstitial = GameBoot.GetField<CrosspromoNativeInterstitialView>(view, "_crosspromoInterstitialView");
         UiButton(GameBoot.GetField<UnityEngine.UI.Image>(interstitial, "_image").gameObject, interstitial, nameof(interstitial.Click));
         UiButton(GameBoot.GetField<Transform>(interstitial, "_closeButton").gameObject, interstitial, nameof(interstitial.Hide));
-        foreach (var hidden in new Component[] { banner, interstitial, GameBoot.GetField<Component>(view, "_facebookAudienceBannerView") })
+        var facebook = GameBoot.GetField<FacebookAudienceNativeBannerView>(view, "_facebookAudienceBannerView");
+        GameBoot.GetField<GameObject>(facebook, "_iconImage").AddComponent<UnityEngine.UI.Image>();
+        GameBoot.GetField<UnityEngine.UI.Button>(facebook, "_bannerTransitionButton").gameObject.AddComponent<UnityEngine.UI.Image>();
+        UiButton(GameBoot.GetField<UnityEngine.UI.Image>(facebook, "_choicesImage").gameObject, facebook, nameof(facebook.AdChoicesTapped));
+        foreach (var hidden in new Component[] { banner, interstitial, facebook })
         {
             hidden.gameObject.SetActive(false);
         }

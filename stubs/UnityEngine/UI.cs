@@ -1,6 +1,6 @@
 // Stand-in for Unity's uGUI (UnityEngine.UI, EventSystems' UIBehaviour, Canvas, CanvasGroup, RectTransform).
-// It is a stand-in: nothing is laid out or drawn; components keep the values set on them, and a Button's
-// onClick runs when the host calls Press().
+// It is a stand-in: nothing is laid out or drawn; components keep the values set on them, a Graphic's object
+// gets a RectTransform as in Unity, and a Button's onClick runs when the host calls Press().
 using System.Collections.Generic;
 using UnityEngine.Events;
 
@@ -77,6 +77,7 @@ namespace UnityEngine.UI
 {
     using UnityEngine.EventSystems;
 
+    [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UIBehaviour
     {
         public virtual Color color { get; set; } = Color.white;
