@@ -151,9 +151,13 @@ public class AdsTests
     }
 
     [Fact]
-    public void TheFacebookAudienceBannerFillsItsTextsAndOpensAdChoices()
+    public void TheFacebookAudienceBannerFillsItsTextsOpensAdChoicesAndTheSuiteButtonStartsTheRotationAgain()
     {
-        var container = GameBoot.Boot(() => SaveFacebookAudienceZones("Banner"));
+        var container = GameBoot.Boot(() =>
+        {
+            Debug.isDebugBuild = true;
+            SaveFacebookAudienceZones("Banner", "Interstitial", "Rewarded");
+        });
         Assert.True(GameBoot.PlayLogo(30));
         var behavior = container.Resolve<MediationAdBehavior>();
         var shown = new List<AdType>();
@@ -169,6 +173,16 @@ public class AdsTests
         GameBoot.GetField<Image>(view, "_choicesImage").GetComponent<Button>().Press();
         Assert.Equal(new[] { ad.AdChoicesLinkURL }, EngineHost.OpenedUrls);
 
+        // The suite's button of the banner on screen hides it and stops the rotation; the rotation button starts it again.
+        Assert.True(GameBoot.Tap(GameScenes.MainMenu.Store.TestSuiteButton));
+        var suite = container.Resolve<MediationTestSuiteController>();
+        var rotation = container.Resolve<AdvertismentBannerController>();
+        GameBoot.GetField<Transform>(suite, "_bannerParent").GetComponentInChildren<Button>().Press();
+        Assert.False(view.gameObject.activeInHierarchy);
+        Assert.False(rotation.RotationEnabled);
+        suite.transform.Find("BannersRotationButton").GetComponent<Button>().Press();
+        Assert.True(rotation.RotationEnabled);
+        Assert.True(EngineHost.RunUntil(() => view.gameObject.activeInHierarchy, 3000));
         Assert.Empty(EngineHost.Exceptions);
     }
 

@@ -65,7 +65,7 @@ public static class StoreAndAds
         return view.gameObject;
     }
 
-    /// <summary>The ad test suite panel (saved hidden): its zone button prefab, the ad type picker and a close button.</summary>
+    /// <summary>The ad test suite panel (saved hidden): its zone button prefab, the ad type picker, a button that starts the banner rotation again and a close button.</summary>
     public static GameObject TestSuite()
     {
         var suite = Prefabs.Create<MediationTestSuiteController>("MediationTestSuite");
@@ -73,6 +73,7 @@ public static class StoreAndAds
         UiButton(zoneButton.gameObject, zoneButton, nameof(zoneButton.Click));
         GameBoot.SetField(suite, "_buttonPrefab", zoneButton.gameObject);
         GameBoot.GetField<UnityEngine.UI.Dropdown>(suite, "_adTypePicker").onValueChanged.AddPersistentListener(suite, nameof(suite.SwitchAdType));
+        UiButton(Child("BannersRotationButton", suite.transform, -2f), suite, nameof(suite.StartBannersRotation));
         UiButton(Child("CloseButton", suite.transform, 0f), suite, nameof(suite.Hide));
         suite.gameObject.SetActive(false);
         return suite.gameObject;
