@@ -161,7 +161,9 @@ public class AdsTests
         Assert.True(GameBoot.PlayLogo(30));
         var behavior = container.Resolve<MediationAdBehavior>();
         var shown = new List<AdType>();
+        var clicked = new List<AdType>();
         container.Resolve<AdvertismentController>().OnShowed += (id, type) => shown.Add(type);
+        container.Resolve<AdvertismentController>().OnClicked += (id, type) => clicked.Add(type);
         Assert.True(EngineHost.RunUntil(() => behavior.CurrentBanner != null, 3000));
         EngineHost.RunSeconds(0.5f);
         var view = container.Resolve<MediationNativeAdsView>().GetComponentInChildren<FacebookAudienceNativeBannerView>();
@@ -170,6 +172,9 @@ public class AdsTests
             new[] { "_advertiserNameLabel", "_socialContextLabel", "_sponsoredLabel", "_callToActionButtonLabel", "_choicesLabel" }
                 .Select(label => GameBoot.GetField<TextMeshProUGUI>(view, label).text));
         Assert.Equal(new[] { AdType.Banner }, shown);
+        GameBoot.GetField<Button>(view, "_bannerTransitionButton").Press();
+        EngineHost.RunFrame();
+        Assert.Equal(new[] { AdType.Banner }, clicked);
         GameBoot.GetField<Image>(view, "_choicesImage").GetComponent<Button>().Press();
         Assert.Equal(new[] { ad.AdChoicesLinkURL }, EngineHost.OpenedUrls);
 

@@ -1,7 +1,7 @@
 // Stand-in for Facebook Audience Network's NativeAdBase and NativeBannerAd (the real SDK cannot run
 // here): LoadAd loads on the next frame with fixed placeholder texts; registering views for
-// interaction logs the impression on the next frame; Dispose stops every callback and invalidates the
-// ad. Callbacks are settable members, as in the SDK.
+// interaction logs the impression on the next frame, and a tap on the call-to-action view's button reports
+// the click; Dispose stops every callback and invalidates the ad. Callbacks are settable members, as in the SDK.
 using System;
 using SdkStandIns;
 using UnityEngine;
@@ -99,6 +99,12 @@ namespace AudienceNetwork
         {
             RegisteredIconView = iconView;
             RegisteredCallToActionView = callToActionView;
+            var button = callToActionView.GetComponent<UnityEngine.UI.Button>();
+            if (button != null)
+            {
+                button.onClick.RemoveListener(Click);
+                button.onClick.AddListener(Click);
+            }
             LogImpressionNextFrame();
         }
     }
