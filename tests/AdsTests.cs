@@ -6,8 +6,10 @@ using Advertisment.Additional;
 using Advertisment.Mediation;
 using Advertisment.Mediation.Adapters;
 using Advertisment.Mediation.Adapters.Crosspromo;
+using Advertisment.Mediation.Adapters.FacebookAudience;
 using Advertisment.Mediation.Crosspromo;
 using AdServerStandIn;
+using AudienceNetwork;
 using Advertisment.Mediation.TestSuite;
 using Common.ContentService;
 using Common.Utils;
@@ -130,6 +132,66 @@ public class AdsTests
     }
 
     [Fact]
+    public void AFacebookAudienceVideoRewardsThenClosesAndTheSoundComesBack()
+    {
+        var container = GameBoot.Boot(() => SaveFacebookAudienceZones("Rewarded"));
+        Assert.True(GameBoot.PlayLogo(30));
+        var ads = container.Resolve<AdvertismentController>();
+        Assert.True(EngineHost.RunUntil(() => ads.IsAvailable(AdType.Rewarded)));
+        var events = new List<string>();
+        ads.OnShowed += (id, type) => events.Add("showed " + type);
+        ads.OnRewardRecieved += (id, tag) => events.Add("reward " + tag);
+        ads.OnClosed += (id, type) => events.Add("closed " + type);
+
+        ads.Show(AdType.Rewarded, "friend");
+        EngineHost.RunFrames(5);
+        Assert.Equal(new[] { "showed Rewarded", "reward friend", "closed Rewarded" }, events);
+        Assert.Equal(1f, AudioListener.volume);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void TheFacebookAudienceBannerFillsItsTextsOpensAdChoicesAndTheSuiteButtonStartsTheRotationAgain()
+    {
+        var container = GameBoot.Boot(() =>
+        {
+            Debug.isDebugBuild = true;
+            SaveFacebookAudienceZones("Banner", "Interstitial", "Rewarded");
+        });
+        Assert.True(GameBoot.PlayLogo(30));
+        var behavior = container.Resolve<MediationAdBehavior>();
+        var shown = new List<AdType>();
+        var clicked = new List<AdType>();
+        container.Resolve<AdvertismentController>().OnShowed += (id, type) => shown.Add(type);
+        container.Resolve<AdvertismentController>().OnClicked += (id, type) => clicked.Add(type);
+        Assert.True(EngineHost.RunUntil(() => behavior.CurrentBanner != null, 3000));
+        EngineHost.RunSeconds(0.5f);
+        var view = container.Resolve<MediationNativeAdsView>().GetComponentInChildren<FacebookAudienceNativeBannerView>();
+        var ad = GameBoot.GetField<NativeBannerAd>(view, "_nativeBannerAd");
+        Assert.Equal(new[] { ad.AdvertiserName, ad.SocialContext, ad.SponsoredTranslation, ad.CallToAction, ad.AdChoicesText },
+            new[] { "_advertiserNameLabel", "_socialContextLabel", "_sponsoredLabel", "_callToActionButtonLabel", "_choicesLabel" }
+                .Select(label => GameBoot.GetField<TextMeshProUGUI>(view, label).text));
+        Assert.Equal(new[] { AdType.Banner }, shown);
+        GameBoot.GetField<Button>(view, "_bannerTransitionButton").Press();
+        EngineHost.RunFrame();
+        Assert.Equal(new[] { AdType.Banner }, clicked);
+        GameBoot.GetField<Image>(view, "_choicesImage").GetComponent<Button>().Press();
+        Assert.Equal(new[] { ad.AdChoicesLinkURL }, EngineHost.OpenedUrls);
+
+        // The suite's button of the banner on screen hides it and stops the rotation; the rotation button starts it again.
+        Assert.True(GameBoot.Tap(GameScenes.MainMenu.Store.TestSuiteButton));
+        var suite = container.Resolve<MediationTestSuiteController>();
+        var rotation = container.Resolve<AdvertismentBannerController>();
+        GameBoot.GetField<Transform>(suite, "_bannerParent").GetComponentInChildren<Button>().Press();
+        Assert.False(view.gameObject.activeInHierarchy);
+        Assert.False(rotation.RotationEnabled);
+        suite.transform.Find("BannersRotationButton").GetComponent<Button>().Press();
+        Assert.True(rotation.RotationEnabled);
+        Assert.True(EngineHost.RunUntil(() => view.gameObject.activeInHierarchy, 3000));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
     public void ConsentIsAskedByRegionStoresTheAnswerAndReportsTheCoppaAge()
     {
         var culture = CultureInfo.CurrentCulture;
@@ -198,6 +260,13 @@ public class AdsTests
     private static IEnumerable<string> ZoneButtonNames(MediationTestSuiteController suite, string parent)
     {
         return GameBoot.GetField<Transform>(suite, parent).GetComponentsInChildren<MediationTestSuiteAdsZoneButton>(true).Select(b => b.name);
+    }
+
+    /// <summary>A saved mediation config whose zones of the ad types are Audience Network's.</summary>
+    private static void SaveFacebookAudienceZones(params string[] adTypes)
+    {
+        var zones = "\"ZonesData\":[{\"Network\":\"FacebookAudience\",\"ZoneId\":\"zone\"}]";
+        FileManager.Save("MediationData.json", "{\"AdTypesData\":[" + string.Join(",", adTypes.Select(type => $"{{\"AdType\":\"{type}\",{zones}}}")) + "]}");
     }
 
     /// <summary>Whether the SDK's banner behind the zone is on screen.</summary>
