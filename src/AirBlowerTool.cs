@@ -99,7 +99,7 @@ public class AirBlowerTool : BaseFixingTool
         }
 
         // Only the first hit is checked, so anything in front of a breakable stops the cleaning.
-        var hits = Physics.RaycastAll(InteractivPoint.position, Vector3.forward, 200).ToList();
+        var hits = Physics.RaycastAll(InteractivPoint.position, Vector3.forward, 200).OrderBy(h => h.distance).ToList();
 
         if (hits == null || hits.Count == 0)
         {

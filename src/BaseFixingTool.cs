@@ -144,7 +144,7 @@ public class BaseFixingTool : DragItem
         Debug.DrawLine(InteractivPoint.position, InteractivPoint.position + Vector3.forward, Color.white, 50f);
         // Only the first hit of the forward ray is checked, so any collider in front of the part
         // blocks focus.
-        var tmpRaycasts = Physics.RaycastAll(InteractivPoint.position, Vector3.forward, 200f).ToList();
+        var tmpRaycasts = Physics.RaycastAll(InteractivPoint.position, Vector3.forward, 200f).OrderBy(h => h.distance).ToList();
 
         if (tmpRaycasts == null || tmpRaycasts.Count == 0 || tmpRaycasts[0].collider == null)
         {

@@ -113,7 +113,7 @@ public class KercherTool : BaseFixingTool
         }
 
         // As with the blower, only the nearest hit is used, and its damage is frame-time based.
-        var hits = Physics.RaycastAll(InteractivPoint.position, Vector3.forward, 200).ToList(); ;
+        var hits = Physics.RaycastAll(InteractivPoint.position, Vector3.forward, 200).OrderBy(h => h.distance).ToList(); ;
 
         if (hits == null || hits.Count == 0)
         {

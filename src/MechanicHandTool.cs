@@ -164,7 +164,7 @@ public class MechanicHandTool : BaseFixingTool
         // Raycasting happens only while dragging.
         if (ToolState != ToolState.InDrag) return;
 
-        var hits = Physics.RaycastAll(InteractivPoint.position, Vector3.forward, 200).ToList();
+        var hits = Physics.RaycastAll(InteractivPoint.position, Vector3.forward, 200).OrderBy(h => h.distance).ToList();
 
         if (_isGrabBranch)
         {

@@ -103,7 +103,7 @@ public class SoapTool : BaseFixingTool
         }
         // Only the first hit is tested, so an unrelated collider in front of the target counts as
         // missing it.
-        List<RaycastHit> hits = Physics.RaycastAll(InteractivPoint.position, Vector3.forward, 200f).ToList();
+        List<RaycastHit> hits = Physics.RaycastAll(InteractivPoint.position, Vector3.forward, 200f).OrderBy(h => h.distance).ToList();
         if (hits == null || hits.Count == 0 || hits[0].collider == null)
         {
             MissingFoamFocus();

@@ -65,7 +65,7 @@ public class SpongeTool : BaseFixingTool
         Debug.DrawLine(InteractivPoint.position, InteractivPoint.position + Vector3.forward,
             Color.white, 50f);
         var tmpRaycasts =
-            Physics.RaycastAll(InteractivPoint.position, Vector3.forward, 200f).ToList();
+            Physics.RaycastAll(InteractivPoint.position, Vector3.forward, 200f).OrderBy(h => h.distance).ToList();
 
         if (tmpRaycasts == null || tmpRaycasts.Count == 0 || tmpRaycasts[0].collider == null)
         {

@@ -15,6 +15,10 @@ public class FixingTests
         Assert.True(EngineHost.RunUntil(() => Scene == LevelId.BaseFixingRoom.ToString(), 600));
         var room = GameScenes.FixingRoom;
         EngineHost.RunSeconds(1.5f);
+        // A backdrop behind the plate lies under every tool's ray too (hits come in no order): each tool takes the nearest hit.
+        var backdrop = GameBoot.Add<BoxCollider>("Backdrop", room.Plate.transform.parent);
+        backdrop.size = new Vector3(40, 40, 1);
+        backdrop.transform.position = room.Plate.transform.position + new Vector3(0, 0, 10);
 
         var scheme = PlayerPrefs.GetString("MiniGame.LastScheme");
         Assert.NotEqual("111111", scheme);
@@ -204,7 +208,7 @@ public class FixingTests
     {
         var screen = room.Camera.WorldToScreenPoint(world);
         Input.SetMousePosition(screen);
-        var hit = Physics.RaycastAll(room.Camera.ScreenPointToRay(screen), 100f).FirstOrDefault();
+        var hit = Physics.RaycastAll(room.Camera.ScreenPointToRay(screen), 100f).OrderBy(h => h.distance).FirstOrDefault();
         var item = hit.collider == null ? null : hit.collider.GetComponent<tk2dUIItem>();
         item?.SimulateDown(screen);
         EngineHost.RunFrames(1);

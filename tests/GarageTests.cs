@@ -270,7 +270,7 @@ public class GarageTests
 
         Input.SetMousePosition(screen);
         var item = Physics.RaycastAll(GameScenes.Garage.Camera.ScreenPointToRay(screen))
-            .Select(h => h.collider.GetComponent<tk2dUIItem>())
+            .OrderBy(h => h.distance).Select(h => h.collider.GetComponent<tk2dUIItem>())
             .FirstOrDefault(i => i != null);
         item?.SimulateDown(screen);
         return item;

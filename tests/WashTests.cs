@@ -23,6 +23,7 @@ public class WashTests
         {
             Assert.IsType<MechanicHandTool>(SlotTool<BaseFixingTool>());
             var spot = branch.transform.position;
+            AddBackdrop();
             Press(pliers);
             Assert.True(Hold(pliers, spot, () => branch.transform.parent == tip, 60));
             // The pliers close on the branch before it is carried off.
@@ -34,6 +35,7 @@ public class WashTests
 
         // Each tool lets go by itself once its layer is full or gone, and the next tool comes.
         var soap = WaitForTool<SoapTool>();
+        AddBackdrop();
         Press(soap);
         Assert.True(Hold(soap, wash.Heli.transform.position, () => !soap.IsHold, 90));
         Release(soap);
@@ -41,6 +43,7 @@ public class WashTests
         Assert.True(GameBoot.GetField<List<SVGImporter.SVGRenderer>>(suds, "_sprite")[0].color.a >= 0.99f);
 
         var sponge = WaitForTool<WashSpongeTool>();
+        AddBackdrop();
         Press(sponge);
         Assert.True(Hold(sponge, wash.Heli.transform.position, () => !sponge.IsHold, 90));
         Release(sponge);
@@ -50,6 +53,7 @@ public class WashTests
         var foamSystems = new[] { "_cabine", "_nose", "_roof", "_tail" }.Select(f => GameBoot.GetField<ParticleSystem>(foam, f)).ToList();
         foamSystems.ForEach(s => s.particleCount = 150);
         var jet = GameBoot.GetField<List<SpriteRenderer>>(kercher, "_water")[0];
+        AddBackdrop();
         Press(kercher);
         Hold(kercher, new Vector3(-7, -4, 0), () => false, 10);
         Hold(kercher, wash.Heli.transform.position, () => false, 15);
@@ -63,6 +67,7 @@ public class WashTests
         Release(kercher);
 
         var blower = WaitForTool<AirBlowerTool>();
+        AddBackdrop();
         Press(blower);
         Assert.True(Hold(blower, wash.Heli.transform.position, () => !blower.IsHold, 90));
         Release(blower);
@@ -115,6 +120,14 @@ public class WashTests
         Release(soap);
         Assert.True(EngineHost.RunUntil(() => sounds.IsPlayed(line), 60));
         Assert.False(sounds.IsPlayed(otherLine));
+    }
+
+    /// <summary>A backdrop behind the helicopter, under every tool's ray too (hits come in no order): each tool takes the nearest hit.</summary>
+    private static void AddBackdrop()
+    {
+        var backdrop = GameBoot.Add<BoxCollider>("Backdrop", GameScenes.Wash.Heli.transform.parent);
+        backdrop.size = new Vector3(40, 40, 1);
+        backdrop.transform.position = GameScenes.Wash.Heli.transform.position + new Vector3(0, 0, 10);
     }
 
     /// <summary>

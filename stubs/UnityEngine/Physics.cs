@@ -4,6 +4,7 @@
 // messages are sent by name when two boxes start or stop overlapping.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -342,7 +343,7 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             RaycastHit[] hits = PhysicsWorld.Cast(ray.origin, ray.direction, 0f, maxDistance, layerMask);
-            hitInfo = hits.Length > 0 ? hits[0] : default(RaycastHit);
+            hitInfo = hits.Length > 0 ? hits.OrderBy(h => h.distance).First() : default(RaycastHit);
             return hits.Length > 0;
         }
 
@@ -401,13 +402,13 @@ namespace UnityEngine
 
         /// <summary>
         /// Sweeps a point (radius 0) or a sphere along the direction and returns every live box it touches,
-        /// nearest first. A sphere is treated as the box grown by the radius; a start inside a box hits at 0.
+        /// newest collider first (as in Unity, the order of the hits is not by distance). A sphere is treated as the box grown by the radius; a start inside a box hits at 0.
         /// </summary>
         internal static RaycastHit[] Cast(Vector3 origin, Vector3 direction, float radius, float maxDistance, int layerMask)
         {
             Vector3 dir = Ray.Normalize(direction);
             var hits = new List<RaycastHit>();
-            foreach (Collider collider in Colliders.ToArray())
+            foreach (Collider collider in Colliders.AsEnumerable().Reverse().ToArray())
             {
                 if (!collider.IsLive || !(collider is BoxCollider) || !InLayerMask(collider.gameObject, layerMask))
                 {
@@ -421,7 +422,6 @@ namespace UnityEngine
                     hits.Add(hit);
                 }
             }
-            hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits.ToArray();
         }
 
