@@ -42,6 +42,14 @@ public class SoundAndLocalizationTests
         Assert.True(sounds.IsPlayedTag("ui"));
         EngineHost.RunSeconds(0.3f);
         Assert.False(sounds.IsPlayedTag("ui"));
+        // A fade cut short by a stop at once leaves the object to the next sound that takes it.
+        sounds.PlaySfx("ui_click", "ui");
+        sounds.StopSound(SoundKeyType.tag, "ui", 0.5f);
+        sounds.StopSound(SoundKeyType.key, "ui_click");
+        sounds.PlaySfx("s_loading", "", null, true);
+        EngineHost.RunSeconds(0.6f);
+        Assert.True(sounds.IsPlayed("s_loading"));
+        sounds.StopSound(SoundKeyType.key, "s_loading");
         sounds.PlaySfx("ui_click", "ui", () => ended++);
         EngineHost.RunSeconds(1.2f);
         Assert.False(sounds.IsPlayed("ui_click"));

@@ -135,10 +135,11 @@ namespace SoundsFramework
             _soundManager.OnChangeSoundVolume -= ChangeSoundVolumeHandler;
 
             _callback = null;
-            // Clearing the clip and coroutines leaves the object idle before it goes back to the
-            // pool.
+            // Clearing the clip, coroutines and volume tweens leaves the object idle before it goes
+            // back to the pool.
             _audioSource.clip = null;
             StopAllCoroutines();
+            this.DOKill();
 
             _soundManager.ReleaseSound(this);
         }
@@ -198,6 +199,7 @@ namespace SoundsFramework
                 }, value => {
                     Volume = value;
                 }, volume, time)
+                .SetTarget(this)
                 .OnComplete(() => {
                     callback?.Invoke();
                 });
