@@ -215,6 +215,23 @@ public class SoundAndLocalizationTests
     }
 
     [Fact]
+    public void ArabicFixerJoinsTheLettersOfEachLabelInItsOwnText()
+    {
+        GameBoot.Boot();
+        var prefab = TestSupport.CreatePrefab<ArabicFixerLabel>("ArabicLabels");
+        var labels = new List<TMPro.TMP_Text>();
+        foreach (var text in new[] { "\u0628\u0628", "OK" })
+        {
+            labels.Add(TestSupport.AddChild(prefab.gameObject, text).AddComponent<TMPro.TextMeshPro>());
+            labels[labels.Count - 1].text = text;
+        }
+        GameBoot.SetField(prefab, "_labels", labels);
+        var fixer = GameBoot.Container.InstantiatePrefabForComponent<ArabicFixerLabel>(prefab.gameObject);
+        Assert.Equal(new[] { "\uFE91\uFE90", "OK" }, fixer.GetComponentsInChildren<TMPro.TextMeshPro>().Select(a => a.text));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
     public void CachedSheetTextsOverlayTheShippedOnesAndADamagedCacheIsDropped()
     {
         GameBoot.Boot(() =>

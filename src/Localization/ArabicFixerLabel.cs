@@ -38,10 +38,8 @@ namespace Localization
             {
                 var text = label.text;
                 text = text.FixArabicString();
-                _labels.ForEach(a => {
-                    a.isRightToLeftText = true;
-                    a.text = text;
-                });
+                label.isRightToLeftText = true;
+                label.text = text;
                 // Unequal counts of '<' and '>' suggest broken rich-text tags. The mismatch is
                 // only logged and the text is kept.
                 if (text.Count(obj => obj == '<') != text.Count(obj => obj == '>'))
