@@ -10,10 +10,11 @@ public class SerializedPrefsTime : SerializedPrefsValue<DateTime>
     /// </summary>
     private readonly string _timeFormatter = "yyyy.MM.dd hh.mm.ss tt zzz";
     /// <summary>
-    /// The same culture writes and parses. Text saved under one culture's AM/PM markers may not
-    /// parse under another.
+    /// Values are written with the invariant culture, so the AM/PM marker is always there and a
+    /// change of the device language does not change the text. Text saved before under the
+    /// device culture still reads with that culture; text that reads with neither gives the default.
     /// </summary>
-    private CultureInfo _provider = CultureInfo.CurrentCulture;
+    private CultureInfo _provider = CultureInfo.InvariantCulture;
 
     public SerializedPrefsTime(string prefsName, DateTime defaultValue) : base(prefsName, defaultValue)
     {
@@ -22,9 +23,12 @@ public class SerializedPrefsTime : SerializedPrefsValue<DateTime>
 
     protected override DateTime GetValue()
     {
-        return DateTime.ParseExact(
-            PlayerPrefs.GetString(_prefsName, _defaultValue.ToString(_timeFormatter, _provider)),
-            _timeFormatter, _provider);
+        var text = PlayerPrefs.GetString(_prefsName, _defaultValue.ToString(_timeFormatter, _provider));
+        DateTime value;
+        return DateTime.TryParseExact(text, _timeFormatter, _provider, DateTimeStyles.None, out value)
+            || DateTime.TryParseExact(text, _timeFormatter, CultureInfo.CurrentCulture, DateTimeStyles.None, out value)
+            ? value
+            : _defaultValue;
     }
 
     protected override void SetValue(DateTime value)

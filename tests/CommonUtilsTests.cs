@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using Common.Utils;
 using Common.Utils.Censure;
@@ -85,6 +86,36 @@ public class CommonUtilsTests
         Assert.Equal(1.5f, new SerializedPrefsFloat("f", 0f).Value);
         Assert.Equal("text", new SerializedPrefsString("s", "").Value);
         Assert.Equal(time, new SerializedPrefsTime("t", DateTime.MinValue).Value);
+    }
+
+    [Fact]
+    public void SavedTimesAndSheetNumbersReadTheSameWhateverTheDeviceCulture()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        try
+        {
+            // A culture without AM/PM markers: a morning time still reads back as the morning.
+            var noMarkers = (CultureInfo)new CultureInfo("ru-RU").Clone();
+            noMarkers.DateTimeFormat.AMDesignator = noMarkers.DateTimeFormat.PMDesignator = "";
+            CultureInfo.CurrentCulture = noMarkers;
+            var morning = new DateTime(2024, 5, 6, 9, 30, 15);
+            new SerializedPrefsTime("t", DateTime.MinValue).Value = morning;
+            Assert.Equal(morning, new SerializedPrefsTime("t", DateTime.MinValue).Value);
+
+            // The device language changes after a save; a time saved under the old form still reads.
+            CultureInfo.CurrentCulture = new CultureInfo("ja-JP");
+            var afternoon = new DateTime(2024, 5, 6, 14, 30, 15);
+            new SerializedPrefsTime("t", DateTime.MinValue).Value = afternoon;
+            PlayerPrefs.SetString("old", afternoon.ToString("yyyy.MM.dd hh.mm.ss tt zzz", CultureInfo.CurrentCulture));
+            Assert.Equal(afternoon, new SerializedPrefsTime("old", DateTime.MinValue).Value);
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            Assert.Equal(afternoon, new SerializedPrefsTime("t", DateTime.MinValue).Value);
+            Assert.Equal(2.5f, JsonConvert.DeserializeObject<Cell>("{\"v\":\"2.5\"}").GetAsFloat());
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 namespace GSImporter {
     using Newtonsoft.Json;
     using System.Collections.Generic;
+    using System.Globalization;
 
     /// <summary>
     /// [JsonProperty] lets Newtonsoft.Json fill these private setters during deserialization. Other
@@ -65,11 +66,12 @@ namespace GSImporter {
         }
 
         /// <summary>
-        /// Parsing follows the current culture's number format. Text that is rejected yields 0.
+        /// The sheet writes numbers with a dot, whatever the device culture. Text that is rejected
+        /// yields 0.
         /// </summary>
         public static float GetAsFloat(this Cell cell) {
             float value;
-            return (float.TryParse(cell.v, out value))
+            return (float.TryParse(cell.v, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value))
                 ? value
                 : 0;
         }
