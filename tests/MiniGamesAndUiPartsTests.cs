@@ -118,6 +118,17 @@ public class MiniGamesAndUiPartsTests
         Assert.Equal(-20 + title.renderedWidth + 0.5f, right.position.x, 3);
         Assert.NotEqual(englishRight, right.position.x);
         Assert.Equal(2, rebuilds);
+
+        // A language change while the texts are hidden: they are laid out again when shown.
+        root.SetActive(false);
+        localization.LocalizationChange("en");
+        root.SetActive(true);
+        EngineHost.RunFrames(1);
+        Assert.Equal(englishRight, right.position.x, 3);
+        // Space is a debug build's key alone.
+        Input.PressKey(KeyCode.Space);
+        EngineHost.RunFrames(2);
+        Assert.Equal("en", localization.CurrentLanguageCode);
         Assert.Empty(EngineHost.Exceptions);
     }
 

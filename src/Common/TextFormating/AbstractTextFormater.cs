@@ -20,6 +20,7 @@ namespace Common.TextFormating
         readonly ILocalizationController _localizationController;
 
         bool _bool;
+        bool _started;
 
 
 
@@ -27,12 +28,16 @@ namespace Common.TextFormating
 
 
         /// <summary>
-        /// Only enabled objects follow language changes. Start runs once, so enabling the object
-        /// again does not rebuild it.
+        /// Only enabled objects follow language changes, so enabling the object again after Start
+        /// rebuilds it for the text it holds now.
         /// </summary>
         protected virtual void OnEnable()
         {
             _localizationController.OnLocalizationChange += LocalizationChangeHandler;
+            if (_started)
+            {
+                StartRebuild();
+            }
         }
 
         protected virtual void OnDisable()
@@ -42,6 +47,7 @@ namespace Common.TextFormating
 
         protected virtual void Start()
         {
+            _started = true;
             StartRebuild();
         }
 
@@ -70,11 +76,11 @@ namespace Common.TextFormating
 
 
         /// <summary>
-        /// Pressing Space switches the language between "ru" and "en".
+        /// In a debug build, pressing Space switches the language between "ru" and "en".
         /// </summary>
         void Update()
         {
-            if (Input.GetKeyDown(KeyCode.Space))
+            if (Debug.isDebugBuild && Input.GetKeyDown(KeyCode.Space))
             {
                 _bool = !_bool;
                 _localizationController.LocalizationChange(_bool ? "ru" : "en");

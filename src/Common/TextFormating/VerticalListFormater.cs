@@ -21,7 +21,7 @@ namespace Common.TextFormating
         /// <summary>
         /// Stacks the texts downward from local y 0, each one below the previous by its rendered
         /// height plus _offset. For heights 2 and 3 with an offset of 0.5, the y values are 0 and
-        /// -2.5.
+        /// -2.5, and Height is 5.5.
         /// </summary>
         protected override void Rebuild()
         {
@@ -35,7 +35,7 @@ namespace Common.TextFormating
             }
 
 
-            Height = y - _offset;
+            Height = -y - _offset;
         }
     }
 }
