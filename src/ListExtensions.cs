@@ -28,8 +28,12 @@ public static class ListExtensions
     
     public static bool RemoveFirst<T>(this List<T> list, Predicate<T> predicate)
     {
-        // Returns false when nothing matches and default(T) is not in the list.
-        return list.Remove(list.Find(predicate));
+        // Returns false when nothing matches.
+        var index = list.FindIndex(predicate);
+        if (index < 0)
+            return false;
+        list.RemoveAt(index);
+        return true;
     }
     private static readonly System.Random _random = new System.Random();  
     

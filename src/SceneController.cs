@@ -25,8 +25,12 @@ public class SceneController<T> : MonoBehaviour where T : MonoBehaviour
 
     private void OnDestroy()
     {
-        Instance = null;
-        OnReleaseResource();
+        // A second instance destroyed in Awake leaves the first one in place.
+        if (Instance == this)
+        {
+            Instance = null;
+            OnReleaseResource();
+        }
     }
 
     protected virtual void OnAwake() { }

@@ -23,11 +23,26 @@ public class CommonUtilsTests
         protected override byte[] GetPrivateKey() => Encoding.ASCII.GetBytes("fedcba9876543210fedcba");
     }
 
+    private class TestSceneController : SceneController<TestSceneController>
+    {
+    }
+
+    [Fact]
+    public void ASecondSceneControllerDestroysItselfAndLeavesTheFirstReachable()
+    {
+        var first = new GameObject("First").AddComponent<TestSceneController>();
+        var second = new GameObject("Second").AddComponent<TestSceneController>();
+        EngineHost.RunFrame();
+        Assert.True(second == null);
+        Assert.Same(first, TestSceneController.Instance);
+    }
+
     [Fact]
     public void CensorFindsDictionaryWordsAndSpacedSpellingsAndPassesCleanText()
     {
         Assert.True(Censor.ContainsObsceneLanguage("fuck you"));
         Assert.True(Censor.ContainsObsceneLanguage("F U C K"));
+        Assert.True(Censor.ContainsObsceneLanguage("you are a fuck"));
         Assert.False(Censor.ContainsObsceneLanguage("hello helicopter"));
     }
 
@@ -55,6 +70,10 @@ public class CommonUtilsTests
         FileManager.DeleteFile("Tests/data.json");
         Assert.False(FileManager.IsFileExists("Tests/data.json"));
         Assert.Null(FileManager.Load("Tests/data.json"));
+
+        Common.Obsolete.FileManager.SaveJson("Tests/old", "{}");
+        Common.Obsolete.FileManager.DeleteFile("Tests/old");
+        Assert.False(Common.Obsolete.FileManager.IsFileExists("Tests/old"));
     }
 
     [Fact]

@@ -8,14 +8,14 @@ namespace Common.Utils.Censure
 		{
 			foreach (var word in CensorDictionary.Badwords)
 			{
-				var regex = new Regex(string.Format("^{0}", word), RegexOptions.IgnoreCase);
+				var regex = new Regex(word, RegexOptions.IgnoreCase);
 
 				if (regex.IsMatch(str)) 
 					return true;
 
 				foreach (var pretex in CensorDictionary.Pretex)
 				{
-					var regeNext = new Regex(string.Format("^{0}{1}", pretex, word), RegexOptions.IgnoreCase);
+					var regeNext = new Regex(string.Format("{0}{1}", pretex, word), RegexOptions.IgnoreCase);
 					if (regeNext.IsMatch(str))
 						return true;
 				}
