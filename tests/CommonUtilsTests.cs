@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using Common.Utils;
 using Common.Utils.Censure;
@@ -22,11 +23,26 @@ public class CommonUtilsTests
         protected override byte[] GetPrivateKey() => Encoding.ASCII.GetBytes("fedcba9876543210fedcba");
     }
 
+    private class TestSceneController : SceneController<TestSceneController>
+    {
+    }
+
+    [Fact]
+    public void ASecondSceneControllerDestroysItselfAndLeavesTheFirstReachable()
+    {
+        var first = new GameObject("First").AddComponent<TestSceneController>();
+        var second = new GameObject("Second").AddComponent<TestSceneController>();
+        EngineHost.RunFrame();
+        Assert.True(second == null);
+        Assert.Same(first, TestSceneController.Instance);
+    }
+
     [Fact]
     public void CensorFindsDictionaryWordsAndSpacedSpellingsAndPassesCleanText()
     {
         Assert.True(Censor.ContainsObsceneLanguage("fuck you"));
         Assert.True(Censor.ContainsObsceneLanguage("F U C K"));
+        Assert.True(Censor.ContainsObsceneLanguage("you are a fuck"));
         Assert.False(Censor.ContainsObsceneLanguage("hello helicopter"));
     }
 
@@ -54,6 +70,10 @@ public class CommonUtilsTests
         FileManager.DeleteFile("Tests/data.json");
         Assert.False(FileManager.IsFileExists("Tests/data.json"));
         Assert.Null(FileManager.Load("Tests/data.json"));
+
+        Common.Obsolete.FileManager.SaveJson("Tests/old", "{}");
+        Common.Obsolete.FileManager.DeleteFile("Tests/old");
+        Assert.False(Common.Obsolete.FileManager.IsFileExists("Tests/old"));
     }
 
     [Fact]
@@ -85,6 +105,36 @@ public class CommonUtilsTests
         Assert.Equal(1.5f, new SerializedPrefsFloat("f", 0f).Value);
         Assert.Equal("text", new SerializedPrefsString("s", "").Value);
         Assert.Equal(time, new SerializedPrefsTime("t", DateTime.MinValue).Value);
+    }
+
+    [Fact]
+    public void SavedTimesAndSheetNumbersReadTheSameWhateverTheDeviceCulture()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        try
+        {
+            // A culture without AM/PM markers: a morning time still reads back as the morning.
+            var noMarkers = (CultureInfo)new CultureInfo("ru-RU").Clone();
+            noMarkers.DateTimeFormat.AMDesignator = noMarkers.DateTimeFormat.PMDesignator = "";
+            CultureInfo.CurrentCulture = noMarkers;
+            var morning = new DateTime(2024, 5, 6, 9, 30, 15);
+            new SerializedPrefsTime("t", DateTime.MinValue).Value = morning;
+            Assert.Equal(morning, new SerializedPrefsTime("t", DateTime.MinValue).Value);
+
+            // The device language changes after a save; a time saved under the old form still reads.
+            CultureInfo.CurrentCulture = new CultureInfo("ja-JP");
+            var afternoon = new DateTime(2024, 5, 6, 14, 30, 15);
+            new SerializedPrefsTime("t", DateTime.MinValue).Value = afternoon;
+            PlayerPrefs.SetString("old", afternoon.ToString("yyyy.MM.dd hh.mm.ss tt zzz", CultureInfo.CurrentCulture));
+            Assert.Equal(afternoon, new SerializedPrefsTime("old", DateTime.MinValue).Value);
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            Assert.Equal(afternoon, new SerializedPrefsTime("t", DateTime.MinValue).Value);
+            Assert.Equal(2.5f, JsonConvert.DeserializeObject<Cell>("{\"v\":\"2.5\"}").GetAsFloat());
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
