@@ -74,12 +74,11 @@ public class FixingPlateController : MonoBehaviour
             }
         }
         
-        // The loop ends only once enough components have Break set. If the plate has fewer such
-        // components than the break count, it never exits. Duplicates can be added because a
-        // random pick is not removed from its pool.
-        while (_radioComponents.Count < _breakComponentCount)
+        // The loop ends once enough components have Break set, or once both pools are used up.
+        // Each pick is removed from its pool, so no component is broken twice.
+        while (_radioComponents.Count < _breakComponentCount && (onSocketTools.Count > 0 || onPlateTools.Count > 0))
         {
-            var component = onSocketTools.GetRandomItem();
+            var component = onSocketTools.RemoveRandomItem();
             if (component != null && component.Break)
             {
                 _radioComponents.Add(component);
@@ -87,7 +86,7 @@ public class FixingPlateController : MonoBehaviour
                 _activeNodes.Add(component.SocketNode);
             }
             
-            component = onPlateTools.GetRandomItem();
+            component = onPlateTools.RemoveRandomItem();
             if (component != null && component.Break)
             {
                 _radioComponents.Add(component);

@@ -15,8 +15,8 @@ public class MiniGameController : Games.BaseGameController
     [Inject] private readonly GameData _gameData;
 
     /// <summary>
-    /// Delays the reward popup instead of ending at once; the base end runs only once the popup
-    /// closes.
+    /// Delays the reward popup instead of ending at once; the base end runs once the popup closes,
+    /// or at once when no helicopter has a part left to give.
     /// </summary>
     protected override void EndGame(float delayBeforeChangeLevel)
     {
@@ -60,6 +60,10 @@ public class MiniGameController : Games.BaseGameController
                     // Parts is non-empty.
                     PlayerPrefs.SetInt("RewardHeliExist", 0);
                 }
+
+            // Every helicopter is full: no part to give, so the game ends with no popup.
+            PlayerPrefs.SetInt("RewardHeliExist", 0);
+            base.EndGame(0f);
         }
         else
         {

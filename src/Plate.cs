@@ -48,11 +48,10 @@ public class Plate : MonoBehaviour
     {
         _plateDataBase = fixingData;
         
-        // Rerolls until the scheme differs from the last session's. With a single scheme in the
-        // list, this never ends.
+        // Rerolls until the scheme differs from the last session's, while the list holds another.
         var rndType = PlayerPrefs.GetString("MiniGame.LastScheme");
         var newRnd = rndType;
-        while (newRnd == rndType)
+        while (newRnd == rndType && _plateDataBase.Shemes.Exists(sheme => sheme != rndType))
             newRnd = _plateDataBase.Shemes.GetRandomItem();
         
         PlayerPrefs.SetString("MiniGame.LastScheme", newRnd);

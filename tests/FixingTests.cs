@@ -152,6 +152,47 @@ public class FixingTests
         Assert.Equal(new[] { 4, 4, 4, 1, 2, 1 }, saved.SelectMany(h => new[] { h.CabineProgress, h.NoseProgress, h.TailProgress }));
     }
 
+    [Fact]
+    public void MiniGameEndWithEveryHeliFullEndsTheGameWithNoReward()
+    {
+        var cycle = BootToMiniGame(() =>
+        {
+            PlayerPrefs.SetString("Game.HeliPartsData",
+                "[{\"Name\":\"Standart\",\"CabineProgress\":4,\"NoseProgress\":4,\"TailProgress\":4,\"PalletesCount\":4}]");
+            PlayerPrefs.SetInt("RewardHeliExist", 1);
+        });
+        Assert.True(EngineHost.RunUntil(() => Scene == LevelId.BaseFixingRoom.ToString(), 600));
+        var shown = new System.Collections.Generic.List<PopupId>();
+        GameBoot.Container.Resolve<PopupManager>().OnPopupShow += shown.Add;
+
+        GameScenes.FixingRoom.MiniGame.End();
+        Assert.True(EngineHost.RunUntil(() => Scene == LevelId.CityFly.ToString(), 600));
+        Assert.Empty(shown);
+        Assert.Equal(0, PlayerPrefs.GetInt("RewardHeliExist"));
+        Assert.Equal(ActionState.Finished, cycle.GameCycle[GameActionId.MiniGame].State);
+    }
+
+    [Fact]
+    public void TheLastSessionsOnlySchemeStillMakesABoardAndABreakCountOfTheWholeBoardBreaksEachPartOnce()
+    {
+        BootToMiniGame(() => PlayerPrefs.SetString("MiniGame.LastScheme", "111011"));
+        EngineHost.RegisterResource("Configs/ShemesData", new TextAsset("[\"111011\"]"));
+        var build = GameBoot.SceneBuilders[LevelId.BaseFixingRoom.ToString()];
+        GameBoot.SceneBuilders[LevelId.BaseFixingRoom.ToString()] = root =>
+        {
+            build(root);
+            GameBoot.SetField(GameScenes.FixingRoom.Controller, "_breakComponentCount", 10);
+        };
+        Assert.True(EngineHost.RunUntil(() => Scene == LevelId.BaseFixingRoom.ToString(), 600));
+
+        var room = GameScenes.FixingRoom;
+        Assert.Equal(5, room.Plate.Tiles.Count);
+        var broken = room.Controller.RadioComponents;
+        Assert.Equal(10, broken.Distinct().Count());
+        Assert.Equal(broken.Select(p => p.transform.parent.GetComponent<ComponentNode>()), room.Controller.ActiveNodes);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
     /// <summary>Taps the close button of the top popup once its show animation lets input through.</summary>
     private static void CloseTopPopup(PopupManager popups)
     {
