@@ -159,7 +159,8 @@ public class AbstractDragAndClickItem<T, U> : tk2dUIBaseItemControl where U : Ab
 
     private void ButtonRelease()
     {
-        if (!_dragEnabled)
+        // A drag already under way always ends, even if dragging was turned off meanwhile.
+        if (!_dragEnabled && !_dragInProgress)
         {
             return;
         }

@@ -220,6 +220,16 @@ public class MiniGamesAndUiPartsTests
         EngineHost.RunFrames(1);
         tapped.uiItem.SimulateClick();
         Assert.Same(good, tapped.PlacedOn);
+
+        // Dragging turned off while the finger holds the item: letting go still ends the drag.
+        tapped.uiItem.SimulateDown(camera.WorldToScreenPoint(tapped.transform.position));
+        EngineHost.RunFrames(1);
+        tapped.DragEnabled = false;
+        tapped.uiItem.SimulateRelease();
+        Assert.False(tapped.DragInProgress);
+        tapped.uiItem.SimulateMove(camera.WorldToScreenPoint(wrong.transform.position));
+        EngineHost.RunFrames(1);
+        Assert.NotEqual(wrong.transform.position.y, tapped.transform.position.y, 3);
         Assert.Empty(EngineHost.Exceptions);
     }
 
