@@ -96,7 +96,8 @@ public class ToolBar : MonoBehaviour
 
         var _slotsNames = new List<string>();
         foreach (var itemSlot in _slots)
-            _slotsNames.Add(itemSlot.DragItem.name);
+            if (itemSlot.DragItem != null)
+                _slotsNames.Add(itemSlot.DragItem.name);
 
         for (int i = 0; i < count; i++)
         {
@@ -137,7 +138,8 @@ public class ToolBar : MonoBehaviour
 
     public void SpawnItems(List<DragItem> items)
     {
-        _tutorialController.DeInit();
+        if (_tutorialController != null)
+            _tutorialController.DeInit();
         // The 0.6 s delay lets InitItems run after the coroutine's 0.25 s teardown and rebuild.
         Invoke(nameof(InitItems), 0.6f);
         StartCoroutine(SpawnItemsYield(items));
@@ -187,7 +189,7 @@ public class ToolBar : MonoBehaviour
 
             for (int i = 0; i < _slots.Count; i++)
             {
-                if (!_itemsNames.Contains(_slots[i].DragItem.name))
+                if (_slots[i].DragItem != null && !_itemsNames.Contains(_slots[i].DragItem.name))
                 {
                     DestroyOneSlot(i);
                     yield return new WaitForSeconds(0.25f);
@@ -207,7 +209,7 @@ public class ToolBar : MonoBehaviour
         {
             itemSlot.DragItem.Init(_camera);
             if (_tutorialController == null)
-                break;
+                continue;
             
             _tutorialController._tutorialGameObjects.Add(itemSlot.DragItem.gameObject);
         }
