@@ -57,10 +57,10 @@ public class ActMiniGame : BaseGameAction
                 allAppliances.Add(dependense.ApplianceId);
 
         // On first run the stored value is 0 cast to the enum. With only one main mini-game,
-        // excluding the last one can leave an empty list for GetRandomItem.
+        // excluding the last one leaves nothing, so that one is drawn again.
         var lastMainMiniGame = (MiniGameId) PlayerPrefs.GetInt("LastMainMiniGame");
-        lastMainMiniGame =
-            allMainMiniGames.Where(mainMg => mainMg != lastMainMiniGame).ToList().GetRandomItem();
+        var otherMainMiniGames = allMainMiniGames.Where(mainMg => mainMg != lastMainMiniGame).ToList();
+        lastMainMiniGame = (otherMainMiniGames.Count > 0 ? otherMainMiniGames : allMainMiniGames).GetRandomItem();
         PlayerPrefs.SetInt("LastMainMiniGame", (int) lastMainMiniGame);
 
         // Excluding the last appliance means two launches in a row never show the same one; with
