@@ -72,6 +72,9 @@ public abstract class AbstractRadioComponentAnimation : MonoBehaviour
     {
         // The random start delay keeps several broken parts from sparking in sync.
         yield return new WaitForSeconds(Random.Range(0f, 0.3f));
+        // A part fixed or taken out during the delay has already stopped its sound.
+        if (_detail.State != BreakState.Broken)
+            yield break;
         _soundManager.PlaySfx(_breakSfx, _breakSfxTag, null, true, false);
         // Volume is set to 0.2 right after start.
         _soundManager.ChangeSoundVolume(SoundKeyType.tag, _breakSfxTag, 0.2f, 0f);

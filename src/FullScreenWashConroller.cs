@@ -16,6 +16,7 @@ public class FullScreenWashConroller : MonoBehaviour
     [SerializeField] Camera _watcher;
     [SerializeField] MeshRenderer _meshBrush;
     [SerializeField] List<GameObject> _gameIcons;
+    private RenderTexture _texture;
 
     private void Awake()
     {
@@ -34,9 +35,15 @@ public class FullScreenWashConroller : MonoBehaviour
         }
 
         // Half-resolution target, e.g. 1080×1920 gives 540×960.
-        var tex = new RenderTexture(Screen.width / 2, Screen.height / 2, 0);
-        _renderCamera.targetTexture = tex;
-        _meshBrush.sharedMaterial.mainTexture = tex;
+        _texture = new RenderTexture(Screen.width / 2, Screen.height / 2, 0);
+        _renderCamera.targetTexture = _texture;
+        _meshBrush.sharedMaterial.mainTexture = _texture;
+    }
+
+    private void OnDestroy()
+    {
+        // The texture is made for this scene only, so it goes with it.
+        Destroy(_texture);
     }
     private void Start()
     {

@@ -140,9 +140,9 @@ public class RadioComponent : BaseBreakable
             _cleanObj.SetActive(false);
             _breakObj.SetActive(true);
 
-            // Instantiate clones a new empty object, so two GameObjects are created per break. The
-            // clone becomes the socket node holding this part.
-            var node = Instantiate(new GameObject(), transform);
+            // A new empty object, placed at this part, becomes the socket node holding it.
+            var node = new GameObject();
+            node.transform.SetParent(transform, false);
             node.name = gameObject.name + "Node";
             node.transform.SetParent(transform.parent);
             transform.parent = node.transform;
@@ -344,7 +344,7 @@ public class RadioComponent : BaseBreakable
         {
             if (!node.IsFree || node.Type != _componentId)
                 continue;
-            _spirit = UnityEngine.Object.Instantiate(this, null);
+            var spirit = _spirit = UnityEngine.Object.Instantiate(this, null);
             // Removing the animation from the copy keeps it from playing break sounds.
             UnityEngine.Object.Destroy(_spirit.GetComponent<AbstractRadioComponentAnimation>());
             _spirit.transform.position = transform.position;
@@ -356,7 +356,7 @@ public class RadioComponent : BaseBreakable
                     sprite.color.a > 0.1f ? 0.4f : 0f);
             _spirit.transform.DOMove(new Vector3(node.transform.position.x, node.transform.position.y,
                     _spirit.transform.position.z), showTime)
-                .OnComplete(() => { Destroy(_spirit.gameObject); });
+                .OnComplete(() => { Destroy(spirit.gameObject); });
             _spirit.transform.DOScale(HoldSize, showTime);
             return;
         }

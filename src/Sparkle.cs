@@ -41,8 +41,7 @@ public class Sparkle : AbstractButton
     {
         Show();
 
-        // Delay is drawn between x and y − x of the range, not between x and y.
-        Invoke("DeathYield", Random.RandomRange(_catchSparksController.LifeTimeRange.x, _catchSparksController.LifeTimeRange.y - _catchSparksController.LifeTimeRange.x));
+        Invoke("DeathYield", Random.RandomRange(_catchSparksController.LifeTimeRange.x, _catchSparksController.LifeTimeRange.y));
     }
 
     private void DeathYield()
