@@ -30,6 +30,7 @@ public class AutoScrollingTitres : MonoBehaviour
 
     private void OnDisable()
     {
+        _titres?.Kill();
         _scroll.backgroundUIItem.OnDown -= ScrollOnDownHandler;
     }
 }

@@ -75,8 +75,8 @@ public class CheatPanel : MonoBehaviour
     {
         get
         {
-            // Trims one entry per read, so the list shrinks toward 20 only as fast as the log is
-            // read.
+            // GenerateLog keeps the list at 20 as messages come; the header lines an enable adds
+            // are trimmed here, one per read.
             if (_logList.Count > 20) _logList.RemoveAt(0);
 
             var log = "";
@@ -212,6 +212,7 @@ public class CheatPanel : MonoBehaviour
         if (value.Contains("DEBUG_INAPP") || value.Contains("DEBUG_ADS"))
             return;
         _logList.Add(value);
+        if (_logList.Count > 20) _logList.RemoveAt(0);
     }
 
     void Update()
@@ -525,16 +526,15 @@ public class CheatPanel : MonoBehaviour
     private void SwitchCheatPanel(float delay)
     {
         // Left anchor slides between -H/4 (hidden) and 0. Right anchor slides between _scrW and
-        // _scrW - H/4. _cheatPanelActive flips only on completion, so a press mid-tween aims at
-        // the same end.
+        // _scrW - H/4. _cheatPanelActive flips as the slide starts, so a press mid-tween turns
+        // the panel back.
         if (_isLeftAnchor)
             DOTween.To(() => _cheatPanelOrigin, v => _cheatPanelOrigin = v,
-                    _cheatPanelActive ? -_scrH / 4 : 0, delay)
-                .OnComplete(() => { _cheatPanelActive = !_cheatPanelActive; });
+                    _cheatPanelActive ? -_scrH / 4 : 0, delay);
         else
             DOTween.To(() => _cheatPanelOrigin, v => _cheatPanelOrigin = v,
-                    _cheatPanelActive ? _scrW : _scrW - _scrH / 4, delay)
-                .OnComplete(() => { _cheatPanelActive = !_cheatPanelActive; });
+                    _cheatPanelActive ? _scrW : _scrW - _scrH / 4, delay);
+        _cheatPanelActive = !_cheatPanelActive;
     }
 
     private void SwitchUpperPanel(float delay, bool state)

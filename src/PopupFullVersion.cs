@@ -17,8 +17,9 @@ public class PopupFullVersion : PopupScreenFullscreen
     [SerializeField] private Transform _trialSubscribeButton;
     [SerializeField] private GameObject _paidSubscribeButtons;
 
-    private void Awake()
+    protected override void Awake()
     {
+        base.Awake();
         // Starts transparent so the show coroutine can fade it in.
         _bgPattern.SetAlpha(0);
         
@@ -54,7 +55,7 @@ public class PopupFullVersion : PopupScreenFullscreen
         yield return new WaitForSeconds(hideTime/2);
         if (mainBG != null)
             mainBG.SetAlpha(0, hideTime/2);
-        _bgPattern.SetAlpha(0, showTime/2);
+        _bgPattern.SetAlpha(0, hideTime/2);
         yield return new WaitForSeconds(hideTime/2);
         callback?.Invoke();
     }

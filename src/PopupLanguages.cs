@@ -7,8 +7,9 @@ public class PopupLanguages : PopupScreenFullscreen
 {
     [SerializeField] private SpriteRenderer _bgPattern;
     
-    private void Awake()
+    protected override void Awake()
     {
+        base.Awake();
         // Starts transparent so the show fade runs from zero.
         _bgPattern.SetAlpha(0);
     }
@@ -27,7 +28,7 @@ public class PopupLanguages : PopupScreenFullscreen
         yield return new WaitForSeconds(hideTime/2);
         if (mainBG != null)
             mainBG.SetAlpha(0, hideTime/2);
-        _bgPattern.SetAlpha(0, showTime/2);
+        _bgPattern.SetAlpha(0, hideTime/2);
         yield return new WaitForSeconds(hideTime/2);
         callback?.Invoke();
     }

@@ -142,11 +142,12 @@ public class PopupManager : MonoBehaviour
                 popup.Hide(() =>
                 {
                     // The stack is popped before the callback and close event, so handlers already
-                    // see the next pop-up as LastPopupId.
+                    // see the next pop-up as LastPopupId. Input is turned on first, as revealing the
+                    // next pop-up turns it off until that one is shown.
+                    PopupCamera.InputEnabled = true;
                     ComleteClosePopup();
                     callback?.Invoke();
                     PopupCloseEvent(popup.PopupData.PopupId);
-                    PopupCamera.InputEnabled = true;
                 });
             }, () =>
             {
@@ -157,10 +158,10 @@ public class PopupManager : MonoBehaviour
         {
             popup.Hide(() =>
             {
+                PopupCamera.InputEnabled = true;
                 ComleteClosePopup();
                 callback?.Invoke();
                 PopupCloseEvent(popup.PopupData.PopupId);
-                PopupCamera.InputEnabled = true;
             });
         }
     }
@@ -181,9 +182,10 @@ public class PopupManager : MonoBehaviour
         popup.Hide(() =>
         {
             popup.gameObject.SetActive(false);
+            // Turned on before the callback, which may show the next pop-up with input off.
+            PopupCamera.InputEnabled = true;
             callback?.Invoke();
             PopupHideEvent(popup.PopupData.PopupId);
-            PopupCamera.InputEnabled = true;
         });
     }
 

@@ -17,7 +17,7 @@ public class PopupScreenFullscreen : AbstractPopupScreen
     /// <summary>
     /// The background starts transparent so the first show fades it in.
     /// </summary>
-    void Awake() {
+    protected virtual void Awake() {
 		if (mainBG != null) {
 			mainBG.SetAlpha (0, 0);
 		}

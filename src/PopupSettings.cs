@@ -13,8 +13,9 @@ public class PopupSettings : PopupScreenFullscreen
     [SerializeField] private List<TextMeshPro> _textes = new();
     [SerializeField] private SpriteRenderer _bgPattern;
 
-    private void Awake()
+    protected override void Awake()
     {
+        base.Awake();
         _bgPattern.SetAlpha(0);
     }
 
@@ -35,7 +36,7 @@ public class PopupSettings : PopupScreenFullscreen
         yield return new WaitForSeconds(hideTime/2);
         if (mainBG != null)
             mainBG.SetAlpha(0, hideTime/2);
-        _bgPattern.SetAlpha(0, showTime/2);
+        _bgPattern.SetAlpha(0, hideTime/2);
         yield return new WaitForSeconds(hideTime/2);
         callback?.Invoke();
     }

@@ -95,7 +95,9 @@ public class FixingTests
         Assert.True(EngineHost.RunUntil(() => popups.IsAnyPopupsOpened, 100));
         Assert.Equal(PopupId.Rate, popups.LastPopupId);
         Assert.Equal(LevelId.FixingItemPreview.ToString(), Scene);
-        CloseTopPopup(popups);
+        Assert.True(EngineHost.RunUntil(() => tk2dUIManager.Instance.InputEnabled, 100));
+        Assert.True(GameBoot.Tap(popups.GetComponentInChildren<PopupRate>().transform.Find("CloseButton")));
+        MNPopup.Current.Pick("Yes");
         Assert.True(EngineHost.RunUntil(() => Scene == LevelId.CityFly.ToString(), 600));
         Assert.Empty(EngineHost.Exceptions);
     }

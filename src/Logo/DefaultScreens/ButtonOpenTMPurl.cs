@@ -22,10 +22,12 @@ namespace Logo.DefaultScreens {
         #region Methods
         /// <summary>
         /// Flashes the label in inverted colours for 0.25 s as press feedback. For example, white
-        /// (1,1,1) becomes black (0,0,0). Alpha is forced to 1 until the colour is restored.
+        /// (1,1,1) becomes black (0,0,0). Alpha is forced to 1 until the colour is restored; a press
+        /// during the flash keeps the colour saved before it.
         /// </summary>
         protected override void ButtonAction() {
-            _color = _tmp.color;
+            if (!IsInvoking(nameof(RestoreColor)))
+                _color = _tmp.color;
             _tmp.color = new Color(1 - _color.r, 1 - _color.g, 1 - _color.b); 
 
             Invoke(nameof(RestoreColor), 0.25f);
