@@ -132,7 +132,7 @@ public class AdsTests
     }
 
     [Fact]
-    public void AFacebookAudienceVideoRewardsThenClosesAndTheSoundComesBack()
+    public void AFacebookAudienceVideoRewardsThenClosesAndTheSoundComesBackAndOneClosedBeforeItsEndDoesNotReward()
     {
         var container = GameBoot.Boot(() => SaveFacebookAudienceZones("Rewarded"));
         Assert.True(GameBoot.PlayLogo(30));
@@ -147,6 +147,14 @@ public class AdsTests
         EngineHost.RunFrames(5);
         Assert.Equal(new[] { "showed Rewarded", "reward friend", "closed Rewarded" }, events);
         Assert.Equal(1f, AudioListener.volume);
+
+        // The next video is closed before its end: no reward.
+        Assert.True(EngineHost.RunUntil(() => ads.IsAvailable(AdType.Rewarded)));
+        var rewarded = GameBoot.GetField<object>(container.Resolve<MediationAdBehavior>(), "_mediationReward");
+        GameBoot.GetField<RewardedVideoAd>(GameBoot.GetField<List<IAdsZone>>(rewarded, "_zones")[0], "_reward").ClosedBeforeTheEnd = true;
+        ads.Show(AdType.Rewarded, "friend");
+        EngineHost.RunFrames(5);
+        Assert.Equal(new[] { "showed Rewarded", "closed Rewarded" }, events.Skip(3));
         Assert.Empty(EngineHost.Exceptions);
     }
 

@@ -1,6 +1,7 @@
 // Stand-in for Facebook Audience Network's RewardedVideoAd (the real SDK cannot run here): LoadAd
 // loads on the next frame; Show logs the impression on the next frame, then the video completes and
-// closes one frame later; Dispose stops every callback. Callbacks are settable members, as in the SDK.
+// closes one frame later (closes only, when the host has the user close it before its end); Dispose
+// stops every callback. Callbacks are settable members, as in the SDK.
 using System;
 using SdkStandIns;
 using UnityEngine;
@@ -28,6 +29,9 @@ namespace AudienceNetwork
         public GameObject RegisteredGameObject { get; private set; }
         public bool IsDisposed => _ad.Destroyed;
 
+        /// <summary>Host: the user closes the shown video before its end, so it does not complete.</summary>
+        public bool ClosedBeforeTheEnd { get; set; }
+
         public void Register(GameObject gameObject)
         {
             RegisteredGameObject = gameObject;
@@ -49,7 +53,7 @@ namespace AudienceNetwork
                 () => RewardedVideoAdWillLogImpression?.Invoke(),
                 () =>
                 {
-                    RewardedVideoAdComplete?.Invoke();
+                    if (!ClosedBeforeTheEnd) RewardedVideoAdComplete?.Invoke();
                     RewardedVideoAdWillClose?.Invoke();
                     RewardedVideoAdDidClose?.Invoke();
                 });

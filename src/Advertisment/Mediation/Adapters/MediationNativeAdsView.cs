@@ -70,11 +70,14 @@ namespace Advertisment.Mediation.Adapters
         }
 
         /// <summary>
-        /// Only FacebookAudience and Crosspromo have native banners; any other network clears the
+        /// Only FacebookAudience and Crosspromo have native banners; any other network hides the
         /// current banner without showing anything.
         /// </summary>
         private void ShowBanner(MediationNetwork mediationNetwork, params object[] args)
         {
+            if (_currentBannerView != null)
+                _currentBannerView.Hide();
+
             switch (mediationNetwork)
             {
                 case MediationNetwork.FacebookAudience:
@@ -84,8 +87,6 @@ namespace Advertisment.Mediation.Adapters
                     _currentBannerView = _crosspromoBannerView;
                     break;
                 default:
-                    // Replacing the reference does not hide a banner view that was already
-                    // showing.
                     _currentBannerView = null;
                     break;
             }

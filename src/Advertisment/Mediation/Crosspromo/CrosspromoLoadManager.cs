@@ -87,7 +87,7 @@ namespace Advertisment.Mediation.Crosspromo
 
                 foreach (var zoneData in list)
                 {
-                    if (string.IsNullOrEmpty(zoneData.ImageUrl))
+                    if (string.IsNullOrEmpty(zoneData?.ImageUrl))
                         continue;
                     
                     using (UnityWebRequest www = UnityWebRequest.Get(zoneData.ImageUrl))

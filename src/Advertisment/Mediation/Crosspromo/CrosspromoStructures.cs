@@ -12,7 +12,7 @@ namespace Advertisment.Mediation.Crosspromo
     {
         [JsonProperty] public AdType AdType { get; private set; }
         [JsonProperty] public CrosspromoZoneData DefaultZone { get; private set; }
-        [JsonProperty] public List<CrosspromoZoneData> CustomZones { get; private set; }
+        [JsonProperty] public List<CrosspromoZoneData> CustomZones { get; private set; } = new List<CrosspromoZoneData>();
     }
 
     public class CrosspromoCloseActionData

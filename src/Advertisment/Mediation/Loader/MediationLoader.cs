@@ -41,20 +41,23 @@ namespace Advertisment.Mediation.Loader
                 }
                 else
                 {
+                    MediationData mediationData;
                     try
                     {
                         var jsonData = request.downloadHandler.text;
-                        var mediationData = JsonConvert.DeserializeObject<MediationData>(jsonData);
+                        mediationData = JsonConvert.DeserializeObject<MediationData>(jsonData);
                         // The raw text is saved only after it parsed, so a body that fails to
                         // deserialize never overwrites a good cached copy.
                         FileManager.Save(MediationDataCachePath, jsonData);
                         _debugService.Log("DEBUG_ADS", "MediationData loaded from net");
-                        callback(mediationData);
                     }
                     catch (Exception e)
                     {
-                        callback(LoadCachedData());
+                        mediationData = LoadCachedData();
                     }
+
+                    // Outside the try, so a callback that throws is not run again with the cache.
+                    callback(mediationData);
                 }
             }
         }

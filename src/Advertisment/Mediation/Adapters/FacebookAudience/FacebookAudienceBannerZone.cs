@@ -37,6 +37,7 @@ namespace Advertisment.Mediation.Adapters.FacebookAudience
 
             // The old view is disposed before a new one replaces it on reload.
             DisposeBanner();
+            _isLoaded = false;
 
             _banner = new AdView(ZoneData.ZoneId, FacebookAudienceAdapterSettings.BannerSize);
             _banner.Register(_facebookAudienceAdapter.GetAdListinerGameObject(ZoneData.ZoneId));

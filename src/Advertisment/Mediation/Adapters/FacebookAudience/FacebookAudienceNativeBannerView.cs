@@ -38,6 +38,7 @@ namespace Advertisment.Mediation.Adapters.FacebookAudience
         private CanvasGroup _choicesCanvasGroup;
         private string _choicesLinkUrl;
         private NativeBannerAd _nativeBannerAd;
+        private Sprite _choicesSprite;
 
         public override void Show(params object[] args)
         {
@@ -88,12 +89,21 @@ namespace Advertisment.Mediation.Adapters.FacebookAudience
             yield return www;
 
             www.LoadImageIntoTexture(texture);
+            www.Dispose();
 
             // The texture stays non-null even when the download fails, so this check does not
             // catch a failed request.
             if (texture)
             {
-                _choicesImage.sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height),
+                // The sprite of the last show and its texture are released before new ones replace
+                // them.
+                if (_choicesSprite != null)
+                {
+                    Destroy(_choicesSprite.texture);
+                    Destroy(_choicesSprite);
+                }
+
+                _choicesImage.sprite = _choicesSprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height),
                     new Vector2(0.5f, 0.5f));
             }
         }
@@ -105,8 +115,9 @@ namespace Advertisment.Mediation.Adapters.FacebookAudience
 
         public override void Hide()
         {
-            // Stops a pending AdChoices image download so it cannot set a sprite after the view is
-            // hidden.
+            // Stops a pending fill and AdChoices image download so neither touches the ad after the
+            // view is hidden.
+            CancelInvoke("ShowDelayed");
             StopAllCoroutines();
 
             gameObject.SetActive(false);

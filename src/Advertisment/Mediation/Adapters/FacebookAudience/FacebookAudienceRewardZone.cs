@@ -73,14 +73,17 @@ namespace Advertisment.Mediation.Adapters.FacebookAudience
             {
                 _adapter.Clicked(ZoneData, AdType);
             };
+            _reward.RewardedVideoAdComplete = delegate()
+            {
+                // Only a video watched to its end rewards; it completes before it closes.
+                _adapter.RewardRecieved(ZoneData, string.Empty);
+            };
             _reward.RewardedVideoAdDidClose = delegate()
             {
-                // Loading starts before the reward and the close are reported, so the next video is
-                // already being fetched; the reward is granted on every close, whether or not the
-                // video finished, and reported before the close that its listeners wait for.
+                // Loading starts before the close is reported, so the next video is already being
+                // fetched.
                 Load();
 
-                _adapter.RewardRecieved(ZoneData, string.Empty);
                 _adapter.Closed(ZoneData, AdType);
             };
             
