@@ -177,7 +177,7 @@ public class AirBlowerTool : BaseFixingTool
     {
         // The hint is a see-through copy of this tool with its collider off, moved toward the
         // controller and destroyed when the move ends.
-        _spirit = Instantiate(this);
+        var spirit = _spirit = Instantiate(this);
         _spirit.transform.position = transform.position;
         // The copy sits one unit closer on z so it draws in front of the real tool.
         _spirit.transform.SetZ(_spirit.transform.position.z - 1);
@@ -195,7 +195,7 @@ public class AirBlowerTool : BaseFixingTool
 
         _spirit.transform.DOMove(new Vector3(FixingController.transform.position.x, FixingController.transform.position.y, _spirit.transform.position.z), showTime).OnComplete(() =>
         {
-            Destroy(_spirit.gameObject);
+            Destroy(spirit.gameObject);
         });
         _spirit.transform.DOScale(HoldSize, showTime);
     }

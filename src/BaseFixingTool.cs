@@ -245,7 +245,7 @@ public class BaseFixingTool : DragItem
             {
                 // The hint is a faded copy of this tool one unit nearer the camera that flies to
                 // the first part it can act on and destroys itself on arrival.
-                _spirit = Instantiate(this);
+                var spirit = _spirit = Instantiate(this);
                 _spirit.transform.position = transform.position;
                 _spirit.transform.SetZ(_spirit.transform.position.z - 1);
                 _spirit.transform.localScale = transform.localScale;
@@ -257,7 +257,7 @@ public class BaseFixingTool : DragItem
                 }
 
                 _spirit.transform.DOMove(new Vector3(component.transform.position.x, component.transform.position.y, _spirit.transform.position.z), showTime)
-                    .OnComplete(() => Destroy(_spirit.gameObject));
+                    .OnComplete(() => Destroy(spirit.gameObject));
                 if (_spirit.Sprite != null)
                     _spirit.Sprite.DOLocalMove(_spirit.Sprite.localPosition - _spirit.InteractivPoint.localPosition, showTime);
                 _spirit.transform.DOScale(HoldSize, showTime);

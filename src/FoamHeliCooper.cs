@@ -117,6 +117,8 @@ public class FoamHeliCooper : BaseBreakable
         else
         {
             "AND".LogEditor(Color.red);
+            // The spawner would play the systems again within 0.5 s.
+            CancelInvoke("FoamSpawner");
             _cabine.Stop();
             _nose.Stop();
             _roof.Stop();

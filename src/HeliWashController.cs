@@ -32,6 +32,7 @@ public class HeliWashController : FixingPlateController
     /// Awake's extra increment.
     /// </summary>
     private int _currentPhase = 9;    
+    private bool _phaseStarted;
 
     public WaterHelicooper Water => _water;
 
@@ -55,9 +56,10 @@ public class HeliWashController : FixingPlateController
 
     public void NextPhase()
     {
-        // No NPC reaction before the first phase.
-        if(_currentPhase != 9)
+        // No NPC reaction before the first phase, whether it is the branches' or the soap's.
+        if(_currentPhase != 9 && _phaseStarted)
             _npcAnimations.Action();        
+        _phaseStarted = true;
                
         _currentPhase++;
         

@@ -181,7 +181,7 @@ public class KercherTool : BaseFixingTool
 
     public override void ShowTutorial(float showTime)
     {
-        _spirit = Instantiate(this);
+        var spirit = _spirit = Instantiate(this);
         _spirit.transform.position = transform.position;
         _spirit.transform.SetZ(_spirit.transform.position.z - 1);
         _spirit.transform.localScale = transform.localScale;
@@ -200,7 +200,7 @@ public class KercherTool : BaseFixingTool
 
         _spirit.transform.DOMove(new Vector3(FixingController.transform.position.x, FixingController.transform.position.y, _spirit.transform.position.z), showTime).OnComplete(() =>
         {
-            Destroy(_spirit.gameObject);
+            Destroy(spirit.gameObject);
         });
         _spirit.transform.DOScale(HoldSize, showTime);
 

@@ -262,7 +262,7 @@ public class MechanicHandTool : BaseFixingTool
 
     public override void ShowTutorial(float showTime)
     {
-        _spirit = Instantiate(this);
+        var spirit = _spirit = Instantiate(this);
         _spirit.transform.position = transform.position;
         _spirit.transform.SetZ(_spirit.transform.position.z - 1);
         _spirit.transform.localScale = transform.localScale;
@@ -282,7 +282,7 @@ public class MechanicHandTool : BaseFixingTool
             FixingController.transform.position.y - (_isGrabBranch ? 3 : 0),
             _spirit.transform.position.z), showTime).OnComplete(() =>
             {
-                Destroy(_spirit.gameObject);
+                Destroy(spirit.gameObject);
             });
         _spirit.transform.DOScale(HoldSize, showTime);
     }

@@ -34,7 +34,7 @@ public class SoapTool : BaseFixingTool
         switch (newToolState)
         {
             case ToolState.Idle:
-                _cover.DOKill();
+                _cover.transform.DOKill();
                 _cover.transform.DOLocalMoveY(0, 0.5f);
                 // Fades the cover back to fully opaque over 0.2 s, the reverse of the fade in the
                 // InDrag case.
@@ -133,8 +133,8 @@ public class SoapTool : BaseFixingTool
         }
     }
     /// <summary>
-    /// Leaving the target while spraying drops back to InDrag; in InDrag the target reference is
-    /// cleared, so the next matching hit starts over.
+    /// Leaving the target while spraying drops back to InDrag and clears the target reference, so
+    /// the next matching hit starts over.
     /// </summary>
     private void MissingFoamFocus()
     {
@@ -147,6 +147,7 @@ public class SoapTool : BaseFixingTool
             return;
         }
         ChangeState(ToolState.InDrag);
+        CurrentBreakable = null;
     }
     protected override void Released()
     {
@@ -163,7 +164,7 @@ public class SoapTool : BaseFixingTool
     /// </summary>
     public override void ShowTutorial(float showTime)
     {
-        _spirit = Instantiate(this);
+        var spirit = _spirit = Instantiate(this);
         _spirit.transform.position = transform.position;
         // One unit nearer on z, so the copy draws in front of the real tool.
         _spirit.transform.SetZ(_spirit.transform.position.z - 1);
@@ -175,7 +176,7 @@ public class SoapTool : BaseFixingTool
             // becomes 0.4 alpha.
             renderer.color = new Color(renderer.color.r, renderer.color.g, renderer.color.b, renderer.color.a > 0.1f ? 0.4f : 0f);
         }
-        _spirit.transform.DOMove(new Vector3(FixingController.transform.position.x, FixingController.transform.position.y, _spirit.transform.position.z), showTime).OnComplete(() => { Destroy(_spirit.gameObject); });
+        _spirit.transform.DOMove(new Vector3(FixingController.transform.position.x, FixingController.transform.position.y, _spirit.transform.position.z), showTime).OnComplete(() => { Destroy(spirit.gameObject); });
         _spirit.transform.DOScale(HoldSize, showTime);
         ((SoapTool)_spirit)._isSpirit = true;
     }

@@ -127,7 +127,7 @@ public class WashSpongeTool : BaseFixingTool
     /// </summary>
     public override void ShowTutorial(float showTime)
     {
-        _spirit = Instantiate(this);
+        var spirit = _spirit = Instantiate(this);
         _spirit.transform.position = transform.position;
         _spirit.transform.SetZ(_spirit.transform.position.z - 1);
         _spirit.transform.localScale = transform.localScale;
@@ -136,7 +136,7 @@ public class WashSpongeTool : BaseFixingTool
         {
             renderer.color = new Color(renderer.color.r, renderer.color.g, renderer.color.b, renderer.color.a > 0.1f ? 0.4f : 0f);
         }
-        _spirit.transform.DOMove(new Vector3(FixingController.transform.position.x, FixingController.transform.position.y, _spirit.transform.position.z), showTime).OnComplete(() => { Destroy(_spirit.gameObject); });
+        _spirit.transform.DOMove(new Vector3(FixingController.transform.position.x, FixingController.transform.position.y, _spirit.transform.position.z), showTime).OnComplete(() => { Destroy(spirit.gameObject); });
         _spirit.transform.DOScale(HoldSize, showTime);
     }
 

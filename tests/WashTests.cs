@@ -37,6 +37,9 @@ public class WashTests
         var soap = WaitForTool<SoapTool>();
         AddBackdrop();
         Press(soap);
+        Hold(soap, wash.Heli.transform.position, () => false, 5);
+        // The bottle slips off the helicopter for a frame and comes back: it sprays on.
+        Hold(soap, new Vector3(-7, -4, 0), () => false, 1);
         Assert.True(Hold(soap, wash.Heli.transform.position, () => !soap.IsHold, 90));
         Release(soap);
         var suds = GameBoot.GetField<SoapSudsHeliCooper>(wash.Controller, "_soapSuds");
@@ -51,6 +54,8 @@ public class WashTests
         var kercher = WaitForTool<KercherTool>();
         var foam = GameBoot.GetField<FoamHeliCooper>(wash.Controller, "_foam");
         var foamSystems = new[] { "_cabine", "_nose", "_roof", "_tail" }.Select(f => GameBoot.GetField<ParticleSystem>(foam, f)).ToList();
+        // The foam stopped growing when the sponge's phase ended.
+        Assert.All(foamSystems, s => Assert.False(s.isPlaying));
         foamSystems.ForEach(s => s.particleCount = 150);
         var jet = GameBoot.GetField<List<SpriteRenderer>>(kercher, "_water")[0];
         AddBackdrop();
