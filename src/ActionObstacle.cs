@@ -256,7 +256,12 @@ public class ActionObstacle : IObstacle
                 HeliFlying.CurrentFlyFriend.HandIk.position.z);
         }
         else
+        {
             WeaponRoot.DORotate(new Vector3(0, 0, (float) val), 0f);
+            // Without a hand IK the tool's target is the touch itself, offset as the IK target is.
+            _selectedTool.Target = new Vector2(mousePos.x + _selectedTool.TargetOffset.x,
+                mousePos.y + _selectedTool.TargetOffset.y);
+        }
     }
 
     /// <summary>
@@ -276,14 +281,15 @@ public class ActionObstacle : IObstacle
         if (_selectedTool == null)
             return;
         
-        // Continuous tools keep re-aiming every frame while the button is held; this reads HandIk,
-        // so it expects a hand IK.
+        // Continuous tools keep re-aiming every frame while the button is held; with a hand IK the
+        // target is the IK target, without one TurnWpnRoot sets it.
         if (_selectedTool.IsConstantShooting && HeliFlying.CurrentFlyFriend.Animator.GetBool("IsShooting"))
         {
             TurnWpnRoot();
             
-            _selectedTool.Target = new Vector2(HeliFlying.CurrentFlyFriend.HandIk.position.x,
-                HeliFlying.CurrentFlyFriend.HandIk.position.y);
+            if (HeliFlying.CurrentFlyFriend.HandIk != null)
+                _selectedTool.Target = new Vector2(HeliFlying.CurrentFlyFriend.HandIk.position.x,
+                    HeliFlying.CurrentFlyFriend.HandIk.position.y);
         }
     }
 }

@@ -77,12 +77,19 @@ public class CityFlyTests
     [InlineData(ObstacleId.ActionCrows, ObstacleToolId.KercherGun)]
     [InlineData(ObstacleId.ActionCrows, ObstacleToolId.AirBlowerGun)]
     [InlineData(ObstacleId.ActionWires, ObstacleToolId.TapeGun)]
-    public void ActionObstacleStopsTheHeliAndIsClearedWithEachWeaponOfItsBar(ObstacleId kind, ObstacleToolId tool)
+    [InlineData(ObstacleId.ActionCrows, ObstacleToolId.KercherGun, false)]
+    public void ActionObstacleStopsTheHeliAndIsClearedWithEachWeaponOfItsBar(ObstacleId kind, ObstacleToolId tool, bool handIk = true)
     {
         var scene = LoadFlight(cycle => cycle.GameCycle[GameActionId.ConstructHeli].State = ActionState.Finished,
             s => Obstacle<ActionObstacle>(s, 2).GetObstacleId == kind);
         var obstacle = Obstacle<ActionObstacle>(scene, 2);
         EngineHost.RunSeconds(8);
+        if (!handIk)
+        {
+            // A friend whose arm has no IK: the weapon root turns toward the touch instead.
+            GameBoot.SetField(scene.Heli.CurrentFlyFriend, "_handIk", null);
+            scene.Heli.CurrentFlyFriend.GetComponentInChildren<Anima2D.IkCCD2D>().enabled = false;
+        }
 
         var shots = ClearActionObstacle(scene, obstacle, tool);
         switch (obstacle)
