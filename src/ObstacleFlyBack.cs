@@ -75,9 +75,10 @@ public class ObstacleFlyBack : ActionObstacle
         HeliFlying.transform.DOPath(_v3Path.ToArray(), _pathTime, PathType.CatmullRom, PathMode.Full3D, 10);
         yield return new WaitForSeconds(1f);
         _fade.SetAlpha(0f, 3f);
-        // From here the camera is frozen, so only the scripted pan to the gate moves it.
+        // From here the camera is frozen, so only the scripted pan to the gate (without one, to
+        // this landing) moves it.
         HeliFlying.CamFreeze = true;
-        Camera.transform.DOMoveX(_fixiBaseGate.transform.position.x, 4f).SetEase(Ease.InOutQuad);
+        Camera.transform.DOMoveX((_fixiBaseGate != null ? _fixiBaseGate.transform : transform).position.x, 4f).SetEase(Ease.InOutQuad);
 
         yield return new WaitForSeconds(1f);
         _fixiBaseGate?.Open();

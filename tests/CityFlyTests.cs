@@ -120,8 +120,10 @@ public class CityFlyTests
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    [Fact]
-    public void FlightHomeHidesTheGuiFliesItselfThroughTheBaseGateAndLoadsTheWashRoom()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void FlightHomeHidesTheGuiFliesItselfThroughTheBaseGateAndLoadsTheWashRoom(bool gate)
     {
         var scene = LoadFlight(cycle =>
         {
@@ -136,9 +138,15 @@ public class CityFlyTests
         var cycle = GameBoot.Container.Resolve<CycleController>();
         var flyBack = Obstacle<ObstacleFlyBack>(scene, 0);
         Assert.False(scene.Gui.activeSelf);
-        Hold(scene, 5);
         var leftDoor = GameBoot.GetField<FixiBaseGate>(flyBack, "_fixiBaseGate").transform.GetChild(0);
-        Assert.True(EngineHost.RunUntil(() => leftDoor.localPosition.x < -2.4f, 300));
+        if (!gate)
+        {
+            GameBoot.SetField(flyBack, "_fixiBaseGate", null);
+        }
+
+        Hold(scene, 5);
+        // Without a gate nothing opens: the heli only lands at the path's end.
+        Assert.True(EngineHost.RunUntil(() => gate ? leftDoor.localPosition.x < -2.4f : scene.Heli.transform.position == flyBack.transform.position, 300));
         Assert.Equal(flyBack.transform.position, scene.Heli.transform.position);
 
         Assert.True(EngineHost.RunUntil(() => cycle.GameCycle[GameActionId.FlyToHome].State == ActionState.Finished, 600));
