@@ -26,9 +26,9 @@ public class TutorialController : MonoBehaviour
 
     private void Awake()
     {
-        // The prefab asset loaded from Resources is used directly, not instantiated, so activation
-        // and position apply to that loaded object.
-        _tutorialFinger = Resources.Load<TutorialFinger>("TutorialFinger");
+        // The finger prefab from Resources is instantiated into the scene, so activation and
+        // position apply to this scene's copy, not to the asset.
+        _tutorialFinger = Instantiate(Resources.Load<TutorialFinger>("TutorialFinger"));
         _tutorialFinger.gameObject.SetActive(false);
 
         if (_playOnAwake == true)
@@ -123,6 +123,7 @@ public class TutorialController : MonoBehaviour
         }
         //Ставим указатель на объект и запускаем таймер скрытия
         _tutorialFinger.transform.position = tutorialObject.Position;
+        _tutorialFinger.gameObject.SetActive(true);
         // The hide is scheduled by name; HideTutorial cancels it so a touch hides the finger at
         // once instead of waiting.
         Invoke(nameof(HideTutorFinger), _gameData.SettingsData.TutorialShowTime);

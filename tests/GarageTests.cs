@@ -207,6 +207,8 @@ public class GarageTests
         var garage = GameScenes.Garage;
         var settings = GameBoot.Container.Resolve<GameData>().SettingsData;
         Func<HeliPart> ghost = () => UnityEngine.Object.FindObjectsOfType<HeliPart>().FirstOrDefault(p => p.transform.parent == null);
+        // The hint's finger is the scene's own copy, hidden until shown; the prefab asset stays as saved.
+        Assert.True(Resources.Load<TutorialFinger>("TutorialFinger").gameObject.activeSelf);
         Assert.True(EngineHost.RunUntil(() => ghost() != null, 300));
         Assert.InRange(Time.time - _loadedAt, settings.DelayBeforeShowTutorial - 0.1f, settings.DelayBeforeShowTutorial + 0.2f);
 
