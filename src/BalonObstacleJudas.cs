@@ -20,8 +20,7 @@ public class BalonObstacleJudas : Crow
         _judasIdle.SetActive(false);
         _judasFly.SetActive(true);
         
-        // The target uses the world Y as a local offset, so the fall depends on the parent's
-        // position.
-        _judasFly.transform.DOLocalMoveY(_judasFly.transform.position.y - 20, 2f).SetEase(Ease.InQuart);
+        // Falls 20 units below where it hangs.
+        _judasFly.transform.DOLocalMoveY(_judasFly.transform.localPosition.y - 20, 2f).SetEase(Ease.InQuart);
     }
 }

@@ -29,9 +29,8 @@ public class CrowActionObstacle : ActionObstacle
         if (_crowCount <= 0)
         {
             _crows.ForEach(r => r.OnTap -= OnTapCrowHandler);
-            // Colliders are turned back on here, yet Kill has already disabled each crow's own
-            // collider.
-            _crows.ForEach(r => r.SetColliderState(true));
+            // Colliders stay off, as Kill left them, so no crow can be hit again before it hides.
+            _crows.ForEach(r => r.SetColliderState(false));
             
             // Crows are hidden after 3 s so their fly-off animation can play out.
             Invoke("DeleteCrowsYield",3);

@@ -35,6 +35,8 @@ public class FlyInputController : AbstractButton
     
     private void HeliPressedYield()
     {
-        _playerHeli.Presed();
+        // Only if the finger is still down and no block came in the meantime.
+        if (!IsBlock && Input.touchCount > 0)
+            _playerHeli.Presed();
     }
 }
