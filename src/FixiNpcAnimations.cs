@@ -42,8 +42,9 @@ public class FixiNpcAnimations : MonoBehaviour
 
     private void OnEnable()
     {
-        // Picks one of the two NPCs at random each time the object is enabled.
+        // Picks one of the two NPCs at random each time the object is enabled; the other is hidden.
         _currentNpc = Random.RandomRange(0, 2) == 0 ? _noLick : _simka;
+        (_currentNpc == _noLick ? _simka : _noLick).gameObject.SetActive(false);
         _currentNpc.gameObject.SetActive(true);
 
         // Last positions are reset to the first entry so the first move avoids index 0.

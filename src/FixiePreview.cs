@@ -31,16 +31,16 @@ public class FixiePreview : MonoBehaviour
 
     /// <summary>
     /// Uses the palette whose FiendId matches the friend; if none matches, colours and name stay as
-    /// they were and the friend keeps its collider.
+    /// they were and the friend keeps its collider, yet it is still the friend that HidePreview hides.
     /// </summary>
     public void Init(ButtonCumFriend fiend)
     {
         gameObject.SetActive(true);
+        _currentFriend = fiend;
         foreach (var pallete in _palletes)
         {
             if (pallete.FiendId == fiend.FriendId)
             {
-                _currentFriend = fiend;
                 _bg.color = pallete.BgColor;
                 _rays.color = pallete.RaysColor;
                 _frame.color = pallete.FrameColor;
@@ -93,6 +93,8 @@ public class FixiePreview : MonoBehaviour
         
         fiend.transform.DOMove(_fixieWp.position, 0.5f);
         fiend.transform.DOScale(Vector3.one * 1.3f, 0.5f);
+        // The rays' tweens of an earlier showing are killed first, so spins do not stack.
+        _rays.transform.DOKill();
         _rays.transform.DOScale(Vector3.one * 10, 0.5f).SetEase(Ease.OutBack);
         // Spins forever at 20 degrees per second until the object is destroyed or the tween is
         // killed.

@@ -11,9 +11,11 @@ public class GarageWeldEffect : MonoBehaviour
 
     public void MoveByPath(Vector3[] path)
     {
-        // Killing the running path tween first lets a new call restart cleanly; otherwise the old
-        // tween's OnComplete would stop the particles mid-path.
+        // Killing the running path tween and sound timer first lets a new call restart cleanly;
+        // otherwise the old tween's OnComplete would stop the particles mid-path and the old timer
+        // the new sound.
         this.transform.DOKill();
+        StopAllCoroutines();
         _weldEffect.Stop();
         this.transform.position = path[0];
         _weldEffect.Play();

@@ -250,7 +250,7 @@ public class HeliPart : AbstractButton
 
         if (_isAttached)
         {
-            transform.DOMove(_target, 0.1f).OnComplete(() =>
+            _twMove = transform.DOMove(_target, 0.1f).OnComplete(() =>
                 {
                     // The existing part is hidden only if the snap finished while still held and
                     // in range.
@@ -260,7 +260,7 @@ public class HeliPart : AbstractButton
                     }
                 });
             
-            transform.DOScale(Vector3.one, 0.1f);
+            _twScale = transform.DOScale(Vector3.one, 0.1f);
         }
         else
         {
@@ -269,7 +269,7 @@ public class HeliPart : AbstractButton
                 _heliCarkas.Parts[HeliPartId].gameObject.SetActive(true);
             }
             
-            transform.DOScale(new Vector3(1,1,1), 0.1f);
+            _twScale = transform.DOScale(new Vector3(1,1,1), 0.1f);
         }
     }
 

@@ -69,8 +69,9 @@ public class PlayerHeli : MonoBehaviour
         // turns with InQuint.
         Parts[HeliPartId.Tail].Rotor.DOLocalRotate(Vector3.forward * 1080, _derivativeDelay, RotateMode.FastBeyond360).SetEase(Ease.InQuint).OnComplete(RotateLoop);
         var s = Parts[HeliPartId.Tail].RotorWind;
-        // The tail wind fades in over 6 s (4 × 1.5), slower than the main wind's 3 s.
-        DOTween.To(() => 0f, (a) => s.color = new Color(s.color.r, s.color.g, s.color.b, a), 0.5f, _derivativeDelay * 1.5f).SetEase(Ease.InQuint);
+        // The tail wind fades in over 6 s (4 × 1.5), slower than the main wind's 3 s; RotateLoop
+        // cuts the fade short at 4 s.
+        DOTween.To(() => 0f, (a) => s.color = new Color(s.color.r, s.color.g, s.color.b, a), 0.5f, _derivativeDelay * 1.5f).SetEase(Ease.InQuint).SetTarget(s);
     }
 
     private IEnumerator PlayStartHeliSound()
@@ -90,6 +91,7 @@ public class PlayerHeli : MonoBehaviour
         _mainRotorWind.gameObject.SetActive(true);
         _mainRotorWind.color = new Color(_mainRotorWind.color.r, _mainRotorWind.color.g, _mainRotorWind.color.b, 0.5f);
         Parts[HeliPartId.Tail].RotorWind.gameObject.SetActive(true);
+        Parts[HeliPartId.Tail].RotorWind.DOKill();
         Parts[HeliPartId.Tail].RotorWind.color = new Color(Parts[HeliPartId.Tail].RotorWind.color.r, Parts[HeliPartId.Tail].RotorWind.color.g, Parts[HeliPartId.Tail].RotorWind.color.b, 0.5f);
         // From here each rotor does one turn every _rotorSpeed seconds (0.3 s gives about 3.3
         // turns a second) and keeps looping.
