@@ -77,12 +77,19 @@ public class CityFlyTests
     [InlineData(ObstacleId.ActionCrows, ObstacleToolId.KercherGun)]
     [InlineData(ObstacleId.ActionCrows, ObstacleToolId.AirBlowerGun)]
     [InlineData(ObstacleId.ActionWires, ObstacleToolId.TapeGun)]
-    public void ActionObstacleStopsTheHeliAndIsClearedWithEachWeaponOfItsBar(ObstacleId kind, ObstacleToolId tool)
+    [InlineData(ObstacleId.ActionCrows, ObstacleToolId.KercherGun, false)]
+    public void ActionObstacleStopsTheHeliAndIsClearedWithEachWeaponOfItsBar(ObstacleId kind, ObstacleToolId tool, bool handIk = true)
     {
         var scene = LoadFlight(cycle => cycle.GameCycle[GameActionId.ConstructHeli].State = ActionState.Finished,
             s => Obstacle<ActionObstacle>(s, 2).GetObstacleId == kind);
         var obstacle = Obstacle<ActionObstacle>(scene, 2);
         EngineHost.RunSeconds(8);
+        if (!handIk)
+        {
+            // A friend whose arm has no IK: the weapon root turns toward the touch instead.
+            GameBoot.SetField(scene.Heli.CurrentFlyFriend, "_handIk", null);
+            scene.Heli.CurrentFlyFriend.GetComponentInChildren<Anima2D.IkCCD2D>().enabled = false;
+        }
 
         var shots = ClearActionObstacle(scene, obstacle, tool);
         switch (obstacle)
@@ -113,8 +120,10 @@ public class CityFlyTests
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    [Fact]
-    public void FlightHomeHidesTheGuiFliesItselfThroughTheBaseGateAndLoadsTheWashRoom()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void FlightHomeHidesTheGuiFliesItselfThroughTheBaseGateAndLoadsTheWashRoom(bool gate)
     {
         var scene = LoadFlight(cycle =>
         {
@@ -129,9 +138,15 @@ public class CityFlyTests
         var cycle = GameBoot.Container.Resolve<CycleController>();
         var flyBack = Obstacle<ObstacleFlyBack>(scene, 0);
         Assert.False(scene.Gui.activeSelf);
-        Hold(scene, 5);
         var leftDoor = GameBoot.GetField<FixiBaseGate>(flyBack, "_fixiBaseGate").transform.GetChild(0);
-        Assert.True(EngineHost.RunUntil(() => leftDoor.localPosition.x < -2.4f, 300));
+        if (!gate)
+        {
+            GameBoot.SetField(flyBack, "_fixiBaseGate", null);
+        }
+
+        Hold(scene, 5);
+        // Without a gate nothing opens: the heli only lands at the path's end.
+        Assert.True(EngineHost.RunUntil(() => gate ? leftDoor.localPosition.x < -2.4f : scene.Heli.transform.position == flyBack.transform.position, 300));
         Assert.Equal(flyBack.transform.position, scene.Heli.transform.position);
 
         Assert.True(EngineHost.RunUntil(() => cycle.GameCycle[GameActionId.FlyToHome].State == ActionState.Finished, 600));
