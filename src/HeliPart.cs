@@ -54,7 +54,7 @@ public class HeliPart : AbstractButton
             return;
         }
 
-        _spirit = Instantiate(this, null);
+        var spirit = _spirit = Instantiate(this, null);
         _spirit.transform.position = transform.position;
         // One unit nearer the camera than the original, so the copy draws in front of it.
         _spirit.transform.SetZ(_spirit.transform.position.z - 1f);
@@ -72,7 +72,7 @@ public class HeliPart : AbstractButton
         _spirit.transform.DOMove(new Vector3(_heliCarkas.GetDetailNode(HeliPartId).position.x, _heliCarkas.GetDetailNode(HeliPartId).position.y, _spirit.transform.position.z), showTime)
             .OnComplete(() =>
             {
-                Destroy(_spirit.gameObject);
+                Destroy(spirit.gameObject);
             });
         _spirit.transform.DOScale(_heliCarkas.GetDetailNode(HeliPartId).localScale, showTime);
     }

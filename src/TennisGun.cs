@@ -35,7 +35,8 @@ public class TennisGun : BaseObstacleWeapon
 		if (_collectorTime > 0 || _gm.Count > 10)
 			return;
 		_soundManager.PlaySfx("s_actionObstacle_tool_tennisgun", "", null, false, false);
-		// The rate gate starts at the shot, not three frames later at the spawn.
+		// The rate gate starts at the shot, so taps in the three frames before the spawn are refused
+		// too; the spawn starts it again.
 		_collectorTime = _rate;
 		StartCoroutine(SpawnBullet());
 	}
@@ -53,6 +54,8 @@ public class TennisGun : BaseObstacleWeapon
 		temp.transform.position = BarrelPosition.position;
 		temp.gameObject.SetActive(true);
 		temp.Rigidbody.AddForce((BarrelPosition.position - transform.position) * Random.RandomRange(_powerDiapasone.x, _powerDiapasone.y), _forceMode);
+
+		_collectorTime = _rate;
 
 		_gm.Add(temp.gameObject);
 		yield return new WaitForEndOfFrame();
