@@ -57,7 +57,7 @@ public class HeliWashController : FixingPlateController
     public void NextPhase()
     {
         // No NPC reaction before the first phase, whether it is the branches' or the soap's.
-        if(_currentPhase != 9 && _phaseStarted)
+        if(_phaseStarted)
             _npcAnimations.Action();        
         _phaseStarted = true;
                

@@ -15,10 +15,7 @@ public class FixingTests
         Assert.True(EngineHost.RunUntil(() => Scene == LevelId.BaseFixingRoom.ToString(), 600));
         var room = GameScenes.FixingRoom;
         EngineHost.RunSeconds(1.5f);
-        // A backdrop behind the plate lies under every tool's ray too (hits come in no order): each tool takes the nearest hit.
-        var backdrop = GameBoot.Add<BoxCollider>("Backdrop", room.Plate.transform.parent);
-        backdrop.size = new Vector3(40, 40, 1);
-        backdrop.transform.position = room.Plate.transform.position + new Vector3(0, 0, 10);
+        TestSupport.AddBackdrop(room.Plate.transform);
 
         var scheme = PlayerPrefs.GetString("MiniGame.LastScheme");
         Assert.NotEqual("111111", scheme);

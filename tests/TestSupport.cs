@@ -36,6 +36,14 @@ public static class TestSupport
         EngineHost.RunSeconds(0.5f);
     }
 
+    /// <summary>A backdrop collider 10 units behind the object, under every tool's ray too (hits come in no order): each tool takes the nearest hit.</summary>
+    public static void AddBackdrop(Transform front)
+    {
+        var backdrop = GameBoot.Add<BoxCollider>("Backdrop", front.parent);
+        backdrop.size = new Vector3(40, 40, 1);
+        backdrop.transform.position = front.position + new Vector3(0, 0, 10);
+    }
+
     public static GameObject AddChild(GameObject parent, string name)
     {
         var child = new GameObject(name);

@@ -23,7 +23,7 @@ public class WashTests
         {
             Assert.IsType<MechanicHandTool>(SlotTool<BaseFixingTool>());
             var spot = branch.transform.position;
-            AddBackdrop();
+            TestSupport.AddBackdrop(wash.Heli.transform);
             Press(pliers);
             Assert.True(Hold(pliers, spot, () => branch.transform.parent == tip, 60));
             // The pliers close on the branch before it is carried off.
@@ -35,7 +35,7 @@ public class WashTests
 
         // Each tool lets go by itself once its layer is full or gone, and the next tool comes.
         var soap = WaitForTool<SoapTool>();
-        AddBackdrop();
+        TestSupport.AddBackdrop(wash.Heli.transform);
         Press(soap);
         Hold(soap, wash.Heli.transform.position, () => false, 5);
         // The bottle slips off the helicopter for a frame and comes back: it sprays on.
@@ -46,7 +46,7 @@ public class WashTests
         Assert.True(GameBoot.GetField<List<SVGImporter.SVGRenderer>>(suds, "_sprite")[0].color.a >= 0.99f);
 
         var sponge = WaitForTool<WashSpongeTool>();
-        AddBackdrop();
+        TestSupport.AddBackdrop(wash.Heli.transform);
         Press(sponge);
         Assert.True(Hold(sponge, wash.Heli.transform.position, () => !sponge.IsHold, 90));
         Release(sponge);
@@ -58,7 +58,7 @@ public class WashTests
         Assert.All(foamSystems, s => Assert.False(s.isPlaying));
         foamSystems.ForEach(s => s.particleCount = 150);
         var jet = GameBoot.GetField<List<SpriteRenderer>>(kercher, "_water")[0];
-        AddBackdrop();
+        TestSupport.AddBackdrop(wash.Heli.transform);
         Press(kercher);
         Hold(kercher, new Vector3(-7, -4, 0), () => false, 10);
         Hold(kercher, wash.Heli.transform.position, () => false, 15);
@@ -72,7 +72,7 @@ public class WashTests
         Release(kercher);
 
         var blower = WaitForTool<AirBlowerTool>();
-        AddBackdrop();
+        TestSupport.AddBackdrop(wash.Heli.transform);
         Press(blower);
         Assert.True(Hold(blower, wash.Heli.transform.position, () => !blower.IsHold, 90));
         Release(blower);
@@ -125,14 +125,6 @@ public class WashTests
         Release(soap);
         Assert.True(EngineHost.RunUntil(() => sounds.IsPlayed(line), 60));
         Assert.False(sounds.IsPlayed(otherLine));
-    }
-
-    /// <summary>A backdrop behind the helicopter, under every tool's ray too (hits come in no order): each tool takes the nearest hit.</summary>
-    private static void AddBackdrop()
-    {
-        var backdrop = GameBoot.Add<BoxCollider>("Backdrop", GameScenes.Wash.Heli.transform.parent);
-        backdrop.size = new Vector3(40, 40, 1);
-        backdrop.transform.position = GameScenes.Wash.Heli.transform.position + new Vector3(0, 0, 10);
     }
 
     /// <summary>
