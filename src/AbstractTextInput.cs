@@ -17,8 +17,8 @@ public abstract class AbstractTextInput : ITextInput, ITickable
     /// Each event starts with an empty handler, so raising it never needs a null check.
     /// </summary>
     public event System.Action<string> OnInput = (text) => { };
-    public event System.Action<AbstactTextInputListener> OnActivate = (listiner) => { };
-    public event System.Action<AbstactTextInputListener> OnDeactivate = (listiner) => { };
+    public event System.Action<AbstactTextInputListener> OnActivate = (listener) => { };
+    public event System.Action<AbstactTextInputListener> OnDeactivate = (listener) => { };
 
     public virtual void StartInput(AbstactTextInputListener textInputListener, string startText = "", TouchScreenKeyboardType touchScreenKeyboardType = TouchScreenKeyboardType.Default)
     {

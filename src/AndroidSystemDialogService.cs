@@ -24,8 +24,8 @@ public class AndroidSystemDialogService : ISystemDialogService
 
         popup.AddDismissListener(() =>
         {
-            // OnDissmiss can be null, since the constructor makes it optional.
-            mobileSystemDialog.OnDissmiss?.Invoke();
+            // OnDismiss can be null, since the constructor makes it optional.
+            mobileSystemDialog.OnDismiss?.Invoke();
         });
 
         popup.Show();

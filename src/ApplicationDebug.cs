@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class ApplicationDebug : MonoBehaviour
 {
-    private const float TextScalCoef = 0.02f;
+    private const float TextScaleCoef = 0.02f;
 
     private float _deltaTime;
 
@@ -18,11 +18,11 @@ public class ApplicationDebug : MonoBehaviour
         int w = Screen.width, h = Screen.height;
  
         // The label is 2% of screen height and starts at 98%, so it sits on the bottom edge.
-        var rect = new Rect(0, h * 0.98f, w, h * TextScalCoef);
+        var rect = new Rect(0, h * 0.98f, w, h * TextScaleCoef);
         var style = new GUIStyle();
  
         style.alignment = TextAnchor.UpperLeft;
-        style.fontSize = Mathf.RoundToInt(h * TextScalCoef);
+        style.fontSize = Mathf.RoundToInt(h * TextScaleCoef);
         style.normal.textColor = new Color (1f, 1f, 1f);
         
         var deltaTime = _deltaTime * 1000f;

@@ -3,7 +3,7 @@ using Zenject;
 
 public class LevelChangerButton : AbstractButton
 {
-	[Inject] private readonly LevelChanger _levelCanger;
+	[Inject] private readonly LevelChanger _levelChanger;
 
 	[SerializeField] private LevelId _levelId;
 	[SerializeField] private bool _withLoadScreen = true;
@@ -20,6 +20,6 @@ public class LevelChangerButton : AbstractButton
 	/// </summary>
 	protected virtual void LoadLevel()
 	{
-		_levelCanger.StartLoadLevel(_levelId, _withLoadScreen);
+		_levelChanger.StartLoadLevel(_levelId, _withLoadScreen);
 	}
 }

@@ -8,14 +8,14 @@ public class MobileSystemDialog
     public string TitleText { get; }
     public string BodyText { get; }
     public System.Collections.Generic.List<MobileSystemDialogButton> Buttons { get; }
-    public Action OnDissmiss { get; }
+    public Action OnDismiss { get; }
 
-    public MobileSystemDialog(string titleText, string bodyText, System.Collections.Generic.List<MobileSystemDialogButton> buttons, Action onDissmiss = null)
+    public MobileSystemDialog(string titleText, string bodyText, System.Collections.Generic.List<MobileSystemDialogButton> buttons, Action onDismiss = null)
     {
         TitleText = titleText;
         BodyText = bodyText;
         Buttons = buttons;
-        OnDissmiss = onDissmiss;
+        OnDismiss = onDismiss;
     }
 }
 

@@ -29,7 +29,7 @@ public class PopupManager : MonoBehaviour
         }
     }
 
-    [Inject] protected readonly LevelChanger _levelCanger;
+    [Inject] protected readonly LevelChanger _levelChanger;
     [Inject(Optional = true)] protected readonly SoundManager _soundManager;
 
     [SerializeField] private PopupCamera _popupCamera;
@@ -42,13 +42,13 @@ public class PopupManager : MonoBehaviour
     protected virtual void OnEnable()
     {
         // Subscribed while enabled so a level load tears down every open pop-up.
-        _levelCanger.OnStartLoad += StartLoad;
+        _levelChanger.OnStartLoad += StartLoad;
         PopupCamera.CameraEnabled = false;
     }
 
     protected virtual void OnDisable()
     {
-        _levelCanger.OnStartLoad -= StartLoad;
+        _levelChanger.OnStartLoad -= StartLoad;
     }
 
     protected virtual void StartLoad(LevelId levelId)

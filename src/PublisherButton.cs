@@ -16,6 +16,6 @@ public class PublisherButton : AbstractButton
     protected void InternetSuccesses()
     {
         _debugService.Log("Переход по ссылке на издателя", Color.green);
-        Application.OpenURL(ServicesIds.PublucherURL);
+        Application.OpenURL(ServicesIds.PublisherURL);
     }
 }

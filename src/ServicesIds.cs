@@ -14,7 +14,7 @@ public static class ServicesIds
     /// <summary>
     /// The publisher's page.
     /// </summary>
-    public const string PublucherURL = "https://studio.example/";
+    public const string PublisherURL = "https://studio.example/";
 
     /// <summary>
     /// The app's store page, where the user rates it.

@@ -63,7 +63,7 @@ public class SoundManager : MonoBehaviour
 
     [Inject] private readonly DiContainer _diContainer;
     [Inject] private readonly ILocalizationController _localizationController;
-    [Inject] private readonly LevelChanger _levelCanger;
+    [Inject] private readonly LevelChanger _levelChanger;
     [Inject] private readonly SoundSavedSettings _savedSettings;
 
     protected List<SoundItem> _soundsDictionary = new List<SoundItem>();
@@ -73,15 +73,15 @@ public class SoundManager : MonoBehaviour
     private void OnEnable()
     {
         _localizationController.OnLocalizationChange += LocalizationChangeHandler;
-        _levelCanger.OnStartLoad += StartLoadHandler;
-        _levelCanger.OnEndLoad += EndLoadHandler;
+        _levelChanger.OnStartLoad += StartLoadHandler;
+        _levelChanger.OnEndLoad += EndLoadHandler;
     }
 
     private void OnDisable()
     {
         _localizationController.OnLocalizationChange -= LocalizationChangeHandler;
-        _levelCanger.OnStartLoad -= StartLoadHandler;
-        _levelCanger.OnEndLoad -= EndLoadHandler;
+        _levelChanger.OnStartLoad -= StartLoadHandler;
+        _levelChanger.OnEndLoad -= EndLoadHandler;
     }
 
     private void Awake()

@@ -19,9 +19,9 @@ public class SystemDialogDemo : MonoBehaviour
 
         var width = 0.35f * Screen.width;
         var height = 0.15f * Screen.height;
-        var widhtOffset = 0.1f * Screen.width;
+        var widthOffset = 0.1f * Screen.width;
 
-        if (GUI.Button(new Rect(widhtOffset, 0.05f * Screen.height, width, height), "Dialog with one\npossible answer"))
+        if (GUI.Button(new Rect(widthOffset, 0.05f * Screen.height, width, height), "Dialog with one\npossible answer"))
         {
             _systemDialogService.Show(new MobileSystemDialog(
                 "Dialog title",
@@ -36,7 +36,7 @@ public class SystemDialogDemo : MonoBehaviour
 
         // Buttons are 0.15 of the screen height tall and start 0.175 apart, which leaves a gap of
         // 0.025 of the height.
-        if (GUI.Button(new Rect(widhtOffset, 0.225f * Screen.height, width, height), "Dialog with two\npossible answers"))
+        if (GUI.Button(new Rect(widthOffset, 0.225f * Screen.height, width, height), "Dialog with two\npossible answers"))
         {
             _systemDialogService.Show(new MobileSystemDialog(
                 "Dialog title",
@@ -50,7 +50,7 @@ public class SystemDialogDemo : MonoBehaviour
                 ));
         }
 
-        if (GUI.Button(new Rect(widhtOffset, 0.4f * Screen.height, width, height), "Dialog with three\npossible answers"))
+        if (GUI.Button(new Rect(widthOffset, 0.4f * Screen.height, width, height), "Dialog with three\npossible answers"))
         {
             _systemDialogService.Show(new MobileSystemDialog(
                 "Dialog title",

@@ -128,14 +128,14 @@ public class PopupTests
         var panel = TestSupport.OpenSettings();
         Assert.True(GameBoot.Tap(panel.Find("Privacy").GetComponent<OpenUrlButton>()));
         Assert.True(GameBoot.Tap(panel.Find("Publisher").GetComponent<PublisherButton>()));
-        Assert.Equal(new[] { GameScenes.TermsUrl, GameScenes.PrivacyUrl, ServicesIds.PublucherURL }, EngineHost.OpenedUrls);
+        Assert.Equal(new[] { GameScenes.TermsUrl, GameScenes.PrivacyUrl, ServicesIds.PublisherURL }, EngineHost.OpenedUrls);
 
         Application.internetReachability = NetworkReachability.NotReachable;
         Assert.True(GameBoot.Tap(panel.Find("Privacy").GetComponent<OpenUrlButton>()));
         Assert.Null(MNPopup.Current);
         Assert.True(GameBoot.Tap(panel.Find("Publisher").GetComponent<PublisherButton>()));
         Assert.NotNull(MNPopup.Current);
-        Assert.Equal(new[] { GameScenes.TermsUrl, GameScenes.PrivacyUrl, ServicesIds.PublucherURL, GameScenes.PrivacyUrl }, EngineHost.OpenedUrls);
+        Assert.Equal(new[] { GameScenes.TermsUrl, GameScenes.PrivacyUrl, ServicesIds.PublisherURL, GameScenes.PrivacyUrl }, EngineHost.OpenedUrls);
         Assert.Empty(EngineHost.Exceptions);
     }
 

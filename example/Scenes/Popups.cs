@@ -13,8 +13,8 @@ using UnityEngine;
 public static partial class GameScenes
 {
     /// <summary>The pages the settings and the terms window link to (set in the editor; the publisher's site here).</summary>
-    public const string PrivacyUrl = ServicesIds.PublucherURL + "privacy";
-    public const string TermsUrl = ServicesIds.PublucherURL + "terms";
+    public const string PrivacyUrl = ServicesIds.PublisherURL + "privacy";
+    public const string TermsUrl = ServicesIds.PublisherURL + "terms";
 
     static partial void RegisterPopups()
     {

@@ -19,7 +19,7 @@ namespace Common.TextFormating
         [Inject]
         readonly ILocalizationController _localizationController;
 
-        bool _bool;
+        bool _isRussian;
         bool _started;
 
 
@@ -82,8 +82,8 @@ namespace Common.TextFormating
         {
             if (Debug.isDebugBuild && Input.GetKeyDown(KeyCode.Space))
             {
-                _bool = !_bool;
-                _localizationController.LocalizationChange(_bool ? "ru" : "en");
+                _isRussian = !_isRussian;
+                _localizationController.LocalizationChange(_isRussian ? "ru" : "en");
             }
         }
     }

@@ -13,10 +13,10 @@ namespace Common.Utils.Censure
 				if (regex.IsMatch(str)) 
 					return true;
 
-				foreach (var pretex in CensorDictionary.Pretex)
+				foreach (var prefix in CensorDictionary.Prefixes)
 				{
-					var regeNext = new Regex(string.Format("{0}{1}", pretex, word), RegexOptions.IgnoreCase);
-					if (regeNext.IsMatch(str))
+					var prefixedRegex = new Regex(string.Format("{0}{1}", prefix, word), RegexOptions.IgnoreCase);
+					if (prefixedRegex.IsMatch(str))
 						return true;
 				}
 			}

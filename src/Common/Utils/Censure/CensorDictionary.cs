@@ -12,7 +12,7 @@ namespace Common.Utils.Censure
 		/// Prefixes that can come before a root. Lookaheads such as (?=[хпбмгж...]) check the next
 		/// letter without consuming it, so a root pattern can still match starting at that letter.
 		/// </summary>
-		public static readonly List<string> Pretex = new List<string>
+		public static readonly List<string> Prefixes = new List<string>
 		{
 			// at the beginning of a word
 			"[уyоoаa] ?(?=[еёeхx])",						// *уе*ать *уё*ить *ах*еть *ох*еть

@@ -22,10 +22,10 @@ namespace Common.Utils.Encryption
             var memoryStream = new MemoryStream();
             var encryptor = aes.CreateEncryptor();
             var cs = new CryptoStream(memoryStream, encryptor, CryptoStreamMode.Write);
-            var cipherBytes = Encoding.Default.GetBytes(plainText);
+            var plainBytes = Encoding.Default.GetBytes(plainText);
 
 
-            cs.Write(cipherBytes, 0, cipherBytes.Length);
+            cs.Write(plainBytes, 0, plainBytes.Length);
             cs.FlushFinalBlock();
 
             var bytes = memoryStream.ToArray();
@@ -49,14 +49,14 @@ namespace Common.Utils.Encryption
                 var decryptor = aes.CreateDecryptor();
                 var cs = new CryptoStream(ms, decryptor, CryptoStreamMode.Write);
 
-                var bachRes = string.Empty;
+                var plainText = string.Empty;
                 try
                 {
                     var cipherBytes = System.Convert.FromBase64String(cipherText);
                     cs.Write(cipherBytes, 0, cipherBytes.Length);
                     cs.FlushFinalBlock();
                     var bytes = ms.ToArray();
-                    bachRes = Encoding.Default.GetString(bytes, 0, bytes.Length);
+                    plainText = Encoding.Default.GetString(bytes, 0, bytes.Length);
                 }
                 finally
                 {
@@ -65,7 +65,7 @@ namespace Common.Utils.Encryption
                     cs.Close();
                 }
 
-                return bachRes;
+                return plainText;
             }
             catch (System.Exception)
             {
