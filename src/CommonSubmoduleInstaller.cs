@@ -8,9 +8,8 @@ public class CommonSubmoduleInstaller: Installer<CommonSubmoduleInstaller>
     {
         InstallSystemDialogs();
         InstallDebug();
-        // -1 is Unity's SleepTimeout.NeverSleep value, which keeps the screen from dimming during
-        // play.
-        Screen.sleepTimeout = -1;
+        // Keeps the screen from dimming during play.
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         Container
             .Bind<COPPA>()

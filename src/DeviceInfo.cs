@@ -84,8 +84,7 @@ public sealed class DeviceInfo : ITickable
     /// </summary>
     public static float GetDeviceAspectRatioFloat(DeviceAspectRatio aspectRatio)
     {
-        var result = _aspectRatios[aspectRatio];
-        return result;
+        return _aspectRatios[aspectRatio];
     }
 
     public DeviceAspectRatio GetDeviceAspectRatio()
@@ -112,8 +111,7 @@ public sealed class DeviceInfo : ITickable
                 Mathf.Abs(currentAspect - GetDeviceAspectRatioFloat(DeviceAspectRatio.ratio_217x100))),
         };
 
-        var aspect = aspects.OrderBy(a => a.Coef).ToList()[0].Aspect;
-        return aspect;
+        return aspects.OrderBy(a => a.Coef).ToList()[0].Aspect;
     }
 
     public bool GetIsIphoneX()

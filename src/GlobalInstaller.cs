@@ -38,8 +38,7 @@ public class GlobalInstaller : MonoInstaller
 
         Container.Install<InternetConnectionInstaller<InternetConnection>>();
 
-        // The second argument is passed as false.
-        SoundInstaller.Install(Container, false);
+        SoundInstaller.Install(Container, iosIgnoreMuteButton: false);
 
         BindingAds();
 

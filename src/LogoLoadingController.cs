@@ -71,7 +71,6 @@ public class LogoLoadingController : MonoBehaviour
 
         yield return new WaitForEndOfFrame();
 
-        // The second argument is passed as false.
-        _levelChanger.StartLoadLevel(LevelId.MainMenu, false);
+        _levelChanger.StartLoadLevel(LevelId.MainMenu, withLoadScreen: false);
     }
 }

@@ -7,7 +7,7 @@ public class MobileTextInput : AbstractTextInput
 
     private bool KeyboardState
     {
-        get { return _keyboard != null && _keyboard.active == true; }
+        get { return _keyboard != null && _keyboard.active; }
     }
 
     private bool _cachedKeyboardState = false;
@@ -41,7 +41,7 @@ public class MobileTextInput : AbstractTextInput
     {
         // When the keyboard is unsupported or already visible, no listener is activated and no
         // keyboard opens.
-        if (!TouchScreenKeyboard.isSupported || TouchScreenKeyboard.visible == true) { return; }
+        if (!TouchScreenKeyboard.isSupported || TouchScreenKeyboard.visible) { return; }
 
         base.StartInput(textInputListener, startText, TouchScreenKeyboardType.Default);
 

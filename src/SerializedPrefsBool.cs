@@ -10,11 +10,11 @@ public sealed class SerializedPrefsBool : SerializedPrefsValue<bool>
     {
         // Stored as an int, so any nonzero value reads as true. A missing key yields the default
         // as 1 or 0.
-        return PlayerPrefs.GetInt(_prefsName, _defaultValue == true ? 1 : 0) != 0 ? true : false;
+        return PlayerPrefs.GetInt(_prefsName, _defaultValue ? 1 : 0) != 0;
     }
 
     protected override void SetValue(bool value)
     {
-        PlayerPrefs.SetInt(_prefsName, value == true ? 1 : 0);
+        PlayerPrefs.SetInt(_prefsName, value ? 1 : 0);
     }
 }

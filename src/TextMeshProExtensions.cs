@@ -50,8 +50,7 @@ public static class TextMeshProExtensions
     {
         Sequence sequence = DOTween.Sequence();
         GradientColorKey[] colorKeys = gradient.colorKeys;
-        int num = colorKeys.Length;
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < colorKeys.Length; i++)
         {
             GradientColorKey gradientColorKey = colorKeys[i];
             // A first key at time 0 is applied straight away, with no tween of zero length.
@@ -62,7 +61,7 @@ public static class TextMeshProExtensions
             }
             // The last step takes whatever time is left, so the total comes to the given time. For
             // example, keys at 0.25 and 1 with time 2 give steps of 0.5 and 1.5.
-            float duration = ((i == num - 1) ? (time - sequence.Duration(false)) : (time * ((i == 0) ? gradientColorKey.time : (gradientColorKey.time - colorKeys[i - 1].time))));
+            float duration = ((i == colorKeys.Length - 1) ? (time - sequence.Duration(false)) : (time * ((i == 0) ? gradientColorKey.time : (gradientColorKey.time - colorKeys[i - 1].time))));
             sequence.Append(DOTween.To(() => target.color, delegate (Color colorValue) { target.color = colorValue; }, gradientColorKey.color, duration).SetTarget(target));
         }
         sequence.AppendCallback(delegate

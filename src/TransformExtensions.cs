@@ -22,13 +22,12 @@ public static class TransformExtensions
     {
         // Picks a random bend direction, either 1 or -1.
         int flip = Random.Range(-1f, 1f) > 0f ? 1 : -1;
-        Vector2 difOffset = (Vector2)(position - tr.position) / 2f;
-        Vector3[] waypoint = new Vector3[2]
+        Vector2 difOffset = (position - tr.position) / 2f;
+        return new Vector3[2]
             {
                 new Vector3(tr.position.x + difOffset.x, tr.position.y + difOffset.y + Random.Range(0.5f, 1f) * difOffset.y * flip, position.z),
                 position
             };
-        return waypoint;
     }
 
     public static Transform InstantiateAsChild(this Transform tr, GameObject prefab)

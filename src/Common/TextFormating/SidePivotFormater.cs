@@ -39,7 +39,7 @@ namespace Common.TextFormating
             var margins = (_textMesh.rectTransform.rect.width - _textMesh.renderedWidth) / 2;
 
             // Left-aligned text gives -1, right-aligned gives 1, and anything else gives 0.
-            var alignment = (Direction)(_textMesh.alignment.ToString().Contains("Left") ? -1 : _textMesh.alignment.ToString().Contains("Right") ? 1 : 0);
+            var alignment = _textMesh.alignment.ToString().Contains("Left") ? Direction.left : _textMesh.alignment.ToString().Contains("Right") ? Direction.right : Direction.center;
 
             var offset = (_textMesh.renderedWidth / 2) + pivotData.Offset;
 
