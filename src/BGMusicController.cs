@@ -25,15 +25,15 @@ public class BGMusicController : MonoBehaviour
         {
             // The track that just ended is filtered out, so the same track never plays twice in a
             // row when the list holds two or more entries.
-            var randomTextureString = _bgMusic.FindAll(a =>a != _cachedMusic).GetRandomItem();
+            var randomMusic = _bgMusic.FindAll(a =>a != _cachedMusic).GetRandomItem();
             
             // Passing this method as the finish callback chains playback, so music keeps rotating
             // without any timer.
-            _soundManager.PlaySound(randomTextureString, SoundGroup.Music, "music", false, false, PlayCommonBgMusic);
+            _soundManager.PlaySound(randomMusic, SoundGroup.Music, "music", false, false, PlayCommonBgMusic);
             
-            _cachedMusic = randomTextureString;
+            _cachedMusic = randomMusic;
             
-            ("PlayMusic" + randomTextureString).LogEditor(Color.green);
+            ("PlayMusic" + randomMusic).LogEditor(Color.green);
             
         }
         else

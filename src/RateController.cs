@@ -4,7 +4,7 @@ using Zenject;
 
 public class RateController : IInitializable
 {
-    public SerializedPrefsBool IsVotingAvailibale;
+    public SerializedPrefsBool IsVotingAvailable;
     [Inject] private readonly IContentService _contentService;
     [Inject] private readonly IParentalControl _parentalControl;
     [Inject] private readonly IOSNativeReview _iosNativeReview;
@@ -12,7 +12,7 @@ public class RateController : IInitializable
     public void Initialize()
     {
         // The prefs key is encoded, and voting defaults to available until the first rating.
-        IsVotingAvailibale = 
+        IsVotingAvailable = 
             new SerializedPrefsBool("RateController.IsVotingAvailibale_01".EncryptToBase64(), true);
     }
 
@@ -24,7 +24,7 @@ public class RateController : IInitializable
     private void Transition()
     {
         // Clears the flag before leaving the app, so it is stored even if the app is suspended.
-        IsVotingAvailibale.Value = false;
+        IsVotingAvailable.Value = false;
         Application.OpenURL(ServicesIds.VotingURL);
     }
 }

@@ -91,7 +91,7 @@ public class WatchApplianceController : AbstractButton
     {
         if (obj == PopupId.Win)
         {
-            if (_rateController.IsVotingAvailibale.Value) {
+            if (_rateController.IsVotingAvailable.Value) {
                 // The rating popup only appears after the first and fifth completed cycles, and
                 // only while voting is available.
                 if (_cycleController.CompletedCycleCount == 1 ||

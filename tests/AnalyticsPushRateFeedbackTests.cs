@@ -134,10 +134,10 @@ public class AnalyticsPushRateFeedbackTests
         var rateController = GameBoot.Container.Resolve<RateController>();
         var storePage = "https://play.google.com/store/apps/details?id=" + Application.identifier;
 
-        Assert.True(rateController.IsVotingAvailibale.Value);
+        Assert.True(rateController.IsVotingAvailable.Value);
         TestSupport.TapInSettings("Rate");
         Assert.Equal(new[] { storePage }, EngineHost.OpenedUrls);
-        Assert.False(rateController.IsVotingAvailibale.Value);
+        Assert.False(rateController.IsVotingAvailable.Value);
 
         var popup = OpenRatePopup(popupManager);
         Click(Smile(popup, 4));

@@ -116,7 +116,7 @@ public class FixingTests
 
         // The player has rated the game from the settings.
         TestSupport.TapInSettings("Rate");
-        Assert.False(GameBoot.Container.Resolve<RateController>().IsVotingAvailibale.Value);
+        Assert.False(GameBoot.Container.Resolve<RateController>().IsVotingAvailable.Value);
         var popups = GameBoot.Container.Resolve<PopupManager>();
         var shown = new System.Collections.Generic.List<PopupId>();
         popups.OnPopupShow += shown.Add;

@@ -16,7 +16,7 @@ namespace Analytics
         [Inject] protected readonly AppTimeCounterService _timeCounterService;
         [InjectOptional] protected readonly AdvertismentController _advertismentController;
 
-        protected readonly SerializedPrefsBool _firstLauch = new SerializedPrefsBool("Common.FirstLauchEvent", true);
+        protected readonly SerializedPrefsBool _firstLaunch = new SerializedPrefsBool("Common.FirstLauchEvent", true);
 
         protected readonly SerializedPrefsInt _advertismentRewardRecievedCounter = new SerializedPrefsInt(
             "Common.Advertisment.RewardRecievedCounter", 0);
@@ -38,10 +38,10 @@ namespace Analytics
                 _inAppController.OnPurchaseSuccesses += ReportInapp;
             if (_advertismentController != null)
                 _advertismentController.OnRewardRecieved += OnRewardRecieved;
-            if (_firstLauch.Value)
+            if (_firstLaunch.Value)
             {
-                _firstLauch.Value = false;
-                ReportFirstLauch();
+                _firstLaunch.Value = false;
+                ReportFirstLaunch();
             }
             // Lifetime milestones are checked only here, once per Initialize, using the minute
             // value.
@@ -59,7 +59,7 @@ namespace Analytics
                 _advertismentController.OnRewardRecieved -= OnRewardRecieved;
         }
 
-        protected void ReportFirstLauch()
+        protected void ReportFirstLaunch()
         {
             _analyticsService.LogEvent("first_launch");
         }

@@ -33,17 +33,17 @@ namespace Analytics
 
         private void InitializeAppMetrica()
         {
-            var comp = _appMetricaPrefab.GetComponent<AppMetrica>();
+            var appMetrica = _appMetricaPrefab.GetComponent<AppMetrica>();
             // The settings go onto the prefab's component before it is instantiated below. Each
             // name must match a non-public instance field of AppMetrica, or GetField returns null
             // and SetValue throws.
-            typeof(AppMetrica).GetField("ApiKey", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(comp, AppMetricaSettings.ApiKey);
-            typeof(AppMetrica).GetField("ExceptionsReporting", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(comp, AppMetricaSettings.ExceptionsReporting);
-            typeof(AppMetrica).GetField("SessionTimeoutSec", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(comp, AppMetricaSettings.SessionTimeoutSec);
-            typeof(AppMetrica).GetField("LocationTracking", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(comp, AppMetricaSettings.LocationTracking);
-            typeof(AppMetrica).GetField("Logs", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(comp, AppMetricaSettings.Logs);
-            typeof(AppMetrica).GetField("HandleFirstActivationAsUpdate", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(comp, AppMetricaSettings.HandleFirstActivationAsUpdate);
-            typeof(AppMetrica).GetField("StatisticsSending", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(comp, AppMetricaSettings.StatisticsSending && !_coppa.IsUnderAge);
+            typeof(AppMetrica).GetField("ApiKey", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(appMetrica, AppMetricaSettings.ApiKey);
+            typeof(AppMetrica).GetField("ExceptionsReporting", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(appMetrica, AppMetricaSettings.ExceptionsReporting);
+            typeof(AppMetrica).GetField("SessionTimeoutSec", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(appMetrica, AppMetricaSettings.SessionTimeoutSec);
+            typeof(AppMetrica).GetField("LocationTracking", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(appMetrica, AppMetricaSettings.LocationTracking);
+            typeof(AppMetrica).GetField("Logs", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(appMetrica, AppMetricaSettings.Logs);
+            typeof(AppMetrica).GetField("HandleFirstActivationAsUpdate", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(appMetrica, AppMetricaSettings.HandleFirstActivationAsUpdate);
+            typeof(AppMetrica).GetField("StatisticsSending", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(appMetrica, AppMetricaSettings.StatisticsSending && !_coppa.IsUnderAge);
 
             var appMetricaPrefabInstance = Object.Instantiate(_appMetricaPrefab);
             appMetricaPrefabInstance.name = AppMetricaInstaller.AppMetricaPrefabName;
@@ -73,12 +73,12 @@ namespace Analytics
             }
             else
             {
-                var tempParameter = parameters.Last();
+                var lastParameter = parameters.Last();
                 parameters.RemoveAt(parameters.Count-1);
 
                 Dictionary<string, object> eventParameters = new Dictionary<string, object>
                 {
-                    {parameters.Last(), tempParameter}
+                    {parameters.Last(), lastParameter}
                 };
                 parameters.RemoveAt(parameters.Count - 1);
 
