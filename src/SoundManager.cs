@@ -66,7 +66,7 @@ public class SoundManager : MonoBehaviour
     [Inject] private readonly LevelChanger _levelChanger;
     [Inject] private readonly SoundSavedSettings _savedSettings;
 
-    protected List<SoundItem> _soundsDictionary = new List<SoundItem>();
+    protected List<SoundItem> _soundItems = new List<SoundItem>();
     private Dictionary<SoundItem, AudioClip> _clipsData = new Dictionary<SoundItem, AudioClip>();
     private GenericPool<SoundItemPoolObject> _soundItemPool;
 
@@ -86,7 +86,7 @@ public class SoundManager : MonoBehaviour
 
     private void Awake()
     {
-        _soundsDictionary = SoundConfigLoader.LoadConfig();
+        _soundItems = SoundConfigLoader.LoadConfig();
         // The pool starts with 5 objects under this transform.
         _soundItemPool = _diContainer.Instantiate<GenericPool<SoundItemPoolObject>>(new object[] { Resources.Load(SoundItemObjectPrefabPath) as GameObject, 5, transform });
         MasterMixer = Resources.Load<AudioMixer>(MasterMixerPath);
@@ -105,7 +105,7 @@ public class SoundManager : MonoBehaviour
         // by the next scene are dropped.
         _soundItemPool.GetAllActiveObjects().Where(a => !a.DontDestroyOnLoad).ToList().ForEach(a => a.ReleaseObject());
 
-        List<SoundItem> nextSceneSounds = _soundsDictionary.Where(a => a.Scenes.Contains(levelId)).ToList();
+        List<SoundItem> nextSceneSounds = _soundItems.Where(a => a.Scenes.Contains(levelId)).ToList();
 
         // ToList copies the pairs first so the dictionary is not changed while it is being read.
         _clipsData.Where(a => !nextSceneSounds.Contains(a.Key)).ToList().ForEach(a => _clipsData.Remove(a.Key));
@@ -114,7 +114,7 @@ public class SoundManager : MonoBehaviour
     private void EndLoadHandler(LevelId levelId)
     {
         // Preloads every clip set up for the loaded scene.
-        _soundsDictionary.Where(a => a.Scenes.Contains(levelId)).ToList().ForEach(LoadSound);
+        _soundItems.Where(a => a.Scenes.Contains(levelId)).ToList().ForEach(LoadSound);
     }
 
     private void LoadSound(SoundItem soundItem)
@@ -147,7 +147,7 @@ public class SoundManager : MonoBehaviour
 
     public AudioClip GetClip(string key)
     {
-        var soundItem = _soundsDictionary.FirstOrDefault(a => a.SoundId == key);
+        var soundItem = _soundItems.FirstOrDefault(a => a.SoundId == key);
 
         if (soundItem == null)
             return null;
@@ -155,7 +155,7 @@ public class SoundManager : MonoBehaviour
         LoadSound(soundItem);
 
         // Returns null if the clip could not be loaded.
-        if (!_clipsData.TryGetValue(_soundsDictionary.FirstOrDefault(a => a.SoundId == key), out AudioClip clip))
+        if (!_clipsData.TryGetValue(soundItem, out AudioClip clip))
             return null;
         else
             return clip;
@@ -163,17 +163,12 @@ public class SoundManager : MonoBehaviour
 
     private SoundItemPoolObject GetActiveSound(string key)
     {
-        List<SoundItemPoolObject> soundInInPool = _soundItemPool.GetAllActiveObjects();
+        List<SoundItemPoolObject> soundsInPool = _soundItemPool.GetAllActiveObjects();
 
-        if (soundInInPool.IsNullOrEmpty())
+        if (soundsInPool.IsNullOrEmpty())
             return null;
 
-        SoundItemPoolObject soundInPoolObject = soundInInPool.FirstOrDefault(a => a.SoundKey == key);
-
-        if (soundInPoolObject == null)
-            return null;
-        else
-            return soundInPoolObject;
+        return soundsInPool.FirstOrDefault(a => a.SoundKey == key);
     }
 
     /// <summary>
@@ -184,7 +179,7 @@ public class SoundManager : MonoBehaviour
     {
         if(string.IsNullOrEmpty(key))
             return;
-        var soundItem = _soundsDictionary.FirstOrDefault(a => a.SoundId == key);
+        var soundItem = _soundItems.FirstOrDefault(a => a.SoundId == key);
 
         if (soundItem == null)
             return;
@@ -237,14 +232,12 @@ public class SoundManager : MonoBehaviour
 
     public bool IsPlayedTag(string tag)
     {
-        List<SoundItemPoolObject> soundInInPool = _soundItemPool.GetAllActiveObjects();
+        List<SoundItemPoolObject> soundsInPool = _soundItemPool.GetAllActiveObjects();
 
-        if (soundInInPool.IsNullOrEmpty())
+        if (soundsInPool.IsNullOrEmpty())
             return false;
 
-        SoundItemPoolObject soundInPoolObject = soundInInPool.FirstOrDefault(a => a.SoundTag == tag);
-
-        return soundInPoolObject != null;
+        return soundsInPool.FirstOrDefault(a => a.SoundTag == tag) != null;
     }
 
     /// <summary>
@@ -277,18 +270,13 @@ public class SoundManager : MonoBehaviour
 
     public bool IsClipExists(string key)
     {
-        SoundItem soundItem = _soundsDictionary.FirstOrDefault(a => a.SoundId == key);
+        SoundItem soundItem = _soundItems.FirstOrDefault(a => a.SoundId == key);
 
         if (soundItem == null)
             return false;
 
         // Loads the clip each time without caching it.
-        AudioClip audioClip = LoadAudioClip(soundItem);
-
-        if (audioClip == null)
-            return false;
-        else
-            return true;
+        return LoadAudioClip(soundItem) != null;
     }
 
     public void ReleaseSound(SoundItemPoolObject soundItemObject)
