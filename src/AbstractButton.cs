@@ -7,10 +7,10 @@ public abstract class AbstractButton : AbstractToucheObject
     [SerializeField] private bool _touchSound = true;
 
     /// <summary>
-    /// With no SoundManager bound, xm stays null and clicks play no sound.
+    /// With no SoundManager bound, _soundManager stays null and clicks play no sound.
     /// </summary>
     [InjectOptional]
-    protected readonly SoundManager xm;
+    protected readonly SoundManager _soundManager;
 
     protected override void Presed()
     {
@@ -20,9 +20,9 @@ public abstract class AbstractButton : AbstractToucheObject
     protected override void Action()
     {
         // The sound plays before ButtonAction runs.
-        if (_touchSound && xm != null)
+        if (_touchSound && _soundManager != null)
         {
-            xm.PlaySfx("ui_click", "", null, false, false);
+            _soundManager.PlaySfx("ui_click", "", null, false, false);
         }
 
         ButtonAction();

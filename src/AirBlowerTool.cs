@@ -49,13 +49,13 @@ public class AirBlowerTool : BaseFixingTool
                 }
                 // The looping sound is started once and then only faded between full volume and
                 // silence, so it is not stacked again.
-                if (xm.IsPlayed("s_heliWash_airgun"))
+                if (_soundManager.IsPlayed("s_heliWash_airgun"))
                 {
-                    xm.ChangeSoundVolume(SoundKeyType.key, "s_heliWash_airgun", 1f, 0.2f);
+                    _soundManager.ChangeSoundVolume(SoundKeyType.key, "s_heliWash_airgun", 1f, 0.2f);
                 }
                 else
                 {
-                    xm.PlaySfx("s_heliWash_airgun", "", null, true, false);
+                    _soundManager.PlaySfx("s_heliWash_airgun", "", null, true, false);
                 }
                 // A shorter loop time spins faster: one turn per 0.25 s in use against one per 1 s
                 // while dragging.
@@ -66,7 +66,7 @@ public class AirBlowerTool : BaseFixingTool
 
             case ToolState.InDrag:
                 _particleWind.Stop();
-                xm.ChangeSoundVolume(SoundKeyType.key, "s_heliWash_airgun", 0f, 0.2f);
+                _soundManager.ChangeSoundVolume(SoundKeyType.key, "s_heliWash_airgun", 0f, 0.2f);
                 _rotationTween = TweenRotate(1f);
                 _rotorWind.gameObject.SetActive(false);
 
@@ -74,7 +74,7 @@ public class AirBlowerTool : BaseFixingTool
 
             case ToolState.Idle:
                 _particleWind.Stop();
-                xm.ChangeSoundVolume(SoundKeyType.key, "s_heliWash_airgun", 0f, 0.2f);
+                _soundManager.ChangeSoundVolume(SoundKeyType.key, "s_heliWash_airgun", 0f, 0.2f);
                 _rotorWind.gameObject.SetActive(false);
 
                 break;

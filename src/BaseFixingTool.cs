@@ -122,7 +122,7 @@ public class BaseFixingTool : DragItem
     protected virtual IEnumerator Work()
     {
         yield return new WaitForEndOfFrame();
-        xm.PlayVoice(_voiceover.GetRandomItem(), "", null);
+        _soundManager.PlayVoice(_voiceover.GetRandomItem(), "", null);
     }
 
     protected virtual IEnumerator Cleaning()

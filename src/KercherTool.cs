@@ -43,7 +43,7 @@ public class KercherTool : BaseFixingTool
                 // The water collider is turned off again when dragging but is left as it is on
                 // idle.
                 _waterCollider.enabled = true;
-                xm.PlaySfx("s_actionObstacle_tool_kerher", "", null, true, false);
+                _soundManager.PlaySfx("s_actionObstacle_tool_kerher", "", null, true, false);
                 WorkAnim();
                 break;
 
@@ -51,12 +51,12 @@ public class KercherTool : BaseFixingTool
                 _waterCollider.enabled = false;
                 WorkStopAnim();
                 // The sound stops right away, with no fade, when the washer leaves the surface.
-                xm.StopSound(SoundKeyType.key, "s_actionObstacle_tool_kerher", 0f);
+                _soundManager.StopSound(SoundKeyType.key, "s_actionObstacle_tool_kerher", 0f);
                 break;
 
             case ToolState.Idle:
                 WorkStopAnim();
-                xm.StopSound(SoundKeyType.key, "s_actionObstacle_tool_kerher", 0f);
+                _soundManager.StopSound(SoundKeyType.key, "s_actionObstacle_tool_kerher", 0f);
                 break;
         }
     }

@@ -46,7 +46,7 @@ public class MechanicHandTool : BaseFixingTool
 
         yield return new WaitForSeconds(0.1f);
 
-        xm.PlaySfx("s_heliWash_pliersClose", "", null, false, false);
+        _soundManager.PlaySfx("s_heliWash_pliersClose", "", null, false, false);
         // The forks close only part way, to 10 degrees, so they look like they are holding the
         // branch.
         CloseForkYield(10);
@@ -110,7 +110,7 @@ public class MechanicHandTool : BaseFixingTool
 
         KillTween();
 
-        xm.PlaySfx("s_heliWash_pliersOpen", "", null, false, false);
+        _soundManager.PlaySfx("s_heliWash_pliersOpen", "", null, false, false);
 
         _rightForkTween = _rightFork.DOLocalRotate(new Vector3(0, 0, -30), 0.3f);
         _leftForkTween = _leftFork.DOLocalRotate(new Vector3(0, 0, 30), 0.3f);
@@ -125,7 +125,7 @@ public class MechanicHandTool : BaseFixingTool
         KillTween();
 
         // The close sound plays only if the fork was actually turned by more than 2 degrees.
-        if (_rightFork.localEulerAngles.z > 2) xm.PlaySfx("s_heliWash_pliersClose", "", null, false, false);
+        if (_rightFork.localEulerAngles.z > 2) _soundManager.PlaySfx("s_heliWash_pliersClose", "", null, false, false);
         _rightForkTween = _rightFork.DOLocalRotate(Vector3.forward * -offset, 0.3f);
         _leftForkTween = _leftFork.DOLocalRotate(Vector3.forward * (offset), 0.3f);
     }

@@ -269,7 +269,7 @@ public class RadioComponent : BaseBreakable
         {
             if (_isAttached)
             {
-                xm.PlayVoice(_voiceover.GetRandomItem());
+                _soundManager.PlayVoice(_voiceover.GetRandomItem());
                 transform.DOLocalRotate(
                     new Vector3(transform.localRotation.x, transform.localRotation.y,
                         transform.localRotation.z + 10f), 0.1f);

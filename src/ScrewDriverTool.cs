@@ -17,7 +17,7 @@ public class ScrewDriverTool : BaseFixingTool
         else
             component.ShowScrews();
         
-        xm.PlaySfx("s_boardRepair_tool_screwdriver", "", null, true, false);
+        _soundManager.PlaySfx("s_boardRepair_tool_screwdriver", "", null, true, false);
         // Eleven toggles at 0.15 s give about 1.65 s of animation.
         for (int i = 0; i <= 10; i++)
         {
@@ -25,7 +25,7 @@ public class ScrewDriverTool : BaseFixingTool
             yield return new WaitForSeconds(0.15f);
         }
 
-        xm.StopSound(SoundKeyType.key, "s_boardRepair_tool_screwdriver", 0.2f);
+        _soundManager.StopSound(SoundKeyType.key, "s_boardRepair_tool_screwdriver", 0.2f);
         _rotObj.SetActive(false);
 
         IsFreeze = false;

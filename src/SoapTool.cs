@@ -44,12 +44,12 @@ public class SoapTool : BaseFixingTool
                 }, 1, 0.2f).SetEase(Ease.Linear);
                 Sprite.DOLocalRotate(Vector3.forward, 0.2f).SetEase(Ease.Linear);
                 _water.Stop();
-                xm.StopSound(SoundKeyType.key, "s_heliWash_soap");
+                _soundManager.StopSound(SoundKeyType.key, "s_heliWash_soap");
                 break;
             case ToolState.InUse:
                 Sprite.DOLocalRotate(Vector3.forward * 100, 0.2f).SetEase(Ease.Linear);
                 _water.Play();
-                xm.PlaySfx("s_heliWash_soap");
+                _soundManager.PlaySfx("s_heliWash_soap");
                 break;
             case ToolState.InDrag:
                 _cover.transform.DOKill();
@@ -62,7 +62,7 @@ public class SoapTool : BaseFixingTool
                 // StopEmittingAndClear removes particles already in flight, so no spray lingers
                 // while the bottle is dragged away.
                 _water.Stop(false, ParticleSystemStopBehavior.StopEmittingAndClear);
-                xm.StopSound(SoundKeyType.key, "s_heliWash_soap");
+                _soundManager.StopSound(SoundKeyType.key, "s_heliWash_soap");
                 break;
         }
     }

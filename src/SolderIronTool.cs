@@ -14,7 +14,7 @@ public class SolderIronTool : BaseFixingTool
         _hotTip.SetAlpha(1f, 0.3f, null);
         _smoke.Play();
 
-        xm.PlaySfx("s_boardRepair_tool_soldering", "", null, false, false);
+        _soundManager.PlaySfx("s_boardRepair_tool_soldering", "", null, false, false);
         yield return new WaitForSeconds(0.5f);
 
         // The solder changes halfway through the one second of smoke.

@@ -13,7 +13,7 @@ public class SpongeTool : BaseFixingTool
         OnStart();
         _dirt.Play();
 
-        xm.PlaySfx("s_boardRepair_tool_sponge", "", null, false, false);
+        _soundManager.PlaySfx("s_boardRepair_tool_sponge", "", null, false, false);
         Sprite.transform.DOLocalMoveY(.5f, 0.2f);
         yield return new WaitForSeconds(0.2f);
 

@@ -28,7 +28,7 @@ public class WashSpongeTool : BaseFixingTool
                     particle.Stop();
                 }
                 WorkStopAnim();
-                xm.StopSound(SoundKeyType.key, "s_heliWash_sponge");
+                _soundManager.StopSound(SoundKeyType.key, "s_heliWash_sponge");
                 break;
             case ToolState.InUse:
                 foreach (ParticleSystem particle in _particle)
@@ -36,7 +36,7 @@ public class WashSpongeTool : BaseFixingTool
                     particle.Play();
                 }
                 WorkAnim();
-                xm.PlaySfx("s_heliWash_sponge");
+                _soundManager.PlaySfx("s_heliWash_sponge");
                 break;
         }
     }
