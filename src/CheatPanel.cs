@@ -15,7 +15,7 @@ public class CheatPanel : MonoBehaviour
     private int _cheatPanelOrigin = -Screen.height / 4;
     private int _upperPanelOrigin = -Screen.height / 2;
 
-    public int BtnHeigth;
+    public int BtnHeight;
     public int FontSize;
 
     [Inject] private readonly IDebugService _debug;
@@ -61,10 +61,10 @@ public class CheatPanel : MonoBehaviour
     /// Same size as the cheat-panel buttons, in the slot right after the fourth one.
     /// </summary>
     public Rect CustomButtonPos => new Rect(
-        _cheatPanelOrigin + BtnHeigth / 8,
-        _scrH / 6 + BtnHeigth / 2 + BtnHeigth * 4,
-        _scrH / 4 - BtnHeigth / 4,
-        BtnHeigth - BtnHeigth / 8);
+        _cheatPanelOrigin + BtnHeight / 8,
+        _scrH / 6 + BtnHeight / 2 + BtnHeight * 4,
+        _scrH / 4 - BtnHeight / 4,
+        BtnHeight - BtnHeight / 8);
 
     /// <summary>
     /// Settings is left out because this only picks the fps label colour.
@@ -148,8 +148,8 @@ public class CheatPanel : MonoBehaviour
 
     private void SetScreenParams()
     {
-        // Example: height 1920 gives BtnHeigth 226 and a portrait FontSize of 48.
-        BtnHeigth = (int) (_scrH * 1.3f / 11);
+        // Example: height 1920 gives BtnHeight 226 and a portrait FontSize of 48.
+        BtnHeight = (int) (_scrH * 1.3f / 11);
         _isPortrait = Screen.width < Screen.height;
         if (_isPortrait)
             FontSize = (int) (_scrH * 0.025f);
@@ -286,7 +286,7 @@ public class CheatPanel : MonoBehaviour
         Log.LogEditor(Color.gray);
         _logList.Count.ToString().LogEditor(Color.blue);
 
-        if (GUI.Button(new Rect(_scrW / 2 - BtnHeigth, _upperPanelOrigin, BtnHeigth * 2, BtnHeigth), "Close",
+        if (GUI.Button(new Rect(_scrW / 2 - BtnHeight, _upperPanelOrigin, BtnHeight * 2, BtnHeight), "Close",
             btnStyle))
             SwitchUpperPanel(.5f, !_consoleActive);
     }
@@ -314,7 +314,7 @@ public class CheatPanel : MonoBehaviour
                 sideOrigin + _scrH / 24,
                 topOrigin,
                 _scrH / 4,
-                BtnHeigth / 2),
+                BtnHeight / 2),
             "Cheat panel", logStyle);
 
         // The toggle tab sits on the panel's inner edge, so its side and arrow flip with the
@@ -344,10 +344,10 @@ public class CheatPanel : MonoBehaviour
 
         if (GUI.Button(
             new Rect(
-                sideOrigin + BtnHeigth / 8,
-                topOrigin + BtnHeigth / 2,
-                _scrH / 4 - BtnHeigth / 4,
-                BtnHeigth - BtnHeigth / 8),
+                sideOrigin + BtnHeight / 8,
+                topOrigin + BtnHeight / 2,
+                _scrH / 4 - BtnHeight / 4,
+                BtnHeight - BtnHeight / 8),
             "Settings", btnStyle))
         {
             // FillCheatPanel returns while any panel is open, so these buttons only open: hide the
@@ -361,10 +361,10 @@ public class CheatPanel : MonoBehaviour
         }
 
         if (GUI.Button(new Rect(
-                sideOrigin + BtnHeigth / 8,
-                topOrigin + BtnHeigth / 2 + BtnHeigth,
-                _scrH / 4 - BtnHeigth / 4,
-                BtnHeigth - BtnHeigth / 8),
+                sideOrigin + BtnHeight / 8,
+                topOrigin + BtnHeight / 2 + BtnHeight,
+                _scrH / 4 - BtnHeight / 4,
+                BtnHeight - BtnHeight / 8),
             "Console", btnStyle))
         {
             SwitchCheatPanel(.2f);
@@ -377,10 +377,10 @@ public class CheatPanel : MonoBehaviour
 
         if (GUI.Button(
             new Rect(
-                sideOrigin + BtnHeigth / 8,
-                topOrigin + BtnHeigth / 2 + BtnHeigth * 2,
-                _scrH / 4 - BtnHeigth / 4,
-                BtnHeigth - BtnHeigth / 8),
+                sideOrigin + BtnHeight / 8,
+                topOrigin + BtnHeight / 2 + BtnHeight * 2,
+                _scrH / 4 - BtnHeight / 4,
+                BtnHeight - BtnHeight / 8),
             "Change\nlevel", btnStyle))
         {
             SwitchCheatPanel(.2f);
@@ -392,10 +392,10 @@ public class CheatPanel : MonoBehaviour
         }
 
         if (GUI.Button(new Rect(
-                sideOrigin + BtnHeigth / 8,
-                topOrigin + BtnHeigth / 2 + BtnHeigth * 3,
-                _scrH / 4 - BtnHeigth / 4,
-                BtnHeigth - BtnHeigth / 8),
+                sideOrigin + BtnHeight / 8,
+                topOrigin + BtnHeight / 2 + BtnHeight * 3,
+                _scrH / 4 - BtnHeight / 4,
+                BtnHeight - BtnHeight / 8),
             "Open\npopup", btnStyle))
         {
             SwitchCheatPanel(.2f);

@@ -64,9 +64,9 @@ public class PopupFullVersion : PopupScreenFullscreen
     {
         // Once everything is unlocked this popup is pointless, so the handler closes it along with
         // the whole stack.
-        _contentService.OnUnlockAll += UnlockAllhandler;
+        _contentService.OnUnlockAll += UnlockAllHandler;
     }
-    private void UnlockAllhandler()
+    private void UnlockAllHandler()
     {
         _popupManager.RemoveAllFromStack();
         _popupManager.ClosePopup();
@@ -74,6 +74,6 @@ public class PopupFullVersion : PopupScreenFullscreen
 
     private void OnDisable()
     {
-        _contentService.OnUnlockAll -= UnlockAllhandler;
+        _contentService.OnUnlockAll -= UnlockAllHandler;
     }
 }

@@ -16,7 +16,7 @@ public class PopupLockedHeliPart : PopupScreenWindow
     protected override void OnShow(System.Action callback)
     {
         base.OnShow(callback);
-        ShowNextLocketHeliPart();
+        ShowLockedHeliParts();
     }
 
     /// <summary>
@@ -24,13 +24,13 @@ public class PopupLockedHeliPart : PopupScreenWindow
     /// popup shows every part in the JSON.
     /// </summary>
     [Inject]
-    private void SetHeliPartId(HeliPartId newHeliPart, RewardHeliJson newheliJson, int newPallete)
+    private void SetHeliPartId(HeliPartId newHeliPart, RewardHeliJson newHeliJson, int newPallete)
     {
-        _heliJson = newheliJson;
+        _heliJson = newHeliJson;
         _currentPallete = newPallete;
     }
 
-    private void ShowNextLocketHeliPart()
+    private void ShowLockedHeliParts()
     {
         // RewardHeliJson.Init must already have run, or Parts is empty and only the roof and
         // chassis appear.

@@ -133,10 +133,8 @@ public class PopupManager : MonoBehaviour
 
         // Confirmation pop-ups ask first; declining only turns input back on and leaves the stack
         // as it is.
-        if (popup is PopupScreenWindowWithCloseConfirmation)
+        if (popup is PopupScreenWindowWithCloseConfirmation confirmPopup)
         {
-            PopupScreenWindowWithCloseConfirmation confirmPopup = (PopupScreenWindowWithCloseConfirmation)popup;
-
             confirmPopup.AskToClosePopup(() =>
             {
                 popup.Hide(() =>
@@ -145,7 +143,7 @@ public class PopupManager : MonoBehaviour
                     // see the next pop-up as LastPopupId. Input is turned on first, as revealing the
                     // next pop-up turns it off until that one is shown.
                     PopupCamera.InputEnabled = true;
-                    ComleteClosePopup();
+                    CompleteClosePopup();
                     callback?.Invoke();
                     PopupCloseEvent(popup.PopupData.PopupId);
                 });
@@ -159,7 +157,7 @@ public class PopupManager : MonoBehaviour
             popup.Hide(() =>
             {
                 PopupCamera.InputEnabled = true;
-                ComleteClosePopup();
+                CompleteClosePopup();
                 callback?.Invoke();
                 PopupCloseEvent(popup.PopupData.PopupId);
             });
@@ -167,7 +165,7 @@ public class PopupManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Unlike ClosePopup, the pop-up stays in the stack, only deactivated, so ComleteClosePopup can
+    /// Unlike ClosePopup, the pop-up stays in the stack, only deactivated, so CompleteClosePopup can
     /// show it again later.
     /// </summary>
     protected virtual void HidePopup(Action callback)
@@ -220,7 +218,7 @@ public class PopupManager : MonoBehaviour
     /// <summary>
     /// Expects a non-empty stack; both callers only reach it after finding a pop-up.
     /// </summary>
-    protected virtual void ComleteClosePopup()
+    protected virtual void CompleteClosePopup()
     {
         AbstractPopupScreen closedPopup = _popupsStack.Last();
         _popupsStack.Remove(closedPopup);

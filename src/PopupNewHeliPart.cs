@@ -14,7 +14,7 @@ public class PopupNewHeliPart : PopupScreenWindow
     protected override void OnShow(System.Action callback)
     {
         base.OnShow(callback);
-        ShowNextLocketHeliPart();
+        ShowNewHeliPart();
         // Music is muted while the congratulation sound plays and restored in its completion
         // callback.
         ChangeSoundVolume(0);
@@ -26,18 +26,18 @@ public class PopupNewHeliPart : PopupScreenWindow
     
     private void ChangeSoundVolume(float volume)
     {
-        _soundManager.ChangeSoundVolume(SoundKeyType.tag, "music", volume, 0.2f);
+        _soundManager.ChangeSoundVolume(SoundKeyType.tag, SoundManager.MusicTag, volume, 0.2f);
     }
     
     [Inject]
-    private void SetHeliPartId(HeliPartId newHeliPart, RewardHeliJson newheliJson, int newPallete)
+    private void SetHeliPartId(HeliPartId newHeliPart, RewardHeliJson newHeliJson, int newPallete)
     {
-        _heliJson = newheliJson;
+        _heliJson = newHeliJson;
         _currentPallete = newPallete;
         _heliPart = newHeliPart;
     }
 
-    private void ShowNextLocketHeliPart()
+    private void ShowNewHeliPart()
     {
         ShowOneHeliPart(_heliJson, _heliPart, _currentPallete);
     }

@@ -21,7 +21,7 @@ public class PopupSettings : PopupScreenFullscreen
 
     private void Start()
     {
-        StartCoroutine(SetTextes());
+        StartCoroutine(SetTexts());
     }
 
     protected override IEnumerator OnShowCoroutine(Action callback)
@@ -58,7 +58,7 @@ public class PopupSettings : PopupScreenFullscreen
         StartCoroutine(ShowAuthorsAnim(distance));
     }
 
-    private IEnumerator SetTextes()
+    private IEnumerator SetTexts()
     {
         var offset = 0f;
         var index = 0;

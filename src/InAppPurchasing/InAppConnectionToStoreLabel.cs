@@ -12,24 +12,24 @@ namespace InAppPurchasing
 
         protected override void Refresh(string languageCode)
         {
-            var s = _localizationController.GetText("Store.ConnectionToStore");
+            var text = _localizationController.GetText("Store.ConnectionToStore");
             if (_localizationController.IsArabic)
             {
-                s = StringExtensions.FixArabicString(s);
-                s = string.Format(s, StoreName.ArabicReverseText());
+                text = StringExtensions.FixArabicString(text);
+                text = string.Format(text, StoreName.ArabicReverseText());
                 _labels.ForEach(a =>
                 {
                     a.isRightToLeftText = true;
-                    a.text = s;
+                    a.text = text;
                 });
             }
             else
             {
-                var txt = string.Format(s, StoreName);
+                var formattedText = string.Format(text, StoreName);
                 _labels.ForEach(a =>
                 {
                     a.isRightToLeftText = false;
-                    a.text = txt;
+                    a.text = formattedText;
                 });
             }
         }
