@@ -44,9 +44,8 @@ public abstract class AbstractPopupScreen : MonoBehaviour {
 		PopupData = popupData;
 		IsShown = true;
 		
-		// An aspect ratio value of 5 or more selects the 2x1 fit; lower values use the default
-		// fit.
-		_popupManager.PopupCamera.Tk2dCamera.CurrentResolutionOverride.autoScaleMode = ((int)DeviceInfo.DeviceAspectRatio >= 5) ? 
+		// A screen of 2x1 or wider selects the 2x1 fit; narrower ones use the default fit.
+		_popupManager.PopupCamera.Tk2dCamera.CurrentResolutionOverride.autoScaleMode = (DeviceInfo.DeviceAspectRatio >= DeviceAspectRatio.ratio_2x1) ? 
             _settings.CameraFit2x1 : _settings.CameraFit;
 		// Anchors follow the popup camera, not the scene camera.
 		_anchors.ForEach(a=> a.AnchorCamera = _popupManager.PopupCamera.Camera);

@@ -29,7 +29,7 @@ public class BGMusicController : MonoBehaviour
             
             // Passing this method as the finish callback chains playback, so music keeps rotating
             // without any timer.
-            _soundManager.PlaySound(randomMusic, SoundGroup.Music, "music", false, false, PlayCommonBgMusic);
+            _soundManager.PlaySound(randomMusic, SoundGroup.Music, SoundManager.MusicTag, false, false, PlayCommonBgMusic);
             
             _cachedMusic = randomMusic;
             
@@ -40,7 +40,7 @@ public class BGMusicController : MonoBehaviour
         {
             // With a single entry that track simply loops through the callback; an empty list
             // throws here.
-            _soundManager.PlaySound(_bgMusic[0], SoundGroup.Music, "music", false, false, PlayCommonBgMusic);
+            _soundManager.PlaySound(_bgMusic[0], SoundGroup.Music, SoundManager.MusicTag, false, false, PlayCommonBgMusic);
             "PlayMusic".LogEditor(Color.green);
         }
     }

@@ -32,6 +32,6 @@ public class PopupWin : PopupScreenWindow
     
     private void ChangeSoundVolume(float volume)
     {
-        _soundManager.ChangeSoundVolume(SoundKeyType.tag, "music", volume, 0.2f);
+        _soundManager.ChangeSoundVolume(SoundKeyType.tag, SoundManager.MusicTag, volume, 0.2f);
     }
 }

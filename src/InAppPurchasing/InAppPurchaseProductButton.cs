@@ -113,7 +113,7 @@ namespace InAppPurchasing
 
         protected virtual void SetPriceText(string formattedPrice)
         {
-            _priceTextMeshes.ForEach(a => { ((TMP_Text)a).text = formattedPrice; });
+            _priceTextMeshes.ForEach(a => { a.text = formattedPrice; });
         }
 
         protected override void ButtonAction()
