@@ -146,7 +146,7 @@ public class GarageTests
         var passes = 0;
         GameBoot.Container.Resolve<Advertisment.Mediation.MediationAdBehavior>().OnCache += () => passes++;
         Assert.True(EngineHost.RunUntil(() => passes > 0, 300));
-        EngineHost.RunSeconds(Advertisment.Mediation.MediationAdBehavior.CacheRepeateTime - EngineHost.FrameStep);
+        EngineHost.RunSeconds(Advertisment.Mediation.MediationAdBehavior.CacheRepeatTime - EngineHost.FrameStep);
 
         Assert.True(Tap(garage.Friends[2]));
         Assert.Empty(selected);

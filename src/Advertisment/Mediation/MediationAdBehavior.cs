@@ -12,7 +12,7 @@ namespace Advertisment.Mediation
     /// </summary>
     public class MediationAdBehavior : MonoBehaviour, IAdBehavior
     {
-        public const float CacheRepeateTime = 5f;
+        public const float CacheRepeatTime = 5f;
     
         /// <summary>
         /// Stays false until a non-null config arrives, so a failed load leaves the behavior
@@ -74,11 +74,11 @@ namespace Advertisment.Mediation
 
         public void Init()
         {
-            // The loader calls InitMеdiation back with null on failure, which is handled there.
-            StartCoroutine(_mediationLoader.LoadMediationData(InitMеdiation));
+            // The loader calls InitMediation back with null on failure, which is handled there.
+            StartCoroutine(_mediationLoader.LoadMediationData(InitMediation));
         }
 
-        private void InitMеdiation(Data.MediationData mediationData)
+        private void InitMediation(Data.MediationData mediationData)
         {
             // On a failed load nothing is created and no caching starts; Init must be called again
             // to retry.
@@ -117,7 +117,7 @@ namespace Advertisment.Mediation
         }
 
         /// <summary>
-        /// Runs for the life of this component; one pass every CacheRepeateTime seconds, e.g. 5 s
+        /// Runs for the life of this component; one pass every CacheRepeatTime seconds, e.g. 5 s
         /// gives 12 passes a minute.
         /// </summary>
         private IEnumerator LoadCoroutine()
@@ -147,7 +147,7 @@ namespace Advertisment.Mediation
                 // Fires even when offline, so listeners measure the loop period, not successful
                 // loads.
                 OnCache.Invoke();
-                yield return new WaitForSeconds(CacheRepeateTime);
+                yield return new WaitForSeconds(CacheRepeatTime);
             }
         }
 

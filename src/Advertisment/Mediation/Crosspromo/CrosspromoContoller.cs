@@ -21,7 +21,7 @@ namespace Advertisment.Mediation.Crosspromo
         /// Cached image name: ad type, then zone id. For example, Banner with zone "en" gives
         /// "Banner_en.png".
         /// </summary>
-        public const string ImageCahedPath = "{0}_{1}.png";
+        public const string ImageCachedPath = "{0}_{1}.png";
 
         [Inject] private readonly IInternetConnection _internetConnection;
 
@@ -144,7 +144,7 @@ namespace Advertisment.Mediation.Crosspromo
         public static string GetImageFileName(AdType adType, CrosspromoZoneData zoneData)
         {
             // A null zone still yields a name, e.g. "Banner_.png".
-            return string.Format(ImageCahedPath, adType.ToString(), zoneData == null ? string.Empty : zoneData.ZoneId);
+            return string.Format(ImageCachedPath, adType.ToString(), zoneData == null ? string.Empty : zoneData.ZoneId);
         }
 
         public void ClickCloseBanner()

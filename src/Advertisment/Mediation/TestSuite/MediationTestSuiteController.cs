@@ -65,9 +65,8 @@ namespace Advertisment.Mediation.TestSuite
 
         private void Update()
         {
-            string cacheTime = $"Cache timer: {(int) (DateTime.Now - _lastCacheTime).TotalSeconds}/{MediationAdBehavior.CacheRepeateTime}";
-            // 33 is displayed only; the real rotation period lives in the banner controller.
-            string bannerTime = $"Banner rotation timer: {(int) (DateTime.Now - _lastBannerRotationTime).TotalSeconds}/{33f}";
+            string cacheTime = $"Cache timer: {(int) (DateTime.Now - _lastCacheTime).TotalSeconds}/{MediationAdBehavior.CacheRepeatTime}";
+            string bannerTime = $"Banner rotation timer: {(int) (DateTime.Now - _lastBannerRotationTime).TotalSeconds}/{AdvertismentBannerController.BannerRotationTime}";
             _cacheTimeLabel.text = $"{cacheTime}\n{(_bannerController.RotationEnabled ? bannerTime : string.Empty)}";
         }
 

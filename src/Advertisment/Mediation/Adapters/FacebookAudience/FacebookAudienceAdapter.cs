@@ -9,7 +9,7 @@ namespace Advertisment.Mediation.Adapters.FacebookAudience
     /// </summary>
     public class FacebookAudienceAdapter : AbstractMediationNetworkAdapter
     {
-        private Dictionary<string, GameObject> _adListiners = new Dictionary<string, GameObject>();
+        private Dictionary<string, GameObject> _adListeners = new Dictionary<string, GameObject>();
         public override MediationNetwork Network => MediationNetwork.FacebookAudience;
 
 
@@ -28,16 +28,16 @@ namespace Advertisment.Mediation.Adapters.FacebookAudience
         /// Returns the listener object for a zone, creating it once; repeated calls with the same
         /// id return the same object.
         /// </summary>
-        public GameObject GetAdListinerGameObject(string zoneId)
+        public GameObject GetAdListenerGameObject(string zoneId)
         {
-            if (_adListiners.ContainsKey(zoneId))
+            if (_adListeners.ContainsKey(zoneId))
             {
-                return _adListiners[zoneId];
+                return _adListeners[zoneId];
             }
 
             var go = new GameObject(zoneId);
             go.transform.SetParent(transform);
-            _adListiners.Add(zoneId, go);
+            _adListeners.Add(zoneId, go);
             
             return go;
         }

@@ -40,7 +40,7 @@ namespace Advertisment.Mediation.Adapters.FacebookAudience
             _isLoaded = false;
 
             _banner = new AdView(ZoneData.ZoneId, FacebookAudienceAdapterSettings.BannerSize);
-            _banner.Register(_facebookAudienceAdapter.GetAdListinerGameObject(ZoneData.ZoneId));
+            _banner.Register(_facebookAudienceAdapter.GetAdListenerGameObject(ZoneData.ZoneId));
             
             IsLoadingInProgress = true;
             

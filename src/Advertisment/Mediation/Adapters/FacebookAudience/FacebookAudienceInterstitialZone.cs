@@ -41,7 +41,7 @@ namespace Advertisment.Mediation.Adapters.FacebookAudience
             }
             
             _interstitial = new InterstitialAd(ZoneData.ZoneId);
-            _interstitial.Register(_facebookAudienceAdapter.GetAdListinerGameObject(ZoneData.ZoneId));
+            _interstitial.Register(_facebookAudienceAdapter.GetAdListenerGameObject(ZoneData.ZoneId));
             
             _isLoaded = false;
             IsLoadingInProgress = true;

@@ -36,7 +36,7 @@ namespace Advertisment.Mediation.Adapters.FacebookAudience
 
         public override void Load()
         {
-            if (string.IsNullOrEmpty(ZoneData.ZoneId) == true)
+            if (string.IsNullOrEmpty(ZoneData.ZoneId))
             {
                 _debugService.Log("DEBUG_ADS", "FacebookAudience zone id IsNullOrEmpty", Color.red);
 
@@ -47,7 +47,7 @@ namespace Advertisment.Mediation.Adapters.FacebookAudience
 
             _reward = new RewardedVideoAd(ZoneData.ZoneId);
             // Each zone id gets its own listener object from the adapter for SDK callbacks.
-            _reward.Register(_facebookAudienceAdapter.GetAdListinerGameObject(ZoneData.ZoneId));
+            _reward.Register(_facebookAudienceAdapter.GetAdListenerGameObject(ZoneData.ZoneId));
 
             _isLoaded = false;
             IsLoadingInProgress = true;
