@@ -79,7 +79,7 @@ public class AdvertismentController : MonoBehaviour, IInitializable, IDisposable
     {
         UnityThreadHelper.EnsureHelper();
         _masterAdBehavior.OnAdvertismentInit += AdvertismentInitHandler;
-        _masterAdBehavior.OnClicked += Clickedhandler;
+        _masterAdBehavior.OnClicked += ClickedHandler;
         _masterAdBehavior.OnClosed += ClosedHandler;
         _masterAdBehavior.OnFailedLoad += FailedLoadHandler;
         _masterAdBehavior.OnFinished += FinishedHandler;
@@ -89,7 +89,7 @@ public class AdvertismentController : MonoBehaviour, IInitializable, IDisposable
         _masterAdBehavior.OnRewardRecieved += RewardRecievedHandler;
         // With the mediation type present, setup waits for a working connection; otherwise it
         // starts at once.
-        if (!object.Equals(System.Type.GetType("Advertisment.Mediation.MediationAdBehavior"), null))
+        if (System.Type.GetType("Advertisment.Mediation.MediationAdBehavior") != null)
         {
             CheckInternetConnectionYield();
         }
@@ -102,7 +102,7 @@ public class AdvertismentController : MonoBehaviour, IInitializable, IDisposable
     public void Dispose()
     {
         _masterAdBehavior.OnAdvertismentInit -= AdvertismentInitHandler;
-        _masterAdBehavior.OnClicked -= Clickedhandler;
+        _masterAdBehavior.OnClicked -= ClickedHandler;
         _masterAdBehavior.OnClosed -= ClosedHandler;
         _masterAdBehavior.OnFailedLoad -= FailedLoadHandler;
         _masterAdBehavior.OnFinished -= FinishedHandler;
@@ -117,9 +117,7 @@ public class AdvertismentController : MonoBehaviour, IInitializable, IDisposable
         // Retries every 5 seconds until a connection is found, with no limit.
         _internetConnection.CheckConnection(() => Init(), () =>
         {
-            // Invoke resolves the method by its name string, so renaming this method would break
-            // the retry.
-            Invoke("CheckInternetConnectionYield", 5f);
+            Invoke(nameof(CheckInternetConnectionYield), 5f);
         }, LostInternetMessage.none);
     }
 
@@ -272,7 +270,7 @@ public class AdvertismentController : MonoBehaviour, IInitializable, IDisposable
     {
     }
 
-    private void Clickedhandler(string adBehaviorId, AdType adType)
+    private void ClickedHandler(string adBehaviorId, AdType adType)
     {
         UnityThreadHelper.Dispatcher.Dispatch(() =>
         {

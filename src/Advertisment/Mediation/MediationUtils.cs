@@ -8,7 +8,7 @@ namespace Advertisment.Mediation
         private const string CrosspromoUrlFormat = "https://ads-server.example/MediationAds/{0}{1}/Data/{2}.Crosspromo.{0}.json";
 
         /// <summary>
-        /// Presumably seconds, matching the unit of the loader timeouts.
+        /// Seconds before a mediation or cross-promo request gives up.
         /// </summary>
         public const int RequestTimeout = 5;
 

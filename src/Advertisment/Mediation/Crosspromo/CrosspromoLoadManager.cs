@@ -20,7 +20,7 @@ namespace Advertisment.Mediation.Crosspromo
             using (UnityWebRequest www = UnityWebRequest.Get(MediationUtils.CrosspromoUrl))
             {
                 // Timeout is in seconds. An expired request reports as a network error.
-                www.timeout = 5;
+                www.timeout = MediationUtils.RequestTimeout;
                 
                 yield return www.SendWebRequest();
 
@@ -92,7 +92,7 @@ namespace Advertisment.Mediation.Crosspromo
                     
                     using (UnityWebRequest www = UnityWebRequest.Get(zoneData.ImageUrl))
                     {
-                        www.timeout = 5;
+                        www.timeout = MediationUtils.RequestTimeout;
                         
                         yield return www.SendWebRequest();
 

@@ -31,7 +31,7 @@ namespace Advertisment.Mediation.Loader
             {
                 // Timeout in seconds; a slow server falls through to the cache rather than
                 // stalling startup.
-                request.timeout = 5;
+                request.timeout = MediationUtils.RequestTimeout;
 
                 yield return request.SendWebRequest();
 

@@ -35,7 +35,7 @@ namespace Advertisment.Mediation.Adapters.AdMob
 
         public override void Load()
         {
-            if (string.IsNullOrEmpty(ZoneData.ZoneId) == true)
+            if (string.IsNullOrEmpty(ZoneData.ZoneId))
             {
                 _debugService.Log("DEBUG_ADS", "AdMobIntestitial zone id IsNullOrEmpty", Color.red);
 

@@ -43,7 +43,7 @@ namespace Advertisment.Mediation.Adapters.AppLovin
         private void Init()
         {
             // Subscribes once on the first Load so repeated loads do not add duplicate handlers.
-            if (_initiated == true) return;
+            if (_initiated) return;
 
             _initiated = true;
 

@@ -44,7 +44,7 @@ namespace Advertisment.Mediation.Adapters.AppLovin
         /// </summary>
         private void Init()
         {
-            if (_initiated == true) return;
+            if (_initiated) return;
 
             _initiated = true;
 

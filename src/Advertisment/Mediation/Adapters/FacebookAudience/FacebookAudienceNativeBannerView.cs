@@ -49,7 +49,7 @@ namespace Advertisment.Mediation.Adapters.FacebookAudience
 
             // Registration and text filling wait 0.1 s after activation, so they run on an active,
             // laid-out object instead of in the same frame it was enabled.
-            Invoke("ShowDelayed", 0.1f);
+            Invoke(nameof(ShowDelayed), 0.1f);
         }
 
         private void ShowDelayed()
@@ -117,7 +117,7 @@ namespace Advertisment.Mediation.Adapters.FacebookAudience
         {
             // Stops a pending fill and AdChoices image download so neither touches the ad after the
             // view is hidden.
-            CancelInvoke("ShowDelayed");
+            CancelInvoke(nameof(ShowDelayed));
             StopAllCoroutines();
 
             gameObject.SetActive(false);

@@ -39,7 +39,7 @@ namespace Advertisment.Mediation.Adapters.FacebookAudience
 
         public override void Load()
         {
-            if (string.IsNullOrEmpty(ZoneData.ZoneId) == true)
+            if (string.IsNullOrEmpty(ZoneData.ZoneId))
             {
                 _debugService.Log("DEBUG_ADS", "FacebookAudience zone id IsNullOrEmpty", Color.red);
 
