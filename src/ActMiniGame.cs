@@ -47,14 +47,14 @@ public class ActMiniGame : BaseGameAction
         // Distinct main mini-games; duplicates in the dependency list are skipped so each id is
         // drawn with equal chance.
         var allMainMiniGames = new System.Collections.Generic.List<MiniGameId>();
-        foreach (var dependense in _applianceDependences)
-            if (!allMainMiniGames.Contains(dependense.MiniGameId))
-                allMainMiniGames.Add(dependense.MiniGameId);
+        foreach (var dependence in _applianceDependences)
+            if (!allMainMiniGames.Contains(dependence.MiniGameId))
+                allMainMiniGames.Add(dependence.MiniGameId);
 
         var allAppliances = new System.Collections.Generic.List<ApplianceId>();
-        foreach (var dependense in _applianceDependences)
-            if (!allAppliances.Contains(dependense.ApplianceId))
-                allAppliances.Add(dependense.ApplianceId);
+        foreach (var dependence in _applianceDependences)
+            if (!allAppliances.Contains(dependence.ApplianceId))
+                allAppliances.Add(dependence.ApplianceId);
 
         // On first run the stored value is 0 cast to the enum. With only one main mini-game,
         // excluding the last one leaves nothing, so that one is drawn again.

@@ -137,7 +137,7 @@ public class ButtonCumFriend : AbstractButton
 
                 if (kv.Key == _friendTypeId)
                 {
-                    $"{kv.Value.name} set active {kv.Key == _friendTypeId}".ToString().LogEditor(Color.cyan);
+                    $"{kv.Value.name} set active {kv.Key == _friendTypeId}".LogEditor(Color.cyan);
                 }
             }
 
@@ -177,7 +177,7 @@ public class ButtonCumFriend : AbstractButton
         }
     }
 
-    private void PlayWithSelectedFiend()
+    private void PlayWithSelectedFriend()
     {
         OnSelect?.Invoke(_cycleController.CurrentFixiFriend);
 
@@ -204,7 +204,7 @@ public class ButtonCumFriend : AbstractButton
                 if (_friendTypeId == FriendTypeId.Free)
                 {
                     _cycleController.CurrentFixiFriend = _fiendId;
-                    PlayWithSelectedFiend();
+                    PlayWithSelectedFriend();
                 }
                 else
                 {
@@ -281,11 +281,11 @@ public class ButtonCumFriend : AbstractButton
           if ((adType == Advertisment.AdType.Interstitial
             || adType == Advertisment.AdType.Rewarded && _rewardRecieved) && _cycleController.CurrentFixiFriend == _fiendId )
         {
-            PlayWithSelectedFiend();
+            PlayWithSelectedFriend();
         }
     }
 
-    private void RewardRecievedHandler(string adBehaviorId, string s)
+    private void RewardRecievedHandler(string adBehaviorId, string tag)
     {
         _rewardRecieved = true;
     }

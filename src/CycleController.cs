@@ -12,7 +12,7 @@ public class CycleController : MonoBehaviour
     [Inject] private readonly LevelChanger _levelChanger;
     [Inject] private readonly DiContainer _diContainer;
     [Inject] private readonly CheatPanel _cheatPanel;
-    [Inject] private readonly AnalyticsBaseEventsSender _appMetrica;
+    [Inject] private readonly AnalyticsBaseEventsSender _analyticsEventsSender;
     #endregion
 
     public Dictionary<GameActionId, BaseGameAction> GameCycle => _gameCycle;
@@ -71,7 +71,7 @@ public class CycleController : MonoBehaviour
     {
         // Every enum value gets a slot; any GameActionId not assigned below keeps a null value and
         // would throw in the loops that read State.
-        foreach (GameActionId gameActionId in GameActionId.GetValues(typeof(GameActionId)))
+        foreach (GameActionId gameActionId in System.Enum.GetValues(typeof(GameActionId)))
         {
             _gameCycle.Add(gameActionId, null);
         }
@@ -145,8 +145,8 @@ public class CycleController : MonoBehaviour
             // The start is reported only when every action is still Init, i.e. on the very first
             // action; the number reported is one more than the completed count, e.g. 3 completed
             // reports cycle 4.
-            _appMetrica.ReportGameCycleStarted(PlayerPrefs.GetInt("CompletedCycleCount") + 1);
-            $"_appMetrica.ReportGameCycleStarted{PlayerPrefs.GetInt("CompletedCycleCount") + 1}".LogEditor(new Color(0.3f,0.7f,0.0f));
+            _analyticsEventsSender.ReportGameCycleStarted(PlayerPrefs.GetInt("CompletedCycleCount") + 1);
+            $"_analyticsEventsSender.ReportGameCycleStarted{PlayerPrefs.GetInt("CompletedCycleCount") + 1}".LogEditor(new Color(0.3f,0.7f,0.0f));
         }
             
 
@@ -159,8 +159,8 @@ public class CycleController : MonoBehaviour
             gameCycle.Value.StartAction();
             return;
         }
-        _appMetrica.ReportGameCycleEnded(PlayerPrefs.GetInt("CompletedCycleCount") + 1);
-        $"_appMetrica.ReportGameCycleEnded{PlayerPrefs.GetInt("CompletedCycleCount") + 1}".LogEditor(new Color(0.85f,0.5f,0.0f));
+        _analyticsEventsSender.ReportGameCycleEnded(PlayerPrefs.GetInt("CompletedCycleCount") + 1);
+        $"_analyticsEventsSender.ReportGameCycleEnded{PlayerPrefs.GetInt("CompletedCycleCount") + 1}".LogEditor(new Color(0.85f,0.5f,0.0f));
 
         // The counter is increased after the end report so both reports for one cycle carry the
         // same number.

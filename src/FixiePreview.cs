@@ -33,25 +33,25 @@ public class FixiePreview : MonoBehaviour
     /// Uses the palette whose FiendId matches the friend; if none matches, colours and name stay as
     /// they were and the friend keeps its collider, yet it is still the friend that HidePreview hides.
     /// </summary>
-    public void Init(ButtonCumFriend fiend)
+    public void Init(ButtonCumFriend friend)
     {
         gameObject.SetActive(true);
-        _currentFriend = fiend;
+        _currentFriend = friend;
         foreach (var pallete in _palletes)
         {
-            if (pallete.FiendId == fiend.FriendId)
+            if (pallete.FiendId == friend.FriendId)
             {
                 _bg.color = pallete.BgColor;
                 _rays.color = pallete.RaysColor;
                 _frame.color = pallete.FrameColor;
                 _labelName.color = pallete.LabelNameColor;
-                _tmpLabelName.text = _localizationController.GetText("Fixie.Name." + fiend.FriendId);
-                fiend.SetColliderState(false);
+                _tmpLabelName.text = _localizationController.GetText("Fixie.Name." + friend.FriendId);
+                friend.SetColliderState(false);
                 break;
             }
         }
                 
-        StartCoroutine(Show(fiend));
+        StartCoroutine(Show(friend));
     }
 
     public void HidePreview()
@@ -79,11 +79,11 @@ public class FixiePreview : MonoBehaviour
         }
     }
 
-    private IEnumerator Show(ButtonCumFriend fiend)
+    private IEnumerator Show(ButtonCumFriend friend)
     {
         // Moves the friend to the preview's depth first so it draws in front of the background
         // before moving into place.
-        fiend.transform.position = new Vector3(fiend.transform.position.x, fiend.transform.position.y,
+        friend.transform.position = new Vector3(friend.transform.position.x, friend.transform.position.y,
             _fixieWp.position.z);
         _bg.SetAlpha(0, 0);
         _bg.SetAlpha(1, 0.2f);
@@ -91,8 +91,8 @@ public class FixiePreview : MonoBehaviour
         
         _soundManager.PlaySfx("s_fixikChoosed");
         
-        fiend.transform.DOMove(_fixieWp.position, 0.5f);
-        fiend.transform.DOScale(Vector3.one * 1.3f, 0.5f);
+        friend.transform.DOMove(_fixieWp.position, 0.5f);
+        friend.transform.DOScale(Vector3.one * 1.3f, 0.5f);
         // The rays' tweens of an earlier showing are killed first, so spins do not stack.
         _rays.transform.DOKill();
         _rays.transform.DOScale(Vector3.one * 10, 0.5f).SetEase(Ease.OutBack);

@@ -40,9 +40,9 @@ public class FriendsData
     /// Stamps local time and persists the whole dictionary at once, so the saved times always match
     /// the in-memory ones.
     /// </summary>
-    public void SetDateTime(FixiFriendId fiendId)
+    public void SetDateTime(FixiFriendId friendId)
     {
-        LastPlayDateTime[fiendId] = System.DateTime.Now;
+        LastPlayDateTime[friendId] = System.DateTime.Now;
         SaveDateTimes();
     }
 }

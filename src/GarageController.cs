@@ -63,7 +63,7 @@ public class GarageController : BaseGameController
     private void OnEnable()
     {
         _popupManager.OnPopupClose += PopupCloseHandler;
-        _fiendsOnStatment.ForEach(f => f.OnSelect += OnSelectFiendHandler);
+        _fiendsOnStatment.ForEach(f => f.OnSelect += OnSelectFriendHandler);
     }
 
     private void PopupCloseHandler(PopupId popupId)
@@ -77,12 +77,12 @@ public class GarageController : BaseGameController
     private void OnDisable()
     {
         _popupManager.OnPopupClose -= PopupCloseHandler;
-        _fiendsOnStatment.ForEach(f => f.OnSelect -= OnSelectFiendHandler);
+        _fiendsOnStatment.ForEach(f => f.OnSelect -= OnSelectFriendHandler);
     }
 
-    private void OnSelectFiendHandler(FixiFriendId id)
+    private void OnSelectFriendHandler(FixiFriendId id)
     {
-        ButtonCumFriend fiend = null;
+        ButtonCumFriend selectedFriend = null;
 
         // Activates the flying copy of the chosen friend and disables all selection buttons so no
         // second pick is possible.
@@ -98,12 +98,12 @@ public class GarageController : BaseGameController
         {
             if (f.FriendId == id)
             {
-                fiend = f;
+                selectedFriend = f;
             }
             f.SetColliderState(false);
         }
 
-        _fixiePreview.Init(fiend);
+        _fixiePreview.Init(selectedFriend);
 
         // Finishes only the first started cycle action.
         foreach (var item in _cycleController.GameCycle)

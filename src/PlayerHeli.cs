@@ -68,10 +68,10 @@ public class PlayerHeli : MonoBehaviour
         // same duration, so both reach full speed together after _derivativeDelay seconds, three
         // turns with InQuint.
         Parts[HeliPartId.Tail].Rotor.DOLocalRotate(Vector3.forward * 1080, _derivativeDelay, RotateMode.FastBeyond360).SetEase(Ease.InQuint).OnComplete(RotateLoop);
-        var s = Parts[HeliPartId.Tail].RotorWind;
+        var tailRotorWind = Parts[HeliPartId.Tail].RotorWind;
         // The tail wind fades in over 6 s (4 × 1.5), slower than the main wind's 3 s; RotateLoop
         // cuts the fade short at 4 s.
-        DOTween.To(() => 0f, (a) => s.color = new Color(s.color.r, s.color.g, s.color.b, a), 0.5f, _derivativeDelay * 1.5f).SetEase(Ease.InQuint).SetTarget(s);
+        DOTween.To(() => 0f, (a) => tailRotorWind.color = new Color(tailRotorWind.color.r, tailRotorWind.color.g, tailRotorWind.color.b, a), 0.5f, _derivativeDelay * 1.5f).SetEase(Ease.InQuint).SetTarget(tailRotorWind);
     }
 
     private IEnumerator PlayStartHeliSound()

@@ -55,22 +55,22 @@ public class SlotDetail : MonoBehaviour, ITutorialObject
     {
         // Starts lowered; Spawn raises it to _showPosition once a part exists.
         transform.SetLocalY(0);
-        UnLockAllHandler();
+        UnlockAllHandler();
     }
 
     private void OnEnable()
     {
-        _content.OnUnlockAll += UnLockAllHandler;
+        _content.OnUnlockAll += UnlockAllHandler;
     }
 
-    private void UnLockAllHandler()
+    private void UnlockAllHandler()
     {
         _vipIcon.SetActive(_slotType == SlotTypeId.Vip && !_content.IsUnlockAll);
     }
 
     private void OnDisable()
     {
-        _content.OnUnlockAll -= UnLockAllHandler;
+        _content.OnUnlockAll -= UnlockAllHandler;
     }
 
     #endregion
@@ -142,10 +142,10 @@ public class SlotDetail : MonoBehaviour, ITutorialObject
                 case SlotTypeId.Vip:
                     // Picks a palette different from the last one used for this VIP heli, with up
                     // to 200 retries; -1 means none chosen yet.
-                    var counter = -1;
+                    var palleteIndex = -1;
                     var attempts = 200;
 
-                    while (counter == -1 && attempts > 0)
+                    while (palleteIndex == -1 && attempts > 0)
                     {
                         var next = UnityEngine.Random.Range(0, newHeliJson.PalletesCount);
 
@@ -155,20 +155,20 @@ public class SlotDetail : MonoBehaviour, ITutorialObject
                         }
                         else
                         {
-                            counter = next;
+                            palleteIndex = next;
                         }
                     }
 
                     // A heli with only one palette can never differ, so after 200 tries any index
                     // is taken.
-                    if (counter == -1)
+                    if (palleteIndex == -1)
                     {
-                        counter = UnityEngine.Random.RandomRange(0, newHeliJson.PalletesCount);
+                        palleteIndex = UnityEngine.Random.RandomRange(0, newHeliJson.PalletesCount);
                     }
 
-                    _currentHeliPart.Custom.SetPallete(counter);
+                    _currentHeliPart.Custom.SetPallete(palleteIndex);
 
-                    _phaseController.VipDetailPalletes[newHeliJson] = counter;
+                    _phaseController.VipDetailPalletes[newHeliJson] = palleteIndex;
                     
                     break;
                 
@@ -308,29 +308,29 @@ public class SlotDetail : MonoBehaviour, ITutorialObject
 
                 // Prefers a VIP heli not yet given out; once all are used, any VIP heli may
                 // repeat.
-                var temp =
+                var vipHeli =
                     _gameData.HeliPartsData.Where(p =>
                             !_phaseController.VipDetails.Where(details => p == details).ToList().Any() &&
                             p.IsVipHelicopter)
                         .ToList()
                         .GetRandomItem();
 
-                if (temp == null)
+                if (vipHeli == null)
                 {
                     ("temp == null IN " + name).LogEditor(Color.yellow);
-                    temp = _gameData.HeliPartsData.Where(p => p.IsVipHelicopter).ToList().GetRandomItem();
+                    vipHeli = _gameData.HeliPartsData.Where(p => p.IsVipHelicopter).ToList().GetRandomItem();
                 }
 
-                heli = temp;
+                heli = vipHeli;
 
                 heli.ToString().LogEditor(Color.cyan);
 
-                _phaseController.VipDetails.Add(temp);
+                _phaseController.VipDetails.Add(vipHeli);
 
                 if (!_phaseController.VipDetailPalletes.ContainsKey(heli))
                 {
                     // -1 means no palette used yet, so the first pick in Spawn accepts any index.
-                    _phaseController.VipDetailPalletes.Add(temp, -1);
+                    _phaseController.VipDetailPalletes.Add(vipHeli, -1);
                 }
 
                 break;

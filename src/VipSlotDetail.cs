@@ -15,27 +15,27 @@ public class VipSlotDetail : BaseSlotDetail
     {
         base.Awake();
         
-        UnLockAllHandler();
+        UnlockAllHandler();
     }
 
     private void OnEnable()
     {
-        ContentService.OnUnlockAll += UnLockAllHandler;
+        ContentService.OnUnlockAll += UnlockAllHandler;
     }
 
-    private void UnLockAllHandler()
+    private void UnlockAllHandler()
     {
         _vipIcon.SetActive(!ContentService.IsUnlockAll);
     }
 
     private void OnDisable()
     {
-        ContentService.OnUnlockAll -= UnLockAllHandler;
+        ContentService.OnUnlockAll -= UnlockAllHandler;
     }
 
     protected override RewardHeliJson GetNeedNameOfCustomHeli()
     {
-        // This pick is always replaced by temp below; only its fallback to index 0 can throw on
+        // This pick is always replaced by vipHeli below; only its fallback to index 0 can throw on
         // empty data.
         var lastCountNotVip = GameData.HeliPartsData.Where(h => !h.IsVipHelicopter && h.Parts[HeliPartId] > 0).ToList().GetRandomItem();
 
@@ -46,26 +46,26 @@ public class VipSlotDetail : BaseSlotDetail
         
         // Prefers a VIP heli not yet given out in this phase; once all are used, any VIP heli may
         // repeat.
-        var temp =
+        var vipHeli =
             GameData.HeliPartsData.Where(p =>
                     !PhaseController.VipDetails.Where(details => p == details).ToList().Any() &&
                     p.IsVipHelicopter)
                 .ToList()
                 .GetRandomItem();
 
-        if (temp == null)
+        if (vipHeli == null)
         {
-            temp = GameData.HeliPartsData.Where(p => p.IsVipHelicopter).ToList().GetRandomItem();
+            vipHeli = GameData.HeliPartsData.Where(p => p.IsVipHelicopter).ToList().GetRandomItem();
         }
 
-        lastCountNotVip = temp;
+        lastCountNotVip = vipHeli;
 
-        PhaseController.VipDetails.Add(temp);
+        PhaseController.VipDetails.Add(vipHeli);
 
         if (!PhaseController.VipDetailPalletes.ContainsKey(lastCountNotVip))
         {
             // -1 means no palette used yet, so the first pick accepts any index.
-            PhaseController.VipDetailPalletes.Add(temp, -1);
+            PhaseController.VipDetailPalletes.Add(vipHeli, -1);
         }
 
         return lastCountNotVip;
@@ -73,12 +73,12 @@ public class VipSlotDetail : BaseSlotDetail
 
     protected override void SpawnYield(RewardHeliJson newHeliJson, string path)
     {
-        var counter = -1;
+        var palleteIndex = -1;
         var attempts = 200;
 
         // Up to 200 tries for a palette other than the one last used for this heli; a
         // single-palette heli always falls through.
-        while (counter == -1 && attempts > 0)
+        while (palleteIndex == -1 && attempts > 0)
         {
             var next = UnityEngine.Random.Range(0, newHeliJson.PalletesCount);
 
@@ -88,18 +88,18 @@ public class VipSlotDetail : BaseSlotDetail
             }
             else
             {
-                counter = next;
+                palleteIndex = next;
             }
         }
 
-        if (counter == -1)
+        if (palleteIndex == -1)
         {
-            counter = UnityEngine.Random.RandomRange(0, newHeliJson.PalletesCount);
+            palleteIndex = UnityEngine.Random.RandomRange(0, newHeliJson.PalletesCount);
         }
 
-        CurrentHeliPart.Custom.SetPallete(counter);
+        CurrentHeliPart.Custom.SetPallete(palleteIndex);
 
-        PhaseController.VipDetailPalletes[newHeliJson] = counter;
+        PhaseController.VipDetailPalletes[newHeliJson] = palleteIndex;
 
         // The palette must be set before SpawnComplete finishes setup.
         SpawnComplete(newHeliJson, path);
