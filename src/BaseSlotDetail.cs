@@ -39,7 +39,7 @@ public class BaseSlotDetail : MonoBehaviour, ITutorialObject
         var result = ownHelis.GetRandomItem();
         var spawnedParts = GetListAlreadySpawnedParts();
 
-        var filteredByOldSpawenedPart = ownHelis
+        var filteredByOldSpawnedPart = ownHelis
             .Where(h =>
             {
                 foreach (var spawnedPart in spawnedParts)
@@ -53,8 +53,8 @@ public class BaseSlotDetail : MonoBehaviour, ITutorialObject
             .ToList()
             .GetRandomItem();
 
-        if (filteredByOldSpawenedPart != null)
-            result = filteredByOldSpawenedPart;
+        if (filteredByOldSpawnedPart != null)
+            result = filteredByOldSpawnedPart;
         
         // If nothing qualifies, it falls back to the first heli; this assumes HeliPartsData is not
         // empty.
@@ -104,7 +104,7 @@ public class BaseSlotDetail : MonoBehaviour, ITutorialObject
     
     protected string GeneratePath(string heliName, string part)
     {
-        return $"{"HeliParts"}/{heliName}/{part}";
+        return $"HeliParts/{heliName}/{part}";
     }
 
     public void Hide()

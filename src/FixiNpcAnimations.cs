@@ -27,10 +27,10 @@ public class FixiNpcAnimations : MonoBehaviour
     [SerializeField]
     private List<Transform> _simkaPositions;
 
-    Transform _nolickLastPosition;
+    Transform _nolikLastPosition;
     Transform _simkaLastPosition;
 
-    private bool _noLickFreeze = false;
+    private bool _nolikFreeze = false;
     private bool _simkaFreeze = false;
     private bool _lastActionIsSimka = false;
 
@@ -48,7 +48,7 @@ public class FixiNpcAnimations : MonoBehaviour
         _currentNpc.gameObject.SetActive(true);
 
         // Last positions are reset to the first entry so the first move avoids index 0.
-        _nolickLastPosition =_nolickPositions[0];
+        _nolikLastPosition =_nolickPositions[0];
         _simkaLastPosition = _simkaPositions[0];
         // Without a phase controller the NPC is shown but reacts to no phase events.
         if (_phaseController == null)
@@ -101,25 +101,25 @@ public class FixiNpcAnimations : MonoBehaviour
         if (_currentNpc == _simka)
         {
             _simka.Say();
-            SimkaAciton();
+            SimkaAction();
         }
         else
         {
             _noLick.Say();
 
-            // No Lick either moves to a new spot or points, with equal odds.
+            // Nolik either moves to a new spot or points, with equal odds.
             if(Random.Range(0,2) == 0)
             {
-                NoLickAction();
+                NolikAction();
             }
             else
             {
-                NoLickPointedFinger();
+                NolikPointedFinger();
             }
         }
     }
 
-    private void SimkaAciton()
+    private void SimkaAction()
     {
         _simka.Animator.SetTrigger("Active");
 
@@ -131,7 +131,7 @@ public class FixiNpcAnimations : MonoBehaviour
         // the "Active" animation play first.
         _simkaRoot.parent = _simkaLastPosition;
 
-        Invoke("SimkaShowYield", 0.5f);
+        Invoke(nameof(SimkaShowYield), 0.5f);
     }
     private void SimkaShowYield()
     {
@@ -142,29 +142,29 @@ public class FixiNpcAnimations : MonoBehaviour
         _simka.Animator.SetTrigger("Back");
     }
 
-    private void NoLickAction()
+    private void NolikAction()
     {
         _noLick.Animator.SetTrigger("Active");
 
-        // Excludes the current spot so No Lick always moves; needs at least two positions.
-        _nolickLastPosition =  _nolickPositions.Where(a => a != _nolickLastPosition).ToList().GetRandomItem();
+        // Excludes the current spot so Nolik always moves; needs at least two positions.
+        _nolikLastPosition =  _nolickPositions.Where(a => a != _nolikLastPosition).ToList().GetRandomItem();
 
-        _targetPosition = _nolickLastPosition;
-        _noLickRoot.parent = _nolickLastPosition;
+        _targetPosition = _nolikLastPosition;
+        _noLickRoot.parent = _nolikLastPosition;
 
-        Invoke("NoLickShowYield", 0.5f);
+        Invoke(nameof(NolikShowYield), 0.5f);
     }
 
 
 
-    private void NoLickShowYield()
+    private void NolikShowYield()
     {
         _noLickRoot.transform.position = _targetPosition.position;
         _noLickRoot.localScale = Vector3.one;
         _noLick.Animator.SetTrigger("Back");
     }
 
-    private void NoLickPointedFinger()
+    private void NolikPointedFinger()
     {
         // The max of the int range is exclusive, so this always yields "ActionHand_1".
         _noLick.Animator.SetTrigger("ActionHand_"+Random.RandomRange(1, 2));

@@ -21,6 +21,11 @@ public class HeliPart : AbstractButton
     private readonly PopupManager _popupManager;
     
     private float _minDistanceToAttach = 2f;
+
+    /// <summary>
+    /// Sentinel meaning "no error popup".
+    /// </summary>
+    private const PopupId NoErrorPopup = (PopupId) 15478;
     
     public HeliPartCustom Custom;
     public HeliPartId HeliPartId;
@@ -107,11 +112,7 @@ public class HeliPart : AbstractButton
             return;
         }
 
-        // Sentinel meaning "no error popup"; Released compares against the same value, so both
-        // must change together.
-        const PopupId defaultPopupId = (PopupId) 15478;
-
-        _errorPopup = defaultPopupId;
+        _errorPopup = NoErrorPopup;
         
         if (_rewardHeli.IsVipHelicopter && !_contentService.IsUnlockAll)
         {
@@ -127,7 +128,7 @@ public class HeliPart : AbstractButton
 
         // Only an unlocked part starts a drag; a locked part keeps its error id and shows the
         // popup on release.
-        if (_errorPopup == defaultPopupId)
+        if (_errorPopup == NoErrorPopup)
         {
             transform.DOScale(Vector3.one, 0.1f);
             _isHold = true;
@@ -150,7 +151,7 @@ public class HeliPart : AbstractButton
     protected override void Released()
     {
         // A locked part never drops; the popup is delayed 0.1 s after release.
-        if (_errorPopup != (PopupId) 15478)
+        if (_errorPopup != NoErrorPopup)
         {
             Invoke(nameof(ShowErrorPopupYield), 0.1f);
 
@@ -269,7 +270,7 @@ public class HeliPart : AbstractButton
                 _heliCarkas.Parts[HeliPartId].gameObject.SetActive(true);
             }
             
-            _twScale = transform.DOScale(new Vector3(1,1,1), 0.1f);
+            _twScale = transform.DOScale(Vector3.one, 0.1f);
         }
     }
 

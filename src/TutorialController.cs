@@ -31,7 +31,7 @@ public class TutorialController : MonoBehaviour
         _tutorialFinger = Instantiate(Resources.Load<TutorialFinger>("TutorialFinger"));
         _tutorialFinger.gameObject.SetActive(false);
 
-        if (_playOnAwake == true)
+        if (_playOnAwake)
             Init();
     }
 
@@ -45,14 +45,14 @@ public class TutorialController : MonoBehaviour
     {
         // Cleared first so calling Init again rebuilds the list instead of appending duplicates.
         _tutorObjects.Clear();
-        _tutorialGameObjects.ForEach(delegate (GameObject gmTutor)
+        _tutorialGameObjects.ForEach(delegate (GameObject tutorialGameObject)
         {
-            var gmTutorial = gmTutor.GetComponent<ITutorialObject>();
+            var tutorialObject = tutorialGameObject.GetComponent<ITutorialObject>();
             // Objects without an ITutorialObject component are skipped, so the hint list may be
             // shorter than the inspector list.
-            if (gmTutorial != null)
+            if (tutorialObject != null)
             {
-                _tutorObjects.Add(gmTutorial);
+                _tutorObjects.Add(tutorialObject);
             }
         });
 
@@ -145,7 +145,7 @@ public class TutorialController : MonoBehaviour
 
     private void HideTutorFinger()
     {
-        if (_tutorialFinger.gameObject.active == true)
+        if (_tutorialFinger.gameObject.active)
             _tutorialFinger.gameObject.SetActive(false);
     }
 
