@@ -57,10 +57,10 @@ public class AirBlowerGun : BaseObstacleWeapon
 
 		// Planar (x, y) distance from the barrel to the target; the barrel is stretched to 1.1
 		// times it, so a distance of 10 gives an x scale of 11.
-		var dis = (float) Math.Sqrt(Math.Pow(BarrelPosition.position.x - Target.x, 2) +
+		var distance = (float) Math.Sqrt(Math.Pow(BarrelPosition.position.x - Target.x, 2) +
 		                            Math.Pow(BarrelPosition.position.y - Target.y, 2));
 
-		BarrelPosition.transform.localScale = new Vector3(dis * 1.1f,
+		BarrelPosition.transform.localScale = new Vector3(distance * 1.1f,
 		                                                  BarrelPosition.transform.localScale.y,
 		                                                  BarrelPosition.transform.localScale.z);
 	}

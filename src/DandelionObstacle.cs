@@ -40,13 +40,13 @@ public class DandelionObstacle : SimpleObstacle
     private IEnumerator ShowKillAnim(Transform part)
     {
         // Each seed gets its own random timings and direction, so the parts scatter unevenly.
-        var time1 = Random.Range(0.8f, 1.2f);
-        part.DOLocalMove(part.localPosition + part.up * 1.5f, time1).SetEase(Ease.OutCubic);
+        var riseTime = Random.Range(0.8f, 1.2f);
+        part.DOLocalMove(part.localPosition + part.up * 1.5f, riseTime).SetEase(Ease.OutCubic);
         var angle = Random.Range(15f, 30f) * (Random.Range(0, 2) == 0 ? -1 : 1);
-        part.DOLocalRotate(Vector3.forward * angle, time1).SetEase(Ease.Linear);
+        part.DOLocalRotate(Vector3.forward * angle, riseTime).SetEase(Ease.Linear);
         
         // The fall begins 0.2 s before the rise ends so the two moves blend.
-        yield return new WaitForSeconds(time1-0.2f);
+        yield return new WaitForSeconds(riseTime-0.2f);
 
         part.DOLocalMoveY(part.localPosition.y - 20f, Random.Range(3, 5f)).SetEase(Ease.InCubic);
         

@@ -12,7 +12,7 @@ public class FlyFriend : MonoBehaviour
     [SerializeField] private Transform _weaponPosition;
     [SerializeField] private Animator _animator;
 
-    public FixiFriendId FiendId => _fiendId;
+    public FixiFriendId FriendId => _fiendId;
     
     public Transform Hand => _hand;
     

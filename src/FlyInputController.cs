@@ -5,7 +5,7 @@ public class FlyInputController : AbstractButton
 {
     public event Action OnClick;
     [SerializeField] private HeliFlying _playerHeli;
-    private bool IsBlock;
+    private bool _isBlock;
     public event Action OnReleased;
 
     protected override void Presed()
@@ -13,8 +13,8 @@ public class FlyInputController : AbstractButton
         OnClick?.Invoke();
         
         // OnClick still fires while blocked; only the helicopter press is suppressed.
-        if(!IsBlock)
-            _playerHeli.Presed();
+        if(!_isBlock)
+            _playerHeli.Pressed();
     }
 
     protected override void Released()
@@ -25,7 +25,7 @@ public class FlyInputController : AbstractButton
 
     public void SetBlockState(bool state)
     {
-        IsBlock = state;
+        _isBlock = state;
         
         // When unblocked with a finger still down, the press is replayed after 0.1 s so a held
         // touch resumes flight.
@@ -36,7 +36,7 @@ public class FlyInputController : AbstractButton
     private void HeliPressedYield()
     {
         // Only if the finger is still down and no block came in the meantime.
-        if (!IsBlock && Input.touchCount > 0)
-            _playerHeli.Presed();
+        if (!_isBlock && Input.touchCount > 0)
+            _playerHeli.Pressed();
     }
 }

@@ -88,7 +88,7 @@ public class GarageController : BaseGameController
         // second pick is possible.
         foreach (var friend in _flyFiends)
         {
-            if (friend.FiendId == id)
+            if (friend.FriendId == id)
             {
                 friend.gameObject.SetActive(true);
             }

@@ -19,7 +19,7 @@ public class HeliFlying : MonoBehaviour
     /// Upper limit on the forward step per fixed tick; contusion tweens lower it to slow the
     /// helicopter.
     /// </summary>
-    private float _clumpSpeed = 180;
+    private float _clampSpeed = 180;
     
     [SerializeField] private Camera _camera;
     [SerializeField] private PlayerHeli _playerHeli;
@@ -64,8 +64,8 @@ public class HeliFlying : MonoBehaviour
     {
         _fiends.ForEach(f =>
         {
-            f.gameObject.SetActive(f.FiendId == _cycleController.CurrentFixiFriend);
-            if (f.FiendId == _cycleController.CurrentFixiFriend)
+            f.gameObject.SetActive(f.FriendId == _cycleController.CurrentFixiFriend);
+            if (f.FriendId == _cycleController.CurrentFixiFriend)
             {
                 CurrentFlyFriend = f;
             }
@@ -96,7 +96,7 @@ public class HeliFlying : MonoBehaviour
     {
         // Tweens the speed cap from 0.5 down to 0.025 over the delay, then StopContusion raises it
         // to 1 after 4 s.
-        DOTween.To(() => 0.5f, (float a) => _clumpSpeed = a, 0.025f, delay);
+        DOTween.To(() => 0.5f, (float a) => _clampSpeed = a, 0.025f, delay);
         
         ChangeHeliVolume(1f, 0.5f);
         Invoke(nameof(StopContusion), 4f);
@@ -105,7 +105,7 @@ public class HeliFlying : MonoBehaviour
     private void StopContusion()
     {
         ChangeHeliVolume(.8f, 0.5f);
-        DOTween.To(() => 0.05f, (float a) => _clumpSpeed = a, 1f, 2).SetEase(Ease.InCirc);
+        DOTween.To(() => 0.05f, (float a) => _clampSpeed = a, 1f, 2).SetEase(Ease.InCirc);
     }
 
     private void FixedUpdate()
@@ -119,24 +119,24 @@ public class HeliFlying : MonoBehaviour
 
         if (!_freezeHeli && _currentSpeed > 0.001f)
         {
-            // Forward step per fixed tick is the current speed capped by _clumpSpeed.
-            transform.SetX(transform.position.x + Mathf.Clamp(_currentSpeed, 0, _clumpSpeed));
+            // Forward step per fixed tick is the current speed capped by _clampSpeed.
+            transform.SetX(transform.position.x + Mathf.Clamp(_currentSpeed, 0, _clampSpeed));
 
             // The pointer is projected at depth 170 and its height clamped to -2..5, so the
             // helicopter cannot follow off the playfield.
-            var mp = _camera.ScreenToWorldPoint(new Vector3(
+            var pointer = _camera.ScreenToWorldPoint(new Vector3(
                 Input.mousePosition.x, 
                 Input.mousePosition.y, 
                 170));
             
-            mp = new Vector3(mp.x, Mathf.Clamp(mp.y, -2f, 5f), mp.z);
+            pointer = new Vector3(pointer.x, Mathf.Clamp(pointer.y, -2f, 5f), pointer.z);
             
             // A 0.2 dead zone stops jitter around the finger; vertical speed is half the forward
             // speed.
-            if (transform.localPosition.y > mp.y && transform.localPosition.y - mp.y > .2f)
+            if (transform.localPosition.y > pointer.y && transform.localPosition.y - pointer.y > .2f)
                 transform.SetY(transform.localPosition.y - _currentSpeed / 2);
 
-            else if (transform.localPosition.y < mp.y && mp.y - transform.localPosition.y > .2f)
+            else if (transform.localPosition.y < pointer.y && pointer.y - transform.localPosition.y > .2f)
                 transform.SetY(transform.localPosition.y + _currentSpeed / 2);
         }
         
@@ -155,7 +155,7 @@ public class HeliFlying : MonoBehaviour
         _timeToStop -= Time.fixedDeltaTime;
     }
 
-    public void Presed()
+    public void Pressed()
     {
         // A frozen helicopter ignores presses; FlyInputController replays the press on unblock.
         if (_freezeHeli)
@@ -189,7 +189,7 @@ public class HeliFlying : MonoBehaviour
         ChangeHeliVolume(.8f, .5f);
         
         _tweenSpeed = DOTween.To(() => _currentSpeed,
-            (newColor) => _currentSpeed = newColor, _maxSpeed, 1f).SetEase(Ease.InOutCubic);
+            (newSpeed) => _currentSpeed = newSpeed, _maxSpeed, 1f).SetEase(Ease.InOutCubic);
 
         _tweenEuler?.Kill();
         _tweenEuler = transform.DOLocalRotate(new Vector3(0, 0, _inclinationAngle), _inclinationDelay).SetEase(Ease.OutBack).OnComplete(() =>
@@ -210,7 +210,7 @@ public class HeliFlying : MonoBehaviour
         _tweenEuler = transform.DOLocalRotate(Vector3.zero, _inclinationDelay).SetEase(Ease.OutBack);
         // Deceleration to zero takes 4 s versus 1 s to accelerate, so the helicopter coasts.
         _tweenSpeed = DOTween.To(() => _currentSpeed,
-            (newColor) => _currentSpeed = newColor, 0f, 4f).SetEase(Ease.OutCubic);
+            (newSpeed) => _currentSpeed = newSpeed, 0f, 4f).SetEase(Ease.OutCubic);
     }
     
     private void ChangeHeliVolume(float volume, float time = 0)

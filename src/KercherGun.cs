@@ -19,7 +19,7 @@ public class KercherGun : BaseObstacleWeapon
 
 	private Tween splashTween;
 
-	private float _collectorTime;
+	private float _cooldownTime;
 
 	private bool _isShooting;
 
@@ -81,17 +81,17 @@ public class KercherGun : BaseObstacleWeapon
 			WaterMeshUvScroll();
 
 			// Растягиваем распределитель
-			var dis = (float) Math.Sqrt(Math.Pow(BarrelPosition.position.x - Target.x, 2) +
+			var distance = (float) Math.Sqrt(Math.Pow(BarrelPosition.position.x - Target.x, 2) +
 			                            Math.Pow(BarrelPosition.position.y - Target.y, 2));
 			
-			BarrelPosition.transform.localScale = new Vector3(dis * 1.1f,
+			BarrelPosition.transform.localScale = new Vector3(distance * 1.1f,
 			                                                  BarrelPosition.transform.localScale.y,
 			                                                  BarrelPosition.transform.localScale.z);
 			
 			// Texture tiling follows the beam length, one repeat per 3 units, so a 9-unit beam
 			// tiles 3 times.
 			_meshWater.sharedMaterial.mainTextureScale =
-				new Vector2(dis/3f, _meshWater.sharedMaterial.mainTextureScale.y);
+				new Vector2(distance/3f, _meshWater.sharedMaterial.mainTextureScale.y);
 		}
 	}
 

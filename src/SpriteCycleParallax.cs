@@ -6,10 +6,10 @@ public class SpriteCycleParallax : MonoBehaviour {
 	public Transform target;
 	public Vector2 factor;
 	
-	private SpriteCycle spriteCicle;
+	private SpriteCycle spriteCycle;
 		
 	void Awake () {
-		spriteCicle = GetComponent<SpriteCycle>();
+		spriteCycle = GetComponent<SpriteCycle>();
 	}
 	void Start () {
 		if (!target && Camera.main) {
@@ -18,10 +18,10 @@ public class SpriteCycleParallax : MonoBehaviour {
 	}
 	
 	void Update () {
-		if( target && spriteCicle ) {
+		if( target && spriteCycle ) {
 			// Horizontal motion goes through SpriteCycle's wrapping, while vertical motion moves
 			// this whole object.
-			spriteCicle.position = target.position.x * factor.x;
+			spriteCycle.position = target.position.x * factor.x;
 			var p = transform.localPosition;
 			p.y = target.position.y * factor.y;
 			transform.localPosition = p;

@@ -14,7 +14,7 @@ public class TapeGun : BaseObstacleWeapon
 
 	private int MaxShells = 4;
 
-	private float _collectorTime;
+	private float _cooldownTime;
 	
 	public Color Color => _tapeReel.color;
 	
@@ -26,7 +26,7 @@ public class TapeGun : BaseObstacleWeapon
 	public override void Shoot(Vector2 targetPosition)
 	{
 		// Cooldown gate: a new shot only after _rate seconds since the last spawn.
-		if (_collectorTime > 0)
+		if (_cooldownTime > 0)
 			return;
 
 		StartCoroutine(SpawnBullet());
@@ -44,24 +44,24 @@ public class TapeGun : BaseObstacleWeapon
 
 		_soundManager.PlaySfx("s_actionObstacle_tool_tapegun", "", null, false, false);
 
-		var temp = Instantiate(_bullet, BarrelPosition);
-		temp.SetColor(_tapeReel.color);
-		temp.transform.position = BarrelPosition.position;
-		temp.gameObject.SetActive(true);
+		var bullet = Instantiate(_bullet, BarrelPosition);
+		bullet.SetColor(_tapeReel.color);
+		bullet.transform.position = BarrelPosition.position;
+		bullet.gameObject.SetActive(true);
 		// Direction is from the gun's origin to the barrel, scaled by a random power in
 		// _powerDiapasone.
-		temp.Rigidbody.AddForce((BarrelPosition.position - transform.position) * Random.RandomRange(_powerDiapasone.x, _powerDiapasone.y), _forceMode);
-		_collectorTime = _rate;
+		bullet.Rigidbody.AddForce((BarrelPosition.position - transform.position) * Random.RandomRange(_powerDiapasone.x, _powerDiapasone.y), _forceMode);
+		_cooldownTime = _rate;
 		yield return new WaitForEndOfFrame();
 		// Parented to the barrel for one frame, then detached so it flies free of the gun.
-		temp.transform.SetParent(null);
+		bullet.transform.SetParent(null);
 	}
 	
 	private void Update()
 	{
-		if (_collectorTime > 0)
+		if (_cooldownTime > 0)
 		{
-			_collectorTime -= Time.deltaTime;
+			_cooldownTime -= Time.deltaTime;
 		}
 	}
 }

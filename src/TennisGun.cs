@@ -16,7 +16,7 @@ public class TennisGun : BaseObstacleWeapon
 
 	private int MaxShells = 4;
 
-	private float _collectorTime;
+	private float _cooldownTime;
 
 	private void Start()
 	{
@@ -32,12 +32,12 @@ public class TennisGun : BaseObstacleWeapon
 	public override void Shoot(Vector2 targetPosition)
 	{
 		// Also refuses once more than 10 balls are alive.
-		if (_collectorTime > 0 || _gm.Count > 10)
+		if (_cooldownTime > 0 || _gm.Count > 10)
 			return;
 		_soundManager.PlaySfx("s_actionObstacle_tool_tennisgun", "", null, false, false);
 		// The rate gate starts at the shot, so taps in the three frames before the spawn are refused
 		// too; the spawn starts it again.
-		_collectorTime = _rate;
+		_cooldownTime = _rate;
 		StartCoroutine(SpawnBullet());
 	}
 
@@ -47,19 +47,19 @@ public class TennisGun : BaseObstacleWeapon
 		yield return new WaitForEndOfFrame();
 		yield return new WaitForEndOfFrame();
 
-		var temp = Instantiate(_rigidBullet, BarrelPosition);
+		var bullet = Instantiate(_rigidBullet, BarrelPosition);
 		// The bullet takes the color of the last ball in the ammo row.
-		temp.SetColor(_ammoBalls[_ammoBalls.Count - 1].color);
+		bullet.SetColor(_ammoBalls[_ammoBalls.Count - 1].color);
 		Reload();
-		temp.transform.position = BarrelPosition.position;
-		temp.gameObject.SetActive(true);
-		temp.Rigidbody.AddForce((BarrelPosition.position - transform.position) * Random.RandomRange(_powerDiapasone.x, _powerDiapasone.y), _forceMode);
+		bullet.transform.position = BarrelPosition.position;
+		bullet.gameObject.SetActive(true);
+		bullet.Rigidbody.AddForce((BarrelPosition.position - transform.position) * Random.RandomRange(_powerDiapasone.x, _powerDiapasone.y), _forceMode);
 
-		_collectorTime = _rate;
+		_cooldownTime = _rate;
 
-		_gm.Add(temp.gameObject);
+		_gm.Add(bullet.gameObject);
 		yield return new WaitForEndOfFrame();
-		temp.transform.SetParent(null);
+		bullet.transform.SetParent(null);
 	}
 
 	[SerializeField] private List<GameObject> _gm;
@@ -75,9 +75,9 @@ public class TennisGun : BaseObstacleWeapon
 			}
 		}
 
-		if (_collectorTime > 0)
+		if (_cooldownTime > 0)
 		{
-			_collectorTime -= Time.deltaTime;
+			_cooldownTime -= Time.deltaTime;
 		}
 	}
 
@@ -92,12 +92,12 @@ public class TennisGun : BaseObstacleWeapon
 			_ammoBalls[i].transform.DOLocalMoveY(_ammoBalls[i].transform.localPosition.y + 0.35f, 0.1f);
 		}
 
-		var spriteTemp = _ammoBalls[_ammoBalls.Count - 1];
-		spriteTemp.transform.SetLocalY(0);
-		spriteTemp.SetColor(_ammoPallete.GetRandomItem());
-		spriteTemp.transform.localScale = Vector3.zero;
-		spriteTemp.transform.DOScale(Vector3.one, 0.5f);
+		var ball = _ammoBalls[_ammoBalls.Count - 1];
+		ball.transform.SetLocalY(0);
+		ball.SetColor(_ammoPallete.GetRandomItem());
+		ball.transform.localScale = Vector3.zero;
+		ball.transform.DOScale(Vector3.one, 0.5f);
 		_ammoBalls.RemoveAt(_ammoBalls.Count - 1);
-		_ammoBalls.Insert(0, spriteTemp);
+		_ammoBalls.Insert(0, ball);
 	}
 }

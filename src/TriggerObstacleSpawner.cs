@@ -20,7 +20,7 @@ public class TriggerObstacleSpawner : MonoBehaviour
 
     private void Awake()
     {
-        if (_executeOnAwake == true)
+        if (_executeOnAwake)
         {
             Execute();
         }
@@ -32,7 +32,7 @@ public class TriggerObstacleSpawner : MonoBehaviour
 
         // Spacing between obstacles across the zone width; a zone 100 wide with 4 obstacles gives
         // 25.
-        float delay = _spawnZone.size.x / _obstacleCount;
+        float spacing = _spawnZone.size.x / _obstacleCount;
         // Upper bound on iterations regardless of _obstacleCount.
         int maxObstacle = 2000;
 
@@ -42,7 +42,7 @@ public class TriggerObstacleSpawner : MonoBehaviour
 
             // Counts down from _obstacleCount, so the first obstacle sits at the right edge
             // (+width/2) and the last one step right of the left edge.
-            newObstacle.transform.SetLocalX(-_spawnZone.size.x / 2 + _obstacleCount * delay);
+            newObstacle.transform.SetLocalX(-_spawnZone.size.x / 2 + _obstacleCount * spacing);
 
             // Paper planes go to the top edge, balloons a quarter of the height below the center.
             if (newObstacle is PaperPlaneObstacle)
