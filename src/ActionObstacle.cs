@@ -66,9 +66,9 @@ public class ActionObstacle : IObstacle
 
         if (Weapons.Count != 0)
         {
-            foreach (var spawnObject in Weapons)
+            foreach (var weapon in Weapons)
             {
-                spawnObject.Init(this);
+                weapon.Init(this);
             }
         }
         if(ToolBar != null)
@@ -90,9 +90,7 @@ public class ActionObstacle : IObstacle
        _soundManager.PlayVoice(VoiceiverStart.GetRandomItem());
        DOTween.To(() => _tk2DCamera.ZoomFactor, (newSize) => _tk2DCamera.ZoomFactor = newSize, 1, 1f); 
        
-        // Invoke looks the method up by name, so renaming PrepareForAction silently stops the tool
-        // bar from ever appearing.
-        Invoke("PrepareForAction", 0.1f);
+        Invoke(nameof(PrepareForAction), 0.1f);
     }
 
     /// <summary>
@@ -111,7 +109,7 @@ public class ActionObstacle : IObstacle
         }
         
         _soundManager.PlaySfx("s_actionObstacle_toolChoosed");
-        WeaponRoot.eulerAngles = new Vector3(0, 0, 0);
+        WeaponRoot.eulerAngles = Vector3.zero;
         _flyInputController.SetColliderState(true);
         tool.transform.SetParent(HeliFlying.CurrentFlyFriend.WeaponPosition);
         // A zero-duration tween sets scale 2 at once while still going through DOTween.

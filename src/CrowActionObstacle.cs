@@ -33,7 +33,7 @@ public class CrowActionObstacle : ActionObstacle
             _crows.ForEach(r => r.SetColliderState(false));
             
             // Crows are hidden after 3 s so their fly-off animation can play out.
-            Invoke("DeleteCrowsYield",3);
+            Invoke(nameof(DeleteCrowsYield),3);
             End();
         }
     }

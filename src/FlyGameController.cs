@@ -154,7 +154,7 @@ public class FlyGameController : BaseGameController
     private ActionObstacle GetRandomActionObstacle()
     {
         var randomObstacle = _flyActionObstacles.Where(o =>
-            (int) o.GetObstacleId != PlayerPrefs.GetInt(("LastActionObstacle"))).ToList().GetRandomItem();
+            (int) o.GetObstacleId != PlayerPrefs.GetInt("LastActionObstacle")).ToList().GetRandomItem();
         PlayerPrefs.SetInt("LastActionObstacle", (int) randomObstacle.GetObstacleId);
 
         return randomObstacle;

@@ -27,7 +27,7 @@ public class ObstacleStartLevel : ActionObstacle
 	private void Start()
 	{
 		// Radar sweep plays once: +25, -65, +40 degrees, so it ends 0 degrees from its start.
-		var t = DOTween.Sequence()
+		DOTween.Sequence()
 		               .Append(_radar.DOLocalRotate(Vector3.forward * 25, 1.5f, RotateMode.LocalAxisAdd))
 		               .AppendInterval(0.5f)
 		               .Append(_radar.DOLocalRotate(Vector3.forward * -65, 2f, RotateMode.LocalAxisAdd))
