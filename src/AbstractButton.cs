@@ -12,7 +12,7 @@ public abstract class AbstractButton : AbstractToucheObject
     [InjectOptional]
     protected readonly SoundManager _soundManager;
 
-    protected override void Presed()
+    protected override void Pressed()
     {
         ButtonPressed();
     }

@@ -5,7 +5,7 @@ public abstract class AbstractDragItem : AbstractToucheObject
 {
     protected tk2dUIDragItem _dragItem;
 
-    private bool _isDragAvalibal = true;
+    private bool _isDragAvailable = true;
     private bool _isDrag;
 
     protected abstract void StartDrag();
@@ -13,10 +13,10 @@ public abstract class AbstractDragItem : AbstractToucheObject
 
     public virtual bool DragEnabled
     {
-        get => _isDragAvalibal;
+        get => _isDragAvailable;
         set
         {
-            _isDragAvalibal = value;
+            _isDragAvailable = value;
             // Turning drag off also disables the collider and the drag component, so the item
             // stops receiving touches. This requires _dragItem, which is assigned in Awake.
             Collider.enabled = value;
@@ -36,7 +36,7 @@ public abstract class AbstractDragItem : AbstractToucheObject
         _dragItem = transform.GetComponent<tk2dUIDragItem>();
     }
 
-    protected override void Presed()
+    protected override void Pressed()
     {
         _isDrag = true;
         StartDrag();

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// Routes tk2dUIItem down, click and release to Presed, Action and Released, each gated by
+/// Routes tk2dUIItem down, click and release to Pressed, Action and Released, each gated by
 /// _availability.
 /// </summary>
 [RequireComponent(typeof(tk2dUIItem), typeof(BoxCollider))]
@@ -86,8 +86,8 @@ public abstract class AbstractToucheObject : MonoBehaviour
         // While unavailable, both the callback and the _isPressed update are skipped.
         if (!_availability) { return; }
 
-        // Presed runs before _isPressed becomes true, so an override still reads false.
-        Presed();
+        // Pressed runs before _isPressed becomes true, so an override still reads false.
+        Pressed();
         _isPressed = true;
     }
 
@@ -107,7 +107,7 @@ public abstract class AbstractToucheObject : MonoBehaviour
         _isPressed = false;
     }
 
-    protected abstract void Presed();
+    protected abstract void Pressed();
     protected abstract void Action();
     protected abstract void Released();
 }

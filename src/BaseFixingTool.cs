@@ -76,9 +76,9 @@ public class BaseFixingTool : DragItem
     }
 
 
-    protected override void Presed()
+    protected override void Pressed()
     {
-        base.Presed();
+        base.Pressed();
         FixingController.FreezeCamMoving = false;
         transform.DOScale(HoldSize, MovingDelay);
         Sprite.transform.DOLocalRotate(new Vector3(0, 0, IconAngle), MovingDelay);
@@ -111,9 +111,9 @@ public class BaseFixingTool : DragItem
         ChangeState(ToolState.Idle);
     }
 
-     public override void Init(Camera newcamera)
+     public override void Init(Camera newCamera)
     {
-        base.Init(newcamera);
+        base.Init(newCamera);
         Sprite.transform.eulerAngles = V3Zero;
         SpriteStartPosition = Sprite.localPosition;
         _interactivePointStartPosition = InteractivPoint.localPosition;
@@ -144,35 +144,35 @@ public class BaseFixingTool : DragItem
         Debug.DrawLine(InteractivPoint.position, InteractivPoint.position + Vector3.forward, Color.white, 50f);
         // Only the first hit of the forward ray is checked, so any collider in front of the part
         // blocks focus.
-        var tmpRaycasts = Physics.RaycastAll(InteractivPoint.position, Vector3.forward, 200f).OrderBy(h => h.distance).ToList();
+        var hits = Physics.RaycastAll(InteractivPoint.position, Vector3.forward, 200f).OrderBy(h => h.distance).ToList();
 
-        if (tmpRaycasts == null || tmpRaycasts.Count == 0 || tmpRaycasts[0].collider == null)
+        if (hits == null || hits.Count == 0 || hits[0].collider == null)
         {
             MissingFocus();
             return;
         }
 
-        var tmpBreakable = tmpRaycasts[0].collider.GetComponent<BaseBreakable>();
-        if (tmpBreakable == null || tmpBreakable.FixingToolId != ToolId)
+        var breakable = hits[0].collider.GetComponent<BaseBreakable>();
+        if (breakable == null || breakable.FixingToolId != ToolId)
         {
             MissingFocus();
             return;
         }
 
-        StringExtensions.LogEditor("Find - " + tmpBreakable, new Color(0.5f, 0, 9, 0.8f));
+        StringExtensions.LogEditor("Find - " + breakable, new Color(0.5f, 0, 9, 0.8f));
         // Base tools react to Broken or Installed parts; focus is taken only once until it is
         // lost.
-        if (tmpBreakable.State == BreakState.Broken || tmpBreakable.State == BreakState.Installed)
+        if (breakable.State == BreakState.Broken || breakable.State == BreakState.Installed)
         {
             if (!InFocus)
             {
-                CurrentBreakable = tmpBreakable;
+                CurrentBreakable = breakable;
                 SetFocus();
             }
         }
 
         // Moving to another matching part drops focus, so the hover timer restarts.
-        if (CurrentBreakable != tmpBreakable)
+        if (CurrentBreakable != breakable)
         {
             MissingFocus();
         }

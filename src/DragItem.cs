@@ -91,7 +91,7 @@ public class DragItem : AbstractButton, ITutorialObject
     /// <summary>
     /// A frozen item ignores presses, so it never starts following the pointer.
     /// </summary>
-    protected override void Presed()
+    protected override void Pressed()
     {
         if (_isFreeze)
             return;

@@ -8,7 +8,7 @@ public class FlyInputController : AbstractButton
     private bool _isBlock;
     public event Action OnReleased;
 
-    protected override void Presed()
+    protected override void Pressed()
     {
         OnClick?.Invoke();
         

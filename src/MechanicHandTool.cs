@@ -90,9 +90,9 @@ public class MechanicHandTool : BaseFixingTool
         }
     }
 
-    protected override void Presed()
+    protected override void Pressed()
     {
-        base.Presed();
+        base.Pressed();
         // The forks only open on press when nothing is held.
         if (CurrentBreakable != null) return;
 

@@ -100,9 +100,8 @@ public class RadioComponent : BaseBreakable
         FixingController.FreezeCamMoving = true;
         foreach (var bolt in _bolts)
         {
-            var comp = bolt;
-            comp.gameObject.SetActive(true);
-            comp.DOLocalRotate(Vector3.forward * 720, 1.5f, RotateMode.LocalAxisAdd).SetEase(Ease.OutCirc);
+            bolt.gameObject.SetActive(true);
+            bolt.DOLocalRotate(Vector3.forward * 720, 1.5f, RotateMode.LocalAxisAdd).SetEase(Ease.OutCirc);
         }
     }
 
@@ -170,7 +169,7 @@ public class RadioComponent : BaseBreakable
     public void Refresh()
     {
         _breakObj.SetActive(false);
-        if (_dirt != null && _dirt != null)
+        if (_dirt != null)
             foreach (var go in _dirt)
                 go.gameObject.SetActive(false);
         _cleanObj.SetActive(true);
@@ -247,14 +246,14 @@ public class RadioComponent : BaseBreakable
         }
     }
 
-    protected override void Presed()
+    protected override void Pressed()
     {
         _pulsingTween?.Kill();
         // A part already removed grows to 1.5 times hold size; only removed or new parts start a
         // base drag.
         transform.DOScale(State == BreakState.Stolen ? HoldSize * 1.5f : HoldSize, MovingDelay);
         if (State == BreakState.Stolen || State == BreakState.Installion)
-            base.Presed();
+            base.Pressed();
     }
 
     protected override void Released()

@@ -24,7 +24,7 @@ public class SingleWire : MonoBehaviour
         {
             foreach (var s in _breakSegments)
             {
-                if (!s.IsBreking)
+                if (!s.IsBreaking)
                     return true;
             }
 
@@ -36,7 +36,7 @@ public class SingleWire : MonoBehaviour
     {
         IsBreaking = true;
         // Throws if every segment is already broken; check CanBreak first.
-        var seg = _breakSegments.Where(s => !s.IsBreking).ToList().GetRandomItem();
+        var seg = _breakSegments.Where(s => !s.IsBreaking).ToList().GetRandomItem();
         seg.Init(_wiresActionObstacle.BreakWiresLifePoints);
         seg.OnFixed += OnFixedHandler;
     }
@@ -48,7 +48,7 @@ public class SingleWire : MonoBehaviour
         // OnFixed is raised only after the last broken segment is repaired.
         foreach (var s in _breakSegments)
         {
-            if (s.IsBreking)
+            if (s.IsBreaking)
                 return;
         }
 

@@ -8,7 +8,7 @@ public class WireBreak : MonoBehaviour
     [SerializeField] private SpriteRenderer _fixedSprite;
     [SerializeField] private Transform _mask;
     [SerializeField] private ParticleSystem _sparks;
-    [NonSerialized] public bool IsBreking;
+    [NonSerialized] public bool IsBreaking;
     public Collider Collider => _collider;
     private BoxCollider _collider;
     private Color _color;
@@ -34,7 +34,7 @@ public class WireBreak : MonoBehaviour
     {
         _currentLifePoints = lifePoints;
         _maxLifePoints = lifePoints;
-        IsBreking = true;
+        IsBreaking = true;
         _breakObject.gameObject.SetActive(true);
         _sparks.Play();
     }
@@ -70,7 +70,7 @@ public class WireBreak : MonoBehaviour
             if (_currentLifePoints <= 0)
             {
                 _sparks.Stop();
-                IsBreking = false;
+                IsBreaking = false;
                 _mask.gameObject.SetActive(false);
                 _collider.enabled = false;
                 _fixedSprite.gameObject.SetActive(true);

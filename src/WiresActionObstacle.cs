@@ -71,7 +71,7 @@ public class WiresActionObstacle : ActionObstacle
             {
                 foreach (var breakSegment in wire.BreakSegments)
                 {
-                    if (breakSegment.IsBreking)
+                    if (breakSegment.IsBreaking)
                     {
                         breakSegment.SetColor(((TapeGun)tool).Color);
                         breakSegment.Collider.enabled = true;
