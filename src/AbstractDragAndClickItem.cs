@@ -153,8 +153,8 @@ public class AbstractDragAndClickItem<T, U> : tk2dUIBaseItemControl where U : Ab
         // The offset is cleared first so CalculateNewPos returns the bare touch point. The
         // difference then keeps the grabbed spot under the finger.
         offset = Vector3.zero;
-        Vector3 a = CalculateNewPos();
-        offset = transform.position - a;
+        Vector3 touchPoint = CalculateNewPos();
+        offset = transform.position - touchPoint;
     }
 
     private void ButtonRelease()
@@ -190,16 +190,16 @@ public class AbstractDragAndClickItem<T, U> : tk2dUIBaseItemControl where U : Ab
     protected virtual Vector3 CalculateNewPos()
     {
         Vector2 position = uiItem.Touch.position;
-        Camera uICameraForControl = tk2dUIManager.Instance.GetUICameraForControl(gameObject);
+        Camera uiCamera = tk2dUIManager.Instance.GetUICameraForControl(gameObject);
         // Depth is the camera-to-item z distance, so the touch maps onto the item's own plane.
-        return uICameraForControl.ScreenToWorldPoint(new Vector3(position.x, position.y, base.transform.position.z - uICameraForControl.transform.position.z)) + offset;
+        return uiCamera.ScreenToWorldPoint(new Vector3(position.x, position.y, transform.position.z - uiCamera.transform.position.z)) + offset;
     }
 
     protected virtual void GoToOriginPos()
     {
         GoToOriginPosStart();
         // The tween keeps the current z. GoToOriginPosEnd restores the origin z afterwards.
-        transform.DOLocalMove(new Vector3(OriginPos.x, OriginPos.y, base.transform.localPosition.z), 0.5f).OnComplete(delegate
+        transform.DOLocalMove(new Vector3(OriginPos.x, OriginPos.y, transform.localPosition.z), 0.5f).OnComplete(delegate
         {
             GoToOriginPosEnd();
         });
@@ -233,7 +233,7 @@ public class AbstractDragAndClickItem<T, U> : tk2dUIBaseItemControl where U : Ab
 
     protected virtual void OnEnable()
     {
-        if ((bool)uiItem)
+        if (uiItem)
         {
             uiItem.OnDown += ButtonDown;
             uiItem.OnRelease += ButtonRelease;
@@ -242,7 +242,7 @@ public class AbstractDragAndClickItem<T, U> : tk2dUIBaseItemControl where U : Ab
 
     protected virtual void OnDisable()
     {
-        if ((bool)uiItem)
+        if (uiItem)
         {
             uiItem.OnDown -= ButtonDown;
             uiItem.OnRelease -= ButtonRelease;

@@ -25,7 +25,7 @@ public class CatchSparksController : MiniGameController
     [SerializeField] Transform _progressBarBubble;
     [SerializeField] float _progressBarMaxXpos;
 
-    public int CurrentSparklCount { get; set; }
+    public int CurrentSparkleCount { get; set; }
     public Vector2 LifeTimeRange => _lifeTimeRange;
 
     private void Start()
@@ -33,8 +33,7 @@ public class CatchSparksController : MiniGameController
         RefreshProgressBar(false);
         _dustCleaner.OnCompleteGrab += CompleteGrabHandler;
         _uilocker.SetActive(false);
-        // String-based Invoke; renaming SpawnSparkleLoop silently stops spawning.
-        Invoke("SpawnSparkleLoop", 1);
+        Invoke(nameof(SpawnSparkleLoop), 1);
     }
 
     /// <summary>
@@ -48,7 +47,7 @@ public class CatchSparksController : MiniGameController
         if (_dustCleaner.CatchedSparkleCount >= _catshesToWin)
         {
             _dustCleaner.DustStorageJustShow();
-            CancelInvoke("SpawnSparkleLoop");
+            CancelInvoke(nameof(SpawnSparkleLoop));
             EndGame(3);
         }
         else
@@ -62,11 +61,11 @@ public class CatchSparksController : MiniGameController
     {
         // Counting sparks still on screen stops spawning extras that could push the total past the
         // target. Because the check is <=, up to max+1 sparks can be on screen.
-        if (_dustCleaner.CatchedSparkleCount + CurrentSparklCount < _catshesToWin && CurrentSparklCount <= _sparksMaxCountInScreen)
+        if (_dustCleaner.CatchedSparkleCount + CurrentSparkleCount < _catshesToWin && CurrentSparkleCount <= _sparksMaxCountInScreen)
             SpawnSparkle();
 
         // Reschedules itself every _delayBeforeSpawn seconds, even when nothing was spawned.
-        Invoke("SpawnSparkleLoop", _delayBeforeSpawn);
+        Invoke(nameof(SpawnSparkleLoop), _delayBeforeSpawn);
     }
 
     private void SpawnSparkle()
@@ -77,7 +76,7 @@ public class CatchSparksController : MiniGameController
 
         // Local offset inside the chosen area: x in [-8, 8), y in [-2.5, 3.5).
         sparkle.transform.localPosition = new Vector3(Random.RandomRange(0f, 16f) - 8, Random.RandomRange(0f, 6f) - 2.5f, 0);
-        CurrentSparklCount++;
+        CurrentSparkleCount++;
     }
 
     /// <summary>
@@ -87,13 +86,13 @@ public class CatchSparksController : MiniGameController
     public void CatchSpark(Sparkle catchedSparkle)
     {
         _uilocker.SetActive(true);
-        CurrentSparklCount--;
+        CurrentSparkleCount--;
         _dustCleaner.Grab(catchedSparkle);
     }
 
-    private void RefreshProgressBar(bool isPusle)
+    private void RefreshProgressBar(bool isPulse)
     {
-        if (isPusle)
+        if (isPulse)
             _progressBarBubble.DOScale(Vector3.one * 1.5f, 0.2f).SetLoops(2, LoopType.Yoyo);
 
         // Mask slides in proportion to progress, e.g. 3 of 10 caught with max x 5 gives x = 1.5.

@@ -78,7 +78,7 @@ public class DedusComputer : MonoBehaviour
 
         // This position is overwritten two lines later, so the spy glass ends at (0, 10).
         _spyGlass.transform.localPosition = new Vector3(7.7f, 4f, 0f);
-        Invoke("PlayWiresPcAnim", 0.3f);
+        Invoke(nameof(PlayWiresPcAnim), 0.3f);
         _spyGlass.transform.localPosition = new Vector3(0f, 10f, 0f);
         transform.DOLocalMoveY(0f, 1f).SetEase(Ease.OutCirc)
             .OnComplete(PlayMap);
@@ -194,7 +194,7 @@ public class DedusComputer : MonoBehaviour
             .OnComplete(() =>
             {
                 _screenLine.transform.localPosition = _screenLineStartPosition;
-                Invoke("ScreenLineLoop", 0.1f);
+                Invoke(nameof(ScreenLineLoop), 0.1f);
             });
 
         _screenLine.DOScaleY(1f, _screenLineDelay / 2).SetLoops(2, LoopType.Yoyo);

@@ -22,7 +22,7 @@ public class DustCleaner : MonoBehaviour
 
     private Vector3[] _path;
     private List<Sparkle> _sparkles = new();
-    private Vector3 _startSpyGalssPosition;
+    private Vector3 _startSpyGlassPosition;
     
     public event Action OnCompleteGrab;
     /// <summary>
@@ -35,7 +35,7 @@ public class DustCleaner : MonoBehaviour
         _path = GetPath();
         // Starts the pipe off-screen below.
         _trashPipe.transform.SetY(-10);
-        _startSpyGalssPosition = _spyGlass.localPosition;
+        _startSpyGlassPosition = _spyGlass.localPosition;
         _spyGlass.gameObject.SetActive(false);
     }
 
@@ -103,14 +103,14 @@ public class DustCleaner : MonoBehaviour
         // same motion.
         _spyGlass.SetParent(_trashPipe);
         _spyGlass.gameObject.SetActive(false);
-        _spyGlass.localPosition = _startSpyGalssPosition;
+        _spyGlass.localPosition = _startSpyGlassPosition;
         sparkle.transform.SetLocalZ(1);
         
         // Per-frame drift with each axis in [-max/2, max/2).
         sparkle.Angle = new Vector2(UnityEngine.Random.Range(0, _maxSpeed) - _maxSpeed / 2, UnityEngine.Random.Range(0, _maxSpeed) - _maxSpeed / 2);
         _sparkles.Add(sparkle);
 
-        Invoke("HideStorage", 0.25f);
+        Invoke(nameof(HideStorage), 0.25f);
     }
 
     private void HideStorage()

@@ -58,8 +58,8 @@ public class FixingPlateController : MonoBehaviour
     /// </summary>
     private void InitComponents()
     {
-        var onPlateTools = new List<RadioComponent>();
-        var onSocketTools = new List<RadioComponent>();
+        var plateComponents = new List<RadioComponent>();
+        var socketComponents = new List<RadioComponent>();
         
         foreach (var tile in _plate.Tiles)
         {
@@ -67,18 +67,18 @@ public class FixingPlateController : MonoBehaviour
             {
                 if (component.FixingToolId == ToolId.ScrewDriver)
                 {
-                    onSocketTools.Add(component);
+                    socketComponents.Add(component);
                     continue;
                 }
-                onPlateTools.Add(component);
+                plateComponents.Add(component);
             }
         }
         
         // The loop ends once enough components have Break set, or once both pools are used up.
         // Each pick is removed from its pool, so no component is broken twice.
-        while (_radioComponents.Count < _breakComponentCount && (onSocketTools.Count > 0 || onPlateTools.Count > 0))
+        while (_radioComponents.Count < _breakComponentCount && (socketComponents.Count > 0 || plateComponents.Count > 0))
         {
-            var component = onSocketTools.RemoveRandomItem();
+            var component = socketComponents.RemoveRandomItem();
             if (component != null && component.Break)
             {
                 _radioComponents.Add(component);
@@ -86,7 +86,7 @@ public class FixingPlateController : MonoBehaviour
                 _activeNodes.Add(component.SocketNode);
             }
             
-            component = onPlateTools.RemoveRandomItem();
+            component = plateComponents.RemoveRandomItem();
             if (component != null && component.Break)
             {
                 _radioComponents.Add(component);
@@ -99,7 +99,7 @@ public class FixingPlateController : MonoBehaviour
         // picked twice.
         for (var i = 0; i < 2; i++)
         {
-            var component = onPlateTools.Where(rc => rc.State == BreakState.Fixed).ToList().GetRandomItem();
+            var component = plateComponents.Where(rc => rc.State == BreakState.Fixed).ToList().GetRandomItem();
             if (component != null)
             {
                 component.Pollute();

@@ -52,7 +52,7 @@ public class MiniGameController : Games.BaseGameController
                             // Progress is raised a moment later in SaveRewardConfig, which repeats
                             // the same search; the popup and the save both see the value from
                             // before the increment.
-                            Invoke("SaveRewardConfig", 0.1f);
+                            Invoke(nameof(SaveRewardConfig), 0.1f);
                             return;
                         }
 
@@ -75,9 +75,9 @@ public class MiniGameController : Games.BaseGameController
         }
     }
 
-    private void OnPopupClose(PopupId obj)
+    private void OnPopupClose(PopupId popupId)
     {
-        if (obj == PopupId.NewHeliPart)
+        if (popupId == PopupId.NewHeliPart)
         {
             // Other popups closing do not end the game; only the part reward does.
             _popupManager.OnPopupClose -= OnPopupClose;

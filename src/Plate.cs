@@ -49,14 +49,14 @@ public class Plate : MonoBehaviour
         _plateDataBase = fixingData;
         
         // Rerolls until the scheme differs from the last session's, while the list holds another.
-        var rndType = PlayerPrefs.GetString("MiniGame.LastScheme");
-        var newRnd = rndType;
-        while (newRnd == rndType && _plateDataBase.Shemes.Exists(sheme => sheme != rndType))
-            newRnd = _plateDataBase.Shemes.GetRandomItem();
+        var lastScheme = PlayerPrefs.GetString("MiniGame.LastScheme");
+        var newScheme = lastScheme;
+        while (newScheme == lastScheme && _plateDataBase.Shemes.Exists(sheme => sheme != lastScheme))
+            newScheme = _plateDataBase.Shemes.GetRandomItem();
         
-        PlayerPrefs.SetString("MiniGame.LastScheme", newRnd);
+        PlayerPrefs.SetString("MiniGame.LastScheme", newScheme);
 
-        CreateTiles(newRnd);
+        CreateTiles(newScheme);
         GeneratePlugs();
         CalcConnects();
     }
@@ -165,11 +165,11 @@ public class Plate : MonoBehaviour
         if (!Debug.isDebugBuild)
             return;
 
-        GUIStyle _buttonStyle = GUI.skin.GetStyle("Button");
-        _buttonStyle.fontSize = _cheatPanel.FontSize;
+        GUIStyle buttonStyle = GUI.skin.GetStyle("Button");
+        buttonStyle.fontSize = _cheatPanel.FontSize;
         
         if (GUI.Button(new Rect(_cheatPanel.CustomButtonPos.x, _cheatPanel.CustomButtonPos.y + _cheatPanel.CustomButtonPos.height * 1.5f, _cheatPanel.CustomButtonPos.width, _cheatPanel.CustomButtonPos.height),
-                "Generate\nplate", _buttonStyle))
+                "Generate\nplate", buttonStyle))
         {
             _levelChanger.StartLoadLevel(_levelChanger.CurrentLevel);
         }

@@ -19,7 +19,7 @@ public class PlateTile : MonoBehaviour
     /// </summary>
     public void FastTurn(ShemeTile tile)
     {
-        var waiter = 10;
+        var turnsLeft = 10;
         
         while (true)
         {
@@ -38,8 +38,8 @@ public class PlateTile : MonoBehaviour
             Nodes.Left = Nodes.Down;
             Nodes.Down = rightNode;
             
-            waiter--;
-            if (waiter <= 0)
+            turnsLeft--;
+            if (turnsLeft <= 0)
             {
                 Debug.Log("HALAI MAHALAI, my name = " + gameObject.name);
                 Debug.Log("_tileId = " + _tileId);

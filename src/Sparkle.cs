@@ -28,7 +28,7 @@ public class Sparkle : AbstractButton
         StopAllCoroutines();
         _mainParticle.transform.DOKill();
         // Cancels the timed fade so the on-screen count is not decremented again after CatchSpark.
-        CancelInvoke("DeathYield");
+        CancelInvoke(nameof(DeathYield));
 
         _mainParticle.transform.DOLocalMove(Vector3.zero, 0.2f).OnComplete(() => { _catchSparksController.CatchSpark(this); });
     }
@@ -41,7 +41,7 @@ public class Sparkle : AbstractButton
     {
         Show();
 
-        Invoke("DeathYield", Random.RandomRange(_catchSparksController.LifeTimeRange.x, _catchSparksController.LifeTimeRange.y));
+        Invoke(nameof(DeathYield), Random.RandomRange(_catchSparksController.LifeTimeRange.x, _catchSparksController.LifeTimeRange.y));
     }
 
     private void DeathYield()
@@ -49,7 +49,7 @@ public class Sparkle : AbstractButton
         Collider.enabled = false;
         // The controller spawns more only while this count is below the limits, so each spark must
         // decrement it exactly once.
-        _catchSparksController.CurrentSparklCount--;
+        _catchSparksController.CurrentSparkleCount--;
         _mainParticle.Stop();
         _mainParticle.transform.DOScale(Vector3.zero, 0.5f).OnComplete(() => { Destroy(gameObject); });
     }

@@ -64,29 +64,29 @@ public class SpongeTool : BaseFixingTool
 
         Debug.DrawLine(InteractivPoint.position, InteractivPoint.position + Vector3.forward,
             Color.white, 50f);
-        var tmpRaycasts =
+        var hits =
             Physics.RaycastAll(InteractivPoint.position, Vector3.forward, 200f).OrderBy(h => h.distance).ToList();
 
-        if (tmpRaycasts == null || tmpRaycasts.Count == 0 || tmpRaycasts[0].collider == null)
+        if (hits == null || hits.Count == 0 || hits[0].collider == null)
         {
             MissingFocus();
             return;
         }
 
-        var tmpBreakable = tmpRaycasts[0].collider.GetComponent<BaseBreakable>();
-        if (tmpBreakable == null ||
-            tmpBreakable.FixingToolId != ToolId)
+        var breakable = hits[0].collider.GetComponent<BaseBreakable>();
+        if (breakable == null ||
+            breakable.FixingToolId != ToolId)
         {
             MissingFocus();
             return;
         }
 
-        if (tmpBreakable.State == BreakState.Dirty && !InFocus)
+        if (breakable.State == BreakState.Dirty && !InFocus)
         {
-            CurrentBreakable = tmpBreakable;
+            CurrentBreakable = breakable;
             SetFocus();
         }
-        if (CurrentBreakable != tmpBreakable)
+        if (CurrentBreakable != breakable)
         {
             MissingFocus();
         }

@@ -94,14 +94,14 @@ public class ToolBar : MonoBehaviour
         var result = Mathf.Abs(items.Count - _slots.Count);
         var count = items.Count < _slots.Count ? items.Count : _slots.Count;
 
-        var _slotsNames = new List<string>();
+        var slotsNames = new List<string>();
         foreach (var itemSlot in _slots)
             if (itemSlot.DragItem != null)
-                _slotsNames.Add(itemSlot.DragItem.name);
+                slotsNames.Add(itemSlot.DragItem.name);
 
         for (int i = 0; i < count; i++)
         {
-            if (_slots[i].DragItem == null || !_slotsNames.Contains(items[i].name))
+            if (_slots[i].DragItem == null || !slotsNames.Contains(items[i].name))
             {
                 result++;
                 continue;
@@ -183,13 +183,13 @@ public class ToolBar : MonoBehaviour
         // and only that slot is removed.
         if (FindDifferences(items) == 1)
         {
-            var _itemsNames = new List<string>();
+            var itemsNames = new List<string>();
             foreach (var item in items)
-                _itemsNames.Add(item.name);
+                itemsNames.Add(item.name);
 
             for (int i = 0; i < _slots.Count; i++)
             {
-                if (_slots[i].DragItem != null && !_itemsNames.Contains(_slots[i].DragItem.name))
+                if (_slots[i].DragItem != null && !itemsNames.Contains(_slots[i].DragItem.name))
                 {
                     DestroyOneSlot(i);
                     yield return new WaitForSeconds(0.25f);

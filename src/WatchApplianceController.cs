@@ -49,14 +49,14 @@ public class WatchApplianceController : AbstractButton
             SetColliderState(false);
         } else
         {
-            Invoke("GotoFixingScene", 4f);
+            Invoke(nameof(GotoFixingScene), 4f);
         }
     }
 
     private IEnumerator WatchFixedApplianceAnimation()
     {
         // Starts fully black and zoomed in at 5x, then fades in and zooms out to 1x.
-        _blackFade.color = new Color(1, 1, 1, 1);
+        _blackFade.color = Color.white;
 
         DOTween.To(() => _blackFade.color.a, (newValue) => 
         {
@@ -87,9 +87,9 @@ public class WatchApplianceController : AbstractButton
         _popupManager.ShowPopup(PopupId.Win);
     }
 
-    private void OnPopupClose(PopupId obj)
+    private void OnPopupClose(PopupId popupId)
     {
-        if (obj == PopupId.Win)
+        if (popupId == PopupId.Win)
         {
             if (_rateController.IsVotingAvailable.Value) {
                 // The rating popup only appears after the first and fifth completed cycles, and
@@ -105,7 +105,7 @@ public class WatchApplianceController : AbstractButton
             _cycleController.PlayNextAction();
         }
         // The Rate branch runs after the Win branch, because ShowPopup may close synchronously.
-        if (obj == PopupId.Rate) {
+        if (popupId == PopupId.Rate) {
             _popupManager.OnPopupClose -= OnPopupClose;
             _cycleController.PlayNextAction();
             return;
