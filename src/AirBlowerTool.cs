@@ -92,9 +92,9 @@ public class AirBlowerTool : BaseFixingTool
             {
                 // Using the negated camera z as depth projects the pointer onto the world plane at
                 // z = 0.
-                var p = Camera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, -Camera.transform.position.z));
+                var pointer = Camera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, -Camera.transform.position.z));
 
-                transform.position = new Vector3(p.x, p.y, transform.position.z);
+                transform.position = new Vector3(pointer.x, pointer.y, transform.position.z);
             }
         }
 

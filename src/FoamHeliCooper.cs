@@ -41,12 +41,12 @@ public class FoamHeliCooper : BaseBreakable
         FoamSpawner();
     }
 
-    public void SetCollider(BoxCollider colldier)
+    public void SetCollider(BoxCollider boxCollider)
     {
-        _cabine.trigger.SetCollider(0, colldier);
-        _nose.trigger.SetCollider(0, colldier);
-        _roof.trigger.SetCollider(0, colldier);
-        _tail.trigger.SetCollider(0, colldier);
+        _cabine.trigger.SetCollider(0, boxCollider);
+        _nose.trigger.SetCollider(0, boxCollider);
+        _roof.trigger.SetCollider(0, boxCollider);
+        _tail.trigger.SetCollider(0, boxCollider);
     }
 
     /// <summary>
@@ -88,7 +88,7 @@ public class FoamHeliCooper : BaseBreakable
 
         // Calls itself every 0.5 s so the caps follow the life points. Play only restarts stopped
         // systems.
-        Invoke("FoamSpawner", 0.5f);
+        Invoke(nameof(FoamSpawner), 0.5f);
     }
 
     private void Play(ParticleSystem ps)
@@ -118,13 +118,13 @@ public class FoamHeliCooper : BaseBreakable
         {
             "AND".LogEditor(Color.red);
             // The spawner would play the systems again within 0.5 s.
-            CancelInvoke("FoamSpawner");
+            CancelInvoke(nameof(FoamSpawner));
             _cabine.Stop();
             _nose.Stop();
             _roof.Stop();
             _tail.Stop();
-            Invoke("End", 0.3f);
-            Invoke("RestoreLifePoints", 1f);
+            Invoke(nameof(End), 0.3f);
+            Invoke(nameof(RestoreLifePoints), 1f);
             // Switching the tool id hands this breakable to the washer. Life points refill after 1
             // s, once the phase changes at 0.3 s.
             FixingToolId = ToolId.Kercher;

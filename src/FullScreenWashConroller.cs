@@ -21,17 +21,17 @@ public class FullScreenWashConroller : MonoBehaviour
     private void Awake()
     {
         // Rerolls so the shown icon differs from the previous run whenever more than one exists.
-        var lastIcon = Random.RandomRange(0, _gameIcons.Count);
-        while (_gameIcons.Count > 1 && PlayerPrefs.GetInt("lastGameIcon") == lastIcon)
+        var iconIndex = Random.RandomRange(0, _gameIcons.Count);
+        while (_gameIcons.Count > 1 && PlayerPrefs.GetInt("lastGameIcon") == iconIndex)
         {
-            lastIcon = Random.RandomRange(0, _gameIcons.Count);
+            iconIndex = Random.RandomRange(0, _gameIcons.Count);
         }
 
-        PlayerPrefs.SetInt("lastGameIcon", lastIcon);
+        PlayerPrefs.SetInt("lastGameIcon", iconIndex);
 
         for (int i = 0; i < _gameIcons.Count; i++)
         {
-            _gameIcons[i].SetActive(i == lastIcon);
+            _gameIcons[i].SetActive(i == iconIndex);
         }
 
         // Half-resolution target, e.g. 1080×1920 gives 540×960.

@@ -106,14 +106,14 @@ public class KercherTool : BaseFixingTool
         {
             if (Camera != null)
             {
-                var p = Camera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, -Camera.transform.position.z));
+                var pointer = Camera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, -Camera.transform.position.z));
 
-                transform.position = new Vector3(p.x, p.y, transform.position.z);
+                transform.position = new Vector3(pointer.x, pointer.y, transform.position.z);
             }
         }
 
         // As with the blower, only the nearest hit is used, and its damage is frame-time based.
-        var hits = Physics.RaycastAll(InteractivPoint.position, Vector3.forward, 200).OrderBy(h => h.distance).ToList(); ;
+        var hits = Physics.RaycastAll(InteractivPoint.position, Vector3.forward, 200).OrderBy(h => h.distance).ToList();
 
         if (hits == null || hits.Count == 0)
         {

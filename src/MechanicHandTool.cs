@@ -155,9 +155,9 @@ public class MechanicHandTool : BaseFixingTool
         {
             if (Camera != null)
             {
-                var p = Camera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, -Camera.transform.position.z));
+                var pointer = Camera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, -Camera.transform.position.z));
     
-                transform.position = new Vector3(p.x, p.y, transform.position.z);
+                transform.position = new Vector3(pointer.x, pointer.y, transform.position.z);
             }
         }
 
@@ -189,7 +189,7 @@ public class MechanicHandTool : BaseFixingTool
 
         transform.SetParent(Slot);
 
-        BaseBreakable temp = CurrentBreakable;
+        BaseBreakable branch = CurrentBreakable;
 
         (FixingController as HeliWashController).DecrementBranch();
 
@@ -197,11 +197,11 @@ public class MechanicHandTool : BaseFixingTool
         // released and hidden once it lands.
         IsFreeze = true;
 
-        temp.transform.DOMove(trashPos.position, 0.2f).OnComplete(() =>
+        branch.transform.DOMove(trashPos.position, 0.2f).OnComplete(() =>
         {
             CurrentBreakable = null;
             IsFreeze = false;
-            temp.gameObject.SetActive(false);
+            branch.gameObject.SetActive(false);
             FixingController.MoveTrashBox(false);
         });
     }
@@ -215,9 +215,9 @@ public class MechanicHandTool : BaseFixingTool
             return;
         }
 
-        var bb = hits[0].collider.GetComponent<BaseBreakable>();
+        var breakable = hits[0].collider.GetComponent<BaseBreakable>();
 
-        if (bb == null)
+        if (breakable == null)
         {
             MissingFocus();
 
@@ -226,9 +226,9 @@ public class MechanicHandTool : BaseFixingTool
 
         // A branch is picked only in the Framework state and only once per focus; CheckFocus later
         // grabs it if the focus still holds.
-        if (bb.State == BreakState.Framework && !InFocus)
+        if (breakable.State == BreakState.Framework && !InFocus)
         {
-            CurrentBreakable = bb;
+            CurrentBreakable = breakable;
             SetFocus();
         }
     }
