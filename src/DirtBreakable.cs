@@ -25,7 +25,7 @@ public class DirtBreakable : BaseBreakable
         {
             CurrentLifePoints -= damagePoints;
             _sprite.color = new Color(_sprite.color.r, _sprite.color.g, _sprite.color.b,
-                (float) CurrentLifePoints / (float) _maxlifePoints);
+                CurrentLifePoints / _maxlifePoints);
         }
         else
         {

@@ -15,7 +15,7 @@ public class HeliDirt : MonoBehaviour
         if (delay > 0 && delay < 0.001f)
         {
             // Instant path sets the colour to white and drops the current tint.
-            _svgSprites.ForEach(s => s.color = new Color(1f, 1f, 1f, 1f));
+            _svgSprites.ForEach(s => s.color = Color.white);
             return;
         }
 

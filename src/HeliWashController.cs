@@ -63,22 +63,22 @@ public class HeliWashController : FixingPlateController
                
         _currentPhase++;
         
-        // Past 14 all tools are done: the active tool is released, the toolbar cleared, and End
-        // runs after 4 s to let the effect play.
-        if (_currentPhase > 14)
+        // Past the air blower all tools are done: the active tool is released, the toolbar cleared,
+        // and End runs after 4 s to let the effect play.
+        if (_currentPhase > (int)ToolId.AirBlower)
         {
             _gameData.FriendsData.SetDateTime(_cycleController.CurrentFixiFriend);
             _water.SetColliderState(false);
             ToolBar.Slots[0].DragItem.GetComponent<BaseFixingTool>().Release();
             ToolBar.SpawnItems(null);
             ShowCleanEffect();
-            Invoke("End", 4);
+            Invoke(nameof(End), 4);
             return;
         }            
         else
         {
             // Throws if HeliWashData has no tool for this phase's ToolId.
-            var tools = new List<DragItem> { (DragItem)_heliWashData.Tools[(ToolId)_currentPhase] };             
+            var tools = new List<DragItem> { _heliWashData.Tools[(ToolId)_currentPhase] };             
             ToolBar.SpawnItems(tools);
         }
 
@@ -157,9 +157,9 @@ public class HeliWashController : FixingPlateController
     {
         _foam.SetCollider(ToolBar.Slots[0].DragItem.GetComponent<KercherTool>().WaterCollider);
     }
-    private void OnPopupClose(PopupId obj)
+    private void OnPopupClose(PopupId popupId)
     {
-        if (obj == PopupId.Congratulations)
+        if (popupId == PopupId.Congratulations)
         {
             _popupManager.OnPopupClose -= OnPopupClose;
             // Marks every cycle action finished before moving the cycle on.
@@ -204,9 +204,9 @@ public class HeliWashController : FixingPlateController
 
     private void SpawnBranches()
     {
-        foreach (var branchPoints in _playerHeli.BranchPoints)
+        foreach (var branchPoint in _playerHeli.BranchPoints)
         {
-            _branches.Add(Instantiate(_heliWashData.Dirts[0], branchPoints));
+            _branches.Add(Instantiate(_heliWashData.Dirts[0], branchPoint));
             _branches[_branches.Count - 1].transform.localPosition = Vector3.zero;
             _branches[_branches.Count - 1].transform.localEulerAngles = Vector3.zero;
             _branches[_branches.Count - 1].Init(Camera, this);

@@ -45,7 +45,7 @@ public class SoapSudsHeliCooper : BaseBreakable
         }
         else
         {
-            Invoke("NextPhaseYield", 0.5f);
+            Invoke(nameof(NextPhaseYield), 0.5f);
             SetColliderState(false);
         }
     }

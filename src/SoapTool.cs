@@ -57,7 +57,7 @@ public class SoapTool : BaseFixingTool
                 DOTween.To(() => _cover.color.a, (newAlpha) =>
                 {
                     _cover.color = new Color(_cover.color.r, _cover.color.g, _cover.color.b, newAlpha);
-                }, 0, 0.2f).SetEase(Ease.Linear); ;
+                }, 0, 0.2f).SetEase(Ease.Linear);
                 Sprite.DOLocalRotate(Vector3.forward * IconAngle, 0.2f).SetEase(Ease.Linear);
                 // StopEmittingAndClear removes particles already in flight, so no spray lingers
                 // while the bottle is dragged away.

@@ -67,7 +67,7 @@ public class WaterHelicooper : BaseBreakable
         else
         {
             SetColliderState(false);
-            Invoke("NextPhaseYield", 0.3f);
+            Invoke(nameof(NextPhaseYield), 0.3f);
             gameObject.SetActive(false);
         }
     }
